@@ -31,6 +31,8 @@ namespace Session_Framework
 		private QBSessionManager qbSessionManager = null;		
 		private bool bSessionBegun = false;
 		private bool bConnectionOpen = false;
+		private IMsgSetResponse msgSetResponse = null;
+		private ISubscriptionMsgSetResponse subscriptionResponse = null;
 
 		
 		/// <summary>
@@ -51,7 +53,9 @@ namespace Session_Framework
 		{
 			get 
 			{
-                return new QBSessionManager();
+                if (qbSessionManager == null)
+                    qbSessionManager = new QBSessionManager();
+                return qbSessionManager;
 			}
 		}
 
@@ -300,10 +304,12 @@ namespace Session_Framework
 			ISubscriptionMsgSetResponse rsp;
 			IResponse resp;
 			bool bResult = false;
+			subscriptionResponse = null;
 
 			try 
 			{
                 rsp = (ISubscriptionMsgSetResponse)this.QBSession.doSubscriptions(rqs);
+                subscriptionResponse = rsp;
 
 				resp = rsp.ResponseList.GetAt(0);
 
@@ -317,6 +323,79 @@ namespace Session_Framework
 				return bResult;
 			}
 
+		}
+
+		/// <summary>
+		/// Sends the request on the open session (reopened if a caller ended it) and keeps the
+		/// response for getResponse. Returns true on failure: the send threw, or a response was
+		/// refused (a nonzero status with no data).
+		/// </summary>
+		public bool doRequests(ref IMsgSetRequest rqs)
+		{
+			msgSetResponse = null;
+			try
+			{
+				msgSetResponse = this.QBSession.doRequests(rqs);
+				for (int i = 0; i < msgSetResponse.ResponseList.Count; i++)
+				{
+					IResponse response = msgSetResponse.ResponseList.GetAt(i);
+					if (response.StatusCode != 0 && response.Detail == null)
+					{
+						Logger.getInstance().logError("SessionManager.doRequests", response.StatusMessage);
+						return true;
+					}
+				}
+				return false;
+			}
+			catch (Exception ex)
+			{
+				Logger.getInstance().logError("SessionManager.doRequests", ex.Message);
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// The data of the index-th response of the last doRequests.
+		/// </summary>
+		public IQBBase getResponse(int index)
+		{
+			return msgSetResponse.ResponseList.GetAt(index).Detail;
+		}
+
+		/// <summary>
+		/// The responses of the last doSubscriptionRequests, or null when it failed.
+		/// </summary>
+		public IResponseList getSubscriptionResponseList()
+		{
+			return subscriptionResponse == null ? null : subscriptionResponse.ResponseList;
+		}
+
+		/// <summary>
+		/// Ends the QuickBooks session; the next request begins a new one.
+		/// </summary>
+		public void endSession()
+		{
+			this.QBSession.endSession();
+			bSessionBegun = false;
+		}
+
+		/// <summary>
+		/// Closes the connection; this instance stays and the next request opens it again.
+		/// </summary>
+		public void closeConnection()
+		{
+			this.QBSession.closeConnection();
+			bConnectionOpen = false;
+		}
+
+		public short QBsdkMajorVersion
+		{
+			get { return (short)Math.Floor(QBsdkVersion); }
+		}
+
+		public short QBsdkMinorVersion
+		{
+			get { return (short)Math.Round((QBsdkVersion - Math.Floor(QBsdkVersion)) * 10); }
 		}
 
 		#region IDisposable Members

@@ -151,7 +151,7 @@ namespace ZenteTro
                                 setupQBEventObject();
 
                                 // Remove the subkey of this application from CURRENT_USER\Software\WelteviaOffice\Midi
-                                Microsoft.Win32.Registry.CurrentUser.DeleteSubKey("Software\\WelteviaOffice\\Midi", false);
+                                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree("Software\\WelteviaOffice\\Midi", false);
 
                                 if (!runSilent)
                                     MessageBox.Show("Registry data has been removed");
@@ -353,8 +353,22 @@ namespace ZenteTro
 		#endregion
 
 		#region External Calls
+		/// <summary>
+		/// Finds the company file (args, or the one open in QuickBooks when empty) in the Midi
+		/// database and keeps its CompanyID for the item lookups. Without the database the add-in
+		/// still runs; the failure is logged.
+		/// </summary>
 		internal static void ConnectToMidi(string args)
 		{
+			try
+			{
+				string companyFile = args == "" ? Session_Framework.SessionManager.getInstance().QBCompanyFile : args;
+				GlobalQBEventHandler.SingletonInstance.CompanyFileMidiID = new LandeTo.MidiDAL.ItemDAL().LoadCompanyFileMIDIID(companyFile);
+			}
+			catch (Exception ex)
+			{
+				Session_Framework.Logger.getInstance().logError("Program.ConnectToMidi", ex.Message);
+			}
 		} // ConnectToMidi()
 		#endregion
 

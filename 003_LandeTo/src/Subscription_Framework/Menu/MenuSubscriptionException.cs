@@ -5,7 +5,7 @@ namespace Subscription_Framework.Menu
     /// Menu subscription error that always carries a message, since the parameterless constructor
     /// is private.
     /// </summary>
-    public class MenuSubscriptionException : System.Exception
+    public partial class MenuSubscriptionException : System.Exception
     {
         // Force Exception Type
         private MenuSubscriptionException()

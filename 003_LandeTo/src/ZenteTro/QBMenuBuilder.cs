@@ -1,0 +1,20 @@
+using System.Windows.Forms;
+
+namespace ZenteTro
+{
+    /// <summary>
+    /// The items this program adds to QuickBooks' File menu (under its name, File > Midi). "-subscribe"
+    /// sends each item's text with the hash of the text as its event tag; when the user chooses it in
+    /// QuickBooks, GlobalQBEventHandler clicks the item here.
+    /// </summary>
+    internal class QBMenuBuilder
+    {
+        public QBMenuBuilder()
+        {
+            WelteviaOfficeMenu = new ToolStripMenuItem(Session_Framework.Defaults.APPNAME);
+            WelteviaOfficeMenu.DropDownItems.Add("Initialize Barcode Reader", null, QuickBooksMenuHandlers.InitializeBarcodeReader);
+        }
+
+        public ToolStripMenuItem WelteviaOfficeMenu { get; private set; }
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for Telerik's desktop alert (Telerik.WinControls.UI.RadDesktopAlert): a small popup
+// window with a caption, a text and an image, placed on the screen as asked, that closes itself
+// after AutoCloseDelay (milliseconds, as its caller counts it) when AutoClose is set.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Telerik.WinControls.UI
+{
+    public enum AlertScreenPosition
+    {
+        TopLeft,
+        TopCenter,
+        TopRight,
+        BottomLeft,
+        BottomCenter,
+        BottomRight
+    }
+
+    public class RadDesktopAlert
+    {
+        public int AutoCloseDelay { get; set; }
+        public bool ShowPinButton { get; set; }
+        public bool ShowOptionsButton { get; set; }
+        public string ContentText { get; set; }
+        public Image ContentImage { get; set; }
+        public string CaptionText { get; set; }
+        public AlertScreenPosition ScreenPosition { get; set; }
+        public bool AutoClose { get; set; }
+        public Size FixedSize { get; set; }
+
+        public void Show()
+        {
+            Form popup = new Form
+            {
+                Text = CaptionText, Size = FixedSize, FormBorderStyle = FormBorderStyle.FixedToolWindow,
+                StartPosition = FormStartPosition.Manual, ShowInTaskbar = false, TopMost = true
+            };
+            popup.Controls.Add(new Label { Text = ContentText, Dock = DockStyle.Fill, Image = ContentImage, ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleRight });
+            Rectangle area = Screen.PrimaryScreen.WorkingArea;
+            int column = (int)ScreenPosition % 3;
+            popup.Location = new Point(area.Left + column * (area.Width - popup.Width) / 2,
+                ScreenPosition < AlertScreenPosition.BottomLeft ? area.Top : area.Bottom - popup.Height);
+            if (AutoClose)
+            {
+                Timer timer = new Timer { Interval = Math.Max(1, AutoCloseDelay) };
+                timer.Tick += delegate { timer.Dispose(); popup.Close(); };
+                timer.Start();
+            }
+            popup.Show();
+        }
+    }
+}
