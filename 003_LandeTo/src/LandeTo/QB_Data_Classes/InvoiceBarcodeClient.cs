@@ -30,7 +30,7 @@ namespace LandeTo.QB_Data_Classes
             if (CurrentInvoice.ORInvoiceLineRetList != null)
                 for (int i = 0; i < CurrentInvoice.ORInvoiceLineRetList.Count; i++)
                 {
-                    IInvoiceLineRet line = CurrentInvoice.ORInvoiceLineRetList.GetAt(i).InvoiceLineRet;
+                    var line = CurrentInvoice.ORInvoiceLineRetList.GetAt(i).InvoiceLineRet;
                     if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineModNew == null && line.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         lineModNew = modRq.ORInvoiceLineModList.Append();
