@@ -41,9 +41,13 @@ namespace ZenteTro
                 return;
             }
 
+            // The form is made on a thread of its own and shown on the UI thread, which may be this one.
             QBOnScreenForm.DisposeFocus();
             while (QBOnScreenForm.CurrentInstance == null || !QBOnScreenForm.CurrentInstance.IsHandleCreated)
+            {
+                Application.DoEvents();
                 Thread.Sleep(50);
+            }
             QBOnScreenForm.CurrentInstance.CurrentBarcodeClient = new BarcodeClientNotifier(client);
         }
 
