@@ -242,7 +242,7 @@ namespace Interop.QBXMLRP2
                 foreach (XmlElement line in Lines(ret)) line.PrependChild(Element(company, "TxnLineID", NewID(company)));
             }
             ResolveAll(company, ret, kind);
-            if (txn) Compute(company, ret, kind, ret.ChildNodes.OfType<XmlElement>());
+            if (txn && kind != "InventoryAdjustment" && kind != "ReceivePayment") Compute(company, ret, kind, ret.ChildNodes.OfType<XmlElement>());
             if (kind == "InventoryAdjustment") AdjustInventory(company, ret);
             if (kind == "ReceivePayment") ApplyPayment(company, ret);
             company.DocumentElement.AppendChild(ret);
@@ -333,6 +333,8 @@ namespace Interop.QBXMLRP2
                 LinkLine(company, line);
                 if (line["ItemRef"] == null) continue;
                 XmlElement item = Rets(company, "Item").FirstOrDefault(i => Text(i, "ListID") == Text(line, "ItemRef/ListID"));
+                if (line["Desc"] == null && item != null)
+                    line.InsertAfter(Element(company, "Desc", Text(item, purchase ? "PurchaseDesc|SalesOrPurchase/Desc|SalesAndPurchase/PurchaseDesc|ItemDesc" : "SalesDesc|SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc|ItemDesc")), line["ItemRef"]);
                 double qty = Number(line, "Quantity", 1);
                 if (line["Amount"] == null)
                 {
@@ -501,6 +503,7 @@ namespace Interop.QBXMLRP2
 
         static void Touch(XmlElement ret)
         {
+            if (ret["EditSequence"] == null) return;
             Set(ret, "TimeModified", Now());
             long old;
             Set(ret, "EditSequence", Seconds(long.TryParse(Text(ret, "EditSequence"), out old) ? old : 0));

@@ -124,8 +124,7 @@ namespace Interop.QBXMLRP2
             if (clsid == "")
                 using (RegistryKey k = Registry.ClassesRoot.OpenSubKey(progId + "\\CLSID"))
                     clsid = k == null ? "" : k.GetValue("") as string ?? "";
-            using (RegistryKey k = clsid == "" ? null : Registry.ClassesRoot.OpenSubKey("CLSID\\" + new Guid(clsid).ToString("B").ToUpperInvariant() + "\\LocalServer32")
-                                   ?? Registry.ClassesRoot.OpenSubKey("CLSID\\" + new Guid(clsid).ToString("B") + "\\LocalServer32"))
+            using (RegistryKey k = clsid == "" ? null : Registry.ClassesRoot.OpenSubKey("CLSID\\" + new Guid(clsid).ToString("B") + "\\LocalServer32"))
             {
                 string command = k == null ? null : k.GetValue("") as string;
                 if (string.IsNullOrEmpty(command)) return null;
