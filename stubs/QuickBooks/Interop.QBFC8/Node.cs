@@ -111,7 +111,7 @@ namespace Interop.QBFC8
             string n = m.Name;
             Type t = m.ReturnType;
             if (m.DeclaringType == typeof(object))
-                return n == "Equals" ? ReferenceEquals(a[0], Proxy) : n == "GetHashCode" ? RuntimeHelpersHash() : (object)(El(false)?.OuterXml ?? name);
+                return n == "Equals" ? ReferenceEquals(a[0], Proxy) : n == "GetHashCode" ? System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this) : (object)(El(false)?.OuterXml ?? name);
             if (kind == Detail && !IsList(m.DeclaringType))
                 return new Node(Children(el).First(), null, null, rs, Element).Call(m, a);
             switch (n)
@@ -159,8 +159,6 @@ namespace Interop.QBFC8
             Node child = new Node(null, this, x, rs, Element);
             return rs && !(t.Name.StartsWith("IQB") && t.Name.Contains("Type")) && child.El(false) == null ? null : child.Proxy;
         }
-
-        object RuntimeHelpersHash() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
         object Wrap(XmlElement e, Type t)
         {

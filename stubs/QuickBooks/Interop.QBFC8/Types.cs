@@ -6,16 +6,16 @@ namespace Interop.QBFC8
     public interface IBasicPropertyType { bool IsSet(); bool IsEmpty(); }
     public interface IQBStringType : IBasicPropertyType { string GetValue(); void SetValue(string val); }
     public interface IQBIDType : IBasicPropertyType { string GetValue(); void SetValue(string val); }
-    public interface IQBGUIDType : IBasicPropertyType { string GetValue(); void SetValue(string val); }
+    public interface IQBGUIDType : IBasicPropertyType { void SetValue(string val); }
     public interface IQBAmountType : IBasicPropertyType { double GetValue(); void SetValue(double val); }
     public interface IQBQuanType : IBasicPropertyType { double GetValue(); void SetValue(double val); }
-    public interface IQBPriceType : IBasicPropertyType { double GetValue(); void SetValue(double val); }
-    public interface IQBFloatType : IBasicPropertyType { double GetValue(); void SetValue(double val); }
-    public interface IQBBoolType : IBasicPropertyType { bool GetValue(); void SetValue(bool val); }
-    public interface IQBENType<T> : IBasicPropertyType { T GetValue(); void SetValue(T val); }
+    public interface IQBPriceType : IBasicPropertyType { double GetValue(); }
+    public interface IQBFloatType : IBasicPropertyType { double GetValue(); }
+    public interface IQBBoolType : IBasicPropertyType { void SetValue(bool val); }
+    public interface IQBENType<T> : IBasicPropertyType { void SetValue(T val); }
 
-    public interface IQBStringList { int Count { get; } string GetAt(int index); void Add(string val); }
-    public interface IQBENList<T> { int Count { get; } T GetAt(int index); void Add(T val); }
+    public interface IQBStringList { void Add(string val); }
+    public interface IQBENList<T> { void Add(T val); }
     public interface IQBObjectList<T> { int Count { get; } T GetAt(int index); T Append(); }
     public interface IQBRetList<T> : IQBBase { int Count { get; } T GetAt(int index); }
 
