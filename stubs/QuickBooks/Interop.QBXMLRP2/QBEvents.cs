@@ -21,6 +21,7 @@ namespace Interop.QBXMLRP2
     public static class QBEvents
     {
         static Thread listener;
+        static readonly System.Collections.Generic.Dictionary<string, Type> found = new System.Collections.Generic.Dictionary<string, Type>();
 
         public static string SpoolFolder(string companyFile)
         {
@@ -74,6 +75,13 @@ namespace Interop.QBXMLRP2
 
         // The class in this process that implements IQBEventCallback with that [Guid] or [ProgId].
         static Type Find(string clsid, string progId)
+        {
+            string key = clsid + "|" + progId + "|" + AppDomain.CurrentDomain.GetAssemblies().Length;
+            if (!found.ContainsKey(key)) found[key] = Search(clsid, progId);
+            return found[key];
+        }
+
+        static Type Search(string clsid, string progId)
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
             {
