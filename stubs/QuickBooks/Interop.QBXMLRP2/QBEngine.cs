@@ -125,9 +125,9 @@ namespace Interop.QBXMLRP2
             switch (op)
             {
                 case "SubscriptionDel":
-                    string type = Text(r, "SubscriptionType") == "UI" ? "UIEvent" : Text(r, "SubscriptionType") == "Data" ? "DataEvent" : Text(r, "SubscriptionType");
-                    var gone = Rets(company, type + "Subscription").Where(s => Text(s, "SubscriberID") == Text(r, "SubscriberID")).ToList();
-                    if (gone.Count == 0) throw new QBError(3120, "Object \"" + Text(r, "SubscriberID") + "\" specified in the request cannot be found.");
+                    string type = Text(body, "SubscriptionType") == "UI" ? "UIEvent" : Text(body, "SubscriptionType") == "Data" ? "DataEvent" : Text(body, "SubscriptionType");
+                    var gone = Rets(company, type + "Subscription").Where(s => Text(s, "SubscriberID") == Text(body, "SubscriberID")).ToList();
+                    if (gone.Count == 0) throw new QBError(3120, "Object \"" + Text(body, "SubscriberID") + "\" specified in the request cannot be found.");
                     gone.ForEach(s => company.DocumentElement.RemoveChild(s));
                     return Empty(company);
                 case "UIExtensionSubscriptionAdd":
@@ -141,7 +141,7 @@ namespace Interop.QBXMLRP2
                 case "ListDisplayAdd":
                     // QuickBooks opens its new-list-entry window; the stand-in records that it did.
                     XmlElement window = company.CreateElement("ListDisplay");
-                    window.SetAttribute("ListDisplayAddType", Text(r, "ListDisplayAddType"));
+                    window.SetAttribute("ListDisplayAddType", Text(body, "ListDisplayAddType"));
                     window.SetAttribute("TimeOpened", Now());
                     company.DocumentElement.AppendChild(window);
                     return Empty(company);
