@@ -174,7 +174,7 @@ namespace Interop.QBXMLRP2
         {
             XmlDocument result = new XmlDocument();
             XmlElement list = result.CreateElement("Rets");
-            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber" || e.Name == "SubscriberID").ToList();
+            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber").ToList();
             string active = wanted.Count > 0 ? "All" : Text(r, "ActiveStatus") == "" ? "ActiveOnly" : Text(r, "ActiveStatus");
             string from = Text(r, ".//FromModifiedDate"), to = Text(r, ".//ToModifiedDate");
             int max = Text(r, "MaxReturned") == "" ? int.MaxValue : int.Parse(Text(r, "MaxReturned"), Inv);
@@ -183,6 +183,7 @@ namespace Interop.QBXMLRP2
             foreach (XmlElement ret in Rets(company, kind))
             {
                 if (list.ChildNodes.Count >= max) break;
+                if (r["SubscriberID"] != null && Text(ret, "SubscriberID") != Text(r, "SubscriberID")) continue;
                 if (wanted.Count > 0 && !wanted.Any(w => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))) continue;
                 if (ret["IsActive"] != null && active != "All" && (Text(ret, "IsActive") == "true") != (active == "ActiveOnly")) continue;
                 if ((from != "" || to != "") && !InRange(Text(ret, "TimeModified"), from, to)) continue;
