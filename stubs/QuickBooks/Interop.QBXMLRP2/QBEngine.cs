@@ -125,9 +125,9 @@ namespace Interop.QBXMLRP2
             switch (op)
             {
                 case "SubscriptionDel":
-                    string type = Text(r, "SubscriptionType") == "UI" ? "UIEvent" : Text(r, "SubscriptionType") == "Data" ? "DataEvent" : Text(r, "SubscriptionType");
-                    var gone = Rets(company, type + "Subscription").Where(s => Text(s, "SubscriberID") == Text(r, "SubscriberID")).ToList();
-                    if (gone.Count == 0) throw new QBError(3120, "Object \"" + Text(r, "SubscriberID") + "\" specified in the request cannot be found.");
+                    string type = Text(body, "SubscriptionType") == "UI" ? "UIEvent" : Text(body, "SubscriptionType") == "Data" ? "DataEvent" : Text(body, "SubscriptionType");
+                    var gone = Rets(company, type + "Subscription").Where(s => Text(s, "SubscriberID") == Text(body, "SubscriberID")).ToList();
+                    if (gone.Count == 0) throw new QBError(3120, "Object \"" + Text(body, "SubscriberID") + "\" specified in the request cannot be found.");
                     gone.ForEach(s => company.DocumentElement.RemoveChild(s));
                     return Empty(company);
                 case "UIExtensionSubscriptionAdd":
@@ -141,7 +141,7 @@ namespace Interop.QBXMLRP2
                 case "ListDisplayAdd":
                     // QuickBooks opens its new-list-entry window; the stand-in records that it did.
                     XmlElement window = company.CreateElement("ListDisplay");
-                    window.SetAttribute("ListDisplayAddType", Text(r, "ListDisplayAddType"));
+                    window.SetAttribute("ListDisplayAddType", Text(body, "ListDisplayAddType"));
                     window.SetAttribute("TimeOpened", Now());
                     company.DocumentElement.AppendChild(window);
                     return Empty(company);
@@ -174,7 +174,7 @@ namespace Interop.QBXMLRP2
         {
             XmlDocument result = new XmlDocument();
             XmlElement list = result.CreateElement("Rets");
-            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber" || e.Name == "SubscriberID").ToList();
+            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber").ToList();
             string active = wanted.Count > 0 ? "All" : Text(r, "ActiveStatus") == "" ? "ActiveOnly" : Text(r, "ActiveStatus");
             string from = Text(r, ".//FromModifiedDate"), to = Text(r, ".//ToModifiedDate");
             int max = Text(r, "MaxReturned") == "" ? int.MaxValue : int.Parse(Text(r, "MaxReturned"), Inv);
@@ -183,6 +183,7 @@ namespace Interop.QBXMLRP2
             foreach (XmlElement ret in Rets(company, kind))
             {
                 if (list.ChildNodes.Count >= max) break;
+                if (r["SubscriberID"] != null && Text(ret, "SubscriberID") != Text(r, "SubscriberID")) continue;
                 if (wanted.Count > 0 && !wanted.Any(w => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))) continue;
                 if (ret["IsActive"] != null && active != "All" && (Text(ret, "IsActive") == "true") != (active == "ActiveOnly")) continue;
                 if ((from != "" || to != "") && !InRange(Text(ret, "TimeModified"), from, to)) continue;
@@ -242,7 +243,7 @@ namespace Interop.QBXMLRP2
                 foreach (XmlElement line in Lines(ret)) line.PrependChild(Element(company, "TxnLineID", NewID(company)));
             }
             ResolveAll(company, ret, kind);
-            if (txn) Compute(company, ret, kind, ret.ChildNodes.OfType<XmlElement>());
+            if (txn && kind != "InventoryAdjustment" && kind != "ReceivePayment") Compute(company, ret, kind, ret.ChildNodes.OfType<XmlElement>());
             if (kind == "InventoryAdjustment") AdjustInventory(company, ret);
             if (kind == "ReceivePayment") ApplyPayment(company, ret);
             company.DocumentElement.AppendChild(ret);
@@ -333,6 +334,8 @@ namespace Interop.QBXMLRP2
                 LinkLine(company, line);
                 if (line["ItemRef"] == null) continue;
                 XmlElement item = Rets(company, "Item").FirstOrDefault(i => Text(i, "ListID") == Text(line, "ItemRef/ListID"));
+                if (line["Desc"] == null && item != null)
+                    line.InsertAfter(Element(company, "Desc", Text(item, purchase ? "PurchaseDesc|SalesOrPurchase/Desc|SalesAndPurchase/PurchaseDesc|ItemDesc" : "SalesDesc|SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc|ItemDesc")), line["ItemRef"]);
                 double qty = Number(line, "Quantity", 1);
                 if (line["Amount"] == null)
                 {
@@ -501,6 +504,7 @@ namespace Interop.QBXMLRP2
 
         static void Touch(XmlElement ret)
         {
+            if (ret["EditSequence"] == null) return;
             Set(ret, "TimeModified", Now());
             long old;
             Set(ret, "EditSequence", Seconds(long.TryParse(Text(ret, "EditSequence"), out old) ? old : 0));
