@@ -12,6 +12,7 @@ namespace LandeTo
     {
         public UIThreadKeeperForm()
         {
+            Text = Session_Framework.Defaults.APPNAME;
             ShowInTaskbar = false;
             FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.Manual;

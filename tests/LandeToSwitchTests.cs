@@ -1,0 +1,152 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// LandeTo.exe's command-line switches and the running add-in, each run as a user would, against
+    /// the QuickBooks stand-in.
+    /// </summary>
+    public class LandeToSwitchTests
+    {
+        // The on-screen form (QBOnScreenForm), known by its tool strip.
+        const string OnScreenForm = "toolStrip1";
+
+        [Theory]
+        [InlineData("-regserver")]
+        [InlineData("/regserver")]
+        public void RegserverRegistersTheEventServerAndEndsWith10(string regserver)
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                Assert.Equal(10, host.Run("LandeTo.exe", "-silent " + regserver, out messages));
+                Assert.True(host.Registered);
+                Assert.Equal(0, messages);
+            }
+        }
+
+        [Fact]
+        public void UnregserverRemovesTheRegistration()
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", "-silent -regserver", out messages);
+                host.Run("LandeTo.exe", "-silent -unregserver", out messages);
+                Assert.False(host.Registered);
+            }
+        }
+
+        [Fact]
+        public void SubscribeAddsTheFileMenuItemAndTheItemEventsWithItsMessage()
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                Assert.Equal(10, host.Run("LandeTo.exe", "-subscribe", out messages));
+                Assert.Equal(1, messages);
+                var company = host.CompanyXml();
+                Assert.Equal("Initialize Barcode Reader", company.SelectSingleNode("/*/UIExtensionSubscriptionRet[MenuExtensionSubscription/AddToMenu='File']//MenuItem/MenuText").InnerText);
+                Assert.NotNull(company.SelectSingleNode("/*/DataEventSubscriptionRet/ListEventSubscription[ListEventType='ItemInventory'][ListEventOperation='Add']"));
+            }
+        }
+
+        [Fact]
+        public void UnsubscribeRemovesBothSubscriptionsWithItsMessage()
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                host.Run("LandeTo.exe", "-unsubscribe", out messages);
+                Assert.Equal(1, messages);
+                Assert.False(host.Subscribed("UIExtension"));
+                Assert.False(host.Subscribed("DataEvent"));
+            }
+        }
+
+        [Fact]
+        public void ClearregistryRemovesTheSettingsKeyWithItsMessage()
+        {
+            using (var host = new LandeToHost())
+            {
+                string settings = Path.Combine(host.Dir, "home", ".mono", "registry", "CurrentUser", "software", "welteviaoffice", "midi");
+                Directory.CreateDirectory(Path.Combine(settings, "1.0.0"));
+                int messages;
+                host.Run("LandeTo.exe", "-clearregistry", out messages);
+                Assert.Equal(1, messages);
+                Assert.False(Directory.Exists(settings));
+            }
+        }
+
+        [Fact]
+        public void TheAddInTakesAMenuClickAndKeepsRunning()
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                Process addIn = host.Start("LandeTo.exe", "");
+                Assert.True(PlayMenu(host, "Invoice 1001"));
+                Assert.True(host.WaitFor(() => host.HasWindow(OnScreenForm)));
+                Assert.False(addIn.HasExited);
+            }
+        }
+
+        [Fact]
+        public void EmbeddingStartsTheAddIn()
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                Process addIn = host.Start("LandeTo.exe", "-embedding");
+                Assert.True(PlayMenu(host, "SalesReceipt 2001"));
+                Assert.True(host.WaitFor(() => host.HasWindow(OnScreenForm)));
+                Assert.False(addIn.HasExited);
+            }
+        }
+
+        // The "-silent" rule: it counts in the first two places only.
+        [Theory]
+        [InlineData("-unregserver -silent", 0)]
+        [InlineData("-unregserver -x -silent", 1)]
+        public void SilentCountsInTheFirstTwoPlacesOnly(string args, int expectedMessages)
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", args, out messages);
+                Assert.Equal(expectedMessages, messages);
+            }
+        }
+
+        // A menu click with no transaction open reaches the menu item, which asks for one; the add-in runs on.
+        [Fact]
+        public void AMenuClickWithoutATransactionAsksForOne()
+        {
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                Process addIn = host.Start("LandeTo.exe", "");
+                Assert.True(PlayMenu(host, ""));
+                Assert.True(host.WaitFor(() => host.AnswerMessages() > 0));
+                Assert.False(addIn.HasExited);
+            }
+        }
+
+        /// <summary>
+        /// Clicks "Initialize Barcode Reader" with the given transaction open, once the add-in runs (its
+        /// keeper form, titled "Midi", is up).
+        /// </summary>
+        static bool PlayMenu(LandeToHost host, string transaction)
+        {
+            int ignored;
+            return host.WaitFor(() => host.HasWindow("Midi"))
+                && host.Run("QBPlay.exe", "menu \"Initialize Barcode Reader\" " + transaction, out ignored) == 0;
+        }
+    }
+}
