@@ -191,7 +191,7 @@ namespace SqlServerStandIn
                 var type = names[i] == "INTEGER" && res.Rows.Any(row => row[i] is long l && (l > int.MaxValue || l < int.MinValue))
                     ? SqlType.BigInt : Category(names[i] ?? "TEXT");
                 var name = r.GetName(i);
-                if (Array.IndexOf(Storage, names[i]) >= 0 && !Regex.IsMatch(name, @"^[A-Za-z_]\w*$")) name = "";
+                if ((names[i] == null || Array.IndexOf(Storage, names[i]) >= 0) && !Regex.IsMatch(name, @"^[A-Za-z_]\w*$")) name = "";
                 res.Columns.Add(new Column { Name = name, Type = type });
                 foreach (var row in res.Rows) row[i] = ToClr(type, row[i]);
             }
