@@ -146,7 +146,7 @@ namespace SqlServerStandIn
                 throw new SqlError(102, $"Incorrect syntax near '{name}'.");
             if (FileOf(folder, name) != null)
                 throw new SqlError(1801, $"Database '{name}' already exists. Choose a different database name.");
-            using var c = new SqliteConnection("Data Source=" + Path.Combine(folder, name + ".db"));
+            using var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = Path.Combine(folder, name + ".db") }.ToString());
             c.Open();
             using var cmd = c.CreateCommand();
             cmd.CommandText = "PRAGMA user_version = 1";
@@ -172,7 +172,6 @@ namespace SqlServerStandIn
         {
             int n = r.FieldCount;
             var names = new string[n];
-            for (int i = 0; i < n; i++) names[i] = null;
             while (r.Read())
             {
                 var row = new object[n];

@@ -208,10 +208,10 @@ namespace SqlServerStandIn
                         throw new SqlError(8178, $"The parameterized query '({declared})' expects the parameter '{m.Value}', which was not supplied.");
                 Batch(values.Count > 0 ? values[0].Value as string ?? "" : "", pars, true);
             }
-            catch (SqlError e)
+            catch (Exception e) when (e is SqlError || e is InvalidOperationException || e is ArgumentException)
             {
                 var t = new Tokens();
-                t.Error(e.Number, e.Message, 16);
+                t.Error((e as SqlError)?.Number ?? 50000, e.Message, 16);
                 Send(t.Done(0xFF, 2, 0, 0).Byte(0x79).U32(0).Done(0xFE, 2, 0, 0));
             }
         }
@@ -278,9 +278,9 @@ namespace SqlServerStandIn
                     }
                     else t.Done(done, r.Count >= 0 ? 0x11 : 0x01, 0, Math.Max(r.Count, 0));
                 }
-                catch (SqlError e)
+                catch (Exception e) when (e is SqlError || e is InvalidOperationException || e is ArgumentException)
                 {
-                    t.Error(e.Number, e.Message, 16);
+                    t.Error((e as SqlError)?.Number ?? 50000, e.Message, 16);
                     t.Done(done, 0x03, 0, 0);
                 }
             }
