@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -84,29 +85,13 @@ namespace Tests
         [Fact]
         public void TheAddInTakesAMenuClickAndKeepsRunning()
         {
-            using (var host = new LandeToHost())
-            {
-                int messages;
-                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
-                Process addIn = host.Start("LandeTo.exe", "");
-                Assert.True(PlayMenu(host, "Invoice 1001"));
-                Assert.True(host.WaitFor(() => host.HasWindow(OnScreenForm)));
-                Assert.False(addIn.HasExited);
-            }
+            ClickTheMenuOfTheRunningAddIn("", "Invoice 1001", host => host.HasWindow(OnScreenForm));
         }
 
         [Fact]
         public void EmbeddingStartsTheAddIn()
         {
-            using (var host = new LandeToHost())
-            {
-                int messages;
-                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
-                Process addIn = host.Start("LandeTo.exe", "-embedding");
-                Assert.True(PlayMenu(host, "SalesReceipt 2001"));
-                Assert.True(host.WaitFor(() => host.HasWindow(OnScreenForm)));
-                Assert.False(addIn.HasExited);
-            }
+            ClickTheMenuOfTheRunningAddIn("-embedding", "SalesReceipt 2001", host => host.HasWindow(OnScreenForm));
         }
 
         // The "-silent" rule: it counts in the first two places only.
@@ -127,13 +112,18 @@ namespace Tests
         [Fact]
         public void AMenuClickWithoutATransactionAsksForOne()
         {
+            ClickTheMenuOfTheRunningAddIn("", "", host => host.AnswerMessages() > 0);
+        }
+
+        static void ClickTheMenuOfTheRunningAddIn(string args, string transaction, Func<LandeToHost, bool> seen)
+        {
             using (var host = new LandeToHost())
             {
                 int messages;
                 host.Run("LandeTo.exe", "-silent -subscribe", out messages);
-                Process addIn = host.Start("LandeTo.exe", "");
-                Assert.True(PlayMenu(host, ""));
-                Assert.True(host.WaitFor(() => host.AnswerMessages() > 0));
+                Process addIn = host.Start("LandeTo.exe", args);
+                Assert.True(PlayMenu(host, transaction));
+                Assert.True(host.WaitFor(() => seen(host)));
                 Assert.False(addIn.HasExited);
             }
         }

@@ -73,28 +73,18 @@ namespace COMEventHandler
         public string EventTag { get; private set; }
         public string CompanyFilePath { get; private set; }
 
-        public string TxnType { get { return TransactionValue("TxnType"); } }
-        public string TxnID { get { return TransactionValue("TxnID"); } }
-        public string ListType { get { return ListValue("ListType"); } }
-        public string ListID { get { return ListValue("ListID"); } }
+        public string TxnType { get { return WindowValue("TxnType", new NotTransactionTypeException()); } }
+        public string TxnID { get { return WindowValue("TxnID", new NotTransactionTypeException()); } }
+        public string ListType { get { return WindowValue("ListType", new NotListTypeException()); } }
+        public string ListID { get { return WindowValue("ListID", new NotListTypeException()); } }
 
-        private string TransactionValue(string name)
+        private string WindowValue(string name, Exception notThatWindow)
         {
             if (currentWindow == null)
                 throw new NoCurrentWindowException();
             string value = InformManager.Text(currentWindow, ".//" + name);
             if (value == null)
-                throw new NotTransactionTypeException();
-            return value;
-        }
-
-        private string ListValue(string name)
-        {
-            if (currentWindow == null)
-                throw new NoCurrentWindowException();
-            string value = InformManager.Text(currentWindow, ".//" + name);
-            if (value == null)
-                throw new NotListTypeException();
+                throw notThatWindow;
             return value;
         }
     }
