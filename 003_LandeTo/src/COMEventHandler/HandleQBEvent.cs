@@ -14,13 +14,7 @@ namespace COMEventHandler
     internal static class HandleQBEvent
     {
         private static int cookie = 0;
-        private static bool comStarted = false;
-
-        /// <summary>
-        /// The qbXML version the events are read with.
-        /// </summary>
-        internal static short MajorVersion { get; private set; }
-        internal static short MinorVersion { get; private set; }
+        private static short majorVersion, minorVersion;
 
         private static string ClassKey
         {
@@ -32,19 +26,21 @@ namespace COMEventHandler
             get { return Marshal.GenerateProgIdForType(typeof(EventHandlerObj)); }
         }
 
+        /// <summary>
+        /// The qbXML version of the session the events belong to.
+        /// </summary>
         public static void setVersionInfo(short major, short minor)
         {
-            MajorVersion = major;
-            MinorVersion = minor;
+            majorVersion = major;
+            minorVersion = minor;
         }
 
         /// <summary>
-        /// COM started this program to get the event class: offer it at once.
+        /// COM started this program to get the event class; the start that follows offers it (StartCOM).
         /// </summary>
         public static void embeddingOp(bool silent)
         {
             Logger.getInstance().logInfo("HandleQBEvent.embeddingOp", "Started by COM");
-            StartCOM();
         }
 
         /// <summary>
@@ -83,9 +79,7 @@ namespace COMEventHandler
         /// </summary>
         public static void StartCOM()
         {
-            if (comStarted)
-                return;
-            comStarted = true;
+            Logger.getInstance().logInfo("HandleQBEvent.StartCOM", "Taking QuickBooks events, qbXML " + majorVersion + "." + minorVersion);
             try
             {
                 cookie = new RegistrationServices().RegisterTypeForComClients(typeof(EventHandlerObj),
@@ -99,17 +93,8 @@ namespace COMEventHandler
 
         public static void StopCOM()
         {
-            if (!comStarted)
-                return;
-            comStarted = false;
-            try
-            {
-                if (cookie != 0)
-                    new RegistrationServices().UnregisterTypeForComClients(cookie);
-            }
-            catch (NotImplementedException)
-            {
-            }
+            if (cookie != 0)
+                new RegistrationServices().UnregisterTypeForComClients(cookie);
             cookie = 0;
             Logger.getInstance().logInfo("HandleQBEvent.StopCOM", "Stopped");
         }
