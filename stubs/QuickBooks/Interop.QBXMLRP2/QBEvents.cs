@@ -21,6 +21,7 @@ namespace Interop.QBXMLRP2
     public static class QBEvents
     {
         static Thread listener;
+        static readonly System.Collections.Generic.Dictionary<string, Type> found = new System.Collections.Generic.Dictionary<string, Type>();
 
         public static string SpoolFolder(string companyFile)
         {
@@ -75,6 +76,13 @@ namespace Interop.QBXMLRP2
         // The class in this process that implements IQBEventCallback with that [Guid] or [ProgId].
         static Type Find(string clsid, string progId)
         {
+            string key = clsid + "|" + progId + "|" + AppDomain.CurrentDomain.GetAssemblies().Length;
+            if (!found.ContainsKey(key)) found[key] = Search(clsid, progId);
+            return found[key];
+        }
+
+        static Type Search(string clsid, string progId)
+        {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
             {
                 Type[] types;
@@ -124,8 +132,7 @@ namespace Interop.QBXMLRP2
             if (clsid == "")
                 using (RegistryKey k = Registry.ClassesRoot.OpenSubKey(progId + "\\CLSID"))
                     clsid = k == null ? "" : k.GetValue("") as string ?? "";
-            using (RegistryKey k = clsid == "" ? null : Registry.ClassesRoot.OpenSubKey("CLSID\\" + new Guid(clsid).ToString("B").ToUpperInvariant() + "\\LocalServer32")
-                                   ?? Registry.ClassesRoot.OpenSubKey("CLSID\\" + new Guid(clsid).ToString("B") + "\\LocalServer32"))
+            using (RegistryKey k = clsid == "" ? null : Registry.ClassesRoot.OpenSubKey("CLSID\\" + new Guid(clsid).ToString("B") + "\\LocalServer32"))
             {
                 string command = k == null ? null : k.GetValue("") as string;
                 if (string.IsNullOrEmpty(command)) return null;
