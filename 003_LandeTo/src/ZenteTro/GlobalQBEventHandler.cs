@@ -31,7 +31,8 @@ namespace ZenteTro
         }
 
         /// <summary>
-        /// CompanyID of the open company file in the Midi database (empty until ConnectToMidi finds it).
+        /// CompanyID of the company file in the Midi database (empty until ConnectToMidi finds it), found
+        /// again for the company of each menu event.
         /// </summary>
         public string CompanyFileMidiID { get; internal set; }
 
@@ -48,6 +49,7 @@ namespace ZenteTro
                 if (Math.Abs(item.Text.GetHashCode()).ToString() == e.EventTag)
                 {
                     CurrentMenuEvent = e;
+                    Program.ConnectToMidi(e.CompanyFilePath ?? "");
                     item.PerformClick();
                 }
             }
