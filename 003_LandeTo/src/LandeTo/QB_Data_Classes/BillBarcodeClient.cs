@@ -40,7 +40,7 @@ namespace LandeTo.QB_Data_Classes
                 {
 
                     // Only the first line with a matching item full name absorbs the scan.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && iBillLineModNew == null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && iBillLineModNew == null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         iBillLineModNew = modRq.ORItemLineModList.Append();
                         iBillLineModNew.ItemLineMod.TxnLineID.SetValue(CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());

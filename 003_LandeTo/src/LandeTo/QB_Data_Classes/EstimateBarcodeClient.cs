@@ -45,7 +45,7 @@ namespace LandeTo.QB_Data_Classes
                 {
                     // Only the first line whose item full name matches is merged, because newItem
                     // stops being null after it; later duplicates are kept unchanged.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef != null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         newItem = estimateMod.OREstimateLineModList.Append();
                         newItem.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());

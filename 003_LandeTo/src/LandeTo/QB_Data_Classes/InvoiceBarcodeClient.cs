@@ -31,7 +31,7 @@ namespace LandeTo.QB_Data_Classes
                 for (int i = 0; i < CurrentInvoice.ORInvoiceLineRetList.Count; i++)
                 {
                     var line = CurrentInvoice.ORInvoiceLineRetList.GetAt(i).InvoiceLineRet;
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineModNew == null && line.ItemRef.FullName.GetValue() == item.Fullname)
+                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineModNew == null && line.ItemRef != null && line.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         lineModNew = modRq.ORInvoiceLineModList.Append();
                         lineModNew.InvoiceLineMod.TxnLineID.SetValue(line.TxnLineID.GetValue());

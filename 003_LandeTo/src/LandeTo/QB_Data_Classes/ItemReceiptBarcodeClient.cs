@@ -45,7 +45,7 @@ namespace LandeTo.QB_Data_Classes
                 {
                     // Only the first line with the same item full name is merged; newItem is set
                     // after it, so later matches are kept as they are.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         newItem = invMod.ORItemLineModList.Append();
                         newItem.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());

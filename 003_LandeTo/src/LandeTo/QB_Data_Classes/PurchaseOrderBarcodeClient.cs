@@ -44,7 +44,7 @@ namespace LandeTo.QB_Data_Classes
                     // quantity 3 and amount 13.50.
                     if (UserPrefrences.CurrentInstance.GroupSimilarItems
                         && (lineToUpdate == null)
-                        && CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                        && CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.ItemRef != null && CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         lineToUpdate = purchaseOrder.ORPurchaseOrderLineModList.Append();
                         lineToUpdate.PurchaseOrderLineMod.TxnLineID.SetValue(CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.TxnLineID.GetValue());

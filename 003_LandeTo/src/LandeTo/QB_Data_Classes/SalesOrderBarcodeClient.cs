@@ -44,7 +44,7 @@ namespace LandeTo.QB_Data_Classes
 
                     // Only the first line with the same item full name is merged. Later duplicates
                     // are re-sent unchanged.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && iSalesOrderLineModNew == null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && iSalesOrderLineModNew == null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef != null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         iSalesOrderLineModNew = modRq.ORSalesOrderLineModList.Append();
                         iSalesOrderLineModNew.SalesOrderLineMod.TxnLineID.SetValue(CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.TxnLineID.GetValue());

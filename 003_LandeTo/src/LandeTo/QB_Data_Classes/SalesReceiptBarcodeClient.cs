@@ -60,6 +60,7 @@ namespace LandeTo.QB_Data_Classes
                 for (int i = 0; i < CurrentSalesReceipt.ORSalesReceiptLineRetList.Count; ++i)
                 {
                     if (UserPrefrences.CurrentInstance.GroupSimilarItems && SalesReceiptLineMod == null
+                        && CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.ItemRef != null
                         && CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.ItemRef.FullName.GetValue()
                             == item.Fullname)
                     {
