@@ -1,6 +1,6 @@
 // Stand-in for Telerik's desktop alert (Telerik.WinControls.UI.RadDesktopAlert): a small popup
 // window with a caption, a text and an image, placed on the screen as asked, that closes itself
-// after AutoCloseDelay (milliseconds, as its caller counts it) when AutoClose is set.
+// after AutoCloseDelay seconds when AutoClose is set.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -43,7 +43,7 @@ namespace Telerik.WinControls.UI
                 ScreenPosition < AlertScreenPosition.BottomLeft ? area.Top : area.Bottom - popup.Height);
             if (AutoClose)
             {
-                Timer timer = new Timer { Interval = Math.Max(1, AutoCloseDelay) };
+                Timer timer = new Timer { Interval = Math.Max(1, AutoCloseDelay * 1000) };
                 timer.Tick += delegate { timer.Dispose(); popup.Close(); };
                 timer.Start();
             }

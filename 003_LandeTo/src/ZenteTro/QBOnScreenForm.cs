@@ -222,7 +222,7 @@ namespace ZenteTro
 
         /// <summary>
         /// The alert text is the tooltip already on lblBarcode. With no tooltip, no alert is shown.
-        /// The alert closes itself after 5000 ms.
+        /// The alert closes itself after 5 seconds.
         /// </summary>
         private void ShowErrorWindow()
         {
@@ -230,7 +230,7 @@ namespace ZenteTro
             if (string.IsNullOrEmpty(strErrorText))
                 return;
             RadDesktopAlert alert = new RadDesktopAlert();
-            alert.AutoCloseDelay = 5000;
+            alert.AutoCloseDelay = 5;
             alert.ShowPinButton = false;
             alert.ShowOptionsButton = false;
             alert.ContentText = strErrorText;
