@@ -1,6 +1,6 @@
 // Stand-in for Telerik's desktop alert (Telerik.WinControls.UI.RadDesktopAlert): a small popup
 // window with a caption, a text and an image, placed on the screen as asked, that closes itself
-// after AutoCloseDelay seconds when AutoClose is set.
+// after AutoCloseDelay seconds when AutoClose is set. Like a desktop alert, it does not take the focus.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -31,7 +31,7 @@ namespace Telerik.WinControls.UI
 
         public void Show()
         {
-            Form popup = new Form
+            Form popup = new Popup
             {
                 Text = CaptionText, Size = FixedSize, FormBorderStyle = FormBorderStyle.FixedToolWindow,
                 StartPosition = FormStartPosition.Manual, ShowInTaskbar = false, TopMost = true
@@ -48,6 +48,23 @@ namespace Telerik.WinControls.UI
                 timer.Start();
             }
             popup.Show();
+        }
+
+        class Popup : Form
+        {
+            protected override bool ShowWithoutActivation { get { return true; } }
+
+            // A pop-up tool window that does not activate (WS_POPUP, WS_EX_TOOLWINDOW, WS_EX_NOACTIVATE).
+            protected override CreateParams CreateParams
+            {
+                get
+                {
+                    CreateParams cp = base.CreateParams;
+                    cp.Style = unchecked((int)0x80000000);
+                    cp.ExStyle |= 0x80 | 0x08000000;
+                    return cp;
+                }
+            }
         }
     }
 }
