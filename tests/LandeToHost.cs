@@ -34,6 +34,7 @@ namespace Tests
 
         public string Company { get { return Path.Combine(Dir, "company.qbxml"); } }
         public string Registry { get { return Path.Combine(Dir, "registry"); } }
+        public string Devices { get { return Path.Combine(Dir, "input"); } }
 
         /// <summary>
         /// Whether HKCR\CLSID\{EventHandlerObj}\LocalServer32 is set (Mono keeps a key as a folder).
@@ -54,6 +55,7 @@ namespace Tests
             info.EnvironmentVariables["QB_COMPANY_FILE"] = Company;
             info.EnvironmentVariables["DISPLAY"] = Display;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["INPUT_DEVICE_DIR"] = Devices;
             Process p = Process.Start(info);
             started.Add(p);
             return p;
@@ -87,6 +89,9 @@ namespace Tests
             return condition();
         }
 
+        /// <summary>How many message boxes have been answered.</summary>
+        public int Answered;
+
         /// <summary>
         /// Clicks the OK button of every message box open on this display; returns how many.
         /// </summary>
@@ -98,6 +103,7 @@ namespace Tests
                 Xdotool("mousemove --window " + window + " 10 10 click 1");
                 clicked++;
             }
+            Answered += clicked;
             if (clicked > 0)
                 Thread.Sleep(500);
             return clicked;
@@ -106,6 +112,19 @@ namespace Tests
         public bool HasWindow(string text)
         {
             return Xdotool("search --onlyvisible --name \"^" + text + "$\"").Trim() != "";
+        }
+
+        /// <summary>
+        /// Plugs in this host's barcode scanner (the ScannerDevice stand-in) and, with a barcode, has it type
+        /// the barcode and Return.
+        /// </summary>
+        public void Scan(string barcode)
+        {
+            string script = Path.Combine(Bin, "..", "stubs", "ScannerDevice", "scanner-device");
+            var info = new ProcessStartInfo("sh", "\"" + script + "\" event5 \"USB Barcode Scanner\"" + (barcode == null ? "" : " \"" + barcode + "\"")) { UseShellExecute = false };
+            info.EnvironmentVariables["INPUT_DEVICE_DIR"] = Devices;
+            using (Process p = Process.Start(info))
+                p.WaitForExit();
         }
 
         public XmlDocument CompanyXml()
@@ -120,7 +139,7 @@ namespace Tests
             return CompanyXml().SelectSingleNode("/*/" + kind + "SubscriptionRet[SubscriberID='" + SubscriberId + "']") != null;
         }
 
-        string Xdotool(string args)
+        public string Xdotool(string args)
         {
             var info = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             info.EnvironmentVariables["DISPLAY"] = Display;

@@ -85,7 +85,12 @@ namespace Tests
         [Fact]
         public void TheAddInTakesAMenuClickAndKeepsRunning()
         {
-            ClickTheMenuOfTheRunningAddIn("", "Invoice 1001", host => host.HasWindow(OnScreenForm));
+            bool asked = false;
+            ClickTheMenuOfTheRunningAddIn("", "Invoice 1001", host =>
+            {
+                if (!asked && host.HasWindow(LandeToScanJobTests.Picker)) { asked = true; host.Scan("1"); }
+                return host.HasWindow("Inserting to Invoice Number: 1001 ");
+            });
         }
 
         [Fact]
@@ -112,7 +117,7 @@ namespace Tests
         [Fact]
         public void AMenuClickWithoutATransactionAsksForOne()
         {
-            ClickTheMenuOfTheRunningAddIn("", "", host => host.AnswerMessages() > 0);
+            ClickTheMenuOfTheRunningAddIn("", "", host => host.AnswerMessages() + host.Answered > 0);
         }
 
         static void ClickTheMenuOfTheRunningAddIn(string args, string transaction, Func<LandeToHost, bool> seen)
@@ -121,6 +126,7 @@ namespace Tests
             {
                 int messages;
                 host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                host.Scan(null);
                 Process addIn = host.Start("LandeTo.exe", args);
                 Assert.True(PlayMenu(host, transaction));
                 Assert.True(host.WaitFor(() => seen(host)));

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using LandeTo.BarcodeReader;
+using LandeTo.Library;
+using LandeTo.QB_Data_Classes;
+using Session_Framework;
+using Xunit;
+using ZenteTro;
+
+namespace Tests
+{
+    /// <summary>
+    /// The rules under a scan, through the transaction clients the menu makes: the price in a price-embedded
+    /// barcode, grouping into the line merge of each transaction type, and a scan that adds nothing.
+    /// </summary>
+    public class LandeToBarcodeRuleTests
+    {
+        static readonly Dictionary<string, string> Txn = new Dictionary<string, string>
+        {
+            { "Invoice", "12A-1709301600" }, { "SalesReceipt", "12C-1709301600" }, { "SalesOrder", "12E-1709301600" }, { "Estimate", "130-1709301600" },
+            { "PurchaseOrder", "133-1709301600" }, { "Bill", "135-1709301600" }, { "ItemReceipt", "137-1709301600" },
+        };
+
+        [Theory]
+        [InlineData("Invoice", "212345008405", "Whole Milk 2L", 2, 8.40)]          // 12 digits: code 12345, 8.40 over the price 4.20
+        [InlineData("Invoice", "2123450004505", "Cheddar Cheese", 0.45, 4.50)]     // 13 digits: code 2123450, 4.50 over 10.00
+        [InlineData("PurchaseOrder", "2123450004505", "Cheddar Cheese", 0.75, 4.50)] // over the purchase cost, 6.00
+        public void APriceEmbeddedBarcodeAddsTheQuantityItsPriceGives(string type, string barcode, string item, double quantity, double amount)
+        {
+            InCompany(host =>
+            {
+                Assert.Equal("", Scan(type, barcode));
+                XmlNode line = Transaction(host, type).SelectSingleNode("*[ItemRef][last()]");
+                Assert.Equal(item, line.SelectSingleNode("ItemRef/FullName").InnerText);
+                Assert.Equal(quantity, Number(line, "Quantity"));
+                Assert.Equal(amount, Number(line, "Amount"));
+            });
+        }
+
+        // With grouping on, a scan of an item already on the transaction raises the quantity of its first line;
+        // a line without an item (a note) before it stays as it is.
+        [Theory]
+        [InlineData("Bill", "12345")]
+        [InlineData("Estimate", "9300000000017")]
+        [InlineData("Invoice", "9316626600182")]
+        [InlineData("ItemReceipt", "9316626600182")]
+        [InlineData("PurchaseOrder", "9316626600182")]
+        [InlineData("SalesOrder", "9316626600182")]
+        [InlineData("SalesReceipt", "12345")]
+        public void WithGroupingAScanRaisesTheFirstLineOfItsItem(string type, string barcode)
+        {
+            InCompany(host =>
+            {
+                XmlDocument company = host.CompanyXml();
+                XmlNode transaction = company.SelectSingleNode("/*/" + type + "Ret[TxnID='" + Txn[type] + "']"), first = transaction.SelectSingleNode("*[ItemRef]");
+                XmlElement note = company.CreateElement(first.Name);
+                note.InnerXml = "<TxnLineID>F00-1709301600</TxnLineID><Desc>Thank you</Desc>";
+                transaction.InsertBefore(note, first);
+                company.Save(host.Company);
+                int lines = transaction.SelectNodes("*[TxnLineID]").Count;
+
+                UserPrefrences.CurrentInstance.GroupSimilarItems = true;
+                try
+                {
+                    Assert.Equal("", Scan(type, barcode));
+                }
+                finally
+                {
+                    UserPrefrences.CurrentInstance.GroupSimilarItems = false;
+                }
+                XmlNode after = Transaction(host, type);
+                Assert.Equal(lines, after.SelectNodes("*[TxnLineID]").Count);
+                Assert.Equal("Thank you", after.SelectSingleNode("*[TxnLineID]/Desc").InnerText);
+                Assert.Equal(Number(first, "Quantity") + 1, Number(after.SelectSingleNode("*[ItemRef]"), "Quantity"));
+            });
+        }
+
+        [Fact]
+        public void AnEmptyScanIsIgnored()
+        {
+            InCompany(host =>
+            {
+                string before = Transaction(host, "Invoice").OuterXml;
+                Assert.Equal("Barcode Ignored", Scan("Invoice", ""));
+                Assert.Equal(before, Transaction(host, "Invoice").OuterXml);
+            });
+        }
+
+        /// <summary>A scan handled by the client of the transaction's type; returns its error message.</summary>
+        static string Scan(string type, string barcode)
+        {
+            var client = (QBTransactionBarcodeClientBase)Activator.CreateInstance(
+                typeof(QBTransactionBarcodeClientBase).Assembly.GetType("LandeTo.QB_Data_Classes." + type + "BarcodeClient"), Txn[type]);
+            string error = null;
+            client.EndProcessing += (sender, e) => error = e.ErrorMessage;
+            client.BarcodeScanned(new BarcodeReaderEventArgs(barcode));
+            return error;
+        }
+
+        static XmlNode Transaction(LandeToHost host, string type)
+        {
+            return host.CompanyXml().SelectSingleNode("/*/" + type + "Ret[TxnID='" + Txn[type] + "']");
+        }
+
+        static double Number(XmlNode line, string name)
+        {
+            return double.Parse(line.SelectSingleNode(name).InnerText, CultureInfo.InvariantCulture);
+        }
+
+        static void InCompany(Action<LandeToHost> test)
+        {
+            using (var host = new LandeToHost())
+            {
+                Environment.SetEnvironmentVariable("QB_COMPANY_FILE", host.Company);
+                try
+                {
+                    MidiDatabase.Create(host.Company);
+                    Program.ConnectToMidi(host.Company);
+                    test(host);
+                }
+                finally
+                {
+                    SessionManager.getInstance().closeConnection();
+                    Environment.SetEnvironmentVariable("QB_COMPANY_FILE", null);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,193 @@
+using System;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Xml;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The Midi database as LordaVex makes it for a company file: 002's schema, the company row (the file
+    /// name without extension), item rows with their barcodes, and the settings copied beside the barcode
+    /// reader (FensaVia.exe.config), on the SQL Server stand-in at SQLSERVER_PORT.
+    /// </summary>
+    static class MidiDatabase
+    {
+        public static readonly string Settings = Path.Combine(LandeToHost.Bin, "FensaVia.exe.config");
+
+        // QBListID, FullName, SalesPrice, Barcode.
+        static readonly string[][] Items =
+        {
+            new[] { "8000001D-1709301600", "Apple Juice 1L", "3.50", "9316626600182" },
+            new[] { "8000001E-1709301600", "Whole Milk 2L", "4.20", "12345" },
+            new[] { "8000001F-1709301600", "Cheddar Cheese", "10.00", "2123450" },
+            new[] { "80000020-1709301600", "Gift Basket", "45.00", "9300000000017" },
+        };
+
+        public static void Create(string companyFile)
+        {
+            string server = "127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433");
+            string name = "Midi" + Guid.NewGuid().ToString("N"), login = "Data Source=" + server + ";User Id=sa;Password=sa";
+            using (var connection = new SqlConnection(login))
+            {
+                connection.Open();
+                new SqlCommand("CREATE DATABASE " + name, connection).ExecuteNonQuery();
+                connection.ChangeDatabase(name);
+                new SqlCommand(File.ReadAllText(Path.Combine(LandeToHost.Bin, "..", "002_ProcessBarcoding", "sql.txt")), connection).ExecuteNonQuery();
+                var company = new SqlCommand("Insert into CompanyFile(FileName) values (@FileName);SELECT CompanyID FROM CompanyFile WHERE (CompanyID = SCOPE_IDENTITY())", connection);
+                company.Parameters.AddWithValue("@FileName", Path.GetFileNameWithoutExtension(companyFile));
+                object companyID = company.ExecuteScalar();
+                foreach (string[] item in Items)
+                {
+                    var insert = new SqlCommand("Insert into Item(QBListID,IsActive,Name,FullName,SalesDescription,SalesPrice,Type,Barcode,CompanyID) " +
+                        "values(@QBListID,1,@Name,@Name,@Name,@SalesPrice,'Inventory',@Barcode,@CompanyID)", connection);
+                    insert.Parameters.AddWithValue("@QBListID", item[0]);
+                    insert.Parameters.AddWithValue("@Name", item[1]);
+                    insert.Parameters.AddWithValue("@SalesPrice", item[2]);
+                    insert.Parameters.AddWithValue("@Barcode", item[3]);
+                    insert.Parameters.AddWithValue("@CompanyID", companyID);
+                    insert.ExecuteNonQuery();
+                }
+            }
+            File.WriteAllText(Settings, "<configuration><appSettings><add key=\"DatabaseServer\" value=\"" + server + "\" />" +
+                "<add key=\"UserName\" value=\"sa\" /><add key=\"Pwd\" value=\"sa\" /><add key=\"DBName\" value=\"" + name + "\" /></appSettings></configuration>");
+        }
+    }
+
+    /// <summary>
+    /// The add-in's main job as the user meets it: LandeTo.exe runs, QuickBooks' menu item is clicked on an
+    /// open transaction, the scanner types, and the line lands in the company file.
+    /// </summary>
+    public class LandeToScanJobTests
+    {
+        public const string Picker = "Scan a barcode with the scanner to use.";
+        const string AppleJuice = "9316626600182";
+
+        [Fact]
+        public void TheMenuOnEachTransactionOpensTheFormAndAScanAddsTheItem()
+        {
+            using (var host = new LandeToHost())
+            {
+                File.Delete(MidiDatabase.Settings);
+                Process addIn = StartAddIn(host);
+                // The database is made while the add-in runs: each menu event looks up its company.
+                MidiDatabase.Create(host.Company);
+                bool asked = false;
+                foreach (string[] txn in new[] { new[] { "Bill", "FF-881" }, new[] { "Estimate", "4001" }, new[] { "Invoice", "1001" },
+                    new[] { "ItemReceipt", "AC-17" }, new[] { "PurchaseOrder", "5001" }, new[] { "SalesOrder", "3001" }, new[] { "SalesReceipt", "2001" } })
+                {
+                    int lines = Lines(host, txn[0], txn[1]);
+                    Menu(host, txn[0], txn[1], () => { if (!asked && host.HasWindow(Picker)) { asked = true; host.Scan("1"); } });
+                    host.Scan(AppleJuice);
+                    Assert.True(host.WaitFor(() => Lines(host, txn[0], txn[1]) == lines + 1 && LastItem(host, txn[0], txn[1]) == "Apple Juice 1L"), txn[0]);
+                }
+                Assert.True(asked);
+
+                // A new run knows the scanner; a change QuickBooks refuses (another edit came first) shows
+                // the error and its alert, and the scan after it goes in.
+                addIn.Kill();
+                StartAddIn(host);
+                Menu(host, "Invoice", "1001", () => Assert.False(host.HasWindow(Picker)));
+                XmlDocument company = host.CompanyXml();
+                company.SelectSingleNode("/*/InvoiceRet[RefNumber='1001']/EditSequence").InnerText = "1";
+                company.Save(host.Company);
+                int before = Lines(host, "Invoice", "1001");
+                host.Scan(AppleJuice);
+                Assert.True(host.WaitFor(() => host.HasWindow("QuickBooks refused the change to the transaction")));
+                Assert.Equal(before, Lines(host, "Invoice", "1001"));
+                host.Scan(AppleJuice);
+                Assert.True(host.WaitFor(() => Lines(host, "Invoice", "1001") == before + 1));
+            }
+        }
+
+        [Fact]
+        public void PauseRunThePlayOverlayAndLosingTheFocusStopAndRestartScanning()
+        {
+            using (var host = new LandeToHost())
+            using (Process windowManager = Display(host, "evilwm", ""))
+            {
+                MidiDatabase.Create(host.Company);
+                StartAddIn(host);
+                bool asked = false;
+                Menu(host, "Invoice", "1001", () => { if (!asked && host.HasWindow(Picker)) { asked = true; host.Scan("1"); } });
+                string toolStrip = host.Xdotool("search --onlyvisible --name ^toolStrip1$").Trim();
+                int lines = Lines(host, "Invoice", "1001");
+                Action<int> scanAdds = added =>
+                {
+                    host.Scan(AppleJuice);
+                    Thread.Sleep(3000);
+                    Assert.Equal(lines += added, Lines(host, "Invoice", "1001"));
+                };
+
+                host.Xdotool("mousemove --window " + toolStrip + " 12 12 click 1");   // Pause
+                scanAdds(0);
+                host.Xdotool("mousemove --window " + toolStrip + " 12 12 click 1");   // Run
+                scanAdds(1);
+                using (Process clock = Display(host, "xclock", ""))
+                {
+                    Thread.Sleep(1000);
+                    host.Xdotool("search --name ^xclock$ windowactivate --sync");
+                    scanAdds(0);
+                    host.Xdotool("mousemove --window " + toolStrip + " 125 75 click 1");   // the play button on the overlay
+                    scanAdds(1);
+                }
+            }
+        }
+
+        static Process StartAddIn(LandeToHost host)
+        {
+            int ignored;
+            host.Scan(null);
+            host.Run("LandeTo.exe", "-silent -subscribe", out ignored);
+            Process addIn = host.Start("LandeTo.exe", "");
+            Assert.True(host.WaitFor(() => host.HasWindow("Midi")));
+            return addIn;
+        }
+
+        /// <summary>
+        /// Clicks "Initialize Barcode Reader" on the transaction and waits for the on-screen form to show it,
+        /// doing meanwhile what the user does.
+        /// </summary>
+        static void Menu(LandeToHost host, string type, string refNumber, Action meanwhile)
+        {
+            int ignored;
+            Assert.Equal(0, host.Run("QBPlay.exe", "menu \"Initialize Barcode Reader\" " + type + " " + refNumber, out ignored));
+            Assert.True(host.WaitFor(() => { meanwhile(); return host.HasWindow("Inserting to " + type + " Number: " + refNumber + " "); }), type);
+        }
+
+        static Process Display(LandeToHost host, string program, string args)
+        {
+            var info = new ProcessStartInfo(program, args) { UseShellExecute = false, RedirectStandardError = true };
+            info.EnvironmentVariables["DISPLAY"] = host.Display;
+            return Process.Start(info);
+        }
+
+        static int Lines(LandeToHost host, string type, string refNumber)
+        {
+            return (int)(double)Company(host).CreateNavigator().Evaluate("count(/*/" + type + "Ret[RefNumber='" + refNumber + "']/*[ItemRef])");
+        }
+
+        static string LastItem(LandeToHost host, string type, string refNumber)
+        {
+            return Company(host).SelectSingleNode("(/*/" + type + "Ret[RefNumber='" + refNumber + "']/*[ItemRef])[last()]/ItemRef/FullName").InnerText;
+        }
+
+        /// <summary>The company file, read again while QuickBooks may be writing it.</summary>
+        static XmlDocument Company(LandeToHost host)
+        {
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return host.CompanyXml();
+                }
+                catch (Exception ex) when ((ex is IOException || ex is XmlException) && i < 20)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+    }
+}
