@@ -23,8 +23,11 @@ namespace LandeTo
             panel.Controls.Add(new Label { Text = "No item has this barcode.", AutoSize = true });
             panel.Controls.Add(ActionButton("Assign to an existing item", ItemActions.AssignToExisting));
             panel.Controls.Add(ActionButton("Add a new item", ItemActions.AddNewItem));
+            Button btnCancel = new Button { Text = "Cancel", AutoSize = true, DialogResult = DialogResult.Cancel };
+            panel.Controls.Add(btnCancel);
+            CancelButton = btnCancel;
             Controls.Add(panel);
-            Size = new System.Drawing.Size(260, 140);
+            Size = new System.Drawing.Size(260, 170);
             StartPosition = FormStartPosition.CenterScreen;
         }
 

@@ -17,14 +17,16 @@ namespace LandeTo
         public UserPreferencesForm()
         {
             Text = "Preferences";
-            Size = new System.Drawing.Size(260, 220);
+            Size = new System.Drawing.Size(260, 250);
             StartPosition = FormStartPosition.CenterScreen;
             Button btnOk = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };
-            panel.Controls.AddRange(new Control[] { new Label { Text = "Window location" }, cboLocation,
-                new Label { Text = "Barcode custom field" }, txtCustomField, chkGroup, btnOk });
+            panel.Controls.AddRange(new Control[] { new Label { Text = "Window location", AutoSize = true }, cboLocation,
+                new Label { Text = "Barcode custom field", AutoSize = true }, txtCustomField, chkGroup, btnOk, btnCancel });
             Controls.Add(panel);
             AcceptButton = btnOk;
+            CancelButton = btnCancel;
 
             UserPrefrences prefs = UserPrefrences.CurrentInstance;
             cboLocation.DataSource = Enum.GetValues(typeof(WindowLocations));

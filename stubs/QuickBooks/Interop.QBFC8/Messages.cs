@@ -73,6 +73,7 @@ namespace Interop.QBFC8
     {
         IQBGUIDType OwnerID { get; }
         IQBStringType DataExtName { get; }
+        IQBENType<ENDataExtType> DataExtType { get; }
         IQBENList<ENAssignToObject> AssignToObjectList { get; }
         IQBStringList IncludeRetElementList { get; }
     }

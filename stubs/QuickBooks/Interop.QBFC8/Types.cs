@@ -35,9 +35,10 @@ namespace Interop.QBFC8
     public enum ENTxnEventType { }
     public enum ENTxnEventOperation { }
     public enum ENORSalesPurchase { orspSalesAndPurchase, orspSalesOrPurchase }
-    public enum ENAssignToObject { atoCompany }
+    public enum ENAssignToObject { atoCompany, atoItem }
+    public enum ENDataExtType { detSTR255TYPE }
     public enum ENListDataExtType { ldetItem }
-    public enum ENListDisplayAddType { ldatItemDiscount }
+    public enum ENListDisplayAddType { ldatItemInventory }
 
     // The project names each item list event type twice; the second names are the same values.
     public enum ENListEventType

@@ -261,16 +261,15 @@ namespace LandeTo.MidiDAL
             SqlCommand _Command=null;
             try
             {
-                // IsActive is always '1', and SalesDescription, AmountsIncTax and SalesTaxCode are
-                // always empty text. The company ID is appended as text, like
-                // GetCompanyIDCriteria.
+                // IsActive is always '1', and AmountsIncTax and SalesTaxCode are always empty
+                // text. The company ID is appended as text, like GetCompanyIDCriteria.
                 _Command = new SqlCommand("Insert into Item(QBListID,IsActive,Name,FullName,SalesDescription,SalesPrice,AmountsIncTax,DateCreated,DateModified,Type,Barcode,SalesTaxCode,CompanyID)values("
                                                                           + "@QBListID"
                                                                           + ",'" + "1"
                                                                           + "',@Name"
                                                                           + ",@FullName"
-                                                                          + ",'" + ""
-                                                                          + "',@SalesPrice"
+                                                                          + ",@SalesDescription"
+                                                                          + ",@SalesPrice"
                                                                           + ",'" + ""
                                                                           + "',@DateCreated"
                                                                           + ",@DateModified"
@@ -285,6 +284,7 @@ namespace LandeTo.MidiDAL
                 _Command.Parameters.AddWithValue("@QBListID", item.QBItemList.Trim().Replace("'", ""));
                 _Command.Parameters.AddWithValue("@Name", item.Name.Trim().Replace("'", ""));
                 _Command.Parameters.AddWithValue("@FullName", item.Fullname.Trim().Replace("'", ""));
+                _Command.Parameters.AddWithValue("@SalesDescription", item.SalesDescription ?? string.Empty);
                 _Command.Parameters.AddWithValue("@SalesPrice", item.SalesPrice.Trim());
                 // Dates are sent as month-day-year text, not as DateTime values. Both columns get
                 // the same value.
@@ -320,6 +320,14 @@ namespace LandeTo.MidiDAL
            {
                Interop.QBFC8.IMsgSetRequest _Msgset;
                _Msgset = _sessionManager.getMsgSetRequest();
+               // The custom field is defined first, for a company file that lacks it. Where it is
+               // defined already QuickBooks refuses that request and goes on with the next.
+               _Msgset.Attributes.SetAttribute("onError", "continueOnError");
+               var _DataExtDefAddRq = _Msgset.AppendDataExtDefAddRq();
+               _DataExtDefAddRq.DataExtName.SetValue(UserPrefrences.CurrentInstance.BarcodeCustomFieldName);
+               _DataExtDefAddRq.OwnerID.SetValue("0");
+               _DataExtDefAddRq.DataExtType.SetValue(Interop.QBFC8.ENDataExtType.detSTR255TYPE);
+               _DataExtDefAddRq.AssignToObjectList.Add(Interop.QBFC8.ENAssignToObject.atoItem);
                var _DataExtModRq = _Msgset.AppendDataExtModRq();
                _DataExtModRq.DataExtName.SetValue(UserPrefrences.CurrentInstance.BarcodeCustomFieldName);
                _DataExtModRq.DataExtValue.SetValue(strBarcode);
@@ -351,7 +359,7 @@ namespace LandeTo.MidiDAL
         {
             // Lists only rows whose Barcode is NULL, meaning items inserted without a barcode.
             // Rows holding an empty string are not included.
-            SqlDataAdapter _Adapter = new SqlDataAdapter(string.Format("Select ItemList,QBListID,FullName,Name,SalesDescription,SalesPrice From Item where barcode is null and {0}",GetCompanyIDCriteria()), CreateConnection());
+            SqlDataAdapter _Adapter = new SqlDataAdapter(string.Format("Select ItemList,QBListID,FullName,Name,SalesDescription,SalesPrice,Type From Item where barcode is null and {0}",GetCompanyIDCriteria()), CreateConnection());
             try
             {
                 DataTable _Table = new DataTable();
@@ -370,7 +378,7 @@ namespace LandeTo.MidiDAL
         public DataTable GetAllItems()
         {
             // Every item of the current company, with or without a barcode.
-            SqlDataAdapter _Adapter = new SqlDataAdapter("Select ItemList,QBListID,FullName,Name,SalesDescription,SalesPrice From Item where " + GetCompanyIDCriteria(), CreateConnection());
+            SqlDataAdapter _Adapter = new SqlDataAdapter("Select ItemList,QBListID,FullName,Name,SalesDescription,SalesPrice,Type From Item where " + GetCompanyIDCriteria(), CreateConnection());
             try
             {
                 DataTable _Table = new DataTable();

@@ -229,7 +229,7 @@ namespace LandeTo.QB_Data_Classes
                                 Session_Framework.SessionManager sesMgr = Session_Framework.SessionManager.getInstance();
                                 IMsgSetRequest set = sesMgr.getMsgSetRequest();
                                 IListDisplayAdd add = set.AppendListDisplayAddRq();
-                                add.ListDisplayAddType.SetValue(ENListDisplayAddType.ldatItemDiscount);
+                                add.ListDisplayAddType.SetValue(ENListDisplayAddType.ldatItemInventory);
                                 QBOnScreenForm.CurrentInstance.Activate();
                                 sesMgr.doRequests(ref set);
                                 sesMgr.endSession();
