@@ -120,7 +120,7 @@ namespace Tests
             return CompanyXml().SelectSingleNode("/*/" + kind + "SubscriptionRet[SubscriberID='" + SubscriberId + "']") != null;
         }
 
-        string Xdotool(string args)
+        internal string Xdotool(string args)
         {
             var info = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             info.EnvironmentVariables["DISPLAY"] = Display;
