@@ -14,7 +14,7 @@ namespace Tests
 {
     /// <summary>
     /// What the running add-in does with a barcode that no item has, and its preferences: LandeTo.exe on
-    /// the open invoice 1001, with the QuickBooks, SQL Server and scanner stand-ins, its dialogs answered
+    /// an open transaction, with the QuickBooks, SQL Server and scanner stand-ins, its dialogs answered
     /// as a user would (xdotool).
     /// </summary>
     public class LandeToItemTests
@@ -37,6 +37,20 @@ namespace Tests
 
                 addIn.Scan(Unknown);
                 Assert.True(addIn.Until(() => addIn.Lines().Count(l => l == "Delivery Fee x 1") == 2));
+            }
+        }
+
+        // A purchase order's quantity is the price over the item's purchase cost, read with the item's type.
+        [Fact]
+        public void APriceBarcodeOnAPurchaseOrderIsCountedAtTheChosenItemsCost()
+        {
+            using (var addIn = new RunningAddIn("PurchaseOrder", "5001"))
+            {
+                addIn.Scan("254321000450");
+                addIn.Click("Assign to an existing item");
+                addIn.Click("Items without a barcode only");
+                addIn.Click("OK");
+                Assert.True(addIn.Until(() => addIn.Lines().Contains("Delivery Fee x 0.09")));
             }
         }
 
@@ -111,7 +125,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// The add-in running on invoice 1001 with the scanner picked, and a Midi database of the
+        /// The add-in running on a transaction (invoice 1001 unless told) with the scanner picked, and a Midi database of the
         /// company's items as LordaVex's list update writes them, named in FensaVia.exe.config.
         /// </summary>
         sealed class RunningAddIn : IDisposable
@@ -121,10 +135,13 @@ namespace Tests
             readonly string server = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433") + ";User Id=sa;Password=x";
             readonly string config = Path.Combine(LandeToHost.Bin, "FensaVia.exe.config");
             readonly string savedConfig;
+            readonly string type, number;
             Process addIn;
 
-            public RunningAddIn()
+            public RunningAddIn(string type = "Invoice", string number = "1001")
             {
+                this.type = type;
+                this.number = number;
                 Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", Path.Combine(Host.Dir, "input"));
                 Scan("");
                 MakeDatabase();
@@ -136,14 +153,14 @@ namespace Tests
                 Start();
                 Assert.True(Until(() => Host.HasWindow("Scan a barcode with the scanner to use.")));
                 Scan("1");
-                Assert.True(Until(() => Host.HasWindow("Inserting to Invoice Number: 1001 ")));
+                Assert.True(Until(() => Host.HasWindow("Inserting to " + type + " Number: " + number + " ")));
             }
 
             void Start()
             {
                 addIn = Host.Start("LandeTo.exe", "");
                 Assert.True(Until(() => Host.HasWindow("Midi")));
-                Assert.Equal(0, Play("menu \"Initialize Barcode Reader\" Invoice 1001"));
+                Assert.Equal(0, Play("menu \"Initialize Barcode Reader\" " + type + " " + number));
             }
 
             public void Restart()
@@ -151,7 +168,7 @@ namespace Tests
                 addIn.Kill();
                 addIn.WaitForExit();
                 Start();
-                Assert.True(Until(() => Host.HasWindow("Inserting to Invoice Number: 1001 ")));
+                Assert.True(Until(() => Host.HasWindow("Inserting to " + type + " Number: " + number + " ")));
             }
 
             public void Scan(string barcode)
@@ -193,12 +210,12 @@ namespace Tests
                 return condition();
             }
 
-            /// <summary>The invoice's lines as "item x quantity".</summary>
+            /// <summary>The transaction's lines as "item x quantity".</summary>
             public List<string> Lines()
             {
                 try
                 {
-                    return Host.CompanyXml().SelectNodes("/*/InvoiceRet[RefNumber='1001']/InvoiceLineRet").Cast<XmlElement>()
+                    return Host.CompanyXml().SelectNodes("/*/" + type + "Ret[RefNumber='" + number + "']/" + type + "LineRet").Cast<XmlElement>()
                         .Select(l => l["ItemRef"]["FullName"].InnerText + " x " + l["Quantity"].InnerText).ToList();
                 }
                 catch (XmlException)
