@@ -139,7 +139,7 @@ namespace Tests
             return CompanyXml().SelectSingleNode("/*/" + kind + "SubscriptionRet[SubscriberID='" + SubscriberId + "']") != null;
         }
 
-        public string Xdotool(string args)
+        internal string Xdotool(string args)
         {
             var info = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             info.EnvironmentVariables["DISPLAY"] = Display;
