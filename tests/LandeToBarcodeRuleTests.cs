@@ -112,11 +112,12 @@ namespace Tests
         static void InCompany(Action<LandeToHost> test)
         {
             using (var host = new LandeToHost())
+            using (var database = new MidiDatabase())
             {
                 Environment.SetEnvironmentVariable("QB_COMPANY_FILE", host.Company);
                 try
                 {
-                    MidiDatabase.Create(host.Company);
+                    database.Create(host.Company);
                     Program.ConnectToMidi(host.Company);
                     test(host);
                 }

@@ -11,11 +11,13 @@ namespace Tests
     /// <summary>
     /// The Midi database as LordaVex makes it for a company file: 002's schema, the company row (the file
     /// name without extension), item rows with their barcodes, and the settings copied beside the barcode
-    /// reader (FensaVia.exe.config), on the SQL Server stand-in at SQLSERVER_PORT.
+    /// reader (FensaVia.exe.config), on the SQL Server stand-in at SQLSERVER_PORT. The settings file is
+    /// put back as it was when this is disposed.
     /// </summary>
-    static class MidiDatabase
+    sealed class MidiDatabase : IDisposable
     {
-        public static readonly string Settings = Path.Combine(LandeToHost.Bin, "FensaVia.exe.config");
+        static readonly string Settings = Path.Combine(LandeToHost.Bin, "FensaVia.exe.config");
+        readonly string saved = File.ReadAllText(Settings);
 
         // QBListID, FullName, SalesPrice, Barcode.
         static readonly string[][] Items =
@@ -26,7 +28,7 @@ namespace Tests
             new[] { "80000020-1709301600", "Gift Basket", "45.00", "9300000000017" },
         };
 
-        public static void Create(string companyFile)
+        public void Create(string companyFile)
         {
             string server = "127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433");
             string name = "Midi" + Guid.NewGuid().ToString("N"), login = "Data Source=" + server + ";User Id=sa;Password=sa";
@@ -51,8 +53,13 @@ namespace Tests
                     insert.ExecuteNonQuery();
                 }
             }
-            File.WriteAllText(Settings, "<configuration><appSettings><add key=\"DatabaseServer\" value=\"" + server + "\" />" +
-                "<add key=\"UserName\" value=\"sa\" /><add key=\"Pwd\" value=\"sa\" /><add key=\"DBName\" value=\"" + name + "\" /></appSettings></configuration>");
+            File.WriteAllText(Settings, saved.Replace("</configuration>", "<appSettings><add key=\"DatabaseServer\" value=\"" + server + "\" />" +
+                "<add key=\"UserName\" value=\"sa\" /><add key=\"Pwd\" value=\"sa\" /><add key=\"DBName\" value=\"" + name + "\" /></appSettings></configuration>"));
+        }
+
+        public void Dispose()
+        {
+            File.WriteAllText(Settings, saved);
         }
     }
 
@@ -69,11 +76,11 @@ namespace Tests
         public void TheMenuOnEachTransactionOpensTheFormAndAScanAddsTheItem()
         {
             using (var host = new LandeToHost())
+            using (var database = new MidiDatabase())
             {
-                File.Delete(MidiDatabase.Settings);
                 Process addIn = StartAddIn(host);
                 // The database is made while the add-in runs: each menu event looks up its company.
-                MidiDatabase.Create(host.Company);
+                database.Create(host.Company);
                 bool asked = false;
                 foreach (string[] txn in new[] { new[] { "Bill", "FF-881" }, new[] { "Estimate", "4001" }, new[] { "Invoice", "1001" },
                     new[] { "ItemReceipt", "AC-17" }, new[] { "PurchaseOrder", "5001" }, new[] { "SalesOrder", "3001" }, new[] { "SalesReceipt", "2001" } })
@@ -106,9 +113,10 @@ namespace Tests
         public void PauseRunThePlayOverlayAndLosingTheFocusStopAndRestartScanning()
         {
             using (var host = new LandeToHost())
+            using (var database = new MidiDatabase())
             using (Process windowManager = Display(host, "evilwm", ""))
             {
-                MidiDatabase.Create(host.Company);
+                database.Create(host.Company);
                 StartAddIn(host);
                 bool asked = false;
                 Menu(host, "Invoice", "1001", () => { if (!asked && host.HasWindow(Picker)) { asked = true; host.Scan("1"); } });
