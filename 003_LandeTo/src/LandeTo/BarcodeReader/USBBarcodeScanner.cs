@@ -116,6 +116,8 @@ namespace LandeTo.BarcodeReader
             {
                 Application.UserAppDataRegistry.SetValue("BarcodeDevices", Utility.SerializeObject(deviceList));
             }
+            // Written out now: the add-in may end without closing the key (Mono keeps it in memory until then).
+            Application.UserAppDataRegistry.Flush();
         }
         /// <summary>
         /// Returns null when nothing has been saved yet, which makes Start fall back to the device

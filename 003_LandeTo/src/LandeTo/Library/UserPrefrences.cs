@@ -72,6 +72,7 @@ namespace LandeTo.Library
         {
             RegistryKey rKey = Application.UserAppDataRegistry;
             rKey.SetValue(RegistryKeyName, Utility.SerializeObject(this));
+            rKey.Flush();
         }
         bool blGroupSimilarItems;
         public ArrayList BarcodeDevices
