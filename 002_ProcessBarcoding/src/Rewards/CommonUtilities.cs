@@ -493,9 +493,8 @@ namespace Rewards
         private static string initKey = "UsrInit";
 
         /// <summary>
-        /// The loop removes at most one key, namely the first key that differs from the one being
-        /// set. The matched key itself is left in place, so the Add on the same key below appends
-        /// its value to the existing one.
+        /// The loop removes the key being set, so the Add below replaces its value and every other
+        /// key stays.
         /// </summary>
         public static void UpdateAppSettings(string key, string value)
         {
@@ -503,7 +502,7 @@ namespace Rewards
 
             foreach (string cKey in config.AppSettings.Settings.AllKeys)
             {
-                if (cKey == key)
+                if (cKey != key)
                     continue;
                 else
                 {

@@ -7,7 +7,7 @@ using Rewards;
 using Interop.QBXMLRP2;
 using Microsoft.Win32;
 using BarcodeInvoices;
-using DesktopCommunication;
+using Desktop.Communication;
 
 
 namespace Rewards

@@ -17,17 +17,9 @@ namespace Rewards
     /// database whose connection string is DataBasePath. Callers read CatchError, which is set to
     /// "1" on any reported failure and is never reset here.
     /// </summary>
-    public class Rewards : Form
+    public partial class Rewards : Form
     {
         #region Local Variables
-
-        #region Constatnt Variable
-
-        public string CatchError;
-        public string LastDate;
-        public string DataBasePath;
-
-        #endregion
 
 
         #region Global Variable
