@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+
+namespace Tests
+{
+    /// <summary>
+    /// Drives LordaVex's forms inside the test, behind the licence check.
+    /// </summary>
+    internal static class LordaVexUi
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// The main form as its designer builds it. Its constructor is not run, because it begins with
+        /// the licence check, which ends the program; every text field starts empty as the
+        /// constructor's field initializers leave it.
+        /// </summary>
+        public static Rewards.Rewards BuildRewards()
+        {
+            Rewards.Rewards form = (Rewards.Rewards)FormatterServices.GetUninitializedObject(typeof(Rewards.Rewards));
+            typeof(Form).GetConstructor(Type.EmptyTypes).Invoke(form, null);
+            foreach (FieldInfo field in typeof(Rewards.Rewards).GetFields(Members | BindingFlags.DeclaredOnly))
+                if (field.FieldType == typeof(string))
+                    field.SetValue(form, "");
+            Call(form, "InitializeComponent");
+            return form;
+        }
+
+        public static T Get<T>(object owner, string field)
+        {
+            return (T)owner.GetType().GetField(field, Members).GetValue(owner);
+        }
+
+        public static object Call(object owner, string method, params object[] args)
+        {
+            return owner.GetType().GetMethod(method, Members).Invoke(owner, args);
+        }
+
+        /// <summary>
+        /// A click of the mouse on a control, raised as Windows Forms raises it.
+        /// </summary>
+        public static void MouseClick(Control control)
+        {
+            Call(control, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+        }
+
+        /// <summary>
+        /// Runs start, which may open a modal dialog, and the steps one after another while the
+        /// dialog's message loop runs. Each message box is answered with its default button and its
+        /// text is returned in order.
+        /// </summary>
+        public static List<string> Drive(Action start, params Action[] steps)
+        {
+            List<string> boxes = new List<string>();
+            Queue<Action> queue = new Queue<Action>(steps);
+            bool busy = false;
+            DateTime deadline = DateTime.Now.AddMinutes(2);
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form open in ToArray(Application.OpenForms))
+                {
+                    if (open.GetType().Name == "MessageBoxForm")
+                    {
+                        boxes.Add(Get<string>(open, "msgbox_text"));
+                        open.Close();
+                        return;
+                    }
+                    if (DateTime.Now > deadline && open.Modal)
+                        open.Close();
+                }
+                if (busy || queue.Count == 0)
+                    return;
+                busy = true;
+                try { queue.Dequeue()(); }
+                finally { busy = false; }
+            };
+            timer.Start();
+            try
+            {
+                start();
+                while (queue.Count > 0 && DateTime.Now < deadline)
+                    Application.DoEvents();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            if (queue.Count > 0)
+                throw new TimeoutException(queue.Count + " steps were not run; message boxes: " + string.Join(" | ", boxes));
+            return boxes;
+        }
+
+        static Form[] ToArray(FormCollection forms)
+        {
+            Form[] all = new Form[forms.Count];
+            ((System.Collections.ICollection)forms).CopyTo(all, 0);
+            return all;
+        }
+    }
+}
