@@ -840,13 +840,13 @@ namespace Rewards
             // labelName
             // 
             this.labelName.AutoSize = true;
-            this.labelName.Location = new System.Drawing.Point(400, 98);
+            this.labelName.Location = new System.Drawing.Point(400, 93);
             this.labelName.Name = "labelName";
             this.labelName.Text = "Name :";
             // 
             // txtName
             // 
-            this.txtName.Location = new System.Drawing.Point(510, 95);
+            this.txtName.Location = new System.Drawing.Point(510, 90);
             this.txtName.Name = "txtName";
             this.txtName.ReadOnly = true;
             this.txtName.Size = new System.Drawing.Size(220, 21);
@@ -855,13 +855,13 @@ namespace Rewards
             // labelLastName
             // 
             this.labelLastName.AutoSize = true;
-            this.labelLastName.Location = new System.Drawing.Point(400, 122);
+            this.labelLastName.Location = new System.Drawing.Point(400, 115);
             this.labelLastName.Name = "labelLastName";
             this.labelLastName.Text = "Last name :";
             // 
             // txtLastName
             // 
-            this.txtLastName.Location = new System.Drawing.Point(510, 119);
+            this.txtLastName.Location = new System.Drawing.Point(510, 112);
             this.txtLastName.Name = "txtLastName";
             this.txtLastName.ReadOnly = true;
             this.txtLastName.Size = new System.Drawing.Size(220, 21);
@@ -870,13 +870,13 @@ namespace Rewards
             // labelCustomerType
             // 
             this.labelCustomerType.AutoSize = true;
-            this.labelCustomerType.Location = new System.Drawing.Point(400, 146);
+            this.labelCustomerType.Location = new System.Drawing.Point(400, 137);
             this.labelCustomerType.Name = "labelCustomerType";
             this.labelCustomerType.Text = "Customer type :";
             // 
             // txtCustomerType
             // 
-            this.txtCustomerType.Location = new System.Drawing.Point(510, 143);
+            this.txtCustomerType.Location = new System.Drawing.Point(510, 134);
             this.txtCustomerType.Name = "txtCustomerType";
             this.txtCustomerType.ReadOnly = true;
             this.txtCustomerType.Size = new System.Drawing.Size(220, 21);
@@ -885,13 +885,13 @@ namespace Rewards
             // labelAccountno
             // 
             this.labelAccountno.AutoSize = true;
-            this.labelAccountno.Location = new System.Drawing.Point(400, 170);
+            this.labelAccountno.Location = new System.Drawing.Point(400, 159);
             this.labelAccountno.Name = "labelAccountno";
             this.labelAccountno.Text = "Rewards number :";
             // 
             // txtAccountno
             // 
-            this.txtAccountno.Location = new System.Drawing.Point(510, 167);
+            this.txtAccountno.Location = new System.Drawing.Point(510, 156);
             this.txtAccountno.Name = "txtAccountno";
             this.txtAccountno.ReadOnly = true;
             this.txtAccountno.Size = new System.Drawing.Size(220, 21);
@@ -900,13 +900,13 @@ namespace Rewards
             // labelBalance
             // 
             this.labelBalance.AutoSize = true;
-            this.labelBalance.Location = new System.Drawing.Point(400, 194);
+            this.labelBalance.Location = new System.Drawing.Point(400, 181);
             this.labelBalance.Name = "labelBalance";
             this.labelBalance.Text = "Balance :";
             // 
             // txtBalance
             // 
-            this.txtBalance.Location = new System.Drawing.Point(510, 191);
+            this.txtBalance.Location = new System.Drawing.Point(510, 178);
             this.txtBalance.Name = "txtBalance";
             this.txtBalance.ReadOnly = true;
             this.txtBalance.Size = new System.Drawing.Size(220, 21);
@@ -915,13 +915,13 @@ namespace Rewards
             // labelPhone
             // 
             this.labelPhone.AutoSize = true;
-            this.labelPhone.Location = new System.Drawing.Point(400, 218);
+            this.labelPhone.Location = new System.Drawing.Point(400, 203);
             this.labelPhone.Name = "labelPhone";
             this.labelPhone.Text = "Phone :";
             // 
             // txtPhone
             // 
-            this.txtPhone.Location = new System.Drawing.Point(510, 215);
+            this.txtPhone.Location = new System.Drawing.Point(510, 200);
             this.txtPhone.Name = "txtPhone";
             this.txtPhone.ReadOnly = true;
             this.txtPhone.Size = new System.Drawing.Size(220, 21);
@@ -930,13 +930,13 @@ namespace Rewards
             // labelAltPhone
             // 
             this.labelAltPhone.AutoSize = true;
-            this.labelAltPhone.Location = new System.Drawing.Point(400, 242);
+            this.labelAltPhone.Location = new System.Drawing.Point(400, 225);
             this.labelAltPhone.Name = "labelAltPhone";
             this.labelAltPhone.Text = "Alt. phone :";
             // 
             // txtAltPhone
             // 
-            this.txtAltPhone.Location = new System.Drawing.Point(510, 239);
+            this.txtAltPhone.Location = new System.Drawing.Point(510, 222);
             this.txtAltPhone.Name = "txtAltPhone";
             this.txtAltPhone.ReadOnly = true;
             this.txtAltPhone.Size = new System.Drawing.Size(220, 21);
@@ -945,13 +945,13 @@ namespace Rewards
             // labelFax
             // 
             this.labelFax.AutoSize = true;
-            this.labelFax.Location = new System.Drawing.Point(400, 266);
+            this.labelFax.Location = new System.Drawing.Point(400, 247);
             this.labelFax.Name = "labelFax";
             this.labelFax.Text = "Fax :";
             // 
             // txtFax
             // 
-            this.txtFax.Location = new System.Drawing.Point(510, 263);
+            this.txtFax.Location = new System.Drawing.Point(510, 244);
             this.txtFax.Name = "txtFax";
             this.txtFax.ReadOnly = true;
             this.txtFax.Size = new System.Drawing.Size(220, 21);
@@ -960,27 +960,27 @@ namespace Rewards
             // labelEmail
             // 
             this.labelEmail.AutoSize = true;
-            this.labelEmail.Location = new System.Drawing.Point(400, 290);
+            this.labelEmail.Location = new System.Drawing.Point(400, 269);
             this.labelEmail.Name = "labelEmail";
             this.labelEmail.Text = "Email :";
             // 
             // lblEmail
             // 
             this.lblEmail.AutoSize = true;
-            this.lblEmail.Location = new System.Drawing.Point(510, 290);
+            this.lblEmail.Location = new System.Drawing.Point(510, 269);
             this.lblEmail.Name = "lblEmail";
             this.lblEmail.Text = "";
             // 
             // labelAddress
             // 
             this.labelAddress.AutoSize = true;
-            this.labelAddress.Location = new System.Drawing.Point(400, 314);
+            this.labelAddress.Location = new System.Drawing.Point(400, 291);
             this.labelAddress.Name = "labelAddress";
             this.labelAddress.Text = "Address :";
             // 
             // txtAddress
             // 
-            this.txtAddress.Location = new System.Drawing.Point(510, 311);
+            this.txtAddress.Location = new System.Drawing.Point(510, 288);
             this.txtAddress.Name = "txtAddress";
             this.txtAddress.ReadOnly = true;
             this.txtAddress.Size = new System.Drawing.Size(220, 21);
@@ -988,7 +988,7 @@ namespace Rewards
             // 
             // txtAddress1
             // 
-            this.txtAddress1.Location = new System.Drawing.Point(510, 335);
+            this.txtAddress1.Location = new System.Drawing.Point(510, 310);
             this.txtAddress1.Name = "txtAddress1";
             this.txtAddress1.ReadOnly = true;
             this.txtAddress1.Size = new System.Drawing.Size(220, 21);
@@ -996,7 +996,7 @@ namespace Rewards
             // 
             // txtAddress2
             // 
-            this.txtAddress2.Location = new System.Drawing.Point(510, 359);
+            this.txtAddress2.Location = new System.Drawing.Point(510, 332);
             this.txtAddress2.Name = "txtAddress2";
             this.txtAddress2.ReadOnly = true;
             this.txtAddress2.Size = new System.Drawing.Size(220, 21);
@@ -1005,13 +1005,13 @@ namespace Rewards
             // labelAddress3
             // 
             this.labelAddress3.AutoSize = true;
-            this.labelAddress3.Location = new System.Drawing.Point(400, 386);
+            this.labelAddress3.Location = new System.Drawing.Point(400, 357);
             this.labelAddress3.Name = "labelAddress3";
             this.labelAddress3.Text = "City :";
             // 
             // txtAddress3
             // 
-            this.txtAddress3.Location = new System.Drawing.Point(510, 383);
+            this.txtAddress3.Location = new System.Drawing.Point(510, 354);
             this.txtAddress3.Name = "txtAddress3";
             this.txtAddress3.ReadOnly = true;
             this.txtAddress3.Size = new System.Drawing.Size(220, 21);
@@ -1020,13 +1020,13 @@ namespace Rewards
             // labelState
             // 
             this.labelState.AutoSize = true;
-            this.labelState.Location = new System.Drawing.Point(400, 410);
+            this.labelState.Location = new System.Drawing.Point(400, 379);
             this.labelState.Name = "labelState";
             this.labelState.Text = "State :";
             // 
             // txtState
             // 
-            this.txtState.Location = new System.Drawing.Point(510, 407);
+            this.txtState.Location = new System.Drawing.Point(510, 376);
             this.txtState.Name = "txtState";
             this.txtState.ReadOnly = true;
             this.txtState.Size = new System.Drawing.Size(220, 21);
@@ -1035,13 +1035,13 @@ namespace Rewards
             // labelPostalCode
             // 
             this.labelPostalCode.AutoSize = true;
-            this.labelPostalCode.Location = new System.Drawing.Point(400, 434);
+            this.labelPostalCode.Location = new System.Drawing.Point(400, 401);
             this.labelPostalCode.Name = "labelPostalCode";
             this.labelPostalCode.Text = "Postal code :";
             // 
             // txtPostalCode
             // 
-            this.txtPostalCode.Location = new System.Drawing.Point(510, 431);
+            this.txtPostalCode.Location = new System.Drawing.Point(510, 398);
             this.txtPostalCode.Name = "txtPostalCode";
             this.txtPostalCode.ReadOnly = true;
             this.txtPostalCode.Size = new System.Drawing.Size(220, 21);
@@ -1050,13 +1050,13 @@ namespace Rewards
             // labelCountry
             // 
             this.labelCountry.AutoSize = true;
-            this.labelCountry.Location = new System.Drawing.Point(400, 458);
+            this.labelCountry.Location = new System.Drawing.Point(400, 423);
             this.labelCountry.Name = "labelCountry";
             this.labelCountry.Text = "Country :";
             // 
             // txtCountry
             // 
-            this.txtCountry.Location = new System.Drawing.Point(510, 455);
+            this.txtCountry.Location = new System.Drawing.Point(510, 420);
             this.txtCountry.Name = "txtCountry";
             this.txtCountry.ReadOnly = true;
             this.txtCountry.Size = new System.Drawing.Size(220, 21);
@@ -1065,13 +1065,13 @@ namespace Rewards
             // labelDirectDebit
             // 
             this.labelDirectDebit.AutoSize = true;
-            this.labelDirectDebit.Location = new System.Drawing.Point(400, 482);
+            this.labelDirectDebit.Location = new System.Drawing.Point(400, 445);
             this.labelDirectDebit.Name = "labelDirectDebit";
             this.labelDirectDebit.Text = "Direct debit :";
             // 
             // txtDirectDebit
             // 
-            this.txtDirectDebit.Location = new System.Drawing.Point(510, 479);
+            this.txtDirectDebit.Location = new System.Drawing.Point(510, 442);
             this.txtDirectDebit.Name = "txtDirectDebit";
             this.txtDirectDebit.Size = new System.Drawing.Size(220, 21);
             this.txtDirectDebit.TabIndex = 42;
@@ -1080,13 +1080,13 @@ namespace Rewards
             // labelCreditCard
             // 
             this.labelCreditCard.AutoSize = true;
-            this.labelCreditCard.Location = new System.Drawing.Point(400, 506);
+            this.labelCreditCard.Location = new System.Drawing.Point(400, 467);
             this.labelCreditCard.Name = "labelCreditCard";
             this.labelCreditCard.Text = "Credit card :";
             // 
             // txtCreditCard
             // 
-            this.txtCreditCard.Location = new System.Drawing.Point(510, 503);
+            this.txtCreditCard.Location = new System.Drawing.Point(510, 464);
             this.txtCreditCard.Name = "txtCreditCard";
             this.txtCreditCard.Size = new System.Drawing.Size(220, 21);
             this.txtCreditCard.TabIndex = 44;
@@ -1095,13 +1095,13 @@ namespace Rewards
             // labelAmexDinner
             // 
             this.labelAmexDinner.AutoSize = true;
-            this.labelAmexDinner.Location = new System.Drawing.Point(400, 530);
+            this.labelAmexDinner.Location = new System.Drawing.Point(400, 489);
             this.labelAmexDinner.Name = "labelAmexDinner";
             this.labelAmexDinner.Text = "Amex / Diners :";
             // 
             // txtAmexDinner
             // 
-            this.txtAmexDinner.Location = new System.Drawing.Point(510, 527);
+            this.txtAmexDinner.Location = new System.Drawing.Point(510, 486);
             this.txtAmexDinner.Name = "txtAmexDinner";
             this.txtAmexDinner.Size = new System.Drawing.Size(220, 21);
             this.txtAmexDinner.TabIndex = 46;
@@ -1110,7 +1110,7 @@ namespace Rewards
             // chkIsHandeled
             // 
             this.chkIsHandeled.AutoSize = true;
-            this.chkIsHandeled.Location = new System.Drawing.Point(510, 553);
+            this.chkIsHandeled.Location = new System.Drawing.Point(510, 510);
             this.chkIsHandeled.Name = "chkIsHandeled";
             this.chkIsHandeled.TabIndex = 47;
             this.chkIsHandeled.Text = "On the handheld";
@@ -1120,7 +1120,7 @@ namespace Rewards
             // lblhidedate
             // 
             this.lblhidedate.AutoSize = true;
-            this.lblhidedate.Location = new System.Drawing.Point(400, 581);
+            this.lblhidedate.Location = new System.Drawing.Point(400, 538);
             this.lblhidedate.Name = "lblhidedate";
             this.lblhidedate.Text = "";
             this.lblhidedate.Visible = false;
@@ -1698,7 +1698,6 @@ namespace Rewards
         private System.Windows.Forms.DataGridViewCheckBoxColumn colItemHandheld;
         private System.Windows.Forms.DataGridViewTextBoxColumn colBarcode;
         private System.ComponentModel.BackgroundWorker backgroundWorkerCustLoad;
-
         private string EditAllSequences(string Custlistid)
         {
             string EditSequence=string.Empty;
