@@ -1,5 +1,5 @@
 // SQL Server stand-in: one client connection in TDS 7.4, the wire protocol of SQL Server.
-// PRELOGIN (encryption not supported), LOGIN7 with a SQL login (accepted) or Integrated Security
+// PRELOGIN (encryption not supported), LOGIN7 with a SQL login (see Logins) or Integrated Security
 // (an NTLM exchange, raw or in SPNEGO, that is answered and accepted), SQL batches, and RPC calls of
 // sp_executesql with typed parameters. Answers are ENVCHANGE, LOGINACK, COLMETADATA, ROW, DONE and
 // ERROR tokens.
@@ -115,7 +115,16 @@ namespace SqlServerStandIn
             string Text(int at) => Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, at), 2 * BitConverter.ToUInt16(d, at + 2));
             user = Text(40);
             loginDb = Text(68) == "" ? "master" : Text(68);
-            if ((d[25] & 0x80) == 0) return LoginDone();
+            if ((d[25] & 0x80) == 0)
+            {
+                // The password travels with each byte's halves swapped and XORed with 0xA5.
+                var password = d.Skip(BitConverter.ToUInt16(d, 44)).Take(2 * BitConverter.ToUInt16(d, 46)).Select(b => (byte)((b ^ 0xA5) << 4 | (b ^ 0xA5) >> 4)).ToArray();
+                if (Logins.Check(user, Encoding.Unicode.GetString(password))) return LoginDone();
+                var t = new Tokens();
+                t.Error(18456, $"Login failed for user '{user}'.", 14);
+                Send(t.Done(0xFD, 2, 0, 0));
+                return false;
+            }
             int ib = BitConverter.ToUInt16(d, 78), cb = BitConverter.ToUInt16(d, 80);
             if (cb == 0xFFFF) cb = BitConverter.ToInt32(d, 90);
             var challenge = Challenge(d.Skip(ib).Take(cb).ToArray());
@@ -363,6 +372,24 @@ namespace SqlServerStandIn
                             break;
                     }
                 }
+            }
+        }
+    }
+
+    /// <summary>SQL logins, kept in the data folder: a login is made at its first sign-in with the
+    /// password given then, and a later sign-in with another password is refused.</summary>
+    static class Logins
+    {
+        public static bool Check(string user, string password)
+        {
+            lock (typeof(Logins))
+            {
+                string file = Path.Combine(Program.DataFolder, "logins");
+                foreach (var line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+                    if (string.Equals(line.Substring(0, line.IndexOf('\t')), user, StringComparison.OrdinalIgnoreCase))
+                        return line.Substring(line.IndexOf('\t') + 1) == password;
+                File.AppendAllText(file, user + "\t" + password + "\n");
+                return true;
             }
         }
     }
