@@ -50,17 +50,18 @@ namespace Tests
         /// <summary>
         /// Runs start, which may open a modal dialog, and the steps one after another while the
         /// dialog's message loop runs. Each message box is answered with its default button and its
-        /// text is returned in order.
+        /// text is returned in order. Two timers: the one that runs a step is held while the step
+        /// waits in a message box, and the other answers it.
         /// </summary>
         public static List<string> Drive(Action start, params Action[] steps)
         {
             List<string> boxes = new List<string>();
             Queue<Action> queue = new Queue<Action>(steps);
-            bool busy = false;
+            Exception failed = null;
             DateTime deadline = DateTime.Now.AddMinutes(2);
-            Timer timer = new Timer();
-            timer.Interval = 100;
-            timer.Tick += delegate
+            Timer answer = new Timer(), stepper = new Timer();
+            answer.Interval = 100;
+            answer.Tick += delegate
             {
                 foreach (Form open in ToArray(Application.OpenForms))
                 {
@@ -68,18 +69,21 @@ namespace Tests
                     {
                         boxes.Add(Get<string>(open, "msgbox_text"));
                         open.Close();
-                        return;
                     }
-                    if (DateTime.Now > deadline && open.Modal)
+                    else if ((failed != null || DateTime.Now > deadline) && open.Modal)
                         open.Close();
                 }
-                if (busy || queue.Count == 0)
-                    return;
-                busy = true;
-                try { queue.Dequeue()(); }
-                finally { busy = false; }
             };
-            timer.Start();
+            stepper.Interval = 150;
+            stepper.Tick += delegate
+            {
+                if (queue.Count == 0)
+                    return;
+                try { queue.Dequeue()(); }
+                catch (Exception e) { failed = e; queue.Clear(); }
+            };
+            answer.Start();
+            stepper.Start();
             try
             {
                 start();
@@ -88,9 +92,11 @@ namespace Tests
             }
             finally
             {
-                timer.Stop();
-                timer.Dispose();
+                answer.Dispose();
+                stepper.Dispose();
             }
+            if (failed != null)
+                throw new InvalidOperationException("A step failed; message boxes: " + string.Join(" | ", boxes), failed);
             if (queue.Count > 0)
                 throw new TimeoutException(queue.Count + " steps were not run; message boxes: " + string.Join(" | ", boxes));
             return boxes;
