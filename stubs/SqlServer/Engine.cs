@@ -304,6 +304,7 @@ namespace SqlServerStandIn
             var o = new List<string>();
             string first = tk[0].ToUpperInvariant();
             bool create = first == "CREATE", inSet = false;
+            string top = null;
             string Next(int i, int k = 1) => i + k < tk.Count ? tk[i + k].ToUpperInvariant() : "";
             bool StringOperand(string t) => IsString(t) || (t.StartsWith("@") && pars.TryGetValue(t.ToLowerInvariant(), out var v) && v is string);
             for (int i = 0; i < tk.Count; i++)
@@ -318,6 +319,7 @@ namespace SqlServerStandIn
                 if (u == "SYS" && Next(i) == "." && Next(i, 2) == "DATABASES") { i += 2; t = u = "SYSDATABASES"; }
                 if (u == "SYSDATABASES") lists = true;
                 if (u == "SCOPE_IDENTITY") t = "last_insert_rowid";
+                if (u == "TOP" && first == "SELECT" && i == 1) { top = tk[++i]; continue; }
                 if (t == "+" && o.Count > 0 && (StringOperand(o[^1]) || (i + 1 < tk.Count && StringOperand(tk[i + 1])))) t = "||";
                 if (first == "UPDATE" && u == "SET") inSet = true;
                 if (u == "WHERE") inSet = false;
@@ -336,6 +338,7 @@ namespace SqlServerStandIn
                 }
             }
             if (first == "INSERT") ConvertInsert(o);
+            if (top != null) o.Add("LIMIT " + top);
             for (int j = 1; j + 1 < o.Count; j++)
                 if (Array.IndexOf(Comparisons, o[j]) >= 0 && IsIdent(o[j - 1]) && IsValue(o[j + 1]) && TypeOf(o[j - 1]) is string type)
                     o[j + 1] = $"tsql_conv('{type}', {o[j + 1]})";
