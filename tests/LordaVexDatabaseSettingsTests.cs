@@ -35,22 +35,8 @@ namespace Tests
                 File.Delete(schema);
         }
 
-        const string User = "lordavex", Password = "LordaVex-2";
+        const string User = LordaVexUi.SqlUser, Password = LordaVexUi.SqlPassword;
         static readonly string Instance = Environment.MachineName + "\\" + (Environment.GetEnvironmentVariable("SQLSERVER_INSTANCE") ?? "SQLEXPRESS");
-
-        static string Server(string database)
-        {
-            return "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433") + ";User Id=" + User + ";Password=" + Password + ";Initial Catalog=" + database;
-        }
-
-        static object Scalar(string database, string sql)
-        {
-            using (SqlConnection conn = new SqlConnection(Server(database)))
-            {
-                conn.Open();
-                return new SqlCommand(sql, conn).ExecuteScalar();
-            }
-        }
 
         /// <summary>
         /// Typing a name that is not in the list leaves nothing selected.
@@ -99,7 +85,7 @@ namespace Tests
         {
             string listed = "LordaVexListed" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string created = "LordaVexSql" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Scalar("master", "CREATE DATABASE [" + listed + "]");
+            LordaVexUi.Scalar("master", "CREATE DATABASE [" + listed + "]");
             string[] boxes = SaveThroughTheMenu(created, true,
                 dialog =>
                 {
@@ -119,7 +105,7 @@ namespace Tests
             Assert.Equal(Password, CommonUtilities.GetAppSettingValue("Pwd"));
             Assert.Equal("Sql Server", CommonUtilities.GetAppSettingValue("AuthMode"));
             Assert.Equal(created, CommonUtilities.GetAppSettingValue("DBName"));
-            Assert.Equal(0, Convert.ToInt32(Scalar(created, "SELECT COUNT(*) FROM customer")));
+            Assert.Equal(0, Convert.ToInt32(LordaVexUi.Scalar(created, "SELECT COUNT(*) FROM customer")));
         }
 
         [Fact]
@@ -131,7 +117,7 @@ namespace Tests
             Assert.Equal("", CommonUtilities.GetAppSettingValue("UserName"));
             Assert.Equal("Windows", CommonUtilities.GetAppSettingValue("AuthMode"));
             Assert.Equal(created, CommonUtilities.GetAppSettingValue("DBName"));
-            Assert.Equal(0, Convert.ToInt32(Scalar(created, "SELECT COUNT(*) FROM Item")));
+            Assert.Equal(0, Convert.ToInt32(LordaVexUi.Scalar(created, "SELECT COUNT(*) FROM Item")));
         }
     }
 }

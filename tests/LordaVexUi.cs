@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
@@ -12,6 +13,24 @@ namespace Tests
     internal static class LordaVexUi
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        public const string SqlUser = "lordavex", SqlPassword = "LordaVex-2";
+
+        /// <summary>
+        /// A SQL login to the SQL Server stand-in that the README's test command starts.
+        /// </summary>
+        public static string SqlServer(string database)
+        {
+            return "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433") + ";User Id=" + SqlUser + ";Password=" + SqlPassword + ";Initial Catalog=" + database;
+        }
+
+        public static object Scalar(string database, string sql)
+        {
+            using (SqlConnection conn = new SqlConnection(SqlServer(database)))
+            {
+                conn.Open();
+                return new SqlCommand(sql, conn).ExecuteScalar();
+            }
+        }
 
         /// <summary>
         /// The main form as its designer builds it. Its constructor is not run, because it begins with
