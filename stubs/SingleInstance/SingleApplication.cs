@@ -1,7 +1,7 @@
 // Stand-in for the single-instance application runner (SingleInstance.SingleApplication).
-// Runs the form's message loop unless another copy of the same program already holds its named mutex.
-using System;
-using System.Threading;
+// Runs the form's message loop unless another copy of the same program already runs: each copy holds a
+// lock on a file in the temp folder named after the program's path while its form runs.
+using System.IO;
 using System.Windows.Forms;
 
 namespace SingleInstance
@@ -10,13 +10,18 @@ namespace SingleInstance
     {
         public static bool Run(Form form)
         {
-            bool first;
-            using (Mutex mutex = new Mutex(true, "SingleApplication." + Application.ExecutablePath.Replace('\\', '/').Replace('/', '.'), out first))
+            string name = "SingleApplication" + Application.ExecutablePath.Replace('\\', '_').Replace('/', '_').Replace(':', '_') + ".lock";
+            using (FileStream running = new FileStream(Path.Combine(Path.GetTempPath(), name), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
-                if (!first)
+                try
+                {
+                    running.Lock(0, 1);
+                }
+                catch (IOException)
+                {
                     return false;
+                }
                 Application.Run(form);
-                mutex.ReleaseMutex();
             }
             return true;
         }
