@@ -31,6 +31,7 @@ namespace Tests
 
         public void Dispose()
         {
+            LordaVexUi.RemoveSettingsCopies();
             if (copied)
                 File.Delete(schema);
         }

@@ -1,10 +1,16 @@
+using System;
 using Rewards;
 using Xunit;
 
 namespace Tests
 {
-    public class LordaVexSettingsTests
+    public class LordaVexSettingsTests : IDisposable
     {
+        public void Dispose()
+        {
+            LordaVexUi.RemoveSettingsCopies();
+        }
+
         static void Save(string server, string user, string password, string database)
         {
             CommonUtilities.UpdateAppSettings("DatabaseServer", server);

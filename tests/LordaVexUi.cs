@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Rewards;
 
 namespace Tests
 {
@@ -21,6 +23,17 @@ namespace Tests
         public static string SqlServer(string database)
         {
             return "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433") + ";User Id=" + SqlUser + ";Password=" + SqlPassword + ";Initial Catalog=" + database;
+        }
+
+        /// <summary>
+        /// Saving settings copies the running program's config to FensaVia.exe.config beside it and
+        /// to UsrConfig.config in the working folder; here the program is the test host, whose
+        /// folder is not the project's, so a test that saves settings removes the copies.
+        /// </summary>
+        public static void RemoveSettingsCopies()
+        {
+            File.Delete(Path.Combine(Application.StartupPath, "FensaVia.exe.config"));
+            File.Delete(CommonUtilities.LastConfigFileName);
         }
 
         public static object Scalar(string database, string sql)
