@@ -31,7 +31,7 @@ namespace Tests
         public void Create(string companyFile)
         {
             string server = "127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433");
-            string name = "Midi" + Guid.NewGuid().ToString("N"), login = "Data Source=" + server + ";User Id=sa;Password=sa";
+            string name = "Midi" + Guid.NewGuid().ToString("N"), login = "Data Source=" + server + ";User Id=landeto;Password=landeto";
             using (var connection = new SqlConnection(login))
             {
                 connection.Open();
@@ -54,7 +54,7 @@ namespace Tests
                 }
             }
             File.WriteAllText(Settings, saved.Replace("</configuration>", "<appSettings><add key=\"DatabaseServer\" value=\"" + server + "\" />" +
-                "<add key=\"UserName\" value=\"sa\" /><add key=\"Pwd\" value=\"sa\" /><add key=\"DBName\" value=\"" + name + "\" /></appSettings></configuration>"));
+                "<add key=\"UserName\" value=\"landeto\" /><add key=\"Pwd\" value=\"landeto\" /><add key=\"DBName\" value=\"" + name + "\" /></appSettings></configuration>"));
         }
 
         public void Dispose()
