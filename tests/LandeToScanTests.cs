@@ -12,12 +12,12 @@ namespace Tests
     /// The Midi database as LordaVex makes it for a company file: 002's schema, the company row (the file
     /// name without extension), item rows with their barcodes, and the settings copied beside the barcode
     /// reader (FensaVia.exe.config), on the SQL Server stand-in at SQLSERVER_PORT. The settings file is
-    /// put back as it was when this is disposed.
+    /// put back as it was (or removed) when this is disposed.
     /// </summary>
     sealed class MidiDatabase : IDisposable
     {
         static readonly string Settings = Path.Combine(LandeToHost.Bin, "FensaVia.exe.config");
-        readonly string saved = File.ReadAllText(Settings);
+        readonly string saved = File.Exists(Settings) ? File.ReadAllText(Settings) : null;
 
         // QBListID, FullName, SalesPrice, Barcode.
         static readonly string[][] Items =
@@ -53,13 +53,16 @@ namespace Tests
                     insert.ExecuteNonQuery();
                 }
             }
-            File.WriteAllText(Settings, saved.Replace("</configuration>", "<appSettings><add key=\"DatabaseServer\" value=\"" + server + "\" />" +
+            File.WriteAllText(Settings, (saved ?? "<configuration></configuration>").Replace("</configuration>", "<appSettings><add key=\"DatabaseServer\" value=\"" + server + "\" />" +
                 "<add key=\"UserName\" value=\"landeto\" /><add key=\"Pwd\" value=\"landeto\" /><add key=\"DBName\" value=\"" + name + "\" /></appSettings></configuration>"));
         }
 
         public void Dispose()
         {
-            File.WriteAllText(Settings, saved);
+            if (saved == null)
+                File.Delete(Settings);
+            else
+                File.WriteAllText(Settings, saved);
         }
     }
 
