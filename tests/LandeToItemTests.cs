@@ -169,8 +169,6 @@ namespace Tests
 
             public void Restart()
             {
-                // Mono writes a registry change out within three seconds; a killed process keeps no later ones.
-                Thread.Sleep(3500);
                 addIn.Kill();
                 addIn.WaitForExit();
                 Start();
