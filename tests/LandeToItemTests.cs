@@ -136,7 +136,7 @@ namespace Tests
         {
             public readonly LandeToHost Host = new LandeToHost();
             readonly string database = "items" + Guid.NewGuid().ToString("N");
-            readonly string server = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433") + ";User Id=sa;Password=x";
+            readonly string server = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433") + ";User Id=landeto;Password=landeto";
             readonly string config = Path.Combine(LandeToHost.Bin, "FensaVia.exe.config");
             readonly string savedConfig;
             readonly string type, number;
@@ -151,7 +151,7 @@ namespace Tests
                 MakeDatabase();
                 savedConfig = File.ReadAllText(config);
                 File.WriteAllText(config, savedConfig.Replace("</configuration>", "<appSettings><add key=\"DatabaseServer\" value=\"" + server.Substring(12, server.IndexOf(';') - 12) +
-                    "\"/><add key=\"UserName\" value=\"sa\"/><add key=\"Pwd\" value=\"x\"/><add key=\"DBName\" value=\"" + database + "\"/></appSettings></configuration>"));
+                    "\"/><add key=\"UserName\" value=\"landeto\"/><add key=\"Pwd\" value=\"landeto\"/><add key=\"DBName\" value=\"" + database + "\"/></appSettings></configuration>"));
                 int messages;
                 Host.Run("LandeTo.exe", "-silent -subscribe", out messages);
                 Start();
