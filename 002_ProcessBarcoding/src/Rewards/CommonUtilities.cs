@@ -118,8 +118,7 @@ namespace Rewards
         #region Database Connection related information
 
         /// <summary>
-        /// Built once and then cached for the life of the singleton. Settings changed later through
-        /// UpdateAppSettings do not reach the cached string.
+        /// Built once and then cached until UpdateAppSettings saves a setting.
         /// </summary>
         public string ConnectionString
         {
@@ -186,6 +185,9 @@ namespace Rewards
             }
             set
             {
+                // Another company file has another CompanyID, looked up again on its next read.
+                if (value != string.Empty && value != m_QBFileName)
+                    m_QBMidiFileID = string.Empty;
                 m_QBFileName = value;
             }
         }
@@ -518,6 +520,8 @@ namespace Rewards
 
             config.Save(ConfigurationSaveMode.Modified, true);
             ConfigurationManager.RefreshSection("appSettings");
+            if (m_CommoUtilities != null)
+                m_CommoUtilities.m_ConnectionString = string.Empty;
             try
             {
                 // Copies the saved config next to a second executable and then takes a backup. Any

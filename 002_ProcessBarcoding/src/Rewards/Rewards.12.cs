@@ -31,6 +31,8 @@ namespace Rewards
         /// </summary>
         private void ProcessReady(object sender, EventArgs e)
         {
+            // Ready is raised on the connecting thread; the controls are set on their own thread.
+            if (InvokeRequired) { BeginInvoke(new EventHandler(ProcessReady), sender, e); return; }
             try
             {
                 if (proc.MsgResponse != string.Empty)
@@ -439,10 +441,12 @@ namespace Rewards
                 panelLoad.Visible = true;
                 // Each query runs in turn. An exception in one stops the rest and leaves the last
                 // update file unchanged.
+                // Customer types come first: CustomerQuery looks a customer's type up in them to
+                // give Rewards members their membership dates.
+               CustomerTypeQuery();
                 CustomerQuery();
                 ItemQuery();
                 Invoice();
-               CustomerTypeQuery();
                 classQuery();
                 TermsQuery();
                 SalesRep();
