@@ -1,0 +1,116 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Desktop.Communication;
+using Rewards;
+
+namespace Tests
+{
+    /// <summary>
+    /// The main form behind the licence check, with its own database on the SQL Server stand-in, a
+    /// copy of the sample company connected through the form's own connect (MyClass.QBTest) and a
+    /// handheld: the folder HANDHELD_DEVICE_DIR, hooked to the form as its constructor does.
+    /// </summary>
+    sealed class LordaVexHandheld : IDisposable
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "lordavex-" + Guid.NewGuid().ToString("N"));
+        public readonly string Database = "LordaVexHandheld" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly Rewards.Rewards Form;
+
+        public LordaVexHandheld()
+        {
+            Directory.CreateDirectory(Device);
+            File.Copy(Path.Combine(LandeToHost.Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
+            Environment.SetEnvironmentVariable("QB_COMPANY_FILE", Company);
+            Environment.SetEnvironmentVariable("HANDHELD_DEVICE_DIR", Device);
+            LordaVexUi.Scalar("master", "CREATE DATABASE [" + Database + "]");
+            LordaVexUi.Scalar(Database, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CommonUtilities).Assembly.Location), "sql.txt")));
+            // A new settings singleton whose cached connection string is this database; the
+            // program's settings name a server, as its start asks.
+            typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), LordaVexUi.SqlServer(Database));
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == "")
+                CommonUtilities.UpdateAppSettings("DatabaseServer", "127.0.0.1");
+            new MyClass(null).QBTest();
+            Form = LordaVexUi.BuildRewards();
+            Set("DataBasePath", CommonUtilities.GetInstance().ConnectionString);
+            Form.Show();
+            RAPI rapi = new RAPI();
+            rapi.ActiveSync.Active += (ActiveHandler)Handler(typeof(ActiveHandler), "ActiveSync_Active");
+            rapi.ActiveSync.Disconnect += (DisconnectHandler)Handler(typeof(DisconnectHandler), "ActiveSync_Disconnect");
+            rapi.ActiveSync.Listen += (ListenHandler)Handler(typeof(ListenHandler), "ActiveSync_Listen");
+            rapi.ActiveSync.Answer += (AnswerHandler)Handler(typeof(AnswerHandler), "ActiveSync_Answer");
+            rapi.RAPIConnected += (RAPIConnectedHandler)Handler(typeof(RAPIConnectedHandler), "rapi_RAPIConnected");
+            rapi.RAPIDisconnected += (RAPIConnectedHandler)Handler(typeof(RAPIConnectedHandler), "rapi_RAPIDisconnected");
+            Set("rapi", rapi);
+            Set("textUpdate", Handler(typeof(EventHandler), "TextMarshaler"));
+        }
+
+        public string Company { get { return Path.Combine(Dir, "company.qbxml"); } }
+        public string Device { get { return Path.Combine(Dir, "Device"); } }
+        public RAPI Rapi { get { return LordaVexUi.Get<RAPI>(Form, "rapi"); } }
+
+        void Set(string field, object value)
+        {
+            typeof(Rewards.Rewards).GetField(field, Members).SetValue(Form, value);
+        }
+
+        Delegate Handler(Type type, string method)
+        {
+            return Delegate.CreateDelegate(type, Form, typeof(Rewards.Rewards).GetMethod(method, Members));
+        }
+
+        public T Control<T>(string name) where T : Control
+        {
+            return LordaVexUi.Get<T>(Form, name);
+        }
+
+        /// <summary>
+        /// Runs statements on this world's database; the last one's first value is returned.
+        /// </summary>
+        public object Sql(string sql)
+        {
+            return LordaVexUi.Scalar(Database, sql);
+        }
+
+        /// <summary>
+        /// The Handheld button, then waits until the device's status label reads "Connected".
+        /// </summary>
+        public void OpenHandheldPanel()
+        {
+            Control<Button>("btnSyncDevice").PerformClick();
+            Until(() => Control<Label>("lblStatus").Text == "Connected" && Rapi.Connected);
+        }
+
+        /// <summary>
+        /// Pumps the form's messages until the condition holds or 10 seconds have passed.
+        /// </summary>
+        public bool Until(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return condition();
+        }
+
+        public DataSet OnDevice(string file)
+        {
+            DataSet data = new DataSet();
+            data.ReadXml(Path.Combine(Device, file));
+            return data;
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+            LordaVexUi.RemoveSettingsCopies();
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+}
