@@ -16,7 +16,7 @@ namespace Tests
         [Fact]
         public void HandheldPanelConnectsTheDeviceAndTheStatusFollowsIt()
         {
-            using (LordaVexHandheld world = new LordaVexHandheld())
+            using (LordaVexWorld world = new LordaVexWorld())
             {
                 Label status = world.Control<Label>("lblStatus");
                 world.OpenHandheldPanel();
@@ -34,7 +34,7 @@ namespace Tests
         [Fact]
         public void CopyToDeviceWritesTheHandheldListsAndTheOrdersWithTheSummary()
         {
-            using (LordaVexHandheld world = new LordaVexHandheld())
+            using (LordaVexWorld world = new LordaVexWorld())
             {
                 world.Sql("INSERT INTO Address (Addr1, City, CompanyID) VALUES ('1 Main St', 'Springfield', 1);" +
                     "INSERT INTO customer (QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID) VALUES ('8000001A-1709301600', 1, 'Alice Brown', 'Alice Brown', 1, 1, 1);" +
@@ -66,6 +66,57 @@ namespace Tests
                 Assert.Equal("133-1709301600", world.OnDevice("PurchaseOrder.xml").Tables["QBPuchaseOrder"].Rows[0]["QBTxnID"]);
                 Assert.Equal("12E-1709301600", world.OnDevice("SalesOrder.xml").Tables["QBSalesOrder"].Rows[0]["QBTxnID"]);
                 Assert.False(world.Control<CheckBox>("chkPurchaseOrder").Checked);
+            }
+        }
+
+        const string Alice = "8000001A-1709301600", Juice = "8000001D-1709301600";
+
+        [Fact]
+        public void CopyFromDeviceSendsEachFileToQuickBooksWithTheSummary()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Sql("INSERT INTO Address (Addr1, CompanyID) VALUES ('1 Main St', 1);" +
+                    "INSERT INTO customer (QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID) VALUES ('" + Alice + "', 1, 'Alice Brown', 'Alice Brown', 1, 1, 1);" +
+                    "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('8000000A-1709301600', 'Retail', 'Retail', 1, 1);" +
+                    "INSERT INTO TermsList (QBListID, Name, IsActive, CompanyID) VALUES ('8000000E-1709301600', 'Net 30', 1, 1);" +
+                    "INSERT INTO PaymentMethodList (QBListID, Name, IsActive, CompanyID) VALUES ('80000013-1709301600', 'Cash', 1, 1)");
+                string sale = "<QbItemRef>" + Juice + "</QbItemRef><ItemFullName>Apple Juice 1L</ItemFullName><QbCustRefListID>" + Alice + "</QbCustRefListID><QbCustRefFullName>Alice Brown</QbCustRefFullName><TxnDate>2024-03-05</TxnDate>";
+                world.Place("RewardsPDA_SRTable.xml",
+                    "<SalesRecieptID>1</SalesRecieptID>" + sale + "<Quantity>2</Quantity><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>",
+                    "<SalesRecieptID>1</SalesRecieptID>" + sale + "<Quantity>1</Quantity><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>");
+                world.Place("RewardsPDA_INVTable.xml", "<SalesRecieptID>7</SalesRecieptID>" + sale + "<Quantity>2</Quantity><Amount>7.00</Amount>");
+                world.Place("RewardsPDA_CustomerDetails.xml", "<QBListID>" + Alice + "</QBListID><RCJoiningDate>2024-03-01</RCJoiningDate><RCExpiryDate>2026-03-01</RCExpiryDate><customertype>Retail</customertype><TermsID>1</TermsID><Name>Alice Brown</Name><IsActive>true</IsActive><AddressID>1</AddressID>");
+                world.Place("RewardsPDA_PaymentDetails.xml", "<IsAutoApply>false</IsAutoApply><Memo>At the door</Memo><AppliedToID>7</AppliedToID><QbCustRefID>" + Alice + "</QbCustRefID><PaymentMethodRef>80000013-1709301600</PaymentMethodRef><Amount>7</Amount><TxnDate>2024-03-06</TxnDate>");
+                world.Place("RewardsPDA_ItemReceipt.xml", "<QBListID>80000016-1709301600</QBListID><QBTxnID>133-1709301600</QBTxnID><ItemID>Apple Juice 1L</ItemID><QBTxnLineID>131-1709301600</QBTxnLineID><ReceivedQty>24</ReceivedQty><Desc>Apple Juice 1L</Desc>");
+                world.Place("RewardsPDA_ItemInvoice.xml", "<QBListID>" + Alice + "</QBListID><QBTxnID>12E-1709301600</QBTxnID><ItemID>Apple Juice 1L</ItemID><QBTxnLineID>12D-1709301600</QBTxnLineID><Qty_Despatched>6</Qty_Despatched><Desc>Apple Juice 1L</Desc>");
+                world.Place("RewardsPDA_StockTake.xml", "<Memo>March count</Memo><ItemRefFullName>Cheddar Cheese</ItemRefFullName><PhysicalCount>40</PhysicalCount>");
+                world.OpenHandheldPanel();
+                string[] summary = null;
+                var boxes = LordaVexUi.Drive(world.Control<Button>("btnCopyFromDevice").PerformClick, delegate
+                {
+                    Form account = Application.OpenForms.OfType<Rewards.InventoryAdjustmentAccount>().Single();
+                    LordaVexUi.Get<TextBox>(account, "textBoxAccount").Text = "Inventory Adjustments";
+                    LordaVexUi.Get<Button>(account, "buttonOK").PerformClick();
+                }, delegate
+                {
+                    Form shown = Application.OpenForms.OfType<Rewards.CopyFromDeviceSummary>().Single();
+                    summary = new[] { "labelSalesReceiptValue", "labelInvoicesValue", "labelCustomerDetailsValue", "labelCustomerPaymentsValue", "labelItemReceiptValue", "labelItemInvoicesValue", "labelSAValue" }.Select(l => LordaVexUi.Get<Label>(shown, l).Text).ToArray();
+                    shown.Close();
+                });
+                Assert.Empty(boxes);
+                Assert.Equal(new[] { "1", "1", "1", "1", "1", "1", "1" }, summary);
+                Assert.Empty(Directory.GetFiles(world.Device));
+                var company = world.CompanyXml();
+                Assert.Equal(2, company.SelectNodes("/*/SalesReceiptRet[TxnDate='2024-03-05']/SalesReceiptLineRet").Count);
+                string invoice = (string)world.Sql("SELECT TxnID FROM TransList WHERE SalesOrInvoiceID = '7'");
+                Assert.Equal("0.00", company.SelectSingleNode("/*/InvoiceRet[TxnID='" + invoice + "']/BalanceRemaining").InnerText);
+                Assert.Equal("Retail", company.SelectSingleNode("/*/CustomerRet[ListID='" + Alice + "']/CustomerTypeRef/FullName").InnerText);
+                Assert.Equal("Net 30", company.SelectSingleNode("/*/CustomerRet[ListID='" + Alice + "']/TermsRef/FullName").InnerText);
+                Assert.Equal("Retail", world.Sql("SELECT CutomerType FROM customer WHERE TermsID = 1 AND RCJoiningDate = '03/01/2024'"));
+                Assert.Equal("24", company.SelectSingleNode("/*/PurchaseOrderRet/PurchaseOrderLineRet[TxnLineID='131-1709301600']/ReceivedQuantity").InnerText);
+                Assert.Equal("6", company.SelectSingleNode("/*/SalesOrderRet/SalesOrderLineRet/Invoiced").InnerText);
+                Assert.Equal("40", company.SelectSingleNode("/*/ItemInventoryRet[Name='Cheddar Cheese']/QuantityOnHand").InnerText);
             }
         }
     }

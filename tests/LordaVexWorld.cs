@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Desktop.Communication;
@@ -13,14 +14,14 @@ namespace Tests
     /// copy of the sample company connected through the form's own connect (MyClass.QBTest) and a
     /// handheld: the folder HANDHELD_DEVICE_DIR, hooked to the form as its constructor does.
     /// </summary>
-    sealed class LordaVexHandheld : IDisposable
+    sealed class LordaVexWorld : IDisposable
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "lordavex-" + Guid.NewGuid().ToString("N"));
-        public readonly string Database = "LordaVexHandheld" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly string Database = "LordaVexWorld" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly Rewards.Rewards Form;
 
-        public LordaVexHandheld()
+        public LordaVexWorld()
         {
             Directory.CreateDirectory(Device);
             File.Copy(Path.Combine(LandeToHost.Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
@@ -34,8 +35,10 @@ namespace Tests
             typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), LordaVexUi.SqlServer(Database));
             if (CommonUtilities.GetAppSettingValue("DatabaseServer") == "")
                 CommonUtilities.UpdateAppSettings("DatabaseServer", "127.0.0.1");
-            new MyClass(null).QBTest();
+            string connected = new MyClass(null).QBTest();
             Form = LordaVexUi.BuildRewards();
+            // What the form shows once its connect is ready.
+            Control<TextBox>("textBoxQBFileName").Text = connected;
             Set("DataBasePath", CommonUtilities.GetInstance().ConnectionString);
             Form.Show();
             RAPI rapi = new RAPI();
@@ -104,6 +107,21 @@ namespace Tests
             DataSet data = new DataSet();
             data.ReadXml(Path.Combine(Device, file));
             return data;
+        }
+
+        /// <summary>
+        /// Puts a file on the device, one element a row holding the given columns.
+        /// </summary>
+        public void Place(string file, params string[] rows)
+        {
+            File.WriteAllText(Path.Combine(Device, file), "<NewDataSet>" + string.Concat(rows.Select(r => "<Row>" + r + "</Row>")) + "</NewDataSet>");
+        }
+
+        public System.Xml.XmlDocument CompanyXml()
+        {
+            System.Xml.XmlDocument company = new System.Xml.XmlDocument();
+            company.Load(Company);
+            return company;
         }
 
         public void Dispose()
