@@ -463,6 +463,7 @@ namespace Rewards
                     txtLastName.Text = ds.Tables[0].Rows[0]["LastName"].ToString();
                     txtPhone.Text = ds.Tables[0].Rows[0]["Phone"].ToString();
                     lblEmail.Text = ds.Tables[0].Rows[0]["Email"].ToString();
+                    gvPoints.DataSource = ds.Tables[2];
                     txtAltPhone.Text = ds.Tables[0].Rows[0]["AltPhone"].ToString();
                     txtAccountno.Text = ds.Tables[0].Rows[0]["AccountNumber"].ToString();
                     // Only the exact text "True" checks the box. A null reads as an empty string

@@ -458,9 +458,8 @@ namespace Rewards
                     txtDiscription.Text = dataGridSelectedRows[0].Cells[5].Value.ToString();
                     ItemQBid = dataGridSelectedRows[0].Cells[1].Value.ToString();
 
-                    // A "True" in cell 2 checks the inactive box. Any other value, including an
-                    // empty one, leaves it unchecked.
-                    if (dataGridSelectedRows[0].Cells[2].Value.ToString().Trim() == "True")
+                    // Cell 2 is IsActive: any value but "True" checks the inactive box.
+                    if (dataGridSelectedRows[0].Cells[2].Value.ToString().Trim() != "True")
                     {
                         chkItemIsInactive.Checked = true;
                     }

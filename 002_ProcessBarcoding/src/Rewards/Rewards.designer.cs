@@ -83,6 +83,12 @@ namespace Rewards
             this.btnClare = new System.Windows.Forms.Button();
             this.checkBox1 = new System.Windows.Forms.CheckBox();
             this.gvCustomerName = new System.Windows.Forms.DataGridView();
+            this.gvPoints = new System.Windows.Forms.DataGridView();
+            this.colPointDate = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colPointType = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colPointRef = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colPointValue = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colPointBalance = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.labelName = new System.Windows.Forms.Label();
             this.txtName = new System.Windows.Forms.TextBox();
             this.labelLastName = new System.Windows.Forms.Label();
@@ -184,6 +190,7 @@ namespace Rewards
             this.panelCustLoad.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.gvViewLoges)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.gvCustomerName)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.gvPoints)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.dgvitem)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLoad1)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxCust1)).BeginInit();
@@ -363,6 +370,7 @@ namespace Rewards
             this.pnlCustomer.Controls.Add(this.txtName);
             this.pnlCustomer.Controls.Add(this.labelName);
             this.pnlCustomer.Controls.Add(this.gvCustomerName);
+            this.pnlCustomer.Controls.Add(this.gvPoints);
             this.pnlCustomer.Controls.Add(this.checkBox1);
             this.pnlCustomer.Controls.Add(this.btnClare);
             this.pnlCustomer.Controls.Add(this.btnRefresh);
@@ -833,9 +841,42 @@ namespace Rewards
             this.gvCustomerName.Name = "gvCustomerName";
             this.gvCustomerName.ReadOnly = true;
             this.gvCustomerName.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            this.gvCustomerName.Size = new System.Drawing.Size(360, 450);
+            this.gvCustomerName.Size = new System.Drawing.Size(360, 250);
             this.gvCustomerName.TabIndex = 10;
             this.gvCustomerName.SelectionChanged += new System.EventHandler(this.gvCustomerName_SelectionChanged);
+            // 
+            // gvPoints: the selected customer's points history
+            // 
+            this.gvPoints.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.colPointDate,
+            this.colPointType,
+            this.colPointRef,
+            this.colPointValue,
+            this.colPointBalance});
+            this.gvPoints.AllowUserToAddRows = false;
+            this.gvPoints.AllowUserToDeleteRows = false;
+            this.gvPoints.AutoGenerateColumns = false;
+            this.gvPoints.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.gvPoints.Location = new System.Drawing.Point(20, 355);
+            this.gvPoints.Name = "gvPoints";
+            this.gvPoints.ReadOnly = true;
+            this.gvPoints.Size = new System.Drawing.Size(360, 190);
+            this.gvPoints.TabIndex = 11;
+            this.colPointDate.DataPropertyName = "Date";
+            this.colPointDate.HeaderText = "Date";
+            this.colPointDate.Name = "colPointDate";
+            this.colPointType.DataPropertyName = "Type";
+            this.colPointType.HeaderText = "Type";
+            this.colPointType.Name = "colPointType";
+            this.colPointRef.DataPropertyName = "QBRefNumber";
+            this.colPointRef.HeaderText = "Number";
+            this.colPointRef.Name = "colPointRef";
+            this.colPointValue.DataPropertyName = "PointsValue";
+            this.colPointValue.HeaderText = "Points";
+            this.colPointValue.Name = "colPointValue";
+            this.colPointBalance.DataPropertyName = "ModifiedBalance";
+            this.colPointBalance.HeaderText = "Balance";
+            this.colPointBalance.Name = "colPointBalance";
             // 
             // labelName
             // 
@@ -1553,6 +1594,7 @@ namespace Rewards
             this.panelCustLoad.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.gvViewLoges)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gvCustomerName)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.gvPoints)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.dgvitem)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLoad1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxCust1)).EndInit();
@@ -1620,6 +1662,12 @@ namespace Rewards
         private System.Windows.Forms.Button btnClare;
         private System.Windows.Forms.CheckBox checkBox1;
         private System.Windows.Forms.DataGridView gvCustomerName;
+        private System.Windows.Forms.DataGridView gvPoints;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colPointDate;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colPointType;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colPointRef;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colPointValue;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colPointBalance;
         private System.Windows.Forms.Label labelName;
         private System.Windows.Forms.TextBox txtName;
         private System.Windows.Forms.Label labelLastName;

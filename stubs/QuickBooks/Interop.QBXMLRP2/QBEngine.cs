@@ -177,6 +177,8 @@ namespace Interop.QBXMLRP2
             var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber").ToList();
             string active = wanted.Count > 0 ? "All" : Text(r, "ActiveStatus") == "" ? "ActiveOnly" : Text(r, "ActiveStatus");
             string from = Text(r, ".//FromModifiedDate"), to = Text(r, ".//ToModifiedDate");
+            if (from != "" && to != "" && DateTimeOffset.Parse(from, Inv) > DateTimeOffset.Parse(to, Inv))
+                throw new QBError(3030, "Invalid date range: From date is greater than To date.");
             int max = Text(r, "MaxReturned") == "" ? int.MaxValue : int.Parse(Text(r, "MaxReturned"), Inv);
             bool lines = Text(r, "IncludeLineItems") == "true" || Text(r, "IncludeLineItems") == "1";
             var owners = r.SelectNodes("OwnerID").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();

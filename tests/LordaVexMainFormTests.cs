@@ -1,0 +1,386 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Rewards;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The main form's QuickBooks and database jobs behind the licence check, against the SQL
+    /// Server and QuickBooks stand-ins, each started as the user starts it.
+    /// </summary>
+    public class LordaVexMainFormTests : IDisposable
+    {
+        // The note of the last list update, which the program keeps in its user data folder.
+        static readonly string LastUpdated = Path.Combine(Application.LocalUserAppDataPath, "LastUpdated.txt");
+
+        public void Dispose()
+        {
+            File.Delete(LastUpdated);
+        }
+
+        /// <summary>
+        /// The note as an update at that time leaves it.
+        /// </summary>
+        static void Note(DateTime updated)
+        {
+            File.WriteAllText(LastUpdated, updated.ToShortTimeString() + "," + updated.ToLongDateString());
+        }
+
+        static string[] Rows(LordaVexWorld world, string sql)
+        {
+            DataTable table = new DataTable();
+            new SqlDataAdapter(sql, LordaVexUi.SqlServer(world.Database)).Fill(table);
+            return table.Rows.Cast<DataRow>().Select(r => string.Join(";", r.ItemArray)).ToArray();
+        }
+
+        static string[] Grid(DataGridView grid, string column)
+        {
+            return ((DataTable)grid.DataSource).Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
+        }
+
+        static List<string> Menu(LordaVexWorld world, string item)
+        {
+            return LordaVexUi.Drive(LordaVexUi.Get<ToolStripMenuItem>(world.Form, item).PerformClick);
+        }
+
+        static List<string> Click(LordaVexWorld world, string button)
+        {
+            return LordaVexUi.Drive(world.Control<Button>(button).PerformClick);
+        }
+
+        static List<string> Update(LordaVexWorld world)
+        {
+            Menu(world, "qbToolStripMenuItem");
+            return Click(world, "btnUpdateQBLists");
+        }
+
+        /// <summary>
+        /// A click on a grid row, which makes it the current and selected row.
+        /// </summary>
+        static void Pick(DataGridView grid, int row)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        // Test data, one row a statement as the program writes them.
+        static readonly string Customers = string.Join(";", new[]
+        {
+            "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('T1', 'Rewards', 'Rewards', 1, 1)",
+            "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('T2', 'Retail', 'Retail', 1, 1)",
+            "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('T3', 'Old', 'Old', 0, 1)",
+            "INSERT INTO Address (Addr1, City, State, PostalCode, Country, CompanyID) VALUES ('4 Oak Lane', 'Springfield', 'IL', '62702', 'US', 1)",
+            Customer("'C1', 1, 'Alice Brown', 'Alice Brown', 'Alice', 'Brown', 1, '217-555-0111', 'R-0001', 9.5, 'Rewards', '03/01/2024', '01/01/2024', '01/01/2024', '01/01/2099'"),
+            Customer("'C2', 1, 'Bobs Bakery', 'Bobs Bakery', 'Bob', 'Baker', NULL, '217-555-0122', 'W-0002', 0, 'Retail', '05/01/2024', '01/01/2020', '01/01/2020', '01/01/2022'"),
+            Customer("'C3', 0, 'Carol White', 'Carol White', 'Carol', 'White', NULL, NULL, 'R-0003', 0, 'Rewards', '05/01/2024', NULL, NULL, NULL"),
+            Points("'L1', '02/01/2024', 'Invoice', '1001', 10"),
+            Points("'L2', '02/03/2024', 'SalesReceipt', '2001', -3"),
+            Points("'L3', '02/02/2024', 'Invoice', '1002', 5"),
+        });
+
+        static string Customer(string values)
+        {
+            return "INSERT INTO customer (QBListID, IsActive, Name, FullName, FirstName, LastName, AddressID, Phone, AccountNumber, Balance, CutomerType, DateModified, RCJoiningDate, RCRenewalDate, RCExpiryDate, CompanyID) VALUES (" + values + ", 1)";
+        }
+
+        static string Points(string values)
+        {
+            return "INSERT INTO PointsRegister (QBTxnID, Date, Type, QBRefNumber, PointsValue, CustomerRefListID, CompanyID) VALUES (" + values + ", 'C1', 1)";
+        }
+
+        [Fact]
+        public void ConnectRegistersAndShowsTheCompanyFileAndDisconnectClearsIt()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                // QuickBooks has another company file open now.
+                string other = Path.Combine(world.Dir, "Other.qbxml");
+                File.Copy(world.Company, other);
+                Environment.SetEnvironmentVariable("QB_COMPANY_FILE", other);
+                Button connect = world.Control<Button>("btnConnect");
+                TextBox file = world.Control<TextBox>("textBoxQBFileName");
+                Menu(world, "qbToolStripMenuItem");
+                Assert.Empty(Click(world, "btnConnect"));
+                Assert.True(world.Until(() => connect.Text == "Disconnect" && connect.Enabled));
+                Assert.Equal(other, file.Text);
+                Assert.Equal("7.0", CommonUtilities.GetInstance().SuportedVersion);
+                Assert.Equal("US", CommonUtilities.GetInstance().CountryVersion);
+                Assert.Equal("2", CommonUtilities.GetInstance().MidiQBFileID);
+                Assert.Equal(new[] { "1;company", "2;Other" }, Rows(world, "SELECT CompanyID, FileName FROM CompanyFile ORDER BY CompanyID"));
+
+                Assert.Equal(new[] { "QuickBooks company file disconnected successfully." }, Click(world, "btnConnect"));
+                Assert.Equal("Connect", connect.Text);
+                Assert.Equal("Not Connected to QuickBooks", file.Text);
+                Assert.Equal("", CommonUtilities.GetInstance().QBFileName);
+                Assert.Equal(new[] { "Please connect Quickbooks company file." }, Click(world, "btnUpdateQBLists"));
+            }
+        }
+
+        [Fact]
+        public void UpdateListsWritesEachListWithMembershipDatesAndBarcodesAndTheNote()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                string[] tables = { "customer", "Address", "customertype", "Item", "ClassList", "TermsList", "SalesRep", "PaymentMethodList", "PointsRegister", "ConnectionErroLog" };
+                Assert.Equal(new[] { 3, 3, 3, 11, 2, 3, 1, 3, 0, 0 }, tables.Select(t => Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM " + t))));
+                Assert.Equal(new[] { "Alice Brown;Rewards;4 Oak Lane;Springfield;62702;" + DateTime.Today + ";" + DateTime.Today + ";" + DateTime.Today.AddYears(2), "Bobs Bakery;Wholesale;88 Market Street;Springfield;62703;;;" },
+                    Rows(world, "SELECT c.Name, c.CutomerType, a.Addr1, a.City, a.PostalCode, c.RCJoiningDate, c.RCRenewalDate, c.RCExpiryDate FROM customer c JOIN Address a ON a.AddressID = c.AddressID WHERE c.IsActive = 1 ORDER BY c.Name"));
+                Assert.Equal(new[] { "Apple Juice 1L;Inventory;3.5;9316626600182", "Gift Wrapping;Service;2.5;9300000000024", "Member Discount;Discount;0;" },
+                    Rows(world, "SELECT Name, Type, SalesPrice, Barcode FROM Item WHERE Name IN ('Apple Juice 1L', 'Gift Wrapping', 'Member Discount') ORDER BY Name"));
+                Assert.Equal(new[] { "8000000E-1709301600;Net 30;True;1" }, Rows(world, "SELECT QBListID, Name, IsActive, CompanyID FROM TermsList WHERE Name = 'Net 30'"));
+                string note = File.ReadAllText(LastUpdated);
+                Assert.EndsWith(DateTime.Today.ToLongDateString(), note);
+                Assert.Equal("Last Updated : " + note, world.Control<Label>("lbllastsync").Text.TrimEnd('\0'));
+            }
+        }
+
+        [Fact]
+        public void PointsAreEarnedWithinTheMembershipOnPointItemsButDiscountsAtTheirRatioTimesPriceAndQuantity()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Update(world);
+                // Items earn points as the database says; the sample's transactions are older than
+                // Alice's membership, which begins today, and Bob is no member.
+                world.Sql("UPDATE Item SET IsPoint = 1, PointRatio = 0.1 WHERE Name IN ('Apple Juice 1L', 'Member Discount'); UPDATE Item SET IsPoint = 0, PointRatio = 1 WHERE Name = 'Whole Milk 2L'");
+                string today = DateTime.Today.ToString("yyyy-MM-dd"), yesterday = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+                Func<string, string, string, string, string> sale = (kind, customer, date, lines) =>
+                    "<" + kind + "AddRq><" + kind + "Add><CustomerRef><FullName>" + customer + "</FullName></CustomerRef><TxnDate>" + date + "</TxnDate>" + lines + "</" + kind + "Add></" + kind + "AddRq>";
+                Func<string, string, string, string> line = (kind, item, quantity) =>
+                    "<" + kind + "LineAdd><ItemRef><FullName>" + item + "</FullName></ItemRef>" + quantity + "</" + kind + "LineAdd>";
+                Interop.QBXMLRP2.QBEngine.Process("<?xml version=\"1.0\"?><?qbxml version=\"7.0\"?><QBXML><QBXMLMsgsRq onError=\"stopOnError\">"
+                    + sale("Invoice", "Alice Brown", today, line("Invoice", "Apple Juice 1L", "<Quantity>2</Quantity>") + line("Invoice", "Whole Milk 2L", "<Quantity>1</Quantity>") + line("Invoice", "Member Discount", "<Amount>-1.00</Amount>"))
+                    + sale("SalesReceipt", "Alice Brown", today, line("SalesReceipt", "Apple Juice 1L", "<Quantity>3</Quantity>"))
+                    + sale("SalesReceipt", "Alice Brown", yesterday, line("SalesReceipt", "Apple Juice 1L", "<Quantity>5</Quantity>"))
+                    + sale("Invoice", "Bob's Bakery", today, line("Invoice", "Apple Juice 1L", "<Quantity>4</Quantity>"))
+                    + "</QBXMLMsgsRq></QBXML>");
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                Assert.Equal(new[] { "Invoice;1002;8000001A-1709301600;Apple Juice 1L;2;7;0.7", "SalesReceipt;2002;8000001A-1709301600;Apple Juice 1L;3;10.5;1.05" },
+                    Rows(world, "SELECT Type, QBRefNumber, CustomerRefListID, Name, ItemQuantity, TxnValue, PointsValue FROM PointsRegister ORDER BY Type"));
+                // A second update finds the same lines again and keeps one row each.
+                Update(world);
+                Assert.Equal(2, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM PointsRegister")));
+            }
+        }
+
+        [Fact]
+        public void ErrorStatusesOfTheUpdateAreLoggedForTheCompanyAndViewLogsShowsThem()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Sql("INSERT INTO ConnectionErroLog (ClientID, ErrorMessage, TimeOfError, CompanyID) VALUES ('someone', 'another company', '01-01-2024', 2)");
+                // The note is later than today, so every query from it asks for a range that ends before it begins.
+                Note(DateTime.Today.AddDays(2));
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                Assert.Equal(7, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = 1 AND ErrorMessage = 'Invalid date range: From date is greater than To date.'")));
+                Assert.Equal(11, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM Item")));
+                Assert.Empty(Click(world, "btnViewlogs"));
+                DataGridView logs = world.Control<DataGridView>("gvViewLoges");
+                Assert.True(world.Control<Panel>("pnlViewLogs").Visible);
+                Assert.Equal(Enumerable.Repeat("Invalid date range: From date is greater than To date.", 7), Grid(logs, "ErrorMessage"));
+                Assert.Equal(DateTime.Today, logs.Rows[0].Cells["colTimeOfError"].Value);
+            }
+        }
+
+        [Fact]
+        public void CustomersByTypeShowTheirDetailsAddressAndPointsHistory()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Sql(Customers);
+                Assert.Empty(Menu(world, "custToolStripMenuItem"));
+                ComboBox types = world.Control<ComboBox>("cbCustomerType");
+                DataGridView customers = world.Control<DataGridView>("gvCustomerName");
+                Assert.Equal(new object[] { "None", "Rewards", "Retail" }, types.Items.Cast<object>());
+                Assert.Equal(new[] { "Alice Brown", "Bobs Bakery" }, Grid(customers, "Name"));
+                Assert.Equal(new[] { "12", "" }, Grid(customers, "ModifiedBalance"));
+                Pick(customers, 1);
+                Assert.Equal("Baker", world.Control<TextBox>("txtLastName").Text);
+
+                Assert.Empty(LordaVexUi.Drive(() => types.SelectedItem = "Rewards"));
+                Assert.Equal(new[] { "Alice Brown" }, Grid(customers, "Name"));
+                Assert.Equal(new[] { "Alice Brown", "Brown", "Rewards", "R-0001", "9.5", "217-555-0111", "4 Oak Lane", "Springfield", "IL", "62702", "US" },
+                    new[] { "txtName", "txtLastName", "txtCustomerType", "txtAccountno", "txtBalance", "txtPhone", "txtAddress", "txtAddress3", "txtState", "txtPostalCode", "txtCountry" }.Select(t => world.Control<TextBox>(t).Text));
+                DataGridView points = world.Control<DataGridView>("gvPoints");
+                Assert.Equal(new[] { "1001", "1002", "2001" }, Grid(points, "QBRefNumber"));
+                Assert.Equal(new[] { "10", "15", "12" }, Grid(points, "ModifiedBalance"));
+
+                Assert.Equal(new[] { "There are no customers for this 'Retail' Type" }, LordaVexUi.Drive(() => { world.Sql("UPDATE customer SET IsActive = 0 WHERE Name = 'Bobs Bakery'"); types.SelectedItem = "Retail"; }));
+            }
+        }
+
+        [Fact]
+        public void EverySearchModeFindsItsCustomersThroughSearchAndRefresh()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Sql(Customers);
+                Menu(world, "custToolStripMenuItem");
+                ComboBox mode = world.Control<ComboBox>("cbSerchleast"), types = world.Control<ComboBox>("cbCustomerType");
+                TextBox text = world.Control<TextBox>("txtSearch");
+                DateTimePicker date = world.Control<DateTimePicker>("dtSerch");
+                DataGridView customers = world.Control<DataGridView>("gvCustomerName");
+                var searches = new[]
+                {
+                    Tuple.Create("First name", "Al", "Alice Brown"),
+                    Tuple.Create("Last name", "Bak", "Bobs Bakery"),
+                    Tuple.Create("FullName", "Bob", "Bobs Bakery"),
+                    Tuple.Create("Name", "Alice", "Alice Brown"),
+                    Tuple.Create("Rewards program number", "W-", "Bobs Bakery"),
+                    Tuple.Create("Date of Expiry", "01/01/2099", "Alice Brown"),
+                    Tuple.Create("Active Rewards", "", "Alice Brown"),
+                    Tuple.Create("Modified from", "04/01/2024", "Bobs Bakery"),
+                    Tuple.Create("Outstanding Balance", "12", "Alice Brown"),
+                    Tuple.Create("None", "x", "Alice Brown,Bobs Bakery"),
+                };
+                foreach (var search in searches)
+                    foreach (string button in new[] { "btnSearch", "btnRefresh" })
+                    {
+                        customers.DataSource = null;
+                        LordaVexUi.Drive(() => mode.SelectedItem = search.Item1);
+                        if (date.Visible)
+                            date.Value = DateTime.Parse(search.Item2, System.Globalization.CultureInfo.InvariantCulture);
+                        else
+                            text.Text = search.Item2;
+                        Assert.Empty(Click(world, button));
+                        Assert.Equal(search.Item3, string.Join(",", Grid(customers, "Name")));
+                    }
+                // The customer type narrows every mode; a balance must be a number.
+                types.SelectedItem = "Retail";
+                LordaVexUi.Drive(() => mode.SelectedItem = "First name");
+                text.Text = "";
+                Assert.Empty(Click(world, "btnRefresh"));
+                Assert.Equal(new[] { "Bobs Bakery" }, Grid(customers, "Name"));
+                LordaVexUi.Drive(() => mode.SelectedItem = "Outstanding Balance");
+                text.Text = "ten";
+                Assert.Equal(new[] { "Outstanding Balance should be valid number." }, Click(world, "btnSearch"));
+            }
+        }
+
+        [Fact]
+        public void TheHandheldFlagIsSetForOneCustomerAndForAllFound()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Sql(Customers);
+                Menu(world, "custToolStripMenuItem");
+                DataGridView customers = world.Control<DataGridView>("gvCustomerName");
+                Pick(customers, 1);
+                CheckBox handheld = world.Control<CheckBox>("chkIsHandeled");
+                Assert.Equal(new[] { "Data updates successfully." }, LordaVexUi.Drive(() => LordaVexUi.Call(handheld, "OnClick", EventArgs.Empty)));
+                Assert.Equal(new[] { "C1;", "C2;True", "C3;" }, Rows(world, "SELECT QBListID, IsHandheld FROM customer ORDER BY QBListID"));
+
+                LordaVexUi.Drive(() => world.Control<ComboBox>("cbSerchleast").SelectedItem = "Last name");
+                world.Control<TextBox>("txtSearch").Text = "B";
+                Click(world, "btnSearch");
+                CheckBox all = world.Control<CheckBox>("checkBox1");
+                Assert.True(all.Visible);
+                all.Checked = true;
+                Assert.Equal(new[] { "C1;True", "C2;True", "C3;" }, Rows(world, "SELECT QBListID, IsHandheld FROM customer ORDER BY QBListID"));
+                Assert.Equal(new[] { "True", "True" }, Grid(customers, "IsHandheld"));
+                all.Checked = false;
+                Assert.Equal(new[] { "C1;False", "C2;False", "C3;" }, Rows(world, "SELECT QBListID, IsHandheld FROM customer ORDER BY QBListID"));
+            }
+        }
+
+        [Fact]
+        public void ItemsListTheActiveItemsTakeTheHandheldFlagAndShowTheirDetails()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Sql("INSERT INTO Item (QBListID, IsActive, Name, FullName, SalesDescription, SalesPrice, Type, Barcode, CompanyID) VALUES "
+                    + "('I1', 1, 'Apple Juice 1L', 'Apple Juice 1L', 'Apple juice', 3.5, 'Inventory', '9316626600182', 1),"
+                    + "('I2', 1, 'Gift Wrapping', 'Gift Wrapping', 'Wrapping', 2.5, 'Service', NULL, 1),"
+                    + "('I3', 0, 'Old Soap', 'Old Soap', 'Soap', 1, 'Inventory', NULL, 1)");
+                Assert.Empty(Menu(world, "itemToolStripMenuItem"));
+                DataGridView items = world.Control<DataGridView>("dgvitem");
+                Assert.Equal(new[] { "Apple Juice 1L", "Gift Wrapping" }, Grid(items, "Name"));
+
+                // Ticking the handheld box makes the current cell dirty, as Windows Forms reports it
+                // (Mono's grid never does).
+                items.CurrentCell = items.Rows[0].Cells["colItemHandheld"];
+                typeof(DataGridView).GetField("isCurrentCellDirty", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(items, true);
+                Assert.Equal(new[] { "Item Updated Successfully." }, LordaVexUi.Drive(() => LordaVexUi.Call(items, "OnCurrentCellDirtyStateChanged", EventArgs.Empty)));
+                Assert.Equal(true, world.Sql("SELECT IsHandheld FROM Item WHERE QBListID = 'I1'"));
+
+                Pick(items, 0);
+                LordaVexUi.Call(items, "OnCellDoubleClick", new DataGridViewCellEventArgs(3, 0));
+                Assert.True(world.Control<Panel>("pnlItemDetails").Visible);
+                Assert.Equal(new[] { "Apple Juice 1L", "Apple juice", "3.5", "Inventory", "9316626600182" },
+                    new[] { "txtItemName", "txtDiscription", "txtRate", "textBoxItemType", "textBoxBarcode" }.Select(t => world.Control<TextBox>(t).Text));
+                Assert.False(world.Control<CheckBox>("chkItemIsInactive").Checked);
+                world.Control<CheckBox>("chkSubmit").Checked = true;
+                Assert.Equal(3, world.Control<ComboBox>("cbSubmitOF").Items.Count);
+                Assert.Empty(Click(world, "btnOk"));
+                Assert.True(world.Control<Panel>("pnlItem").Visible);
+                Assert.Equal(new[] { "Apple Juice 1L", "Gift Wrapping", "Old Soap" }, Grid(items, "Name"));
+
+                Pick(items, 2);
+                LordaVexUi.Call(items, "OnCellDoubleClick", new DataGridViewCellEventArgs(3, 2));
+                Assert.True(world.Control<CheckBox>("chkItemIsInactive").Checked);
+                Assert.Empty(Click(world, "btnCancel"));
+                Assert.Equal(3, items.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void AboutShowsTheVersionTheLicenceIsRefusedAndTheLinksOpenTheirPages()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Assert.Empty(Menu(world, "aboutLordaVexToolStripMenuItem"));
+                Assert.True(world.Control<Panel>("panelAbout").Visible);
+                Assert.Equal("LordaVex 2.0 2.0.0", world.Control<Label>("labelProductNameValue").Text + " " + world.Control<Label>("labelBuildNumbervalue").Text);
+                Assert.Equal(new[] { "LordaVex Version 2.0" }, Menu(world, "aboutRewardsToolStripMenuItem"));
+                Assert.Equal(new[] { "Application not activated." }, Click(world, "buttonLicenseInfo"));
+
+                // The pages open in the Windows shell, explorer: here a program of that name records them.
+                string bin = Path.Combine(world.Dir, "bin"), opened = Path.Combine(world.Dir, "opened");
+                Directory.CreateDirectory(bin);
+                File.WriteAllText(Path.Combine(bin, "explorer"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "explorer")).WaitForExit();
+                string path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+                try
+                {
+                    string[] links = { "linkLabelBuy", "linkLabelSupport", "linkLabelZed", "linkLblQBConnect", "linLblInstallScanner", "linklblHandheld" };
+                    foreach (string name in links)
+                    {
+                        LinkLabel link = world.Control<LinkLabel>(name);
+                        LordaVexUi.Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
+                        Assert.True(world.Until(() => File.Exists(opened) && File.ReadAllLines(opened).Length == Array.IndexOf(links, name) + 1));
+                    }
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
+                Assert.Equal(new[] { "products/QuickBooks-mobile.aspx", "support/Main/Default.aspx", "company.aspx", "support/KB/a131/how-to-connect-midi-to-quickbooks.aspx", "support/KB/a132/how-to-install-the-midi-barcode-scanner-applet.aspx", "support/KB/a133/how-to-sync-handheld-with-midi.aspx" },
+                    File.ReadAllLines(opened).Select(u => u.Replace("http://www.vendor-site.example/", "")));
+            }
+        }
+
+        [Fact]
+        public void ExitEndsTheQuickBooksSession()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket;
+                Assert.NotNull(CommonUtilities.GetInstance().QBRequestProcessor.GetCurrentCompanyFileName(ticket));
+                Menu(world, "exitToolExit");
+                // The program's message loop ends on the quit that Exit posts; here the test's own takes it.
+                Application.DoEvents();
+                Assert.True(world.Form.IsDisposed);
+                Assert.Throws<System.Runtime.InteropServices.COMException>(() => CommonUtilities.GetInstance().QBRequestProcessor.GetCurrentCompanyFileName(ticket));
+            }
+        }
+    }
+}
