@@ -354,6 +354,7 @@ namespace Rewards
                                             string statusSeverity = _oNode.Attributes["statusSeverity"].Value.ToString();
                                             if (statusSeverity == "Error")
                                             {                                                
+                                                logStatus += statusSeverity;
                                                 CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value.ToString());
                                             }
                                             else
@@ -484,6 +485,7 @@ namespace Rewards
                                             if (statusSeverity == "Error")
                                             {
                                                
+                                                logStatus += statusSeverity;
                                                 CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value.ToString());
                                             }
                                             else

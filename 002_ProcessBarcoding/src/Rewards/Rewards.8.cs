@@ -614,10 +614,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Item Reciept could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -688,10 +687,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Item Invoice could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -719,6 +717,9 @@ namespace Rewards
             }
             //For removing the Device file after copying to Desktop
             rapi.DeleteDeviceFile("\\RewardsPDA_StockTake.xml");
+            // An empty stock-take file gives no adjustment to send.
+            if (objebItemAdjustmentCollection == null)
+                return;
 
             //Add Query to QuickBook
             Boolean _errorOccured = false; StringBuilder errBuider = new StringBuilder();
@@ -742,11 +743,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Inventory adjustment Item could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 

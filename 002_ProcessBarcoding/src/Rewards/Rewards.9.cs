@@ -321,8 +321,7 @@ namespace Rewards
                                         // recorded in TransList.
                                         if (statusSeverity == "Error")
                                         {
-                                            // This branch logs the status message without
-                                            // appending to pin.
+                                            pin += statusSeverity;
                                             CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value.ToString());
                                         }
                                         else
@@ -810,6 +809,7 @@ namespace Rewards
 
                                             if (statusSeverity == "Error")
                                             {
+                                                pin += statusSeverity;
                                                 CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value.ToString());
                                             }
                                             else
