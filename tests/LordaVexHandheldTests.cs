@@ -49,10 +49,9 @@ namespace Tests
                 world.Control<CheckBox>("chkPurchaseOrder").Checked = true;
                 world.Control<CheckBox>("chkSalesOrder").Checked = true;
                 string[] summary = null;
-                LordaVexUi.Drive(world.Control<Button>("btnCopytoDevice").PerformClick, delegate
+                LordaVexWorld.Run(world.Control<Button>("btnCopytoDevice").PerformClick, shown =>
                 {
-                    Form shown = Application.OpenForms.OfType<Rewards.CopyToDeviceSummary>().Single();
-                    summary = new[] { "labelCustomerValue", "labelItemValue", "labelPOValue", "labelSOValue" }.Select(l => LordaVexUi.Get<Label>(shown, l).Text).ToArray();
+                    summary = new[] { "labelCustomerValue", "labelItemValue", "labelPOValue", "labelSOValue" }.Select(l => LordaVexUi.Get<Label>((Rewards.CopyToDeviceSummary)shown, l).Text).ToArray();
                     shown.Close();
                 });
                 Assert.Equal(new[] { "1", "1", "1", "1" }, summary);
@@ -92,18 +91,8 @@ namespace Tests
                 world.Place("RewardsPDA_ItemInvoice.xml", "<QBListID>" + Alice + "</QBListID><QBTxnID>12E-1709301600</QBTxnID><ItemID>Apple Juice 1L</ItemID><QBTxnLineID>12D-1709301600</QBTxnLineID><Qty_Despatched>6</Qty_Despatched><Desc>Apple Juice 1L</Desc>");
                 world.Place("RewardsPDA_StockTake.xml", "<Memo>March count</Memo><ItemRefFullName>Cheddar Cheese</ItemRefFullName><PhysicalCount>40</PhysicalCount>");
                 world.OpenHandheldPanel();
-                string[] summary = null;
-                var boxes = LordaVexUi.Drive(world.Control<Button>("btnCopyFromDevice").PerformClick, delegate
-                {
-                    Form account = Application.OpenForms.OfType<Rewards.InventoryAdjustmentAccount>().Single();
-                    LordaVexUi.Get<TextBox>(account, "textBoxAccount").Text = "Inventory Adjustments";
-                    LordaVexUi.Get<Button>(account, "buttonOK").PerformClick();
-                }, delegate
-                {
-                    Form shown = Application.OpenForms.OfType<Rewards.CopyFromDeviceSummary>().Single();
-                    summary = new[] { "labelSalesReceiptValue", "labelInvoicesValue", "labelCustomerDetailsValue", "labelCustomerPaymentsValue", "labelItemReceiptValue", "labelItemInvoicesValue", "labelSAValue" }.Select(l => LordaVexUi.Get<Label>(shown, l).Text).ToArray();
-                    shown.Close();
-                });
+                string[] summary;
+                var boxes = CopyFromDevice(world, out summary);
                 Assert.Empty(boxes);
                 Assert.Equal(new[] { "1", "1", "1", "1", "1", "1", "1" }, summary);
                 Assert.Empty(Directory.GetFiles(world.Device));
@@ -117,6 +106,52 @@ namespace Tests
                 Assert.Equal("24", company.SelectSingleNode("/*/PurchaseOrderRet/PurchaseOrderLineRet[TxnLineID='131-1709301600']/ReceivedQuantity").InnerText);
                 Assert.Equal("6", company.SelectSingleNode("/*/SalesOrderRet/SalesOrderLineRet/Invoiced").InnerText);
                 Assert.Equal("40", company.SelectSingleNode("/*/ItemInventoryRet[Name='Cheddar Cheese']/QuantityOnHand").InnerText);
+            }
+        }
+
+        /// <summary>
+        /// Copy from device, naming the stock take's account when asked; returns the message
+        /// boxes and the summary's seven counts.
+        /// </summary>
+        static System.Collections.Generic.List<string> CopyFromDevice(LordaVexWorld world, out string[] summary)
+        {
+            string[] counts = null;
+            var boxes = LordaVexWorld.Run(world.Control<Button>("btnCopyFromDevice").PerformClick, dialog =>
+            {
+                if (dialog is Rewards.InventoryAdjustmentAccount)
+                {
+                    LordaVexUi.Get<TextBox>(dialog, "textBoxAccount").Text = "Inventory Adjustments";
+                    LordaVexUi.Get<Button>(dialog, "buttonOK").PerformClick();
+                    return;
+                }
+                counts = new[] { "labelSalesReceiptValue", "labelInvoicesValue", "labelCustomerDetailsValue", "labelCustomerPaymentsValue", "labelItemReceiptValue", "labelItemInvoicesValue", "labelSAValue" }.Select(l => LordaVexUi.Get<Label>((Rewards.CopyFromDeviceSummary)dialog, l).Text).ToArray();
+                dialog.Close();
+            });
+            summary = counts;
+            return boxes;
+        }
+
+        [Fact]
+        public void RejectionsAreLoggedForTheCompanyAndWarnedAndAnEmptyStockTakeEndsWithTheSummary()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                // Two lines of one sale, and of one invoice, for a customer QuickBooks doesn't know.
+                string line = "<SalesRecieptID>3</SalesRecieptID><QbItemRef>" + Juice + "</QbItemRef><ItemFullName>Apple Juice 1L</ItemFullName><Quantity>1</Quantity><QbCustRefListID>80000099-1709301600</QbCustRefListID><QbCustRefFullName>Nobody</QbCustRefFullName><TxnDate>2024-03-05</TxnDate><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>";
+                world.Place("RewardsPDA_SRTable.xml", line, line);
+                world.Place("RewardsPDA_INVTable.xml", line, line);
+                world.Place("RewardsPDA_ItemReceipt.xml", "<QBListID>80000016-1709301600</QBListID><QBTxnID>999-1709301600</QBTxnID><ItemID>Apple Juice 1L</ItemID><QBTxnLineID>998-1709301600</QBTxnLineID><ReceivedQty>5</ReceivedQty><Desc>Apple Juice 1L</Desc>");
+                File.WriteAllText(Path.Combine(world.Device, "RewardsPDA_StockTake.xml"), "<NewDataSet />");
+                world.OpenHandheldPanel();
+                string[] summary;
+                var boxes = CopyFromDevice(world, out summary);
+                Assert.Contains("Sales Receipt could not added to QuickBooks.Please try again.Please check the error logs.", boxes);
+                Assert.Contains("Invoices could not be added to QuickBooks.Please try again.Please check the error logs.", boxes);
+                Assert.Contains("Item Reciept could not updated to QuickBooks.Please check the error logs.", boxes);
+                Assert.Equal(new[] { "0", "0", "0", "0", "0", "0", "0" }, summary);
+                Assert.Equal(3, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = 1")));
+                Assert.Contains("999-1709301600", (string)world.Sql("SELECT ErrorMessage FROM ConnectionErroLog WHERE ErrorMessage LIKE '%999-%'"));
+                Assert.Empty(Directory.GetFiles(world.Device));
             }
         }
     }

@@ -17,9 +17,8 @@ namespace Tests
             using (LordaVexWorld world = new LordaVexWorld())
             {
                 string added = null, refused = null;
-                LordaVexUi.Drive(LordaVexUi.Get<ToolStripMenuItem>(world.Form, "invoicesToolStripMenuItem").PerformClick, delegate
+                LordaVexWorld.Run(LordaVexUi.Get<ToolStripMenuItem>(world.Form, "invoicesToolStripMenuItem").PerformClick, invoices =>
                 {
-                    Form invoices = Application.OpenForms.OfType<Rewards.Invoices>().Single();
                     LordaVexUi.Get<TextBox>(invoices, "textBoxCustomer").Text = "Alice Brown";
                     LordaVexUi.Get<TextBox>(invoices, "textBoxPONumber").Text = "PO-77";
                     DataGridView lines = LordaVexUi.Get<DataGridView>(invoices, "dataGridViewLines");

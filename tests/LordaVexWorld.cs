@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -100,6 +101,45 @@ namespace Tests
                 System.Threading.Thread.Sleep(20);
             }
             return condition();
+        }
+
+        /// <summary>
+        /// Runs start; meanwhile each message box is answered with its default button (its text is
+        /// returned in order) and each other dialog that opens is handed to onDialog, which ends it.
+        /// </summary>
+        public static List<string> Run(Action start, Action<Form> onDialog)
+        {
+            List<string> boxes = new List<string>();
+            HashSet<Form> seen = new HashSet<Form>();
+            Exception failed = null;
+            bool busy = false;
+            Timer answer = new Timer();
+            answer.Interval = 100;
+            answer.Tick += delegate
+            {
+                if (busy) return;
+                busy = true;
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (open.GetType().Name == "MessageBoxForm")
+                    {
+                        boxes.Add(LordaVexUi.Get<string>(open, "msgbox_text"));
+                        open.Close();
+                    }
+                    else if (open.Modal && seen.Add(open))
+                    {
+                        try { onDialog(open); }
+                        catch (Exception e) { failed = failed ?? e; open.Close(); }
+                    }
+                }
+                busy = false;
+            };
+            answer.Start();
+            try { start(); }
+            finally { answer.Dispose(); }
+            if (failed != null)
+                throw new InvalidOperationException("A dialog failed; message boxes: " + string.Join(" | ", boxes), failed);
+            return boxes;
         }
 
         public DataSet OnDevice(string file)
