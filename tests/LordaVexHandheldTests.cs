@@ -106,6 +106,15 @@ namespace Tests
                 Assert.Equal("24", company.SelectSingleNode("/*/PurchaseOrderRet/PurchaseOrderLineRet[TxnLineID='131-1709301600']/ReceivedQuantity").InnerText);
                 Assert.Equal("6", company.SelectSingleNode("/*/SalesOrderRet/SalesOrderLineRet/Invoiced").InnerText);
                 Assert.Equal("40", company.SelectSingleNode("/*/ItemInventoryRet[Name='Cheddar Cheese']/QuantityOnHand").InnerText);
+                // What the exports sent: the payment applied to the invoice recorded in TransList,
+                // order lines linked without their item, the stock take on the chosen account.
+                var payment = world.Sent("ReceivePaymentQBRequest.xml");
+                Assert.Equal(invoice, payment.SelectSingleNode("//AppliedToTxnAdd/TxnID").InnerText);
+                Assert.Equal("7.00", payment.SelectSingleNode("//TotalAmount").InnerText);
+                Assert.Equal("Accounts Receivable", payment.SelectSingleNode("//ARAccountRef/FullName").InnerText);
+                foreach (string request in new[] { "QBItemReceiptRequest.xml", "QBItemInvoiceRequest.xml" })
+                    Assert.Null(world.Sent(request).SelectSingleNode("//ItemLineAdd/ItemRef|//InvoiceLineAdd/ItemRef"));
+                Assert.Equal("Inventory Adjustments", world.Sent("QBInventoryAdjustmentRequest.xml").SelectSingleNode("//AccountRef/FullName").InnerText);
             }
         }
 
@@ -152,6 +161,53 @@ namespace Tests
                 Assert.Equal(3, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = 1")));
                 Assert.Contains("999-1709301600", (string)world.Sql("SELECT ErrorMessage FROM ConnectionErroLog WHERE ErrorMessage LIKE '%999-%'"));
                 Assert.Empty(Directory.GetFiles(world.Device));
+            }
+        }
+
+        [Fact]
+        public void CopyToDeviceTakesTheOrdersOfThePeriodAndNeedsTheHandheld()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                string today = DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-ddTHH:mm:ss");
+                File.WriteAllText(world.Company, File.ReadAllText(world.Company).Replace("<TxnID>133-1709301600</TxnID>\n    <TimeCreated>2024-03-01T09:00:00-05:00</TimeCreated>\n    <TimeModified>2024-03-01T09:00:00-05:00</TimeModified>",
+                    "<TxnID>133-1709301600</TxnID>\n    <TimeCreated>2024-03-01T09:00:00-05:00</TimeCreated>\n    <TimeModified>" + today + "</TimeModified>"));
+                world.OpenHandheldPanel();
+                world.Control<CheckBox>("chkPurchaseOrder").Checked = true;
+                world.Control<CheckBox>("chkSalesOrder").Checked = true;
+                world.Control<RadioButton>("rdoTranLastDay").Checked = true;
+                string[] summary = null;
+                LordaVexWorld.Run(world.Control<Button>("btnCopytoDevice").PerformClick, shown =>
+                {
+                    summary = new[] { "labelPOValue", "labelSOValue" }.Select(l => LordaVexUi.Get<Label>((Rewards.CopyToDeviceSummary)shown, l).Text).ToArray();
+                    shown.Close();
+                });
+                Assert.Equal(new[] { "1", "0" }, summary);
+                Assert.True(File.Exists(Path.Combine(world.Device, "PurchaseOrder.xml")));
+                Assert.False(File.Exists(Path.Combine(world.Device, "SalesOrder.xml")));
+                Directory.Delete(world.Device, true);
+                Assert.Equal(new[] { "LordaVex could not detect a handheld. Please connect the handheld." },
+                    LordaVexWorld.Run(world.Control<Button>("btnCopytoDevice").PerformClick, shown => shown.Close()));
+            }
+        }
+
+        [Fact]
+        public void AFileWithoutAColumnStaysOnTheDeviceAndQbXml61InvoicesTheItemsWithoutTheOrderLink()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Rewards.CommonUtilities.GetInstance().SuportedVersion = "6.1";
+                world.Place("RewardsPDA_ItemReceipt.xml", "<QBListID>80000016-1709301600</QBListID><QBTxnID>133-1709301600</QBTxnID><ItemID>Apple Juice 1L</ItemID><QBTxnLineID>131-1709301600</QBTxnLineID><Desc>Apple Juice 1L</Desc>");
+                world.Place("RewardsPDA_ItemInvoice.xml", "<QBListID>" + Alice + "</QBListID><QBTxnID>12E-1709301600</QBTxnID><ItemID>Apple Juice 1L</ItemID><QBTxnLineID>12D-1709301600</QBTxnLineID><Qty_Despatched>4</Qty_Despatched><Desc>Apple Juice 1L</Desc>");
+                world.OpenHandheldPanel();
+                string[] summary;
+                CopyFromDevice(world, out summary);
+                Assert.Equal(new[] { "0", "1" }, summary.Skip(4).Take(2));
+                Assert.Equal(new[] { "RewardsPDA_ItemReceipt.xml" }, Directory.GetFiles(world.Device).Select(Path.GetFileName));
+                Assert.Null(world.Sent("QBItemInvoiceRequest.xml").SelectSingleNode("//LinkToTxn"));
+                var company = world.CompanyXml();
+                Assert.Equal("0", company.SelectSingleNode("/*/SalesOrderRet/SalesOrderLineRet/Invoiced").InnerText);
+                Assert.NotNull(company.SelectSingleNode("/*/InvoiceRet[CustomerRef/ListID='" + Alice + "']/InvoiceLineRet[Quantity='4']"));
             }
         }
     }

@@ -164,10 +164,24 @@ namespace Tests
             return company;
         }
 
+        /// <summary>
+        /// The copies of the last requests that the exports keep beside the running program.
+        /// </summary>
+        static readonly string[] Requests = { "QBItemReceiptRequest.xml", "QBItemInvoiceRequest.xml", "QBInventoryAdjustmentRequest.xml", "ReceivePaymentQBRequest.xml", "ReceivePaymentQBResponse.xml" };
+
+        public System.Xml.XmlDocument Sent(string request)
+        {
+            System.Xml.XmlDocument sent = new System.Xml.XmlDocument();
+            sent.Load(Path.Combine(Application.StartupPath, request));
+            return sent;
+        }
+
         public void Dispose()
         {
             Form.Dispose();
             LordaVexUi.RemoveSettingsCopies();
+            foreach (string request in Requests)
+                File.Delete(Path.Combine(Application.StartupPath, request));
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }
