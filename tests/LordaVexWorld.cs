@@ -32,10 +32,10 @@ namespace Tests
             LordaVexUi.Scalar(Database, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CommonUtilities).Assembly.Location), "sql.txt")));
             // A new settings singleton whose cached connection string is this database; the
             // program's settings name a server, as its start asks.
-            typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), LordaVexUi.SqlServer(Database));
             if (CommonUtilities.GetAppSettingValue("DatabaseServer") == "")
                 CommonUtilities.UpdateAppSettings("DatabaseServer", "127.0.0.1");
+            typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), LordaVexUi.SqlServer(Database));
             string connected = new MyClass(null).QBTest();
             Form = LordaVexUi.BuildRewards();
             // What the form shows once its connect is ready.
