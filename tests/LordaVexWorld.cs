@@ -30,8 +30,8 @@ namespace Tests
             Environment.SetEnvironmentVariable("HANDHELD_DEVICE_DIR", Device);
             LordaVexUi.Scalar("master", "CREATE DATABASE [" + Database + "]");
             LordaVexUi.Scalar(Database, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CommonUtilities).Assembly.Location), "sql.txt")));
-            // A new settings singleton whose cached connection string is this database; the
-            // program's settings name a server, as its start asks.
+            // The program's settings name a server, as its start asks; then a new settings
+            // singleton whose cached connection string is this database.
             if (CommonUtilities.GetAppSettingValue("DatabaseServer") == "")
                 CommonUtilities.UpdateAppSettings("DatabaseServer", "127.0.0.1");
             typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
