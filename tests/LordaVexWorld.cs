@@ -21,11 +21,15 @@ namespace Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "lordavex-" + Guid.NewGuid().ToString("N"));
         public readonly string Database = "LordaVexWorld" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly Rewards.Rewards Form;
+        static readonly string[] Settings = { "QB_COMPANY_FILE", "HANDHELD_DEVICE_DIR" };
+        readonly List<string> before = new List<string>();
 
         public LordaVexWorld()
         {
             Directory.CreateDirectory(Device);
             File.Copy(Path.Combine(LandeToHost.Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
+            foreach (string setting in Settings)
+                before.Add(Environment.GetEnvironmentVariable(setting));
             Environment.SetEnvironmentVariable("QB_COMPANY_FILE", Company);
             Environment.SetEnvironmentVariable("HANDHELD_DEVICE_DIR", Device);
             LordaVexUi.Scalar("master", "CREATE DATABASE [" + Database + "]");
@@ -182,6 +186,8 @@ namespace Tests
             LordaVexUi.RemoveSettingsCopies();
             foreach (string request in Requests)
                 File.Delete(Path.Combine(Application.StartupPath, request));
+            for (int i = 0; i < Settings.Length; i++)
+                Environment.SetEnvironmentVariable(Settings[i], before[i]);
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }
