@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -20,20 +21,24 @@ namespace Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "lordavex-" + Guid.NewGuid().ToString("N"));
         public readonly string Database = "LordaVexWorld" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly Rewards.Rewards Form;
+        static readonly string[] Settings = { "QB_COMPANY_FILE", "HANDHELD_DEVICE_DIR" };
+        readonly List<string> before = new List<string>();
 
         public LordaVexWorld()
         {
             Directory.CreateDirectory(Device);
             File.Copy(Path.Combine(LandeToHost.Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
+            foreach (string setting in Settings)
+                before.Add(Environment.GetEnvironmentVariable(setting));
             Environment.SetEnvironmentVariable("QB_COMPANY_FILE", Company);
             Environment.SetEnvironmentVariable("HANDHELD_DEVICE_DIR", Device);
             LordaVexUi.Scalar("master", "CREATE DATABASE [" + Database + "]");
             LordaVexUi.Scalar(Database, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CommonUtilities).Assembly.Location), "sql.txt")));
-            // A new settings singleton whose cached connection string is this database; the
-            // program's settings name a server, as its start asks.
-            typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // The program's settings name a server, as its start asks; then a new settings
+            // singleton whose cached connection string is this database.
             if (CommonUtilities.GetAppSettingValue("DatabaseServer") == "")
                 CommonUtilities.UpdateAppSettings("DatabaseServer", "127.0.0.1");
+            typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), LordaVexUi.SqlServer(Database));
             string connected = new MyClass(null).QBTest();
             Form = LordaVexUi.BuildRewards();
@@ -102,6 +107,45 @@ namespace Tests
             return condition();
         }
 
+        /// <summary>
+        /// Runs start; meanwhile each message box is answered with its default button (its text is
+        /// returned in order) and each other dialog that opens is handed to onDialog, which ends it.
+        /// </summary>
+        public static List<string> Run(Action start, Action<Form> onDialog)
+        {
+            List<string> boxes = new List<string>();
+            HashSet<Form> seen = new HashSet<Form>();
+            Exception failed = null;
+            bool busy = false;
+            Timer answer = new Timer();
+            answer.Interval = 100;
+            answer.Tick += delegate
+            {
+                if (busy) return;
+                busy = true;
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (open.GetType().Name == "MessageBoxForm")
+                    {
+                        boxes.Add(LordaVexUi.Get<string>(open, "msgbox_text"));
+                        open.Close();
+                    }
+                    else if (open.Modal && seen.Add(open))
+                    {
+                        try { onDialog(open); }
+                        catch (Exception e) { failed = failed ?? e; open.Close(); }
+                    }
+                }
+                busy = false;
+            };
+            answer.Start();
+            try { start(); }
+            finally { answer.Dispose(); }
+            if (failed != null)
+                throw new InvalidOperationException("A dialog failed; message boxes: " + string.Join(" | ", boxes), failed);
+            return boxes;
+        }
+
         public DataSet OnDevice(string file)
         {
             DataSet data = new DataSet();
@@ -124,10 +168,26 @@ namespace Tests
             return company;
         }
 
+        /// <summary>
+        /// The copies of the last requests that the exports keep beside the running program.
+        /// </summary>
+        static readonly string[] Requests = { "QBItemReceiptRequest.xml", "QBItemInvoiceRequest.xml", "QBInventoryAdjustmentRequest.xml", "ReceivePaymentQBRequest.xml", "ReceivePaymentQBResponse.xml" };
+
+        public System.Xml.XmlDocument Sent(string request)
+        {
+            System.Xml.XmlDocument sent = new System.Xml.XmlDocument();
+            sent.Load(Path.Combine(Application.StartupPath, request));
+            return sent;
+        }
+
         public void Dispose()
         {
             Form.Dispose();
             LordaVexUi.RemoveSettingsCopies();
+            foreach (string request in Requests)
+                File.Delete(Path.Combine(Application.StartupPath, request));
+            for (int i = 0; i < Settings.Length; i++)
+                Environment.SetEnvironmentVariable(Settings[i], before[i]);
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }

@@ -613,10 +613,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Item Reciept could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -687,10 +686,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Item Invoice could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -718,6 +716,9 @@ namespace Rewards
             }
             //For removing the Device file after copying to Desktop
             rapi.DeleteDeviceFile("\\RewardsPDA_StockTake.xml");
+            // An empty stock-take file gives no adjustment to send.
+            if (objebItemAdjustmentCollection == null)
+                return;
 
             //Add Query to QuickBook
             Boolean _errorOccured = false; StringBuilder errBuider = new StringBuilder();
@@ -741,11 +742,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Inventory adjustment Item could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
