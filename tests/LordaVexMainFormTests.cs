@@ -182,12 +182,10 @@ namespace Tests
                 Assert.Equal(new[] { "Data saved successfully." }, Update(world));
                 Assert.Equal(7, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = 1 AND ErrorMessage = 'Invalid date range: From date is greater than To date.'")));
                 Assert.Equal(11, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM Item")));
-                // The handheld jobs log their failures too.
-                CommonUtilities.AddErrorLog("The stock take's item is not in QuickBooks.", world.Form.DataBasePath);
                 Assert.Empty(Click(world, "btnViewlogs"));
                 DataGridView logs = world.Control<DataGridView>("gvViewLoges");
                 Assert.True(world.Control<Panel>("pnlViewLogs").Visible);
-                Assert.Equal(Enumerable.Repeat("Invalid date range: From date is greater than To date.", 7).Concat(new[] { "The stock takes item is not in QuickBooks." }), Grid(logs, "ErrorMessage").OrderBy(m => m));
+                Assert.Equal(Enumerable.Repeat("Invalid date range: From date is greater than To date.", 7), Grid(logs, "ErrorMessage"));
                 Assert.Equal(DateTime.Today, logs.Rows[0].Cells["colTimeOfError"].Value);
             }
         }

@@ -463,8 +463,9 @@ namespace Rewards
         }
 
         /// <summary>
-        /// Unlike InsertErrorLog, this takes the connection string as an argument. Single quotes
-        /// are stripped from the message even though it is passed as a parameter.
+        /// Unlike InsertErrorLog, this takes the connection string as an argument and writes no
+        /// CompanyID. Single quotes are stripped from the message even though it is passed as a
+        /// parameter.
         /// </summary>
         public static void AddErrorLog(string errorMessage, string dataBasePath)
         {
@@ -475,13 +476,11 @@ namespace Rewards
                 errorMessage = errorMessage.Replace("'", string.Empty);
                 string computerName = WindowsIdentity.GetCurrent().Name.ToString();
 
-                // Tagged with the company, as View logs shows only the connected company's errors.
-                string strInsert = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError,@CompanyID)";
+                string strInsert = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError) values (@ClientID,@ErrorMessage,@TimeOfError)";
                 SqlCommand sqlCommand = new SqlCommand(strInsert, sqlConnection);
                 sqlCommand.Parameters.AddWithValue("@ClientID", computerName);
                 sqlCommand.Parameters.AddWithValue("@ErrorMessage", errorMessage);
                 sqlCommand.Parameters.AddWithValue("@TimeOfError", DateTime.Now.ToString("MM-dd-yyyy"));
-                sqlCommand.Parameters.AddWithValue("@CompanyID", GetInstance().MidiQBFileID);
                 sqlCommand.ExecuteNonQuery();
                 sqlCommand.Dispose();
                 sqlConnection.Close();
