@@ -458,9 +458,8 @@ namespace Rewards
                     txtDiscription.Text = dataGridSelectedRows[0].Cells[5].Value.ToString();
                     ItemQBid = dataGridSelectedRows[0].Cells[1].Value.ToString();
 
-                    // A "True" in cell 2 checks the inactive box. Any other value, including an
-                    // empty one, leaves it unchecked.
-                    if (dataGridSelectedRows[0].Cells[2].Value.ToString().Trim() == "True")
+                    // Cell 2 is IsActive: any value but "True" checks the inactive box.
+                    if (dataGridSelectedRows[0].Cells[2].Value.ToString().Trim() != "True")
                     {
                         chkItemIsInactive.Checked = true;
                     }
@@ -614,10 +613,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Item Reciept could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -688,10 +686,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Item Invoice could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -719,6 +716,9 @@ namespace Rewards
             }
             //For removing the Device file after copying to Desktop
             rapi.DeleteDeviceFile("\\RewardsPDA_StockTake.xml");
+            // An empty stock-take file gives no adjustment to send.
+            if (objebItemAdjustmentCollection == null)
+                return;
 
             //Add Query to QuickBook
             Boolean _errorOccured = false; StringBuilder errBuider = new StringBuilder();
@@ -742,11 +742,9 @@ namespace Rewards
             }
 
 
-            if (!_errorOccured) ;
-
-            else if ((errBuider.Length > 0))
+            if ((errBuider.Length > 0))
             {
-                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
+                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
                 MessageBox.Show("Inventory adjustment Item could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
