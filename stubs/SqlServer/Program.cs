@@ -5,7 +5,9 @@
 // files, <temp>/sqlserver-<port>), SQLSERVER_INSTANCE (instance name, SQLEXPRESS).
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -40,8 +42,13 @@ namespace SqlServerStandIn
             }
         }
 
-        static bool IsLocal(IPEndPoint ep) =>
-            IPAddress.IsLoopback(ep.Address.IsIPv4MappedToIPv6 ? ep.Address.MapToIPv4() : ep.Address);
+        // Only this machine is served: loopback, or one of its own addresses (where its name resolves to them).
+        static bool IsLocal(IPEndPoint ep)
+        {
+            var address = ep.Address.IsIPv4MappedToIPv6 ? ep.Address.MapToIPv4() : ep.Address;
+            return IPAddress.IsLoopback(address) || NetworkInterface.GetAllNetworkInterfaces()
+                .Any(n => n.GetIPProperties().UnicastAddresses.Any(u => u.Address.Equals(address)));
+        }
 
         /// <summary>The SQL Browser: answers a query for this instance (or for all) with its TCP port.</summary>
         static void Browse()
