@@ -117,7 +117,7 @@ namespace Tests
         {
             using (var host = new LandeToHost())
             using (var database = new MidiDatabase())
-            using (Process windowManager = Display(host, "evilwm", ""))
+            using (Process windowManager = Display(host, "evilwm", "-fn fixed"))
             {
                 database.Create(host.Company);
                 StartAddIn(host);
