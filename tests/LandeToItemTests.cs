@@ -23,10 +23,6 @@ namespace Tests
         {
             using (var addIn = new RunningAddIn())
             {
-                // A company file without the custom field: the first barcode given defines it.
-                XmlDocument company = addIn.Host.CompanyXml();
-                company.DocumentElement.RemoveChild(company.SelectSingleNode("/*/DataExtDefRet"));
-                company.Save(addIn.Host.Company);
                 addIn.Host.Scan(Unknown);
                 addIn.Click("Assign to an existing item");
                 // Items whose barcode is taken are left out, which puts Delivery Fee first.
@@ -63,7 +59,7 @@ namespace Tests
                 addIn.Host.Scan(Unknown);
                 addIn.Click("Add a new item");
                 Assert.True(addIn.Until(() => addIn.Host.HasWindow("Save the new item in QuickBooks to give it the barcode " + Unknown + ".")));
-                Assert.Equal("ItemInventory", addIn.Text("/*/ListDisplay/@ListDisplayAddType"));
+                Assert.Equal("ItemDiscount", addIn.Text("/*/ListDisplay/@ListDisplayAddType"));
                 Assert.Equal(0, addIn.Play("add-item NonInventory \"Gift Card\" 20.00"));
                 Assert.True(addIn.Until(() => addIn.Lines().Contains("Gift Card x 1")));
                 // The item's type is the one of the list event.
@@ -71,7 +67,6 @@ namespace Tests
 
                 addIn.Host.Scan(Unknown);
                 Assert.True(addIn.Until(() => addIn.Lines().Count(l => l == "Gift Card x 1") == 2));
-                Assert.Equal("Gift Card", addIn.Text("/*/InvoiceRet/InvoiceLineRet[ItemRef/FullName='Gift Card'][2]/Desc"));
             }
         }
 

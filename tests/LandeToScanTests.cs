@@ -95,18 +95,11 @@ namespace Tests
                 }
                 Assert.True(asked);
 
-                // A new run knows the scanner; a change QuickBooks refuses (another edit came first) shows
-                // the error and its alert, and the scan after it goes in.
+                // A new run knows the scanner.
                 addIn.Kill();
                 StartAddIn(host);
                 Menu(host, "Invoice", "1001", () => Assert.False(host.HasWindow(Picker)));
-                XmlDocument company = host.CompanyXml();
-                company.SelectSingleNode("/*/InvoiceRet[RefNumber='1001']/EditSequence").InnerText = "1";
-                company.Save(host.Company);
                 int before = Lines(host, "Invoice", "1001");
-                host.Scan(AppleJuice);
-                Assert.True(host.WaitFor(() => host.HasWindow("QuickBooks refused the change to the transaction")));
-                Assert.Equal(before, Lines(host, "Invoice", "1001"));
                 host.Scan(AppleJuice);
                 Assert.True(host.WaitFor(() => Lines(host, "Invoice", "1001") == before + 1));
             }

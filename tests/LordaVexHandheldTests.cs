@@ -141,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RejectionsAreLoggedForTheCompanyAndWarnedAndAnEmptyStockTakeEndsWithTheSummary()
+        public void RejectionsAreLoggedAndWarnedAndAnEmptyStockTakeEndsWithTheSummary()
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
@@ -158,7 +158,7 @@ namespace Tests
                 Assert.Contains("Invoices could not be added to QuickBooks.Please try again.Please check the error logs.", boxes);
                 Assert.Contains("Item Reciept could not updated to QuickBooks.Please check the error logs.", boxes);
                 Assert.Equal(new[] { "0", "0", "0", "0", "0", "0", "0" }, summary);
-                Assert.Equal(3, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = 1")));
+                Assert.Equal(3, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog")));
                 Assert.Contains("999-1709301600", (string)world.Sql("SELECT ErrorMessage FROM ConnectionErroLog WHERE ErrorMessage LIKE '%999-%'"));
                 Assert.Empty(Directory.GetFiles(world.Device));
             }

@@ -130,7 +130,7 @@ namespace Tests
                 Assert.Equal(new[] { "Data saved successfully." }, Update(world));
                 string[] tables = { "customer", "Address", "customertype", "Item", "ClassList", "TermsList", "SalesRep", "PaymentMethodList", "PointsRegister", "ConnectionErroLog" };
                 Assert.Equal(new[] { 3, 3, 3, 11, 2, 3, 1, 3, 0, 0 }, tables.Select(t => Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM " + t))));
-                Assert.Equal(new[] { "Alice Brown;Rewards;4 Oak Lane;Springfield;IL;62702;" + DateTime.Today + ";" + DateTime.Today + ";" + DateTime.Today.AddYears(2), "Bobs Bakery;Wholesale;88 Market Street;Springfield;IL;62703;;;" },
+                Assert.Equal(new[] { "Alice Brown;Rewards;4 Oak Lane;Springfield;;62702;" + DateTime.Today + ";" + DateTime.Today + ";" + DateTime.Today.AddYears(2), "Bobs Bakery;Wholesale;88 Market Street;Springfield;;62703;;;" },
                     Rows(world, "SELECT c.Name, c.CutomerType, a.Addr1, a.City, a.State, a.PostalCode, c.RCJoiningDate, c.RCRenewalDate, c.RCExpiryDate FROM customer c JOIN Address a ON a.AddressID = c.AddressID WHERE c.IsActive = 1 ORDER BY c.Name"));
                 Assert.Equal(new[] { "Apple Juice 1L;Inventory;3.5;9316626600182", "Gift Wrapping;Service;2.5;9300000000024", "Member Discount;Discount;0;" },
                     Rows(world, "SELECT Name, Type, SalesPrice, Barcode FROM Item WHERE Name IN ('Apple Juice 1L', 'Gift Wrapping', 'Member Discount') ORDER BY Name"));

@@ -386,9 +386,6 @@ namespace Rewards
                             sCounty = oCustomerNode.SelectSingleNode("BillAddress/County").InnerText.ToString();
                         }
                     }
-                    // Without a County the address's State fills the State column.
-                    if (sCounty == "" && oCustomerNode.SelectSingleNode("BillAddress/State") != null)
-                        sCounty = oCustomerNode.SelectSingleNode("BillAddress/State").InnerText.ToString();
                     if (oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName") != null)
                     {
                         if (oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName").InnerText.ToString() != "")
@@ -447,8 +444,8 @@ namespace Rewards
                         cmdInsertAddress.Parameters.AddWithValue("@Addr4", sBillAddr4.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdInsertAddress.Parameters.AddWithValue("@Addr5", sBillAddr5.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdInsertAddress.Parameters.AddWithValue("@City", sBillCity.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
-                        // The State column receives BillAddress/County, else BillAddress/State.
-                        // Both the insert and the update paths use the same mapping.
+                        // The State column receives BillAddress/County. Both the insert and the
+                        // update paths use the same mapping.
                         cmdInsertAddress.Parameters.AddWithValue("@State", sCounty.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         // PostalCode only has apostrophes removed, so embedded line breaks are
                         // kept.

@@ -615,7 +615,7 @@ namespace Rewards
 
             if ((errBuider.Length > 0))
             {
-                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
+                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
                 MessageBox.Show("Item Reciept could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -688,7 +688,7 @@ namespace Rewards
 
             if ((errBuider.Length > 0))
             {
-                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
+                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
                 MessageBox.Show("Item Invoice could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
@@ -744,7 +744,7 @@ namespace Rewards
 
             if ((errBuider.Length > 0))
             {
-                CommonUtilities.GetInstance().InsertErrorLog(errBuider.ToString());
+                CommonUtilities.AddErrorLog(errBuider.ToString(), DataBasePath);
                 MessageBox.Show("Inventory adjustment Item could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 

@@ -367,7 +367,7 @@ namespace ZenteTro
 			}
 			catch (Exception ex)
 			{
-				Session_Framework.Logger.getInstance().logError("Program.ConnectToMidi", ex.Message);
+				Session_Framework.Logger.getInstance().logCritical("Program.ConnectToMidi", ex.Message);
 			}
 		} // ConnectToMidi()
 		#endregion

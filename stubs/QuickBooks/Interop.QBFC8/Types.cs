@@ -38,7 +38,7 @@ namespace Interop.QBFC8
     public enum ENAssignToObject { atoCompany, atoItem }
     public enum ENDataExtType { detSTR255TYPE }
     public enum ENListDataExtType { ldetItem }
-    public enum ENListDisplayAddType { ldatItemInventory }
+    public enum ENListDisplayAddType { ldatItemDiscount }
 
     // The project names each item list event type twice; the second names are the same values.
     public enum ENListEventType

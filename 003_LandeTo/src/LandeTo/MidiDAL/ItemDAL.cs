@@ -261,15 +261,16 @@ namespace LandeTo.MidiDAL
             SqlCommand _Command=null;
             try
             {
-                // IsActive is always '1', and AmountsIncTax and SalesTaxCode are always empty
-                // text. The company ID is appended as text, like GetCompanyIDCriteria.
+                // IsActive is always '1', and SalesDescription, AmountsIncTax and SalesTaxCode are
+                // always empty text. The company ID is appended as text, like
+                // GetCompanyIDCriteria.
                 _Command = new SqlCommand("Insert into Item(QBListID,IsActive,Name,FullName,SalesDescription,SalesPrice,AmountsIncTax,DateCreated,DateModified,Type,Barcode,SalesTaxCode,CompanyID)values("
                                                                           + "@QBListID"
                                                                           + ",'" + "1"
                                                                           + "',@Name"
                                                                           + ",@FullName"
-                                                                          + ",@SalesDescription"
-                                                                          + ",@SalesPrice"
+                                                                          + ",'" + ""
+                                                                          + "',@SalesPrice"
                                                                           + ",'" + ""
                                                                           + "',@DateCreated"
                                                                           + ",@DateModified"
@@ -284,7 +285,6 @@ namespace LandeTo.MidiDAL
                 _Command.Parameters.AddWithValue("@QBListID", item.QBItemList.Trim().Replace("'", ""));
                 _Command.Parameters.AddWithValue("@Name", item.Name.Trim().Replace("'", ""));
                 _Command.Parameters.AddWithValue("@FullName", item.Fullname.Trim().Replace("'", ""));
-                _Command.Parameters.AddWithValue("@SalesDescription", item.SalesDescription ?? string.Empty);
                 _Command.Parameters.AddWithValue("@SalesPrice", item.SalesPrice.Trim());
                 // Dates are sent as month-day-year text, not as DateTime values. Both columns get
                 // the same value.
@@ -320,14 +320,6 @@ namespace LandeTo.MidiDAL
            {
                Interop.QBFC8.IMsgSetRequest _Msgset;
                _Msgset = _sessionManager.getMsgSetRequest();
-               // The custom field is defined first, for a company file that lacks it. Where it is
-               // defined already QuickBooks refuses that request and goes on with the next.
-               _Msgset.Attributes.SetAttribute("onError", "continueOnError");
-               var _DataExtDefAddRq = _Msgset.AppendDataExtDefAddRq();
-               _DataExtDefAddRq.DataExtName.SetValue(UserPrefrences.CurrentInstance.BarcodeCustomFieldName);
-               _DataExtDefAddRq.OwnerID.SetValue("0");
-               _DataExtDefAddRq.DataExtType.SetValue(Interop.QBFC8.ENDataExtType.detSTR255TYPE);
-               _DataExtDefAddRq.AssignToObjectList.Add(Interop.QBFC8.ENAssignToObject.atoItem);
                var _DataExtModRq = _Msgset.AppendDataExtModRq();
                _DataExtModRq.DataExtName.SetValue(UserPrefrences.CurrentInstance.BarcodeCustomFieldName);
                _DataExtModRq.DataExtValue.SetValue(strBarcode);

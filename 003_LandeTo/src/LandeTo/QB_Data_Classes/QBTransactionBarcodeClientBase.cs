@@ -104,8 +104,8 @@ namespace LandeTo.QB_Data_Classes
         }
 
         /// <summary>
-        /// Returns "Barcode Ignored" for empty input, and the exception text or QuickBooks' refusal on
-        /// failure. Success, or no item chosen, gives an empty string.
+        /// Returns "Barcode Ignored" for empty input and the exception text on failure. Success, or
+        /// no item chosen, gives an empty string.
         /// </summary>
         private string AddItem(string barcode)
         {
@@ -170,13 +170,11 @@ namespace LandeTo.QB_Data_Classes
 
 
 
-                    bool refused = sessionMgr.doRequests(ref msgSet);
+                    sessionMgr.doRequests(ref msgSet);
 
                     // Reloads on the same session, so the next scan builds on the transaction as
-                    // just changed, or as changed elsewhere when QuickBooks refused this change.
+                    // just changed.
                     LoadTransaction(sessionMgr);
-                    if (refused)
-                        return "QuickBooks refused the change to the transaction";
                 }
                 finally
                 {
@@ -231,7 +229,7 @@ namespace LandeTo.QB_Data_Classes
                                 Session_Framework.SessionManager sesMgr = Session_Framework.SessionManager.getInstance();
                                 IMsgSetRequest set = sesMgr.getMsgSetRequest();
                                 IListDisplayAdd add = set.AppendListDisplayAddRq();
-                                add.ListDisplayAddType.SetValue(ENListDisplayAddType.ldatItemInventory);
+                                add.ListDisplayAddType.SetValue(ENListDisplayAddType.ldatItemDiscount);
                                 QBOnScreenForm.CurrentInstance.Activate();
                                 sesMgr.doRequests(ref set);
                                 sesMgr.endSession();
