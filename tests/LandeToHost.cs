@@ -109,6 +109,25 @@ namespace Tests
             return clicked;
         }
 
+        /// <summary>
+        /// The text of the open message box, copied with Ctrl+C as on Windows and read back from the
+        /// clipboard (xclip); empty when no message box is open.
+        /// </summary>
+        public string CopyMessage()
+        {
+            if (Xdotool("search --onlyvisible --name ^OK$").Trim() == "")
+                return "";
+            Xdotool("key ctrl+c");
+            var info = new ProcessStartInfo("xclip", "-o -selection clipboard") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            info.EnvironmentVariables["DISPLAY"] = Display;
+            using (Process p = Process.Start(info))
+            {
+                string text = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return text;
+            }
+        }
+
         public bool HasWindow(string text)
         {
             return Xdotool("search --onlyvisible --name \"^" + text + "$\"").Trim() != "";

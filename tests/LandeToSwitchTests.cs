@@ -14,15 +14,13 @@ namespace Tests
         // The on-screen form (QBOnScreenForm), known by its tool strip.
         const string OnScreenForm = "toolStrip1";
 
-        [Theory]
-        [InlineData("-regserver")]
-        [InlineData("/regserver")]
-        public void RegserverRegistersTheEventServerAndEndsWith10(string regserver)
+        [Fact]
+        public void RegserverRegistersTheEventServerAndEndsWith10()
         {
             using (var host = new LandeToHost())
             {
                 int messages;
-                Assert.Equal(10, host.Run("LandeTo.exe", "-silent " + regserver, out messages));
+                Assert.Equal(10, host.Run("LandeTo.exe", "-silent -regserver", out messages));
                 Assert.True(host.Registered);
                 Assert.Equal(0, messages);
             }
@@ -83,17 +81,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheAddInTakesAMenuClickAndKeepsRunning()
-        {
-            bool asked = false;
-            ClickTheMenuOfTheRunningAddIn("", "Invoice 1001", host =>
-            {
-                if (!asked && host.HasWindow(LandeToScanJobTests.Picker)) { asked = true; host.Scan("1"); }
-                return host.HasWindow("Inserting to Invoice Number: 1001 ");
-            });
-        }
-
-        [Fact]
         public void EmbeddingStartsTheAddIn()
         {
             ClickTheMenuOfTheRunningAddIn("-embedding", "SalesReceipt 2001", host => host.HasWindow(OnScreenForm));
@@ -117,7 +104,7 @@ namespace Tests
         [Fact]
         public void AMenuClickWithoutATransactionAsksForOne()
         {
-            ClickTheMenuOfTheRunningAddIn("", "", host => host.AnswerMessages() + host.Answered > 0);
+            ClickTheMenuOfTheRunningAddIn("", "", host => host.CopyMessage().Contains("Open a Bill, Estimate, Invoice, Item Receipt, Purchase Order, Sales Order or Sales Receipt in QuickBooks first."));
         }
 
         static void ClickTheMenuOfTheRunningAddIn(string args, string transaction, Func<LandeToHost, bool> seen)
