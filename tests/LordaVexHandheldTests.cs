@@ -18,7 +18,9 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
+                // The device was docked before the form was built.
                 Label status = world.Control<Label>("lblStatus");
+                Assert.True(world.Until(() => status.Text == "Connected" && world.Rapi.Connected));
                 world.OpenHandheldPanel();
                 Assert.True(world.Control<Panel>("pnlSyncHandle").Visible);
                 Directory.Delete(world.Device);

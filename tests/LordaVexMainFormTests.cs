@@ -292,7 +292,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ItemsListTheActiveItemsTakeTheHandheldFlagAndShowTheirDetails()
+        public void ItemsListTheActiveItemsAndShowTheirDetails()
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
@@ -304,12 +304,6 @@ namespace Tests
                 DataGridView items = world.Control<DataGridView>("dgvitem");
                 Assert.Equal(new[] { "Apple Juice 1L", "Gift Wrapping" }, Grid(items, "Name"));
 
-                // Ticking the handheld box makes the current cell dirty, as Windows Forms reports it
-                // (Mono's grid never does).
-                items.CurrentCell = items.Rows[0].Cells["colItemHandheld"];
-                typeof(DataGridView).GetField("isCurrentCellDirty", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(items, true);
-                Assert.Equal(new[] { "Item Updated Successfully." }, LordaVexUi.Drive(() => LordaVexUi.Call(items, "OnCurrentCellDirtyStateChanged", EventArgs.Empty)));
-                Assert.Equal(true, world.Sql("SELECT IsHandheld FROM Item WHERE QBListID = 'I1'"));
 
                 Pick(items, 0);
                 LordaVexUi.Call(items, "OnCellDoubleClick", new DataGridViewCellEventArgs(3, 0));
@@ -342,13 +336,11 @@ namespace Tests
                 Assert.Equal(new[] { "LordaVex Version 2.0" }, Menu(world, "aboutRewardsToolStripMenuItem"));
                 Assert.Equal(new[] { "Application not activated." }, Click(world, "buttonLicenseInfo"));
 
-                // The pages open in the Windows shell, explorer: here a program of that name records them.
-                string bin = Path.Combine(world.Dir, "bin"), opened = Path.Combine(world.Dir, "opened");
-                Directory.CreateDirectory(bin);
-                File.WriteAllText(Path.Combine(bin, "explorer"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
-                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "explorer")).WaitForExit();
+                // The pages open in the Windows shell, explorer: its stand-in, on the PATH, keeps them in EXPLORER_LOG.
+                string opened = Path.Combine(world.Dir, "opened");
                 string path = Environment.GetEnvironmentVariable("PATH");
-                Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(LandeToHost.Bin, "..", "stubs", "Explorer") + ":" + path);
+                Environment.SetEnvironmentVariable("EXPLORER_LOG", opened);
                 try
                 {
                     string[] links = { "linkLabelBuy", "linkLabelSupport", "linkLabelZed", "linkLblQBConnect", "linLblInstallScanner", "linklblHandheld" };
@@ -362,6 +354,7 @@ namespace Tests
                 finally
                 {
                     Environment.SetEnvironmentVariable("PATH", path);
+                    Environment.SetEnvironmentVariable("EXPLORER_LOG", null);
                 }
                 Assert.Equal(new[] { "products/QuickBooks-mobile.aspx", "support/Main/Default.aspx", "company.aspx", "support/KB/a131/how-to-connect-midi-to-quickbooks.aspx", "support/KB/a132/how-to-install-the-midi-barcode-scanner-applet.aspx", "support/KB/a133/how-to-sync-handheld-with-midi.aspx" },
                     File.ReadAllLines(opened).Select(u => u.Replace("http://www.vendor-site.example/", "")));

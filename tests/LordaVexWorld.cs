@@ -45,16 +45,16 @@ namespace Tests
             // What the form shows once its connect is ready.
             Control<TextBox>("textBoxQBFileName").Text = connected;
             Set("DataBasePath", CommonUtilities.GetInstance().ConnectionString);
-            Form.Show();
             RAPI rapi = new RAPI();
+            Set("rapi", rapi);
             rapi.ActiveSync.Active += (ActiveHandler)Handler(typeof(ActiveHandler), "ActiveSync_Active");
             rapi.ActiveSync.Disconnect += (DisconnectHandler)Handler(typeof(DisconnectHandler), "ActiveSync_Disconnect");
             rapi.ActiveSync.Listen += (ListenHandler)Handler(typeof(ListenHandler), "ActiveSync_Listen");
             rapi.ActiveSync.Answer += (AnswerHandler)Handler(typeof(AnswerHandler), "ActiveSync_Answer");
             rapi.RAPIConnected += (RAPIConnectedHandler)Handler(typeof(RAPIConnectedHandler), "rapi_RAPIConnected");
             rapi.RAPIDisconnected += (RAPIConnectedHandler)Handler(typeof(RAPIConnectedHandler), "rapi_RAPIDisconnected");
-            Set("rapi", rapi);
             Set("textUpdate", Handler(typeof(EventHandler), "TextMarshaler"));
+            Form.Show();
         }
 
         public string Company { get { return Path.Combine(Dir, "company.qbxml"); } }

@@ -36,10 +36,13 @@ namespace Desktop.Communication
             present = now;
             try
             {
-                if (now) { if (Active != null) Active(); }
-                else if (Disconnect != null) Disconnect();
+                if (!now) { if (Disconnect != null) Disconnect(); }
+                else if (Active != null) Active();
+                // As ActiveSync tells a program that starts listening of a device already docked, an
+                // Active that found no listener, or failed, is raised again on the next poll.
+                else present = false;
             }
-            catch (Exception) { }
+            catch (Exception) { present = false; }
         }
 
         internal void OnAnswer() { if (Answer != null) Answer(); }
