@@ -80,10 +80,19 @@ namespace Tests
             }
         }
 
+        // QuickBooks starts the registered add-in with -Embedding for a menu click, and that one click opens the form.
         [Fact]
-        public void EmbeddingStartsTheAddIn()
+        public void AMenuClickStartsTheAddInAndOpensTheForm()
         {
-            ClickTheMenuOfTheRunningAddIn("-embedding", "SalesReceipt 2001", host => host.HasWindow(OnScreenForm));
+            using (var host = new LandeToHost())
+            {
+                int messages;
+                host.Run("LandeTo.exe", "-silent -regserver", out messages);
+                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                host.Scan(null);
+                Assert.Equal(0, host.Run("QBPlay.exe", "menu \"Initialize Barcode Reader\" SalesReceipt 2001", out messages));
+                Assert.True(host.WaitFor(() => host.HasWindow(OnScreenForm)));
+            }
         }
 
         // The "-silent" rule: it counts in the first two places only.

@@ -1,8 +1,8 @@
 // Stand-in for QuickBooks' event delivery to add-ins. QuickBooks calls IQBEventCallback.inform on the
 // COM class an add-in subscribed with (by CLSID or ProgID); Mono has no COM, so delivery goes through a
 // spool folder beside the company file ("<company file>.events"). Every process that opens a connection
-// listens there and takes an event when it holds the subscribed class, then calls inform on a new
-// instance of it (on the thread of its open forms, as COM would on an STA server). When no running
+// listens there and takes an event when it holds the subscribed class and has a window, then calls inform on
+// a new instance of it (on the thread of its open forms, as COM would on an STA server). When no running
 // process takes the event, Deliver starts the server registered for the CLSID (HKCR\CLSID\{clsid}\LocalServer32)
 // with -Embedding, as COM would, and waits for it to take the event.
 using System;
@@ -59,7 +59,10 @@ namespace Interop.QBXMLRP2
             if (head.Length < 2) return;
             Type callback = Find(head[0].Substring("CLSID=".Length), head[1].Substring("ProgID=".Length));
             string claimed = file + "." + Process.GetCurrentProcess().Id;
-            if (callback == null) return;
+            // COM holds a call to an STA server's object until that thread's message loop runs: the event
+            // stays for the next poll until this process has a window, then runs on that window's thread.
+            Form ui = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated && !f.IsDisposed);
+            if (callback == null || ui == null) return;
             try { File.Move(file, claimed); }
             catch (IOException) { return; }
             string xml = string.Join("\n", File.ReadAllLines(claimed).Skip(2));
@@ -69,8 +72,7 @@ namespace Interop.QBXMLRP2
                 try { ((IQBEventCallback)Activator.CreateInstance(callback)).inform(xml); }
                 catch (Exception e) { Console.Error.WriteLine("QuickBooks event delivery: inform failed: " + e); }
             };
-            Form ui = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated && !f.IsDisposed);
-            if (ui != null && ui.InvokeRequired) ui.Invoke(inform); else inform();
+            if (ui.InvokeRequired) ui.Invoke(inform); else inform();
         }
 
         // The class in this process that implements IQBEventCallback with that [Guid] or [ProgId].

@@ -27,17 +27,48 @@ namespace LandeTo.BarcodeReader.USBBarcode
 
         public class KeyControlEventArgs : EventArgs
         {
+            private DeviceInfo keyboard;
+
             public KeyControlEventArgs(DeviceInfo keyboard)
             {
-                Keyboard = keyboard;
+                this.keyboard = keyboard;
             }
 
-            public DeviceInfo Keyboard { get; private set; }
+            public DeviceInfo Keyboard
+            {
+                get { return keyboard; }
+            }
         }
 
         public delegate void DeviceEventHandler(object sender, KeyControlEventArgs e);
 
-        public event DeviceEventHandler KeyPressed;
+        private DeviceEventHandler keyPressed;
+
+        /// <summary>
+        /// The devices are read while someone listens: when the last handler goes (a scanner that
+        /// stops), the readers end and close their devices, and the next handler opens them again.
+        /// </summary>
+        public event DeviceEventHandler KeyPressed
+        {
+            add
+            {
+                lock (this)
+                {
+                    keyPressed += value;
+                    Listen(true);
+                }
+            }
+            remove
+            {
+                lock (this)
+                {
+                    bool listened = keyPressed != null;
+                    keyPressed -= value;
+                    if (listened && keyPressed == null)
+                        Listen(false);
+                }
+            }
+        }
 
         public Hashtable deviceList = new Hashtable();
 
@@ -58,6 +89,13 @@ namespace LandeTo.BarcodeReader.USBBarcode
         public abstract int EnumerateDevices();
 
         /// <summary>
+        /// Reads the devices again, or stops reading them, as listeners come and go.
+        /// </summary>
+        protected virtual void Listen(bool listening)
+        {
+        }
+
+        /// <summary>
         /// Raises KeyPressed for a key-down of a listed device, one key at a time.
         /// </summary>
         protected void OnKeyPressed(IntPtr deviceHandle, int key)
@@ -67,8 +105,8 @@ namespace LandeTo.BarcodeReader.USBBarcode
                 return;
             lock (this)
             {
-                if (KeyPressed != null)
-                    KeyPressed(this, new KeyControlEventArgs(new DeviceInfo { deviceName = device.deviceName, deviceHandle = deviceHandle, key = key }));
+                if (keyPressed != null)
+                    keyPressed(this, new KeyControlEventArgs(new DeviceInfo { deviceName = device.deviceName, deviceHandle = deviceHandle, key = key }));
             }
         }
 
@@ -180,7 +218,10 @@ namespace LandeTo.BarcodeReader.USBBarcode
             /// <summary>The character at each Linux key code is its Windows virtual key ('_': none).</summary>
             const string VirtualKeys = "__1234567890____QWERTYUIOP____ASDFGHJKL_____ZXCVBNM";
 
+            /// <summary>The handle of each device path, kept while it is closed so a reopened device keeps it.</summary>
             private readonly Hashtable openDevices = new Hashtable();
+            /// <summary>The stream of each device being read now.</summary>
+            private readonly Hashtable readers = new Hashtable();
 
             public override int EnumerateDevices()
             {
@@ -191,28 +232,49 @@ namespace LandeTo.BarcodeReader.USBBarcode
                 Array.Sort(paths);
                 foreach (string path in paths)
                 {
-                    if (path.EndsWith(".name") || openDevices.ContainsKey(path))
+                    if (path.EndsWith(".name") || readers.ContainsKey(path))
                         continue;
                     FileStream stream;
                     try
                     {
                         stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     }
-                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                    catch (IOException)
+                    {
+                        continue;
+                    }
+                    catch (UnauthorizedAccessException)
                     {
                         continue;
                     }
                     // Only keys typed from now on count.
                     if (stream.CanSeek)
                         stream.Seek(0, SeekOrigin.End);
-                    IntPtr handle = new IntPtr(openDevices.Count + 1);
+                    IntPtr handle = openDevices.ContainsKey(path) ? (IntPtr)openDevices[path] : new IntPtr(openDevices.Count + 1);
                     openDevices[path] = handle;
+                    lock (readers)
+                        readers[path] = stream;
                     deviceList[handle.ToString()] = new DeviceInfo { deviceName = DeviceName(path), deviceHandle = handle };
                     Thread thread = new Thread(delegate () { Read(stream, handle); });
                     thread.IsBackground = true;
                     thread.Start();
                 }
                 return deviceList.Count;
+            }
+
+            protected override void Listen(bool listening)
+            {
+                if (listening)
+                    EnumerateDevices();
+                else
+                    lock (readers)
+                        readers.Clear();
+            }
+
+            private bool Reading(FileStream stream)
+            {
+                lock (readers)
+                    return readers.ContainsValue(stream);
             }
 
             private static string DeviceName(string path)
@@ -238,6 +300,9 @@ namespace LandeTo.BarcodeReader.USBBarcode
                     {
                         for (int read = 0; read < size; )
                         {
+                            // A reader that nobody listens to any more ends, and its device is closed.
+                            if (!Reading(stream))
+                                return;
                             int count = stream.Read(inputEvent, read, size - read);
                             if (count == 0)
                                 Thread.Sleep(20);
