@@ -38,15 +38,16 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql("INSERT INTO Address (Addr1, City, CompanyID) VALUES ('1 Main St', 'Springfield', 1);" +
-                    "INSERT INTO customer (QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID) VALUES ('8000001A-1709301600', 1, 'Alice Brown', 'Alice Brown', 1, 1, 1);" +
-                    "INSERT INTO customer (QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID) VALUES ('8000001B-1709301600', 1, 'Bob''s Bakery', 'Bob''s Bakery', 1, 0, 1);" +
-                    "INSERT INTO PointsRegister (QBTxnID, PointsValue, CustomerRefListID, CompanyID) VALUES ('1', 50, '8000001A-1709301600', 1);" +
-                    "INSERT INTO PointsRegister (QBTxnID, PointsValue, CustomerRefListID, CompanyID) VALUES ('2', -20, '8000001A-1709301600', 1);" +
-                    "INSERT INTO Item (QBListID, IsActive, Name, FullName, IsHandheld, CompanyID) VALUES ('8000001D-1709301600', 1, 'Apple Juice 1L', 'Apple Juice 1L', 1, 1);" +
-                    "INSERT INTO Item (QBListID, IsActive, Name, FullName, IsHandheld, CompanyID) VALUES ('8000001E-1709301600', 1, 'Whole Milk 2L', 'Whole Milk 2L', 0, 1);" +
-                    "INSERT INTO TermsList (QBListID, Name, IsActive, CompanyID) VALUES ('8000000E-1709301600', 'Net 30', 1, 1);" +
-                    "INSERT INTO PaymentMethodList (QBListID, Name, IsActive, CompanyID) VALUES ('80000013-1709301600', 'Cash', 1, 1)");
+                world.Insert("Address", "Addr1, City, CompanyID", "1 Main St", "Springfield", 1);
+                world.Insert("customer", "QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID",
+                    "8000001A-1709301600", 1, "Alice Brown", "Alice Brown", 1, 1, 1,
+                    "8000001B-1709301600", 1, "Bob's Bakery", "Bob's Bakery", 1, 0, 1);
+                world.Insert("PointsRegister", "QBTxnID, PointsValue, CustomerRefListID, CompanyID", "1", 50, "8000001A-1709301600", 1, "2", -20, "8000001A-1709301600", 1);
+                world.Insert("Item", "QBListID, IsActive, Name, FullName, IsHandheld, CompanyID",
+                    "8000001D-1709301600", 1, "Apple Juice 1L", "Apple Juice 1L", 1, 1,
+                    "8000001E-1709301600", 1, "Whole Milk 2L", "Whole Milk 2L", 0, 1);
+                world.Insert("TermsList", "QBListID, Name, IsActive, CompanyID", "8000000E-1709301600", "Net 30", 1, 1);
+                world.Insert("PaymentMethodList", "QBListID, Name, IsActive, CompanyID", "80000013-1709301600", "Cash", 1, 1);
                 world.OpenHandheldPanel();
                 world.Control<CheckBox>("chkPurchaseOrder").Checked = true;
                 world.Control<CheckBox>("chkSalesOrder").Checked = true;
@@ -77,11 +78,11 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql("INSERT INTO Address (Addr1, CompanyID) VALUES ('1 Main St', 1);" +
-                    "INSERT INTO customer (QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID) VALUES ('" + Alice + "', 1, 'Alice Brown', 'Alice Brown', 1, 1, 1);" +
-                    "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('8000000A-1709301600', 'Retail', 'Retail', 1, 1);" +
-                    "INSERT INTO TermsList (QBListID, Name, IsActive, CompanyID) VALUES ('8000000E-1709301600', 'Net 30', 1, 1);" +
-                    "INSERT INTO PaymentMethodList (QBListID, Name, IsActive, CompanyID) VALUES ('80000013-1709301600', 'Cash', 1, 1)");
+                world.Insert("Address", "Addr1, CompanyID", "1 Main St", 1);
+                world.Insert("customer", "QBListID, IsActive, Name, FullName, AddressID, IsHandheld, CompanyID", Alice, 1, "Alice Brown", "Alice Brown", 1, 1, 1);
+                world.Insert("customertype", "QBListID, Name, FullName, IsActive, CompanyID", "8000000A-1709301600", "Retail", "Retail", 1, 1);
+                world.Insert("TermsList", "QBListID, Name, IsActive, CompanyID", "8000000E-1709301600", "Net 30", 1, 1);
+                world.Insert("PaymentMethodList", "QBListID, Name, IsActive, CompanyID", "80000013-1709301600", "Cash", 1, 1);
                 string sale = "<QbItemRef>" + Juice + "</QbItemRef><ItemFullName>Apple Juice 1L</ItemFullName><QbCustRefListID>" + Alice + "</QbCustRefListID><QbCustRefFullName>Alice Brown</QbCustRefFullName><TxnDate>2024-03-05</TxnDate>";
                 world.Place("RewardsPDA_SRTable.xml",
                     "<SalesRecieptID>1</SalesRecieptID>" + sale + "<Quantity>2</Quantity><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>",
@@ -100,11 +101,11 @@ namespace Tests
                 Assert.Empty(Directory.GetFiles(world.Device));
                 var company = world.CompanyXml();
                 Assert.Equal(2, company.SelectNodes("/*/SalesReceiptRet[TxnDate='2024-03-05']/SalesReceiptLineRet").Count);
-                string invoice = (string)world.Sql("SELECT TxnID FROM TransList WHERE SalesOrInvoiceID = '7'");
+                string invoice = (string)world.Sql("SELECT TxnID FROM TransList WHERE SalesOrInvoiceID = @v0", "7");
                 Assert.Equal("0.00", company.SelectSingleNode("/*/InvoiceRet[TxnID='" + invoice + "']/BalanceRemaining").InnerText);
                 Assert.Equal("Retail", company.SelectSingleNode("/*/CustomerRet[ListID='" + Alice + "']/CustomerTypeRef/FullName").InnerText);
                 Assert.Equal("Net 30", company.SelectSingleNode("/*/CustomerRet[ListID='" + Alice + "']/TermsRef/FullName").InnerText);
-                Assert.Equal("Retail", world.Sql("SELECT CutomerType FROM customer WHERE TermsID = 1 AND RCJoiningDate = '03/01/2024'"));
+                Assert.Equal("Retail", world.Sql("SELECT CutomerType FROM customer WHERE TermsID = @v0 AND RCJoiningDate = @v1", 1, new DateTime(2024, 3, 1)));
                 Assert.Equal("24", company.SelectSingleNode("/*/PurchaseOrderRet/PurchaseOrderLineRet[TxnLineID='131-1709301600']/ReceivedQuantity").InnerText);
                 Assert.Equal("6", company.SelectSingleNode("/*/SalesOrderRet/SalesOrderLineRet/Invoiced").InnerText);
                 Assert.Equal("40", company.SelectSingleNode("/*/ItemInventoryRet[Name='Cheddar Cheese']/QuantityOnHand").InnerText);
@@ -161,7 +162,7 @@ namespace Tests
                 Assert.Contains("Item Reciept could not updated to QuickBooks.Please check the error logs.", boxes);
                 Assert.Equal(new[] { "0", "0", "0", "0", "0", "0", "0" }, summary);
                 Assert.Equal(3, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog")));
-                Assert.Contains("999-1709301600", (string)world.Sql("SELECT ErrorMessage FROM ConnectionErroLog WHERE ErrorMessage LIKE '%999-%'"));
+                Assert.Contains("999-1709301600", (string)world.Sql("SELECT ErrorMessage FROM ConnectionErroLog WHERE ErrorMessage LIKE @v0", "%999-%"));
                 Assert.Empty(Directory.GetFiles(world.Device));
             }
         }

@@ -32,10 +32,13 @@ namespace Tests
             File.WriteAllText(LastUpdated, updated.ToShortTimeString() + "," + updated.ToLongDateString());
         }
 
-        static string[] Rows(LordaVexWorld world, string sql)
+        static string[] Rows(LordaVexWorld world, string sql, params object[] values)
         {
             DataTable table = new DataTable();
-            new SqlDataAdapter(sql, LordaVexUi.SqlServer(world.Database)).Fill(table);
+            SqlDataAdapter adapter = new SqlDataAdapter(sql, LordaVexUi.SqlServer(world.Database));
+            for (int i = 0; i < values.Length; i++)
+                adapter.SelectCommand.Parameters.AddWithValue("@v" + i, values[i]);
+            adapter.Fill(table);
             return table.Rows.Cast<DataRow>().Select(r => string.Join(";", r.ItemArray)).ToArray();
         }
 
@@ -68,29 +71,19 @@ namespace Tests
             grid.CurrentCell = grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
         }
 
-        // Test data, one row a statement as the program writes them.
-        static readonly string Customers = string.Join(";", new[]
+        // Test data, as the program writes it.
+        static void AddCustomers(LordaVexWorld world)
         {
-            "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('T1', 'Rewards', 'Rewards', 1, 1)",
-            "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('T2', 'Retail', 'Retail', 1, 1)",
-            "INSERT INTO customertype (QBListID, Name, FullName, IsActive, CompanyID) VALUES ('T3', 'Old', 'Old', 0, 1)",
-            "INSERT INTO Address (Addr1, City, State, PostalCode, Country, CompanyID) VALUES ('4 Oak Lane', 'Springfield', 'IL', '62702', 'US', 1)",
-            Customer("'C1', 1, 'Alice Brown', 'Alice Brown', 'Alice', 'Brown', 1, '217-555-0111', 'R-0001', 9.5, 'Rewards', '03/01/2024', '01/01/2024', '01/01/2024', '01/01/2099'"),
-            Customer("'C2', 1, 'Bobs Bakery', 'Bobs Bakery', 'Bob', 'Baker', NULL, '217-555-0122', 'W-0002', 0, 'Retail', '05/01/2024', '01/01/2020', '01/01/2020', '01/01/2022'"),
-            Customer("'C3', 0, 'Carol White', 'Carol White', 'Carol', 'White', NULL, NULL, 'R-0003', 0, 'Rewards', '05/01/2024', NULL, NULL, NULL"),
-            Points("'L1', '02/01/2024', 'Invoice', '1001', 10"),
-            Points("'L2', '02/03/2024', 'SalesReceipt', '2001', -3"),
-            Points("'L3', '02/02/2024', 'Invoice', '1002', 5"),
-        });
-
-        static string Customer(string values)
-        {
-            return "INSERT INTO customer (QBListID, IsActive, Name, FullName, FirstName, LastName, AddressID, Phone, AccountNumber, Balance, CutomerType, DateModified, RCJoiningDate, RCRenewalDate, RCExpiryDate, CompanyID) VALUES (" + values + ", 1)";
-        }
-
-        static string Points(string values)
-        {
-            return "INSERT INTO PointsRegister (QBTxnID, Date, Type, QBRefNumber, PointsValue, CustomerRefListID, CompanyID) VALUES (" + values + ", 'C1', 1)";
+            world.Insert("customertype", "QBListID, Name, FullName, IsActive, CompanyID", "T1", "Rewards", "Rewards", 1, 1, "T2", "Retail", "Retail", 1, 1, "T3", "Old", "Old", 0, 1);
+            world.Insert("Address", "Addr1, City, State, PostalCode, Country, CompanyID", "4 Oak Lane", "Springfield", "IL", "62702", "US", 1);
+            world.Insert("customer", "QBListID, IsActive, Name, FullName, FirstName, LastName, AddressID, Phone, AccountNumber, Balance, CutomerType, DateModified, RCJoiningDate, RCRenewalDate, RCExpiryDate, CompanyID",
+                "C1", 1, "Alice Brown", "Alice Brown", "Alice", "Brown", 1, "217-555-0111", "R-0001", 9.5, "Rewards", "03/01/2024", "01/01/2024", "01/01/2024", "01/01/2099", 1,
+                "C2", 1, "Bobs Bakery", "Bobs Bakery", "Bob", "Baker", null, "217-555-0122", "W-0002", 0, "Retail", "05/01/2024", "01/01/2020", "01/01/2020", "01/01/2022", 1,
+                "C3", 0, "Carol White", "Carol White", "Carol", "White", null, null, "R-0003", 0, "Rewards", "05/01/2024", null, null, null, 1);
+            world.Insert("PointsRegister", "QBTxnID, Date, Type, QBRefNumber, PointsValue, CustomerRefListID, CompanyID",
+                "L1", "02/01/2024", "Invoice", "1001", 10, "C1", 1,
+                "L2", "02/03/2024", "SalesReceipt", "2001", -3, "C1", 1,
+                "L3", "02/02/2024", "Invoice", "1002", 5, "C1", 1);
         }
 
         [Fact]
@@ -131,10 +124,10 @@ namespace Tests
                 string[] tables = { "customer", "Address", "customertype", "Item", "ClassList", "TermsList", "SalesRep", "PaymentMethodList", "PointsRegister", "ConnectionErroLog" };
                 Assert.Equal(new[] { 3, 3, 3, 11, 2, 3, 1, 3, 0, 0 }, tables.Select(t => Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM " + t))));
                 Assert.Equal(new[] { "Alice Brown;Rewards;4 Oak Lane;Springfield;;62702;" + DateTime.Today + ";" + DateTime.Today + ";" + DateTime.Today.AddYears(2), "Bobs Bakery;Wholesale;88 Market Street;Springfield;;62703;;;" },
-                    Rows(world, "SELECT c.Name, c.CutomerType, a.Addr1, a.City, a.State, a.PostalCode, c.RCJoiningDate, c.RCRenewalDate, c.RCExpiryDate FROM customer c JOIN Address a ON a.AddressID = c.AddressID WHERE c.IsActive = 1 ORDER BY c.Name"));
+                    Rows(world, "SELECT c.Name, c.CutomerType, a.Addr1, a.City, a.State, a.PostalCode, c.RCJoiningDate, c.RCRenewalDate, c.RCExpiryDate FROM customer c JOIN Address a ON a.AddressID = c.AddressID WHERE c.IsActive = @v0 ORDER BY c.Name", 1));
                 Assert.Equal(new[] { "Apple Juice 1L;Inventory;3.5;9316626600182", "Gift Wrapping;Service;2.5;9300000000024", "Member Discount;Discount;0;" },
-                    Rows(world, "SELECT Name, Type, SalesPrice, Barcode FROM Item WHERE Name IN ('Apple Juice 1L', 'Gift Wrapping', 'Member Discount') ORDER BY Name"));
-                Assert.Equal(new[] { "8000000E-1709301600;Net 30;True;1" }, Rows(world, "SELECT QBListID, Name, IsActive, CompanyID FROM TermsList WHERE Name = 'Net 30'"));
+                    Rows(world, "SELECT Name, Type, SalesPrice, Barcode FROM Item WHERE Name IN (@v0, @v1, @v2) ORDER BY Name", "Apple Juice 1L", "Gift Wrapping", "Member Discount"));
+                Assert.Equal(new[] { "8000000E-1709301600;Net 30;True;1" }, Rows(world, "SELECT QBListID, Name, IsActive, CompanyID FROM TermsList WHERE Name = @v0", "Net 30"));
                 string note = File.ReadAllText(LastUpdated);
                 Assert.EndsWith(DateTime.Today.ToLongDateString(), note);
                 Assert.Equal("Last Updated : " + note, world.Control<Label>("lbllastsync").Text.TrimEnd('\0'));
@@ -150,7 +143,8 @@ namespace Tests
                 Update(world);
                 // Items earn points as the database says; the sample's transactions are older than
                 // Alice's membership, which begins today, and Bob is no member.
-                world.Sql("UPDATE Item SET IsPoint = 1, PointRatio = 0.1 WHERE Name IN ('Apple Juice 1L', 'Member Discount'); UPDATE Item SET IsPoint = 0, PointRatio = 1 WHERE Name = 'Whole Milk 2L'");
+                world.Sql("UPDATE Item SET IsPoint = @v0, PointRatio = @v1 WHERE Name IN (@v2, @v3); UPDATE Item SET IsPoint = @v4, PointRatio = @v5 WHERE Name = @v6",
+                    1, 0.1, "Apple Juice 1L", "Member Discount", 0, 1, "Whole Milk 2L");
                 string today = DateTime.Today.ToString("yyyy-MM-dd"), yesterday = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
                 Func<string, string, string, string, string> sale = (kind, customer, date, lines) =>
                     "<" + kind + "AddRq><" + kind + "Add><CustomerRef><FullName>" + customer + "</FullName></CustomerRef><TxnDate>" + date + "</TxnDate>" + lines + "</" + kind + "Add></" + kind + "AddRq>";
@@ -176,11 +170,11 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql("INSERT INTO ConnectionErroLog (ClientID, ErrorMessage, TimeOfError, CompanyID) VALUES ('someone', 'another company', '01-01-2024', 2)");
+                world.Insert("ConnectionErroLog", "ClientID, ErrorMessage, TimeOfError, CompanyID", "someone", "another company", "01-01-2024", 2);
                 // The note is later than today, so every query from it asks for a range that ends before it begins.
                 Note(DateTime.Today.AddDays(2));
                 Assert.Equal(new[] { "Data saved successfully." }, Update(world));
-                Assert.Equal(7, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = 1 AND ErrorMessage = 'Invalid date range: From date is greater than To date.'")));
+                Assert.Equal(7, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog WHERE CompanyID = @v0 AND ErrorMessage = @v1", 1, "Invalid date range: From date is greater than To date.")));
                 Assert.Equal(11, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM Item")));
                 Assert.Empty(Click(world, "btnViewlogs"));
                 DataGridView logs = world.Control<DataGridView>("gvViewLoges");
@@ -195,7 +189,7 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql(Customers);
+                AddCustomers(world);
                 Assert.Empty(Menu(world, "custToolStripMenuItem"));
                 ComboBox types = world.Control<ComboBox>("cbCustomerType");
                 DataGridView customers = world.Control<DataGridView>("gvCustomerName");
@@ -213,7 +207,7 @@ namespace Tests
                 Assert.Equal(new[] { "1001", "1002", "2001" }, Grid(points, "QBRefNumber"));
                 Assert.Equal(new[] { "10", "15", "12" }, Grid(points, "ModifiedBalance"));
 
-                Assert.Equal(new[] { "There are no customers for this 'Retail' Type" }, LordaVexUi.Drive(() => { world.Sql("UPDATE customer SET IsActive = 0 WHERE Name = 'Bobs Bakery'"); types.SelectedItem = "Retail"; }));
+                Assert.Equal(new[] { "There are no customers for this 'Retail' Type" }, LordaVexUi.Drive(() => { world.Sql("UPDATE customer SET IsActive = @v0 WHERE Name = @v1", 0, "Bobs Bakery"); types.SelectedItem = "Retail"; }));
             }
         }
 
@@ -222,7 +216,7 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql(Customers);
+                AddCustomers(world);
                 Menu(world, "custToolStripMenuItem");
                 ComboBox mode = world.Control<ComboBox>("cbSerchleast"), types = world.Control<ComboBox>("cbCustomerType");
                 TextBox text = world.Control<TextBox>("txtSearch");
@@ -270,7 +264,7 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql(Customers);
+                AddCustomers(world);
                 Menu(world, "custToolStripMenuItem");
                 DataGridView customers = world.Control<DataGridView>("gvCustomerName");
                 Pick(customers, 1);
@@ -296,10 +290,10 @@ namespace Tests
         {
             using (LordaVexWorld world = new LordaVexWorld())
             {
-                world.Sql("INSERT INTO Item (QBListID, IsActive, Name, FullName, SalesDescription, SalesPrice, Type, Barcode, CompanyID) VALUES "
-                    + "('I1', 1, 'Apple Juice 1L', 'Apple Juice 1L', 'Apple juice', 3.5, 'Inventory', '9316626600182', 1),"
-                    + "('I2', 1, 'Gift Wrapping', 'Gift Wrapping', 'Wrapping', 2.5, 'Service', NULL, 1),"
-                    + "('I3', 0, 'Old Soap', 'Old Soap', 'Soap', 1, 'Inventory', NULL, 1)");
+                world.Insert("Item", "QBListID, IsActive, Name, FullName, SalesDescription, SalesPrice, Type, Barcode, CompanyID",
+                    "I1", 1, "Apple Juice 1L", "Apple Juice 1L", "Apple juice", 3.5, "Inventory", "9316626600182", 1,
+                    "I2", 1, "Gift Wrapping", "Gift Wrapping", "Wrapping", 2.5, "Service", null, 1,
+                    "I3", 0, "Old Soap", "Old Soap", "Soap", 1, "Inventory", null, 1);
                 Assert.Empty(Menu(world, "itemToolStripMenuItem"));
                 DataGridView items = world.Control<DataGridView>("dgvitem");
                 Assert.Equal(new[] { "Apple Juice 1L", "Gift Wrapping" }, Grid(items, "Name"));

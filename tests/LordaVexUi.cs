@@ -36,12 +36,18 @@ namespace Tests
             File.Delete(CommonUtilities.LastConfigFileName);
         }
 
-        public static object Scalar(string database, string sql)
+        /// <summary>
+        /// Runs sql with values as its parameters @v0, @v1, ...; the last statement's first value is returned.
+        /// </summary>
+        public static object Scalar(string database, string sql, params object[] values)
         {
             using (SqlConnection conn = new SqlConnection(SqlServer(database)))
             {
                 conn.Open();
-                return new SqlCommand(sql, conn).ExecuteScalar();
+                SqlCommand command = new SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@v" + i, values[i] ?? DBNull.Value);
+                return command.ExecuteScalar();
             }
         }
 

@@ -77,11 +77,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs statements on this world's database; the last one's first value is returned.
+        /// Runs statements on this world's database, with values as @v0, @v1, ...; the last one's first value is returned.
         /// </summary>
-        public object Sql(string sql)
+        public object Sql(string sql, params object[] values)
         {
-            return LordaVexUi.Scalar(Database, sql);
+            return LordaVexUi.Scalar(Database, sql, values);
+        }
+
+        /// <summary>
+        /// Adds rows to a table: the values, in the order of the columns, a row after another.
+        /// </summary>
+        public void Insert(string table, string columns, params object[] values)
+        {
+            int count = columns.Split(',').Length;
+            for (int row = 0; row < values.Length; row += count)
+                Sql("INSERT INTO " + table + " (" + columns + ") VALUES (" + string.Join(", ", Enumerable.Range(0, count).Select(i => "@v" + i)) + ")",
+                    values.Skip(row).Take(count).ToArray());
         }
 
         /// <summary>
