@@ -23,7 +23,7 @@ namespace Interop.QBXMLRP2
         static Thread listener;
         static readonly System.Collections.Generic.Dictionary<string, Type> found = new System.Collections.Generic.Dictionary<string, Type>();
 
-        public static string SpoolFolder(string companyFile)
+        static string SpoolFolder(string companyFile)
         {
             return companyFile + ".events";
         }
