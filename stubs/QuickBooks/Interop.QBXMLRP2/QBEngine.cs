@@ -19,11 +19,11 @@ namespace Interop.QBXMLRP2
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         static readonly string[] ItemKinds = { "ItemService", "ItemNonInventory", "ItemOtherCharge", "ItemInventory", "ItemInventoryAssembly",
-            "ItemFixedAsset", "ItemSubtotal", "ItemDiscount", "ItemPayment", "ItemSalesTax", "ItemSalesTaxGroup", "ItemGroup" };
+            "ItemSubtotal", "ItemDiscount", "ItemPayment", "ItemSalesTax", "ItemGroup" };
         static readonly string[] TxnKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Bill", "Estimate", "ItemReceipt",
-            "InventoryAdjustment", "ReceivePayment", "CreditMemo" };
+            "InventoryAdjustment", "ReceivePayment" };
         // Transactions QuickBooks numbers itself when the request gives no RefNumber.
-        static readonly string[] NumberedKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Estimate", "CreditMemo" };
+        static readonly string[] NumberedKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Estimate" };
 
         class QBError : Exception
         {
@@ -349,7 +349,7 @@ namespace Interop.QBXMLRP2
                     line.AppendChild(Element(company, rateName, Money(Number(line, "Amount", 0) / qty)));
             }
             double total = Lines(ret).Sum(l => Number(l, "Amount", 0));
-            if (kind == "Invoice" || kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate" || kind == "CreditMemo") Set(ret, "Subtotal", Money(total));
+            if (kind == "Invoice" || kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate") Set(ret, "Subtotal", Money(total));
             if (kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate" || kind == "PurchaseOrder" || kind == "ItemReceipt") Set(ret, "TotalAmount", Money(total));
             if (kind == "Bill") Set(ret, "AmountDue", Money(total));
             if (kind == "Invoice") Balance(ret);
