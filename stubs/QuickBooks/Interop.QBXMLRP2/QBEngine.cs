@@ -57,7 +57,6 @@ namespace Interop.QBXMLRP2
             {
                 string before = company.OuterXml;
                 var macros = new Dictionary<string, string>();
-                bool failed = false;
                 foreach (XmlElement r in msgs.ChildNodes.OfType<XmlElement>())
                 {
                     XmlElement answer = rs.CreateElement(r.Name.EndsWith("Rq") ? r.Name.Substring(0, r.Name.Length - 2) + "Rs" : r.Name + "Rs");
@@ -75,9 +74,9 @@ namespace Interop.QBXMLRP2
                     answer.SetAttribute("statusSeverity", code == 0 || code < 500 ? "Info" : code < 1000 ? "Warn" : "Error");
                     answer.SetAttribute("statusMessage", message);
                     rsMsgs.AppendChild(answer);
-                    if (code >= 1000) { failed = true; if (onError != "continueOnError") break; }
+                    if (code >= 1000 && onError != "continueOnError") break;
                 }
-                return company.OuterXml != before && !(failed && onError == "rollbackOnError");
+                return company.OuterXml != before;
             });
             return rs.OuterXml;
         }
