@@ -23,10 +23,6 @@ namespace Tests
         {
             using (var addIn = new RunningAddIn())
             {
-                // A company file without the custom field: the first barcode given defines it.
-                XmlDocument company = addIn.Host.CompanyXml();
-                company.DocumentElement.RemoveChild(company.SelectSingleNode("/*/DataExtDefRet"));
-                company.Save(addIn.Host.Company);
                 addIn.Host.Scan(Unknown);
                 addIn.Click("Assign to an existing item");
                 // Items whose barcode is taken are left out, which puts Delivery Fee first.

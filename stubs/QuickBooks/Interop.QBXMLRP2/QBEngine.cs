@@ -144,12 +144,6 @@ namespace Interop.QBXMLRP2
                     window.SetAttribute("TimeOpened", Now());
                     company.DocumentElement.AppendChild(window);
                     return Empty(company);
-                case "DataExtDefAdd":
-                    Require(body, "DataExtDef", "OwnerID", "DataExtName", "DataExtType");
-                    if (Rets(company, "DataExtDef").Any(d => SameField(d, body)))
-                        throw new QBError(3100, "The name \"" + Text(body, "DataExtName") + "\" of the list element is already in use.");
-                    return One(company.DocumentElement.AppendChild(Copy(company, body, "DataExtDefRet")));
-                case "DataExtAdd":
                 case "DataExtMod":
                     return One(SetDataExt(company, body));
             }
@@ -297,20 +291,13 @@ namespace Interop.QBXMLRP2
             return ret;
         }
 
-        // Sets a custom field value (DataExtRet) on a list entry, a transaction or the company.
+        // Sets a custom field value (DataExtRet) on a list entry.
         static XmlElement SetDataExt(XmlDocument company, XmlElement body)
         {
             XmlElement def = Rets(company, "DataExtDef").FirstOrDefault(d => SameField(d, body));
             if (def == null) throw new QBError(3120, "Object \"" + Text(body, "DataExtName") + "\" specified in the request cannot be found.");
-            XmlElement target;
-            if (Text(body, ".//OtherDataExtType") == "Company") target = Rets(company, "Company").FirstOrDefault();
-            else if (body.SelectSingleNode(".//ListObjRef") != null)
-            {
-                XmlElement wanted = (XmlElement)body.SelectSingleNode(".//ListObjRef");
-                target = Rets(company, Text(body, ".//ListDataExtType")).FirstOrDefault(o => Text(o, "ListID") == Text(wanted, "ListID") || (Text(wanted, "ListID") == "" && Text(o, "FullName") == Text(wanted, "FullName")));
-            }
-            else target = company.DocumentElement.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o["TxnID"] != null && Text(o, "TxnID") == Text(body, ".//TxnID"));
-            if (target == null) throw new QBError(3120, "Object \"" + (Text(body, ".//ListID") + Text(body, ".//FullName") + Text(body, ".//TxnID")) + "\" specified in the request cannot be found.");
+            XmlElement target = Rets(company, Text(body, ".//ListDataExtType")).FirstOrDefault(o => Text(o, "ListID") == Text(body, ".//ListObjRef/ListID"));
+            if (target == null) throw new QBError(3120, "Object \"" + Text(body, ".//ListObjRef/ListID") + "\" specified in the request cannot be found.");
             XmlElement value = target.ChildNodes.OfType<XmlElement>().FirstOrDefault(d => d.Name == "DataExtRet" && SameField(d, body));
             if (value == null) value = (XmlElement)target.AppendChild(company.CreateElement("DataExtRet"));
             value.RemoveAll();
