@@ -372,11 +372,8 @@ namespace Interop.QBXMLRP2
             foreach (XmlElement line in Lines(adjustment))
             {
                 XmlElement item = Rets(company, "Item").First(i => Text(i, "ListID") == Text(line, "ItemRef/ListID"));
-                double before = Number(item, "QuantityOnHand", 0);
-                double after = line.SelectSingleNode("QuantityAdjustment/NewQuantity") != null ? Number(line, "QuantityAdjustment/NewQuantity", 0) : before + Number(line, "QuantityAdjustment/QuantityDifference", 0);
+                Set(item, "QuantityOnHand", Num(Number(line, "QuantityAdjustment/NewQuantity", 0)));
                 Remove(line, "QuantityAdjustment");
-                line.AppendChild(Element(company, "QuantityDifference", Num(after - before)));
-                Set(item, "QuantityOnHand", Num(after));
                 Touch(item);
             }
         }
