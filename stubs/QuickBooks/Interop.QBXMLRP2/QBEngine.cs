@@ -167,24 +167,22 @@ namespace Interop.QBXMLRP2
         {
             XmlDocument result = new XmlDocument();
             XmlElement list = result.CreateElement("Rets");
-            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber").ToList();
-            string active = wanted.Count > 0 ? "All" : Text(r, "ActiveStatus") == "" ? "ActiveOnly" : Text(r, "ActiveStatus");
+            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID").ToList();
+            bool activeOnly = wanted.Count == 0 && Text(r, "ActiveStatus") != "All";
             string from = Text(r, ".//FromModifiedDate"), to = Text(r, ".//ToModifiedDate");
             if (from != "" && to != "" && DateTimeOffset.Parse(from, Inv) > DateTimeOffset.Parse(to, Inv))
                 throw new QBError(3030, "Invalid date range: From date is greater than To date.");
-            int max = Text(r, "MaxReturned") == "" ? int.MaxValue : int.Parse(Text(r, "MaxReturned"), Inv);
-            bool lines = Text(r, "IncludeLineItems") == "true" || Text(r, "IncludeLineItems") == "1";
+            bool lines = Text(r, "IncludeLineItems") == "true";
             var owners = r.SelectNodes("OwnerID").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();
             foreach (XmlElement ret in Rets(company, kind))
             {
-                if (list.ChildNodes.Count >= max) break;
                 if (r["SubscriberID"] != null && Text(ret, "SubscriberID") != Text(r, "SubscriberID")) continue;
                 if (wanted.Count > 0 && !wanted.Any(w => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))) continue;
-                if (ret["IsActive"] != null && active != "All" && (Text(ret, "IsActive") == "true") != (active == "ActiveOnly")) continue;
+                if (activeOnly && ret["IsActive"] != null && Text(ret, "IsActive") != "true") continue;
                 if ((from != "" || to != "") && !InRange(Text(ret, "TimeModified"), from, to)) continue;
                 XmlElement copy = (XmlElement)list.AppendChild(result.ImportNode(ret, true));
                 foreach (XmlElement c in copy.ChildNodes.OfType<XmlElement>().ToList())
-                    if ((!lines && (c.Name.EndsWith("LineRet") || c.Name.EndsWith("LineGroupRet"))) || (c.Name == "DataExtRet" && !owners.Contains(Text(c, "OwnerID"))))
+                    if ((!lines && c.Name.EndsWith("LineRet")) || (c.Name == "DataExtRet" && !owners.Contains(Text(c, "OwnerID"))))
                         copy.RemoveChild(c);
             }
             var missing = wanted.Where(w => !Rets(company, kind).Any(ret => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
@@ -198,7 +196,7 @@ namespace Interop.QBXMLRP2
             if (modified == "") return true;
             DateTimeOffset when = DateTimeOffset.Parse(modified, Inv);
             if (from != "" && when < DateTimeOffset.Parse(from, Inv)) return false;
-            if (to != "" && when >= DateTimeOffset.Parse(to, Inv).AddDays(to.Length <= 10 ? 1 : 0).AddTicks(to.Length <= 10 ? 0 : 1)) return false;
+            if (to != "" && when >= DateTimeOffset.Parse(to, Inv).AddDays(1)) return false;
             return true;
         }
 
@@ -255,7 +253,7 @@ namespace Interop.QBXMLRP2
             var changed = new List<XmlElement>();
             foreach (XmlElement c in mod.ChildNodes.OfType<XmlElement>())
             {
-                if (c.Name == idName || c.Name == "EditSequence" || c.Name.EndsWith("LineMod") || c.Name.EndsWith("LineGroupMod")) continue;
+                if (c.Name == idName || c.Name == "EditSequence" || c.Name.EndsWith("LineMod")) continue;
                 XmlElement now = (XmlElement)company.ImportNode(c, true);
                 if (ret[c.Name] != null) ret.ReplaceChild(now, ret[c.Name]); else ret.AppendChild(now);
                 changed.Add(now);
