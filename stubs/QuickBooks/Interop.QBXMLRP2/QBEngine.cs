@@ -23,7 +23,7 @@ namespace Interop.QBXMLRP2
         static readonly string[] TxnKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Bill", "Estimate", "ItemReceipt",
             "InventoryAdjustment", "ReceivePayment" };
         // Transactions QuickBooks numbers itself when the request gives no RefNumber.
-        static readonly string[] NumberedKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Estimate" };
+        static readonly string[] NumberedKinds = { "Invoice", "SalesReceipt" };
 
         class QBError : Exception
         {
@@ -152,8 +152,8 @@ namespace Interop.QBXMLRP2
             if (op.EndsWith("Add"))
             {
                 ret = Add(company, body, op.Substring(0, op.Length - 3));
-                string macro = body.HasAttribute("defMacro") ? body.GetAttribute("defMacro") : r.GetAttribute("defMacro");
-                if (macro != "") macros[macro] = Text(ret, ret["TxnID"] != null ? "TxnID" : "ListID");
+                string macro = body.GetAttribute("defMacro");
+                if (macro != "") macros[macro] = Text(ret, "TxnID");
                 return One(ret);
             }
             if (op.EndsWith("Mod"))
@@ -208,27 +208,26 @@ namespace Interop.QBXMLRP2
             XmlElement ret = Copy(company, add, kind + "Ret");
             ret.RemoveAttribute("defMacro");
             foreach (XmlElement e in ret.SelectNodes("LinkToTxnID")) ret.RemoveChild(e);
-            string[] head = txn ? new[] { "TxnID", "TimeCreated", "TimeModified", "EditSequence", "TxnNumber" } : new[] { "ListID", "TimeCreated", "TimeModified", "EditSequence" };
-            string[] values = { NewID(company), Now(), Now(), Seconds(0), Counter(company, "NextTxnNumber").ToString(Inv) };
+            string[] head = { txn ? "TxnID" : "ListID", "TimeCreated", "TimeModified", "EditSequence" };
+            string[] values = { NewID(company), Now(), Now(), Seconds(0) };
             for (int i = head.Length - 1; i >= 0; i--) ret.PrependChild(Element(company, head[i], values[i]));
             if (!txn)
             {
                 if (ret["Name"] == null) throw new QBError(3180, "There was an error when saving a " + kind + ". QuickBooks error message: a name is required.");
-                string full = ret["ParentRef"] != null ? Resolve(company, ret["ParentRef"], kind).Item2 + ":" + Text(ret, "Name") : Text(ret, "Name");
+                string full = Text(ret, "Name");
                 if (Rets(company, Family(kind)).Any(o => Text(o, "FullName").Equals(full, StringComparison.OrdinalIgnoreCase)))
                     throw new QBError(3100, "The name \"" + full + "\" of the list element is already in use.");
                 Insert(ret, "FullName", full, "Name");
-                if (ret["IsActive"] == null) Insert(ret, "IsActive", "true", "FullName");
-                Insert(ret, "Sublevel", full.Split(':').Length - 1 + "", "IsActive");
+                Insert(ret, "IsActive", "true", "FullName");
             }
             else
             {
-                if (kind == "InventoryAdjustment" || kind == "Invoice" || kind == "ReceivePayment" || kind == "ItemReceipt" || kind == "Bill")
-                    Require(ret, kind, kind == "InventoryAdjustment" ? "AccountRef" : kind == "ItemReceipt" || kind == "Bill" ? "VendorRef" : "CustomerRef");
-                if (ret["TxnDate"] == null) Insert(ret, "TxnDate", DateTime.Today.ToString("yyyy-MM-dd"), "TxnNumber");
+                if (kind == "InventoryAdjustment" || kind == "Invoice" || kind == "ReceivePayment" || kind == "ItemReceipt")
+                    Require(ret, kind, kind == "InventoryAdjustment" ? "AccountRef" : kind == "ItemReceipt" ? "VendorRef" : "CustomerRef");
+                if (ret["TxnDate"] == null) Insert(ret, "TxnDate", DateTime.Today.ToString("yyyy-MM-dd"), "EditSequence");
                 if (ret["RefNumber"] == null && NumberedKinds.Contains(kind))
                     Insert(ret, "RefNumber", (Rets(company, kind).Select(o => { int n; return int.TryParse(Text(o, "RefNumber"), out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1).ToString(Inv), "TxnDate");
-                if ((kind == "Invoice" || kind == "ReceivePayment") && ret["ARAccountRef"] == null)
+                if (kind == "Invoice" && ret["ARAccountRef"] == null)
                 {
                     XmlElement ar = Rets(company, "Account").FirstOrDefault(a => Text(a, "AccountType") == "AccountsReceivable");
                     if (ar != null) Insert(ret, "ARAccountRef", null, "CustomerRef").AppendChild(Element(company, "FullName", Text(ar, "FullName")));
@@ -430,10 +429,9 @@ namespace Interop.QBXMLRP2
         static Tuple<string, string> Resolve(XmlDocument company, XmlElement r, string ownerKind)
         {
             string kind = r.Name.Substring(0, r.Name.Length - 3);
-            kind = kind == "Parent" ? Family(ownerKind) : kind.EndsWith("Account") ? "Account" : kind;
+            kind = kind.EndsWith("Account") ? "Account" : kind;
             string id = Text(r, "ListID"), name = Text(r, "FullName");
-            XmlElement ret = (kind == "SalesRepEntity" ? new[] { "Employee", "Vendor", "OtherName" }.SelectMany(k => Rets(company, k)) : Rets(company, kind))
-                .FirstOrDefault(o => id != "" ? Text(o, "ListID") == id : Key(o, "FullName").Equals(name, StringComparison.OrdinalIgnoreCase));
+            XmlElement ret = Rets(company, kind).FirstOrDefault(o => id != "" ? Text(o, "ListID") == id : Key(o, "FullName").Equals(name, StringComparison.OrdinalIgnoreCase));
             if (ret == null)
                 throw new QBError(3140, "There is an invalid reference to QuickBooks " + kind + " \"" + (id != "" ? id : name) + "\" in the " + ownerKind + ". QuickBooks error message: Invalid argument. The specified record does not exist in the list.");
             return Tuple.Create(Text(ret, "ListID"), Key(ret, "FullName"));
@@ -456,7 +454,7 @@ namespace Interop.QBXMLRP2
 
         static string Family(string kind)
         {
-            return ItemKinds.Contains(kind) ? "Item" : kind.EndsWith("Terms") ? "Terms" : kind;
+            return ItemKinds.Contains(kind) ? "Item" : kind;
         }
 
         static IEnumerable<XmlElement> Lines(XmlElement ret)
