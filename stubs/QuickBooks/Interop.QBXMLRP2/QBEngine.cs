@@ -309,7 +309,7 @@ namespace Interop.QBXMLRP2
             return Text(a, "OwnerID") == Text(b, "OwnerID") && Text(a, "DataExtName").Equals(Text(b, "DataExtName"), StringComparison.OrdinalIgnoreCase);
         }
 
-        // Line amounts (quantity x rate, rate from the item) and the transaction's totals.
+        // Line amounts (quantity x rate, rate from the item) and an invoice's balance.
         static void Compute(XmlDocument company, XmlElement ret, string kind, IEnumerable<XmlElement> changed)
         {
             bool purchase = kind == "Bill" || kind == "ItemReceipt" || kind == "PurchaseOrder";
@@ -331,19 +331,16 @@ namespace Interop.QBXMLRP2
                 else if (line[rateName] == null && line["Quantity"] != null && qty != 0)
                     line.AppendChild(Element(company, rateName, Money(Number(line, "Amount", 0) / qty)));
             }
-            double total = Lines(ret).Sum(l => Number(l, "Amount", 0));
-            if (kind == "Invoice" || kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate") Set(ret, "Subtotal", Money(total));
-            if (kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate" || kind == "PurchaseOrder" || kind == "ItemReceipt") Set(ret, "TotalAmount", Money(total));
-            if (kind == "Bill") Set(ret, "AmountDue", Money(total));
-            if (kind == "Invoice") Balance(ret);
+            if (kind == "Invoice")
+            {
+                Set(ret, "Subtotal", Money(Lines(ret).Sum(l => Number(l, "Amount", 0))));
+                Balance(ret);
+            }
         }
 
         static void Balance(XmlElement invoice)
         {
-            double balance = Number(invoice, "Subtotal", 0) + Number(invoice, "AppliedAmount", 0);
-            Set(invoice, "AppliedAmount", Money(Number(invoice, "AppliedAmount", 0)));
-            Set(invoice, "BalanceRemaining", Money(balance));
-            Set(invoice, "IsPaid", balance <= 0.005 ? "true" : "false");
+            Set(invoice, "BalanceRemaining", Money(Number(invoice, "Subtotal", 0) + Number(invoice, "AppliedAmount", 0)));
         }
 
         // A line linked to a purchase or sales order line receives or invoices that line's quantity.
@@ -386,28 +383,19 @@ namespace Interop.QBXMLRP2
                 XmlElement invoice = invoices.FirstOrDefault(i => Text(i, "TxnID") == Text(applied, "TxnID"));
                 Require(applied, "ReceivePayment", "TxnID");
                 if (invoice == null) throw new QBError(3120, "Object \"" + Text(applied, "TxnID") + "\" specified in the request cannot be found.");
-                double amount = Number(applied, "PaymentAmount", 0);
-                Pay(company, invoice, applied, amount);
-                left -= amount;
+                Pay(invoice, Number(applied, "PaymentAmount", 0));
             }
             if (Text(payment, "IsAutoApply") == "true")
                 foreach (XmlElement invoice in invoices.Where(i => Number(i, "BalanceRemaining", 0) > 0 && left > 0))
                 {
                     double amount = Math.Min(left, Number(invoice, "BalanceRemaining", 0));
-                    XmlElement applied = (XmlElement)payment.AppendChild(Element(company, "AppliedToTxnRet", null));
-                    applied.AppendChild(Element(company, "TxnID", Text(invoice, "TxnID")));
-                    Pay(company, invoice, applied, amount);
+                    Pay(invoice, amount);
                     left -= amount;
                 }
-            Set(payment, "UnusedPayment", Money(left));
         }
 
-        static void Pay(XmlDocument company, XmlElement invoice, XmlElement applied, double amount)
+        static void Pay(XmlElement invoice, double amount)
         {
-            Remove(applied, "PaymentAmount");
-            applied.AppendChild(Element(company, "TxnType", "Invoice"));
-            applied.AppendChild(Element(company, "RefNumber", Text(invoice, "RefNumber")));
-            applied.AppendChild(Element(company, "Amount", Money(amount)));
             Set(invoice, "AppliedAmount", Money(Number(invoice, "AppliedAmount", 0) - amount));
             Balance(invoice);
             Touch(invoice);
