@@ -141,7 +141,6 @@ namespace Interop.QBXMLRP2
                     // QuickBooks opens its new-list-entry window; the stand-in records that it did.
                     XmlElement window = company.CreateElement("ListDisplay");
                     window.SetAttribute("ListDisplayAddType", Text(body, "ListDisplayAddType"));
-                    window.SetAttribute("TimeOpened", Now());
                     company.DocumentElement.AppendChild(window);
                     return Empty(company);
                 case "DataExtMod":
