@@ -49,7 +49,6 @@ namespace Interop.QBFC8
     public interface IResponse
     {
         int StatusCode { get; }
-        string StatusSeverity { get; }
         string StatusMessage { get; }
         IQBBase Detail { get; }
     }

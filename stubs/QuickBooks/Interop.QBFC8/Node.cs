@@ -16,9 +16,9 @@ namespace Interop.QBFC8
     {
         // qbXML order of the child elements the project writes; any other element goes after them, in the order written.
         static readonly List<string> Order = ("SubscriberID COMCallbackInfo AppName ProgID CLSID DeliveryPolicy TrackLostEvents " +
-            "DeliverOwnEvents ListEventSubscription TxnEventSubscription ListEventType ListEventOperation MenuExtensionSubscription " +
-            "CompanyFileEventSubscription AddToMenu MenuText EventTag DisplayCondition VisibleIf VisibleIfNot EnabledIf EnabledIfNot " +
-            "MenuItem Submenu SubscriptionType TxnID EditSequence TxnLineID ListID FullName ItemRef Desc Quantity Amount " +
+            "DeliverOwnEvents ListEventSubscription ListEventType ListEventOperation MenuExtensionSubscription " +
+            "CompanyFileEventSubscription AddToMenu MenuText EventTag MenuItem Submenu SubscriptionType " +
+            "TxnID EditSequence TxnLineID ListID FullName ItemRef Desc Quantity Amount " +
             "IncludeLineItems DataExtDefAdd IncludeRetElement OwnerID DataExtName DataExtType AssignToObject ListDataExtType ListObjRef DataExtValue").Split(' ').ToList();
 
         const int Element = 0, List = 1, Item = 2, Detail = 3;
@@ -82,13 +82,12 @@ namespace Interop.QBFC8
             return i < 0 ? int.MaxValue : i;
         }
 
-        // A list's items: its elements of that name (line lists take the group lines too); a response's: all its elements.
+        // A list's items: its elements of that name; a response's: all its elements.
         List<XmlElement> Items()
         {
             XmlElement p = (kind == List ? up : this).El(false);
             if (p == null) return new List<XmlElement>();
-            return Children(p).Where(c => kind != List || c.Name == name || c.Name == name.Replace("ItemLine", "ItemGroupLine")
-                || c.Name == name.Replace("LineRet", "LineGroupRet")).ToList();
+            return Children(p).Where(c => kind != List || c.Name == name).ToList();
         }
 
         static bool IsList(Type t) { return t.Name.Split('`')[0].EndsWith("List"); }
@@ -122,9 +121,9 @@ namespace Interop.QBFC8
                 case "SetValue": El(true).InnerText = Format(a[0], m.DeclaringType); return null;
                 case "SetAttribute": El(true).SetAttribute((string)a[0], (string)a[1]); return null;
                 case "get_Count": return Items().Count;
-                case "GetAt": return Wrap(Items()[(int)a[0]], t);
+                case "GetAt": return Wrap(Items()[(int)a[0]]);
                 case "Add": Insert(up.El(true), name).InnerText = Format(a[0], null); return null;
-                case "Append": return Wrap(Insert(up.El(true), name), t);
+                case "Append": return Wrap(Insert(up.El(true), name));
                 case "get_Attributes": return Proxy;
                 case "ToResponseSet": return Response("<QBXML><QBXMLMsgsRs/></QBXML>");
             }
@@ -160,9 +159,9 @@ namespace Interop.QBFC8
             return rs && !(t.Name.StartsWith("IQB") && t.Name.Contains("Type")) && child.El(false) == null ? null : child.Proxy;
         }
 
-        object Wrap(XmlElement e, Type t)
+        object Wrap(XmlElement e)
         {
-            return t.IsInterface ? new Node(e, null, null, rs, Item).Proxy : Parse(e.InnerText, t);
+            return new Node(e, null, null, rs, Item).Proxy;
         }
 
         static string Strip(string enumName)
@@ -174,10 +173,6 @@ namespace Interop.QBFC8
         {
             if (t == typeof(string)) return s;
             if (string.IsNullOrEmpty(s)) return t.IsValueType ? Activator.CreateInstance(t) : null;
-            if (t == typeof(bool)) return s.Trim().ToLowerInvariant() == "true";
-            if (t.IsEnum)
-                return t.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => Strip(f.Name) == s.Trim())
-                    .Select(f => f.GetValue(null)).FirstOrDefault() ?? Enum.ToObject(t, -1);
             return Convert.ChangeType(s.Trim(), t, CultureInfo.InvariantCulture);
         }
 

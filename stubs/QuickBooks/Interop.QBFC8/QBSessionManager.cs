@@ -9,11 +9,6 @@ namespace Interop.QBFC8
         readonly RequestProcessor2Class processor = new RequestProcessor2Class();
         string ticket;
 
-        public void OpenConnection(string appID, string appName)
-        {
-            processor.OpenConnection(appID, appName);
-        }
-
         public void OpenConnection2(string appID, string appName, ENConnectionType connType)
         {
             processor.OpenConnection(appID, appName);
