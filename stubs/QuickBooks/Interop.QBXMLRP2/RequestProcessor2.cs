@@ -9,8 +9,6 @@ namespace Interop.QBXMLRP2
 {
     public enum QBFileMode
     {
-        qbFileOpenSingleUser = 0,
-        qbFileOpenMultiUser = 1,
         qbFileOpenDoNotCare = 2
     }
 
