@@ -3,10 +3,8 @@
 //       clicks a subscribed menu item, with a transaction window of that type open, and delivers the
 //       UIExtensionEvent to the subscriber's callback class.
 //   QBPlay add-item <ItemType> "<Name>" [<Price>]
-//       adds an item (ItemType: Inventory, InventoryAssembly, NonInventory, Service, OtherCharge, Discount,
-//       Subtotal, Payment, Group) and delivers the DataEvent (ListEvent, Add) to its data-event subscribers.
-//   QBPlay subscriptions
-//       lists the event subscriptions kept in the company file.
+//       adds an item (ItemType: Inventory, InventoryAssembly, NonInventory, Service, OtherCharge, Discount)
+//       and delivers the DataEvent (ListEvent, Add) to its data-event subscribers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,9 +27,8 @@ namespace QBPlay
                 {
                     case "menu" when args.Length == 2 || args.Length == 4: return Menu(company, args[1], args.Length == 4 ? args[2] : null, args.Length == 4 ? args[3] : null);
                     case "add-item" when args.Length == 3 || args.Length == 4: return AddItem(company, args[1], args[2], args.Length == 4 ? args[3] : "0");
-                    case "subscriptions": return List(company);
                 }
-                Console.Error.WriteLine("usage: QBPlay menu \"<menu text>\" [<TxnType> <TxnID or RefNumber>] | add-item <ItemType> \"<Name>\" [<Price>] | subscriptions");
+                Console.Error.WriteLine("usage: QBPlay menu \"<menu text>\" [<TxnType> <TxnID or RefNumber>] | add-item <ItemType> \"<Name>\" [<Price>]");
                 return 2;
             }
             catch (Exception e)
@@ -67,11 +64,12 @@ namespace QBPlay
             string fields = kind == "ItemInventory" || kind == "ItemInventoryAssembly" ? n + "<SalesDesc>" + Escape(name) + "</SalesDesc><SalesPrice>" + money + "</SalesPrice><PurchaseCost>0.00</PurchaseCost>"
                 : kind == "ItemNonInventory" || kind == "ItemService" || kind == "ItemOtherCharge" ? n + "<SalesOrPurchase><Desc>" + Escape(name) + "</Desc><Price>" + money + "</Price></SalesOrPurchase>"
                 : kind == "ItemDiscount" ? n + "<ItemDesc>" + Escape(name) + "</ItemDesc><DiscountRate>" + money + "</DiscountRate>"
-                : n + "<ItemDesc>" + Escape(name) + "</ItemDesc>";
+                : null;
+            if (fields == null) throw new Exception("Unknown item type " + type + ".");
             XmlDocument rs = new XmlDocument();
             rs.LoadXml(QBEngine.Process("<?xml version=\"1.0\"?><?qbxml version=\"7.0\"?><QBXML><QBXMLMsgsRq onError=\"stopOnError\"><" + kind + "AddRq><" + kind + "Add>" + fields + "</" + kind + "Add></" + kind + "AddRq></QBXMLMsgsRq></QBXML>"));
             XmlElement answer = (XmlElement)rs.SelectSingleNode("//" + kind + "AddRs");
-            if (answer == null || answer.GetAttribute("statusCode") != "0") throw new Exception(answer == null ? "Unknown item type " + type + "." : answer.GetAttribute("statusMessage"));
+            if (answer.GetAttribute("statusCode") != "0") throw new Exception(answer.GetAttribute("statusMessage"));
             string listId = QBEngine.Text(answer, kind + "Ret/ListID");
             Console.WriteLine("Added " + kind + " \"" + name + "\" with ListID " + listId + ".");
             string listType = kind;
@@ -80,21 +78,6 @@ namespace QBPlay
                 (l.SelectSingleNode("ListEventOperation") == null || l.SelectNodes("ListEventOperation").Cast<XmlNode>().Any(o => o.InnerText.Trim() == "Add")))).ToList();
             string body = "<DataEvent><SubscriberID/>" + Common(company) + "<ListEvent><ListEventType>" + listType + "</ListEventType><ListEventOperation>Add</ListEventOperation><ListID>" + listId + "</ListID></ListEvent></DataEvent>";
             return Send(company, subscribers, body, false);
-        }
-
-        static int List(XmlDocument company)
-        {
-            foreach (XmlElement s in company.SelectNodes("/*/*[contains(name(), 'SubscriptionRet')]"))
-            {
-                Console.WriteLine(s.Name.Replace("SubscriptionRet", "") + " " + QBEngine.Text(s, "SubscriberID") + " app \"" + QBEngine.Text(s, "COMCallbackInfo/AppName") + "\" "
-                    + (QBEngine.Text(s, "COMCallbackInfo/CLSID") != "" ? "CLSID " + QBEngine.Text(s, "COMCallbackInfo/CLSID") : "ProgID " + QBEngine.Text(s, "COMCallbackInfo/ProgID"))
-                    + (s["DeliveryPolicy"] != null ? " " + QBEngine.Text(s, "DeliveryPolicy") : ""));
-                foreach (XmlElement m in s.SelectNodes(".//MenuItem"))
-                    Console.WriteLine("  menu " + QBEngine.Text(s, "MenuExtensionSubscription/AddToMenu") + " > " + QBEngine.Text(m, "MenuText") + "  (tag " + QBEngine.Text(m, "EventTag") + ")");
-                foreach (XmlElement e in s.SelectNodes("ListEventSubscription|TxnEventSubscription|CompanyFileEventSubscription"))
-                    Console.WriteLine("  " + e.Name + ": " + string.Join(", ", e.ChildNodes.OfType<XmlElement>().Select(c => c.InnerText.Trim())));
-            }
-            return 0;
         }
 
         // CompanyFilePath, HostInfo and EventTime, as every event carries them after its SubscriberID.
@@ -113,7 +96,7 @@ namespace QBPlay
             foreach (XmlElement s in subscriptions)
             {
                 string xml = "<?xml version=\"1.0\"?>\n<?qbxml version=\"" + version + "\"?>\n<QBXML><QBXMLEvents>" + body.Replace("<SubscriberID/>", Tag("SubscriberID", s)) + "</QBXMLEvents></QBXML>";
-                string result = QBEvents.Deliver(QBEngine.Text(s, "COMCallbackInfo/CLSID"), QBEngine.Text(s, "COMCallbackInfo/ProgID"), xml, mayStart || QBEngine.Text(s, "DeliveryPolicy") == "DeliverAlways");
+                string result = QBEvents.Deliver(QBEngine.Text(s, "COMCallbackInfo/CLSID"), QBEngine.Text(s, "COMCallbackInfo/ProgID"), xml, mayStart);
                 Console.WriteLine(QBEngine.Text(s, "COMCallbackInfo/AppName") + ": " + result);
                 Console.WriteLine(xml);
                 if (!result.StartsWith("delivered")) failed++;
