@@ -1,5 +1,5 @@
 // Stand-in for Telerik's desktop alert (Telerik.WinControls.UI.RadDesktopAlert): a small popup
-// window with a caption, a text and an image, placed on the screen as asked, that closes itself
+// window with a caption, a text and an image, at the bottom centre of the screen, that closes itself
 // after AutoCloseDelay seconds when AutoClose is set. Like a desktop alert, it does not take the focus.
 using System;
 using System.Drawing;
@@ -9,12 +9,7 @@ namespace Telerik.WinControls.UI
 {
     public enum AlertScreenPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        BottomCenter
     }
 
     public class RadDesktopAlert
@@ -38,9 +33,7 @@ namespace Telerik.WinControls.UI
             };
             popup.Controls.Add(new Label { Text = ContentText, Dock = DockStyle.Fill, Image = ContentImage, ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleRight });
             Rectangle area = Screen.PrimaryScreen.WorkingArea;
-            int column = (int)ScreenPosition % 3;
-            popup.Location = new Point(area.Left + column * (area.Width - popup.Width) / 2,
-                ScreenPosition < AlertScreenPosition.BottomLeft ? area.Top : area.Bottom - popup.Height);
+            popup.Location = new Point(area.Left + (area.Width - popup.Width) / 2, area.Bottom - popup.Height);
             if (AutoClose)
             {
                 Timer timer = new Timer { Interval = Math.Max(1, AutoCloseDelay * 1000) };
