@@ -72,7 +72,6 @@ namespace Interop.QBFC8
     {
         IQBGUIDType OwnerID { get; }
         IQBStringType DataExtName { get; }
-        IQBENType<ENDataExtType> DataExtType { get; }
         IQBENList<ENAssignToObject> AssignToObjectList { get; }
         IQBStringList IncludeRetElementList { get; }
     }

@@ -19,7 +19,7 @@ namespace Interop.QBFC8
             "DeliverOwnEvents ListEventSubscription ListEventType ListEventOperation MenuExtensionSubscription " +
             "CompanyFileEventSubscription AddToMenu MenuText EventTag MenuItem Submenu SubscriptionType " +
             "TxnID EditSequence TxnLineID ListID FullName ItemRef Desc Quantity Amount " +
-            "IncludeLineItems DataExtDefAdd IncludeRetElement OwnerID DataExtName DataExtType AssignToObject ListDataExtType ListObjRef DataExtValue").Split(' ').ToList();
+            "IncludeLineItems DataExtDefAdd IncludeRetElement OwnerID DataExtName AssignToObject ListDataExtType ListObjRef DataExtValue").Split(' ').ToList();
 
         const int Element = 0, List = 1, Item = 2, Detail = 3;
         readonly Node up;      // the node whose element holds this one while it is not written yet

@@ -35,8 +35,7 @@ namespace Interop.QBFC8
     public enum ENTxnEventType { }
     public enum ENTxnEventOperation { }
     public enum ENORSalesPurchase { orspSalesAndPurchase, orspSalesOrPurchase }
-    public enum ENAssignToObject { atoCompany, atoItem }
-    public enum ENDataExtType { detSTR255TYPE }
+    public enum ENAssignToObject { atoCompany }
     public enum ENListDataExtType { ldetItem }
     public enum ENListDisplayAddType { ldatItemInventory }
 
