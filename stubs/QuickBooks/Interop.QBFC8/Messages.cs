@@ -49,7 +49,6 @@ namespace Interop.QBFC8
     public interface IResponse
     {
         int StatusCode { get; }
-        string StatusSeverity { get; }
         string StatusMessage { get; }
         IQBBase Detail { get; }
     }
@@ -73,7 +72,6 @@ namespace Interop.QBFC8
     {
         IQBGUIDType OwnerID { get; }
         IQBStringType DataExtName { get; }
-        IQBENType<ENDataExtType> DataExtType { get; }
         IQBENList<ENAssignToObject> AssignToObjectList { get; }
         IQBStringList IncludeRetElementList { get; }
     }

@@ -19,11 +19,11 @@ namespace Interop.QBXMLRP2
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         static readonly string[] ItemKinds = { "ItemService", "ItemNonInventory", "ItemOtherCharge", "ItemInventory", "ItemInventoryAssembly",
-            "ItemFixedAsset", "ItemSubtotal", "ItemDiscount", "ItemPayment", "ItemSalesTax", "ItemSalesTaxGroup", "ItemGroup" };
+            "ItemSubtotal", "ItemDiscount", "ItemPayment", "ItemSalesTax", "ItemGroup" };
         static readonly string[] TxnKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Bill", "Estimate", "ItemReceipt",
-            "InventoryAdjustment", "ReceivePayment", "CreditMemo" };
+            "InventoryAdjustment", "ReceivePayment" };
         // Transactions QuickBooks numbers itself when the request gives no RefNumber.
-        static readonly string[] NumberedKinds = { "Invoice", "SalesReceipt", "SalesOrder", "PurchaseOrder", "Estimate", "CreditMemo" };
+        static readonly string[] NumberedKinds = { "Invoice", "SalesReceipt" };
 
         class QBError : Exception
         {
@@ -57,7 +57,6 @@ namespace Interop.QBXMLRP2
             {
                 string before = company.OuterXml;
                 var macros = new Dictionary<string, string>();
-                bool failed = false;
                 foreach (XmlElement r in msgs.ChildNodes.OfType<XmlElement>())
                 {
                     XmlElement answer = rs.CreateElement(r.Name.EndsWith("Rq") ? r.Name.Substring(0, r.Name.Length - 2) + "Rs" : r.Name + "Rs");
@@ -75,9 +74,9 @@ namespace Interop.QBXMLRP2
                     answer.SetAttribute("statusSeverity", code == 0 || code < 500 ? "Info" : code < 1000 ? "Warn" : "Error");
                     answer.SetAttribute("statusMessage", message);
                     rsMsgs.AppendChild(answer);
-                    if (code >= 1000) { failed = true; if (onError != "continueOnError") break; }
+                    if (code >= 1000 && onError != "continueOnError") break;
                 }
-                return company.OuterXml != before && !(failed && onError == "rollbackOnError");
+                return company.OuterXml != before;
             });
             return rs.OuterXml;
         }
@@ -142,15 +141,8 @@ namespace Interop.QBXMLRP2
                     // QuickBooks opens its new-list-entry window; the stand-in records that it did.
                     XmlElement window = company.CreateElement("ListDisplay");
                     window.SetAttribute("ListDisplayAddType", Text(body, "ListDisplayAddType"));
-                    window.SetAttribute("TimeOpened", Now());
                     company.DocumentElement.AppendChild(window);
                     return Empty(company);
-                case "DataExtDefAdd":
-                    Require(body, "DataExtDef", "OwnerID", "DataExtName", "DataExtType");
-                    if (Rets(company, "DataExtDef").Any(d => SameField(d, body)))
-                        throw new QBError(3100, "The name \"" + Text(body, "DataExtName") + "\" of the list element is already in use.");
-                    return One(company.DocumentElement.AppendChild(Copy(company, body, "DataExtDefRet")));
-                case "DataExtAdd":
                 case "DataExtMod":
                     return One(SetDataExt(company, body));
             }
@@ -159,8 +151,8 @@ namespace Interop.QBXMLRP2
             if (op.EndsWith("Add"))
             {
                 ret = Add(company, body, op.Substring(0, op.Length - 3));
-                string macro = body.HasAttribute("defMacro") ? body.GetAttribute("defMacro") : r.GetAttribute("defMacro");
-                if (macro != "") macros[macro] = Text(ret, ret["TxnID"] != null ? "TxnID" : "ListID");
+                string macro = body.GetAttribute("defMacro");
+                if (macro != "") macros[macro] = Text(ret, "TxnID");
                 return One(ret);
             }
             if (op.EndsWith("Mod"))
@@ -174,24 +166,22 @@ namespace Interop.QBXMLRP2
         {
             XmlDocument result = new XmlDocument();
             XmlElement list = result.CreateElement("Rets");
-            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID" || e.Name == "FullName" || e.Name == "RefNumber").ToList();
-            string active = wanted.Count > 0 ? "All" : Text(r, "ActiveStatus") == "" ? "ActiveOnly" : Text(r, "ActiveStatus");
+            var wanted = r.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "ListID" || e.Name == "TxnID").ToList();
+            bool activeOnly = wanted.Count == 0 && Text(r, "ActiveStatus") != "All";
             string from = Text(r, ".//FromModifiedDate"), to = Text(r, ".//ToModifiedDate");
             if (from != "" && to != "" && DateTimeOffset.Parse(from, Inv) > DateTimeOffset.Parse(to, Inv))
                 throw new QBError(3030, "Invalid date range: From date is greater than To date.");
-            int max = Text(r, "MaxReturned") == "" ? int.MaxValue : int.Parse(Text(r, "MaxReturned"), Inv);
-            bool lines = Text(r, "IncludeLineItems") == "true" || Text(r, "IncludeLineItems") == "1";
+            bool lines = Text(r, "IncludeLineItems") == "true";
             var owners = r.SelectNodes("OwnerID").Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToList();
             foreach (XmlElement ret in Rets(company, kind))
             {
-                if (list.ChildNodes.Count >= max) break;
                 if (r["SubscriberID"] != null && Text(ret, "SubscriberID") != Text(r, "SubscriberID")) continue;
                 if (wanted.Count > 0 && !wanted.Any(w => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))) continue;
-                if (ret["IsActive"] != null && active != "All" && (Text(ret, "IsActive") == "true") != (active == "ActiveOnly")) continue;
+                if (activeOnly && ret["IsActive"] != null && Text(ret, "IsActive") != "true") continue;
                 if ((from != "" || to != "") && !InRange(Text(ret, "TimeModified"), from, to)) continue;
                 XmlElement copy = (XmlElement)list.AppendChild(result.ImportNode(ret, true));
                 foreach (XmlElement c in copy.ChildNodes.OfType<XmlElement>().ToList())
-                    if ((!lines && (c.Name.EndsWith("LineRet") || c.Name.EndsWith("LineGroupRet"))) || (c.Name == "DataExtRet" && !owners.Contains(Text(c, "OwnerID"))))
+                    if ((!lines && c.Name.EndsWith("LineRet")) || (c.Name == "DataExtRet" && !owners.Contains(Text(c, "OwnerID"))))
                         copy.RemoveChild(c);
             }
             var missing = wanted.Where(w => !Rets(company, kind).Any(ret => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
@@ -205,7 +195,7 @@ namespace Interop.QBXMLRP2
             if (modified == "") return true;
             DateTimeOffset when = DateTimeOffset.Parse(modified, Inv);
             if (from != "" && when < DateTimeOffset.Parse(from, Inv)) return false;
-            if (to != "" && when >= DateTimeOffset.Parse(to, Inv).AddDays(to.Length <= 10 ? 1 : 0).AddTicks(to.Length <= 10 ? 0 : 1)) return false;
+            if (to != "" && when >= DateTimeOffset.Parse(to, Inv).AddDays(1)) return false;
             return true;
         }
 
@@ -217,27 +207,26 @@ namespace Interop.QBXMLRP2
             XmlElement ret = Copy(company, add, kind + "Ret");
             ret.RemoveAttribute("defMacro");
             foreach (XmlElement e in ret.SelectNodes("LinkToTxnID")) ret.RemoveChild(e);
-            string[] head = txn ? new[] { "TxnID", "TimeCreated", "TimeModified", "EditSequence", "TxnNumber" } : new[] { "ListID", "TimeCreated", "TimeModified", "EditSequence" };
-            string[] values = { NewID(company), Now(), Now(), Seconds(0), Counter(company, "NextTxnNumber").ToString(Inv) };
+            string[] head = { txn ? "TxnID" : "ListID", "TimeCreated", "TimeModified", "EditSequence" };
+            string[] values = { NewID(company), Now(), Now(), Seconds(0) };
             for (int i = head.Length - 1; i >= 0; i--) ret.PrependChild(Element(company, head[i], values[i]));
             if (!txn)
             {
                 if (ret["Name"] == null) throw new QBError(3180, "There was an error when saving a " + kind + ". QuickBooks error message: a name is required.");
-                string full = ret["ParentRef"] != null ? Resolve(company, ret["ParentRef"], kind).Item2 + ":" + Text(ret, "Name") : Text(ret, "Name");
+                string full = Text(ret, "Name");
                 if (Rets(company, Family(kind)).Any(o => Text(o, "FullName").Equals(full, StringComparison.OrdinalIgnoreCase)))
                     throw new QBError(3100, "The name \"" + full + "\" of the list element is already in use.");
                 Insert(ret, "FullName", full, "Name");
-                if (ret["IsActive"] == null) Insert(ret, "IsActive", "true", "FullName");
-                Insert(ret, "Sublevel", full.Split(':').Length - 1 + "", "IsActive");
+                Insert(ret, "IsActive", "true", "FullName");
             }
             else
             {
-                if (kind == "InventoryAdjustment" || kind == "Invoice" || kind == "ReceivePayment" || kind == "ItemReceipt" || kind == "Bill")
-                    Require(ret, kind, kind == "InventoryAdjustment" ? "AccountRef" : kind == "ItemReceipt" || kind == "Bill" ? "VendorRef" : "CustomerRef");
-                if (ret["TxnDate"] == null) Insert(ret, "TxnDate", DateTime.Today.ToString("yyyy-MM-dd"), "TxnNumber");
+                if (kind == "InventoryAdjustment" || kind == "Invoice" || kind == "ReceivePayment" || kind == "ItemReceipt")
+                    Require(ret, kind, kind == "InventoryAdjustment" ? "AccountRef" : kind == "ItemReceipt" ? "VendorRef" : "CustomerRef");
+                if (ret["TxnDate"] == null) Insert(ret, "TxnDate", DateTime.Today.ToString("yyyy-MM-dd"), "EditSequence");
                 if (ret["RefNumber"] == null && NumberedKinds.Contains(kind))
                     Insert(ret, "RefNumber", (Rets(company, kind).Select(o => { int n; return int.TryParse(Text(o, "RefNumber"), out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1).ToString(Inv), "TxnDate");
-                if ((kind == "Invoice" || kind == "ReceivePayment") && ret["ARAccountRef"] == null)
+                if (kind == "Invoice" && ret["ARAccountRef"] == null)
                 {
                     XmlElement ar = Rets(company, "Account").FirstOrDefault(a => Text(a, "AccountType") == "AccountsReceivable");
                     if (ar != null) Insert(ret, "ARAccountRef", null, "CustomerRef").AppendChild(Element(company, "FullName", Text(ar, "FullName")));
@@ -262,7 +251,7 @@ namespace Interop.QBXMLRP2
             var changed = new List<XmlElement>();
             foreach (XmlElement c in mod.ChildNodes.OfType<XmlElement>())
             {
-                if (c.Name == idName || c.Name == "EditSequence" || c.Name.EndsWith("LineMod") || c.Name.EndsWith("LineGroupMod")) continue;
+                if (c.Name == idName || c.Name == "EditSequence" || c.Name.EndsWith("LineMod")) continue;
                 XmlElement now = (XmlElement)company.ImportNode(c, true);
                 if (ret[c.Name] != null) ret.ReplaceChild(now, ret[c.Name]); else ret.AppendChild(now);
                 changed.Add(now);
@@ -298,20 +287,13 @@ namespace Interop.QBXMLRP2
             return ret;
         }
 
-        // Sets a custom field value (DataExtRet) on a list entry, a transaction or the company.
+        // Sets a custom field value (DataExtRet) on a list entry.
         static XmlElement SetDataExt(XmlDocument company, XmlElement body)
         {
             XmlElement def = Rets(company, "DataExtDef").FirstOrDefault(d => SameField(d, body));
             if (def == null) throw new QBError(3120, "Object \"" + Text(body, "DataExtName") + "\" specified in the request cannot be found.");
-            XmlElement target;
-            if (Text(body, ".//OtherDataExtType") == "Company") target = Rets(company, "Company").FirstOrDefault();
-            else if (body.SelectSingleNode(".//ListObjRef") != null)
-            {
-                XmlElement wanted = (XmlElement)body.SelectSingleNode(".//ListObjRef");
-                target = Rets(company, Text(body, ".//ListDataExtType")).FirstOrDefault(o => Text(o, "ListID") == Text(wanted, "ListID") || (Text(wanted, "ListID") == "" && Text(o, "FullName") == Text(wanted, "FullName")));
-            }
-            else target = company.DocumentElement.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o["TxnID"] != null && Text(o, "TxnID") == Text(body, ".//TxnID"));
-            if (target == null) throw new QBError(3120, "Object \"" + (Text(body, ".//ListID") + Text(body, ".//FullName") + Text(body, ".//TxnID")) + "\" specified in the request cannot be found.");
+            XmlElement target = Rets(company, Text(body, ".//ListDataExtType")).FirstOrDefault(o => Text(o, "ListID") == Text(body, ".//ListObjRef/ListID"));
+            if (target == null) throw new QBError(3120, "Object \"" + Text(body, ".//ListObjRef/ListID") + "\" specified in the request cannot be found.");
             XmlElement value = target.ChildNodes.OfType<XmlElement>().FirstOrDefault(d => d.Name == "DataExtRet" && SameField(d, body));
             if (value == null) value = (XmlElement)target.AppendChild(company.CreateElement("DataExtRet"));
             value.RemoveAll();
@@ -326,7 +308,7 @@ namespace Interop.QBXMLRP2
             return Text(a, "OwnerID") == Text(b, "OwnerID") && Text(a, "DataExtName").Equals(Text(b, "DataExtName"), StringComparison.OrdinalIgnoreCase);
         }
 
-        // Line amounts (quantity x rate, rate from the item) and the transaction's totals.
+        // Line amounts (quantity x rate, rate from the item) and an invoice's balance.
         static void Compute(XmlDocument company, XmlElement ret, string kind, IEnumerable<XmlElement> changed)
         {
             bool purchase = kind == "Bill" || kind == "ItemReceipt" || kind == "PurchaseOrder";
@@ -348,19 +330,16 @@ namespace Interop.QBXMLRP2
                 else if (line[rateName] == null && line["Quantity"] != null && qty != 0)
                     line.AppendChild(Element(company, rateName, Money(Number(line, "Amount", 0) / qty)));
             }
-            double total = Lines(ret).Sum(l => Number(l, "Amount", 0));
-            if (kind == "Invoice" || kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate" || kind == "CreditMemo") Set(ret, "Subtotal", Money(total));
-            if (kind == "SalesReceipt" || kind == "SalesOrder" || kind == "Estimate" || kind == "PurchaseOrder" || kind == "ItemReceipt") Set(ret, "TotalAmount", Money(total));
-            if (kind == "Bill") Set(ret, "AmountDue", Money(total));
-            if (kind == "Invoice") Balance(ret);
+            if (kind == "Invoice")
+            {
+                Set(ret, "Subtotal", Money(Lines(ret).Sum(l => Number(l, "Amount", 0))));
+                Balance(ret);
+            }
         }
 
         static void Balance(XmlElement invoice)
         {
-            double balance = Number(invoice, "Subtotal", 0) + Number(invoice, "AppliedAmount", 0);
-            Set(invoice, "AppliedAmount", Money(Number(invoice, "AppliedAmount", 0)));
-            Set(invoice, "BalanceRemaining", Money(balance));
-            Set(invoice, "IsPaid", balance <= 0.005 ? "true" : "false");
+            Set(invoice, "BalanceRemaining", Money(Number(invoice, "Subtotal", 0) + Number(invoice, "AppliedAmount", 0)));
         }
 
         // A line linked to a purchase or sales order line receives or invoices that line's quantity.
@@ -386,11 +365,8 @@ namespace Interop.QBXMLRP2
             foreach (XmlElement line in Lines(adjustment))
             {
                 XmlElement item = Rets(company, "Item").First(i => Text(i, "ListID") == Text(line, "ItemRef/ListID"));
-                double before = Number(item, "QuantityOnHand", 0);
-                double after = line.SelectSingleNode("QuantityAdjustment/NewQuantity") != null ? Number(line, "QuantityAdjustment/NewQuantity", 0) : before + Number(line, "QuantityAdjustment/QuantityDifference", 0);
+                Set(item, "QuantityOnHand", Num(Number(line, "QuantityAdjustment/NewQuantity", 0)));
                 Remove(line, "QuantityAdjustment");
-                line.AppendChild(Element(company, "QuantityDifference", Num(after - before)));
-                Set(item, "QuantityOnHand", Num(after));
                 Touch(item);
             }
         }
@@ -406,28 +382,19 @@ namespace Interop.QBXMLRP2
                 XmlElement invoice = invoices.FirstOrDefault(i => Text(i, "TxnID") == Text(applied, "TxnID"));
                 Require(applied, "ReceivePayment", "TxnID");
                 if (invoice == null) throw new QBError(3120, "Object \"" + Text(applied, "TxnID") + "\" specified in the request cannot be found.");
-                double amount = Number(applied, "PaymentAmount", 0);
-                Pay(company, invoice, applied, amount);
-                left -= amount;
+                Pay(invoice, Number(applied, "PaymentAmount", 0));
             }
             if (Text(payment, "IsAutoApply") == "true")
                 foreach (XmlElement invoice in invoices.Where(i => Number(i, "BalanceRemaining", 0) > 0 && left > 0))
                 {
                     double amount = Math.Min(left, Number(invoice, "BalanceRemaining", 0));
-                    XmlElement applied = (XmlElement)payment.AppendChild(Element(company, "AppliedToTxnRet", null));
-                    applied.AppendChild(Element(company, "TxnID", Text(invoice, "TxnID")));
-                    Pay(company, invoice, applied, amount);
+                    Pay(invoice, amount);
                     left -= amount;
                 }
-            Set(payment, "UnusedPayment", Money(left));
         }
 
-        static void Pay(XmlDocument company, XmlElement invoice, XmlElement applied, double amount)
+        static void Pay(XmlElement invoice, double amount)
         {
-            Remove(applied, "PaymentAmount");
-            applied.AppendChild(Element(company, "TxnType", "Invoice"));
-            applied.AppendChild(Element(company, "RefNumber", Text(invoice, "RefNumber")));
-            applied.AppendChild(Element(company, "Amount", Money(amount)));
             Set(invoice, "AppliedAmount", Money(Number(invoice, "AppliedAmount", 0) - amount));
             Balance(invoice);
             Touch(invoice);
@@ -449,10 +416,9 @@ namespace Interop.QBXMLRP2
         static Tuple<string, string> Resolve(XmlDocument company, XmlElement r, string ownerKind)
         {
             string kind = r.Name.Substring(0, r.Name.Length - 3);
-            kind = kind == "Parent" ? Family(ownerKind) : kind.EndsWith("Account") ? "Account" : kind;
+            kind = kind.EndsWith("Account") ? "Account" : kind;
             string id = Text(r, "ListID"), name = Text(r, "FullName");
-            XmlElement ret = (kind == "SalesRepEntity" ? new[] { "Employee", "Vendor", "OtherName" }.SelectMany(k => Rets(company, k)) : Rets(company, kind))
-                .FirstOrDefault(o => id != "" ? Text(o, "ListID") == id : Key(o, "FullName").Equals(name, StringComparison.OrdinalIgnoreCase));
+            XmlElement ret = Rets(company, kind).FirstOrDefault(o => id != "" ? Text(o, "ListID") == id : Key(o, "FullName").Equals(name, StringComparison.OrdinalIgnoreCase));
             if (ret == null)
                 throw new QBError(3140, "There is an invalid reference to QuickBooks " + kind + " \"" + (id != "" ? id : name) + "\" in the " + ownerKind + ". QuickBooks error message: Invalid argument. The specified record does not exist in the list.");
             return Tuple.Create(Text(ret, "ListID"), Key(ret, "FullName"));
@@ -475,7 +441,7 @@ namespace Interop.QBXMLRP2
 
         static string Family(string kind)
         {
-            return ItemKinds.Contains(kind) ? "Item" : kind.EndsWith("Terms") ? "Terms" : kind;
+            return ItemKinds.Contains(kind) ? "Item" : kind;
         }
 
         static IEnumerable<XmlElement> Lines(XmlElement ret)
