@@ -48,7 +48,6 @@ namespace Interop.QBXMLRP2
             catch (XmlException e) { throw ParseError(e.Message); }
             XmlElement msgs = rq.DocumentElement == null ? null : rq.DocumentElement.SelectSingleNode("QBXMLMsgsRq|QBXMLSubscriptionMsgsRq") as XmlElement;
             if (rq.DocumentElement.Name != "QBXML" || msgs == null) throw ParseError("no QBXMLMsgsRq or QBXMLSubscriptionMsgsRq");
-            string onError = msgs.GetAttribute("onError");
 
             XmlDocument rs = new XmlDocument();
             rs.AppendChild(rs.CreateXmlDeclaration("1.0", null, null));
@@ -74,7 +73,7 @@ namespace Interop.QBXMLRP2
                     answer.SetAttribute("statusSeverity", code == 0 || code < 500 ? "Info" : code < 1000 ? "Warn" : "Error");
                     answer.SetAttribute("statusMessage", message);
                     rsMsgs.AppendChild(answer);
-                    if (code >= 1000 && onError != "continueOnError") break;
+                    if (code >= 1000) break;
                 }
                 return company.OuterXml != before;
             });
