@@ -41,12 +41,9 @@ namespace Session_Framework
         public string LogFile { get; private set; }
 
         public void logDebug(string msg) { write(ENLogLevel.DEBUG, null, msg); }
-        public void logDebug(string where, string msg) { write(ENLogLevel.DEBUG, where, msg); }
         public void logInfo(string msg) { write(ENLogLevel.INFO, null, msg); }
         public void logInfo(string where, string msg) { write(ENLogLevel.INFO, where, msg); }
-        public void logError(string msg) { write(ENLogLevel.ERROR, null, msg); }
         public void logError(string where, string msg) { write(ENLogLevel.ERROR, where, msg); }
-        public void logCritical(string msg) { write(ENLogLevel.CRITICAL, null, msg); }
         public void logCritical(string where, string msg) { write(ENLogLevel.CRITICAL, where, msg); }
 
         private void write(ENLogLevel level, string where, string msg)
