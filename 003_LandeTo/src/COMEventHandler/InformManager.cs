@@ -57,7 +57,7 @@ namespace COMEventHandler
 
     /// <summary>
     /// A menu item chosen in QuickBooks: its event tag and the window that was open. Asking for the
-    /// transaction or list of a window that is not one throws.
+    /// transaction of a window that is not one throws.
     /// </summary>
     public class QBExtensionEventArgs : EventArgs
     {
@@ -75,8 +75,6 @@ namespace COMEventHandler
 
         public string TxnType { get { return WindowValue("TxnType", new NotTransactionTypeException()); } }
         public string TxnID { get { return WindowValue("TxnID", new NotTransactionTypeException()); } }
-        public string ListType { get { return WindowValue("ListType", new NotListTypeException()); } }
-        public string ListID { get { return WindowValue("ListID", new NotListTypeException()); } }
 
         private string WindowValue(string name, Exception notThatWindow)
         {
@@ -90,7 +88,7 @@ namespace COMEventHandler
     }
 
     /// <summary>
-    /// A change to a QuickBooks list (ListEvent): which list, what was done and the ListID. Asking
+    /// A change to a QuickBooks list (ListEvent): which list and the ListID. Asking
     /// these of a transaction event throws NotListTypeException.
     /// </summary>
     public class QBDataEventArgs : EventArgs
@@ -99,20 +97,12 @@ namespace COMEventHandler
 
         public QBDataEventArgs(XmlNode dataEvent)
         {
-            CompanyFilePath = InformManager.Text(dataEvent, "CompanyFilePath");
             listEvent = dataEvent.SelectSingleNode(".//ListEvent");
         }
-
-        public string CompanyFilePath { get; private set; }
 
         public Interop.QBFC8.ENListEventType ListEventType
         {
             get { return (Interop.QBFC8.ENListEventType)Parse(typeof(Interop.QBFC8.ENListEventType), "let", "ListEventType"); }
-        }
-
-        public Interop.QBFC8.ENListEventOperation ListEventOperation
-        {
-            get { return (Interop.QBFC8.ENListEventOperation)Parse(typeof(Interop.QBFC8.ENListEventOperation), "leo", "ListEventOperation"); }
         }
 
         public string ListID
