@@ -73,16 +73,16 @@ namespace COMEventHandler
         public string EventTag { get; private set; }
         public string CompanyFilePath { get; private set; }
 
-        public string TxnType { get { return WindowValue("TxnType", new NotTransactionTypeException()); } }
-        public string TxnID { get { return WindowValue("TxnID", new NotTransactionTypeException()); } }
+        public string TxnType { get { return WindowValue("TxnType"); } }
+        public string TxnID { get { return WindowValue("TxnID"); } }
 
-        private string WindowValue(string name, Exception notThatWindow)
+        private string WindowValue(string name)
         {
             if (currentWindow == null)
                 throw new NoCurrentWindowException();
             string value = InformManager.Text(currentWindow, ".//" + name);
             if (value == null)
-                throw notThatWindow;
+                throw new NotTransactionTypeException();
             return value;
         }
     }
@@ -102,7 +102,19 @@ namespace COMEventHandler
 
         public Interop.QBFC8.ENListEventType ListEventType
         {
-            get { return (Interop.QBFC8.ENListEventType)Parse(typeof(Interop.QBFC8.ENListEventType), "let", "ListEventType"); }
+            get
+            {
+                if (listEvent == null)
+                    throw new NotListTypeException();
+                try
+                {
+                    return (Interop.QBFC8.ENListEventType)Enum.Parse(typeof(Interop.QBFC8.ENListEventType), "let" + InformManager.Text(listEvent, "ListEventType"));
+                }
+                catch (ArgumentException ex)
+                {
+                    throw new EventArgumentException("Unknown ListEventType", ex);
+                }
+            }
         }
 
         public string ListID
@@ -112,20 +124,6 @@ namespace COMEventHandler
                 if (listEvent == null)
                     throw new NotListTypeException();
                 return InformManager.Text(listEvent, "ListID");
-            }
-        }
-
-        private object Parse(Type enumType, string prefix, string name)
-        {
-            if (listEvent == null)
-                throw new NotListTypeException();
-            try
-            {
-                return Enum.Parse(enumType, prefix + InformManager.Text(listEvent, name));
-            }
-            catch (ArgumentException ex)
-            {
-                throw new EventArgumentException("Unknown " + name, ex);
             }
         }
     }
