@@ -9,17 +9,51 @@ namespace Subscription_Framework.Menu
     /// </summary>
     public class MenuItemType : IMenuBuilder
     {
+        private string _menuText;
+        private string _eventTag;
+        private ENVisibleIf[] _visibleIf;
+        private ENVisibleIfNot[] _visibleIfNot;
+        private ENEnabledIf[] _enabledIf;
+        private ENEnabledIfNot[] _enabledIfNot;
+
         public MenuItemType(string menuText, string eventTag)
         {
-            MenuText = menuText;
-            EventTag = eventTag;
+            _menuText = menuText;
+            _eventTag = eventTag;
         }
 
-        public string MenuText { get; private set; }
-        public string EventTag { get; private set; }
-        public ENVisibleIf[] VisibleIf { get; set; }
-        public ENVisibleIfNot[] VisibleIfNot { get; set; }
-        public ENEnabledIf[] EnabledIf { get; set; }
-        public ENEnabledIfNot[] EnabledIfNot { get; set; }
+        public string MenuText
+        {
+            get { return _menuText; }
+        }
+
+        public string EventTag
+        {
+            get { return _eventTag; }
+        }
+
+        public ENVisibleIf[] VisibleIf
+        {
+            get { return _visibleIf; }
+            set { _visibleIf = value; }
+        }
+
+        public ENVisibleIfNot[] VisibleIfNot
+        {
+            get { return _visibleIfNot; }
+            set { _visibleIfNot = value; }
+        }
+
+        public ENEnabledIf[] EnabledIf
+        {
+            get { return _enabledIf; }
+            set { _enabledIf = value; }
+        }
+
+        public ENEnabledIfNot[] EnabledIfNot
+        {
+            get { return _enabledIfNot; }
+            set { _enabledIfNot = value; }
+        }
     }
 }

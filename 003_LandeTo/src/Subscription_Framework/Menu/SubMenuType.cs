@@ -8,15 +8,44 @@ namespace Subscription_Framework.Menu
     /// </summary>
     public class SubMenuType : IMenuBuilder
     {
+        private MenuItemType[] _menuItems;
+        private ENVisibleIf[] _visibleIf;
+        private ENVisibleIfNot[] _visibleIfNot;
+        private ENEnabledIf[] _enabledIf;
+        private ENEnabledIfNot[] _enabledIfNot;
+
         public SubMenuType(MenuItemType[] menuItems)
         {
-            MenuItems = menuItems;
+            _menuItems = menuItems;
         }
 
-        public MenuItemType[] MenuItems { get; private set; }
-        public ENVisibleIf[] VisibleIf { get; set; }
-        public ENVisibleIfNot[] VisibleIfNot { get; set; }
-        public ENEnabledIf[] EnabledIf { get; set; }
-        public ENEnabledIfNot[] EnabledIfNot { get; set; }
+        public MenuItemType[] MenuItems
+        {
+            get { return _menuItems; }
+        }
+
+        public ENVisibleIf[] VisibleIf
+        {
+            get { return _visibleIf; }
+            set { _visibleIf = value; }
+        }
+
+        public ENVisibleIfNot[] VisibleIfNot
+        {
+            get { return _visibleIfNot; }
+            set { _visibleIfNot = value; }
+        }
+
+        public ENEnabledIf[] EnabledIf
+        {
+            get { return _enabledIf; }
+            set { _enabledIf = value; }
+        }
+
+        public ENEnabledIfNot[] EnabledIfNot
+        {
+            get { return _enabledIfNot; }
+            set { _enabledIfNot = value; }
+        }
     }
 }
