@@ -61,20 +61,36 @@ namespace COMEventHandler
     /// </summary>
     public class QBExtensionEventArgs : EventArgs
     {
+        private readonly string eventTag;
+        private readonly string companyFilePath;
         private readonly XmlNode currentWindow;
 
         public QBExtensionEventArgs(XmlNode uiEvent)
         {
-            EventTag = InformManager.Text(uiEvent, "EventTag");
-            CompanyFilePath = InformManager.Text(uiEvent, "CompanyFilePath");
+            eventTag = InformManager.Text(uiEvent, "EventTag");
+            companyFilePath = InformManager.Text(uiEvent, "CompanyFilePath");
             currentWindow = uiEvent.SelectSingleNode("CurrentWindow");
         }
 
-        public string EventTag { get; private set; }
-        public string CompanyFilePath { get; private set; }
+        public string EventTag
+        {
+            get { return eventTag; }
+        }
 
-        public string TxnType { get { return WindowValue("TxnType"); } }
-        public string TxnID { get { return WindowValue("TxnID"); } }
+        public string CompanyFilePath
+        {
+            get { return companyFilePath; }
+        }
+
+        public string TxnType
+        {
+            get { return WindowValue("TxnType"); }
+        }
+
+        public string TxnID
+        {
+            get { return WindowValue("TxnID"); }
+        }
 
         private string WindowValue(string name)
         {
