@@ -14,17 +14,24 @@ namespace LandeTo
         {
             get
             {
-                var file = new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(Path.GetDirectoryName(typeof(Appconfig).Assembly.Location), "FensaVia.exe.config") };
+                ExeConfigurationFileMap file = new ExeConfigurationFileMap();
+                file.ExeConfigFilename = Path.Combine(Path.GetDirectoryName(typeof(Appconfig).Assembly.Location), "FensaVia.exe.config");
                 KeyValueConfigurationCollection settings = ConfigurationManager.OpenMappedExeConfiguration(file, ConfigurationUserLevel.None).AppSettings.Settings;
-                string server = settings["DatabaseServer"]?.Value;
-                string userName = settings["UserName"]?.Value;
+                string server = Setting(settings, "DatabaseServer");
+                string userName = Setting(settings, "UserName");
                 if (string.IsNullOrEmpty(server))
                     return string.Empty;
                 if (!string.IsNullOrEmpty(userName))
                     return "Data Source=" + server + ";User Id=" + userName + ";Password=" +
-                        settings["Pwd"]?.Value + ";Initial Catalog=" + settings["DBName"]?.Value;
-                return "Data Source=" + server + ";Initial Catalog=" + settings["DBName"]?.Value + ";Integrated Security=True";
+                        Setting(settings, "Pwd") + ";Initial Catalog=" + Setting(settings, "DBName");
+                return "Data Source=" + server + ";Initial Catalog=" + Setting(settings, "DBName") + ";Integrated Security=True";
             }
+        }
+
+        private static string Setting(KeyValueConfigurationCollection settings, string key)
+        {
+            KeyValueConfigurationElement setting = settings[key];
+            return setting == null ? null : setting.Value;
         }
     }
 }

@@ -9,6 +9,8 @@ namespace LandeTo
     /// </summary>
     public class ItemNotFoundAction : Form
     {
+        private ItemActions itemAction;
+
         public enum ItemActions
         {
             None,
@@ -31,12 +33,15 @@ namespace LandeTo
             StartPosition = FormStartPosition.CenterScreen;
         }
 
-        public ItemActions ItemAction { get; private set; }
+        public ItemActions ItemAction
+        {
+            get { return itemAction; }
+        }
 
         private Button ActionButton(string text, ItemActions action)
         {
             Button button = new Button { Text = text, AutoSize = true };
-            button.Click += delegate { ItemAction = action; DialogResult = DialogResult.OK; };
+            button.Click += delegate { itemAction = action; DialogResult = DialogResult.OK; };
             return button;
         }
     }

@@ -12,6 +12,7 @@ namespace LandeTo
     {
         private readonly Label lblMessage = new Label { Dock = DockStyle.Fill };
         public ENListEventType lstType;
+        private MidiItemEntity userEnteredItem;
 
         public WaitingForUserItemEntryForm()
         {
@@ -27,7 +28,10 @@ namespace LandeTo
             set { lblMessage.Text = "Save the new item in QuickBooks to give it the barcode " + value + "."; }
         }
 
-        public MidiItemEntity UserEnteredItem { get; private set; }
+        public MidiItemEntity UserEnteredItem
+        {
+            get { return userEnteredItem; }
+        }
 
         /// <summary>
         /// An item was added to a QuickBooks list; called on the thread the event came on.
@@ -38,7 +42,7 @@ namespace LandeTo
             BeginInvoke(new MethodInvoker(delegate
             {
                 lstType = listType;
-                UserEnteredItem = item;
+                userEnteredItem = item;
                 DialogResult = DialogResult.OK;
             }));
         }

@@ -7,11 +7,16 @@ namespace LandeTo.BarcodeReader
     /// </summary>
     public class BarcodeEventReceiverClientEndProcessArgs : EventArgs
     {
+        private string errorMessage;
+
         public BarcodeEventReceiverClientEndProcessArgs(string errorMessage)
         {
-            ErrorMessage = errorMessage;
+            this.errorMessage = errorMessage;
         }
 
-        public string ErrorMessage { get; private set; }
+        public string ErrorMessage
+        {
+            get { return errorMessage; }
+        }
     }
 }

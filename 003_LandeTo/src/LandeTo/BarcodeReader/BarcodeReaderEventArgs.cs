@@ -7,11 +7,16 @@ namespace LandeTo.BarcodeReader
     /// </summary>
     public class BarcodeReaderEventArgs : EventArgs
     {
+        private string barcode;
+
         public BarcodeReaderEventArgs(string barcode)
         {
-            Barcode = barcode;
+            this.barcode = barcode;
         }
 
-        public string Barcode { get; private set; }
+        public string Barcode
+        {
+            get { return barcode; }
+        }
     }
 }

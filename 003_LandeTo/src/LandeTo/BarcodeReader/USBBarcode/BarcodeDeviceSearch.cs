@@ -11,6 +11,7 @@ namespace LandeTo.BarcodeReader.USBBarcode
     {
         public InputDeviceBase rawInput;
         private string keys = string.Empty;
+        private InputDeviceBase.DeviceInfo selectedDevice;
 
         public BarcodeDeviceSearch()
         {
@@ -20,7 +21,10 @@ namespace LandeTo.BarcodeReader.USBBarcode
             StartPosition = FormStartPosition.CenterScreen;
         }
 
-        public InputDeviceBase.DeviceInfo SelectedDevice { get; private set; }
+        public InputDeviceBase.DeviceInfo SelectedDevice
+        {
+            get { return selectedDevice; }
+        }
 
         protected override void OnLoad(EventArgs e)
         {
@@ -40,7 +44,7 @@ namespace LandeTo.BarcodeReader.USBBarcode
             if (keys.Length == 0)
                 return;
             rawInput.KeyPressed -= rawInput_KeyPressed;
-            SelectedDevice = e.Keyboard;
+            selectedDevice = e.Keyboard;
             BeginInvoke(new MethodInvoker(delegate { DialogResult = DialogResult.OK; }));
         }
     }
