@@ -14,6 +14,8 @@ namespace ZenteTro
     {
         private static GlobalQBEventHandler singletonInstance;
         private readonly QBMenuBuilder menu = new QBMenuBuilder();
+        private string companyFileMidiID;
+        private QBExtensionEventArgs currentMenuEvent;
 
         public static GlobalQBEventHandler SingletonInstance
         {
@@ -27,19 +29,26 @@ namespace ZenteTro
 
         private GlobalQBEventHandler()
         {
-            CompanyFileMidiID = string.Empty;
+            companyFileMidiID = string.Empty;
         }
 
         /// <summary>
         /// CompanyID of the company file in the Midi database (empty until ConnectToMidi finds it), found
         /// again for the company of each menu event.
         /// </summary>
-        public string CompanyFileMidiID { get; internal set; }
+        public string CompanyFileMidiID
+        {
+            get { return companyFileMidiID; }
+            internal set { companyFileMidiID = value; }
+        }
 
         /// <summary>
         /// The menu event being handled: the menu actions read the open window from it.
         /// </summary>
-        public QBExtensionEventArgs CurrentMenuEvent { get; private set; }
+        public QBExtensionEventArgs CurrentMenuEvent
+        {
+            get { return currentMenuEvent; }
+        }
 
         public void HandleMenuEvents(object sender, QBExtensionEventArgs e)
         {
@@ -48,7 +57,7 @@ namespace ZenteTro
             {
                 if (Math.Abs(item.Text.GetHashCode()).ToString() == e.EventTag)
                 {
-                    CurrentMenuEvent = e;
+                    currentMenuEvent = e;
                     Program.ConnectToMidi(e.CompanyFilePath ?? "");
                     item.PerformClick();
                 }

@@ -9,12 +9,17 @@ namespace ZenteTro
     /// </summary>
     internal class QBMenuBuilder
     {
+        private ToolStripMenuItem welteviaOfficeMenu;
+
         public QBMenuBuilder()
         {
-            WelteviaOfficeMenu = new ToolStripMenuItem(Session_Framework.Defaults.APPNAME);
-            WelteviaOfficeMenu.DropDownItems.Add("Initialize Barcode Reader", null, QuickBooksMenuHandlers.InitializeBarcodeReader);
+            welteviaOfficeMenu = new ToolStripMenuItem(Session_Framework.Defaults.APPNAME);
+            welteviaOfficeMenu.DropDownItems.Add("Initialize Barcode Reader", null, QuickBooksMenuHandlers.InitializeBarcodeReader);
         }
 
-        public ToolStripMenuItem WelteviaOfficeMenu { get; private set; }
+        public ToolStripMenuItem WelteviaOfficeMenu
+        {
+            get { return welteviaOfficeMenu; }
+        }
     }
 }
