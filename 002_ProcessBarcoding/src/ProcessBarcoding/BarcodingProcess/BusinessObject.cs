@@ -131,7 +131,9 @@ namespace ProcessBarcoding.BarcodingProcess
         {
             string table = GetType().Name.Substring(0, GetType().Name.Length - "Do".Length);
             string columns = fields.Count == 0 ? "*" : "[" + string.Join("], [", fields.ToArray()) + "]";
-            return new SqlStructure("SELECT " + (limit > 0 ? "TOP " + limit + " " : "") + columns + " FROM [" + table + "]" + m_Where);
+            if (limit > 0)
+                m_CmdParameters.Add(new SqlParameter("@limit", limit));
+            return new SqlStructure("SELECT " + (limit > 0 ? "TOP (@limit) " : "") + columns + " FROM [" + table + "]" + m_Where);
         }
 
         /// <summary>
