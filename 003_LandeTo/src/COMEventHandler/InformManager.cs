@@ -57,40 +57,54 @@ namespace COMEventHandler
 
     /// <summary>
     /// A menu item chosen in QuickBooks: its event tag and the window that was open. Asking for the
-    /// transaction or list of a window that is not one throws.
+    /// transaction of a window that is not one throws.
     /// </summary>
     public class QBExtensionEventArgs : EventArgs
     {
+        private readonly string eventTag;
+        private readonly string companyFilePath;
         private readonly XmlNode currentWindow;
 
         public QBExtensionEventArgs(XmlNode uiEvent)
         {
-            EventTag = InformManager.Text(uiEvent, "EventTag");
-            CompanyFilePath = InformManager.Text(uiEvent, "CompanyFilePath");
+            eventTag = InformManager.Text(uiEvent, "EventTag");
+            companyFilePath = InformManager.Text(uiEvent, "CompanyFilePath");
             currentWindow = uiEvent.SelectSingleNode("CurrentWindow");
         }
 
-        public string EventTag { get; private set; }
-        public string CompanyFilePath { get; private set; }
+        public string EventTag
+        {
+            get { return eventTag; }
+        }
 
-        public string TxnType { get { return WindowValue("TxnType", new NotTransactionTypeException()); } }
-        public string TxnID { get { return WindowValue("TxnID", new NotTransactionTypeException()); } }
-        public string ListType { get { return WindowValue("ListType", new NotListTypeException()); } }
-        public string ListID { get { return WindowValue("ListID", new NotListTypeException()); } }
+        public string CompanyFilePath
+        {
+            get { return companyFilePath; }
+        }
 
-        private string WindowValue(string name, Exception notThatWindow)
+        public string TxnType
+        {
+            get { return WindowValue("TxnType"); }
+        }
+
+        public string TxnID
+        {
+            get { return WindowValue("TxnID"); }
+        }
+
+        private string WindowValue(string name)
         {
             if (currentWindow == null)
                 throw new NoCurrentWindowException();
             string value = InformManager.Text(currentWindow, ".//" + name);
             if (value == null)
-                throw notThatWindow;
+                throw new NotTransactionTypeException();
             return value;
         }
     }
 
     /// <summary>
-    /// A change to a QuickBooks list (ListEvent): which list, what was done and the ListID. Asking
+    /// A change to a QuickBooks list (ListEvent): which list and the ListID. Asking
     /// these of a transaction event throws NotListTypeException.
     /// </summary>
     public class QBDataEventArgs : EventArgs
@@ -99,20 +113,24 @@ namespace COMEventHandler
 
         public QBDataEventArgs(XmlNode dataEvent)
         {
-            CompanyFilePath = InformManager.Text(dataEvent, "CompanyFilePath");
             listEvent = dataEvent.SelectSingleNode(".//ListEvent");
         }
 
-        public string CompanyFilePath { get; private set; }
-
         public Interop.QBFC8.ENListEventType ListEventType
         {
-            get { return (Interop.QBFC8.ENListEventType)Parse(typeof(Interop.QBFC8.ENListEventType), "let", "ListEventType"); }
-        }
-
-        public Interop.QBFC8.ENListEventOperation ListEventOperation
-        {
-            get { return (Interop.QBFC8.ENListEventOperation)Parse(typeof(Interop.QBFC8.ENListEventOperation), "leo", "ListEventOperation"); }
+            get
+            {
+                if (listEvent == null)
+                    throw new NotListTypeException();
+                try
+                {
+                    return (Interop.QBFC8.ENListEventType)Enum.Parse(typeof(Interop.QBFC8.ENListEventType), "let" + InformManager.Text(listEvent, "ListEventType"));
+                }
+                catch (ArgumentException ex)
+                {
+                    throw new EventArgumentException("Unknown ListEventType", ex);
+                }
+            }
         }
 
         public string ListID
@@ -122,20 +140,6 @@ namespace COMEventHandler
                 if (listEvent == null)
                     throw new NotListTypeException();
                 return InformManager.Text(listEvent, "ListID");
-            }
-        }
-
-        private object Parse(Type enumType, string prefix, string name)
-        {
-            if (listEvent == null)
-                throw new NotListTypeException();
-            try
-            {
-                return Enum.Parse(enumType, prefix + InformManager.Text(listEvent, name));
-            }
-            catch (ArgumentException ex)
-            {
-                throw new EventArgumentException("Unknown " + name, ex);
             }
         }
     }
