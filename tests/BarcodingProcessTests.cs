@@ -12,9 +12,10 @@ namespace Tests
             string database = "Barcoding" + Guid.NewGuid().ToString("N").Substring(0, 8);
             LordaVexUi.Scalar("master", "CREATE DATABASE [" + database + "]");
             LordaVexUi.Scalar(database, "CREATE TABLE Product (ProductID int, Name nvarchar(50), Barcode nvarchar(50));" +
-                "INSERT INTO Product VALUES (1, 'Tea', '111'); INSERT INTO Product VALUES (2, 'Milk', '222'); INSERT INTO Product VALUES (3, 'Bread', '333');" +
+                "INSERT INTO Product VALUES (@v0, @v1, @v2); INSERT INTO Product VALUES (@v3, @v4, @v5); INSERT INTO Product VALUES (@v6, @v7, @v8);" +
                 "CREATE TABLE CustomerInvoicePickListList (RefNumber nvarchar(20), Item nvarchar(50));" +
-                "INSERT INTO CustomerInvoicePickListList VALUES ('INV-1', 'Tea'); INSERT INTO CustomerInvoicePickListList VALUES ('INV-2', 'Milk'); INSERT INTO CustomerInvoicePickListList VALUES ('INV-2', 'Bread')");
+                "INSERT INTO CustomerInvoicePickListList VALUES (@v9, @v10); INSERT INTO CustomerInvoicePickListList VALUES (@v11, @v12); INSERT INTO CustomerInvoicePickListList VALUES (@v11, @v13)",
+                1, "Tea", "111", 2, "Milk", "222", 3, "Bread", "333", "INV-1", "Tea", "INV-2", "Milk", "Bread");
 
             ProductDo products = new ProductDo();
             products.Load_All(null, 2, LordaVexUi.SqlServer(database), "Name", "Barcode");

@@ -318,7 +318,12 @@ namespace SqlServerStandIn
                 if (u == "SYS" && Next(i) == "." && Next(i, 2) == "DATABASES") { i += 2; t = u = "SYSDATABASES"; }
                 if (u == "SYSDATABASES") lists = true;
                 if (u == "SCOPE_IDENTITY") t = "last_insert_rowid";
-                if (u == "TOP" && first == "SELECT" && i == 1) { top = tk[++i]; continue; }
+                if (u == "TOP" && first == "SELECT" && i == 1)
+                {
+                    top = tk[++i];
+                    if (top == "(") { top = tk[++i].ToLowerInvariant(); i++; }
+                    continue;
+                }
                 if (t == "+" && o.Count > 0 && (StringOperand(o[^1]) || (i + 1 < tk.Count && StringOperand(tk[i + 1])))) t = "||";
                 if (first == "UPDATE" && u == "SET") inSet = true;
                 if (u == "WHERE") inSet = false;
