@@ -115,17 +115,24 @@ namespace Tests
         /// </summary>
         public string CopyMessage()
         {
-            if (Xdotool("search --onlyvisible --name ^OK$").Trim() == "")
+            string[] boxes = Xdotool("search --onlyvisible --name ^OK$").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            if (boxes.Length == 0)
                 return "";
-            Xdotool("key ctrl+c");
-            var info = new ProcessStartInfo("xclip", "-o -selection clipboard") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            info.EnvironmentVariables["DISPLAY"] = Display;
-            using (Process p = Process.Start(info))
+            for (int i = 0; i < 30; i++)
             {
-                string text = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return text;
+                Xdotool("windowfocus " + boxes[0] + " key ctrl+c");
+                var info = new ProcessStartInfo("xclip", "-o -selection clipboard") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                info.EnvironmentVariables["DISPLAY"] = Display;
+                using (Process p = Process.Start(info))
+                {
+                    string text = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    if (text != "")
+                        return text;
+                }
+                Thread.Sleep(100);
             }
+            return "";
         }
 
         public bool HasWindow(string text)
