@@ -54,8 +54,10 @@ namespace LandeTo.BarcodeReader.USBBarcode
             {
                 lock (this)
                 {
+                    bool listened = keyPressed != null;
                     keyPressed += value;
-                    Listen(true);
+                    if (!listened)
+                        Listen(true);
                 }
             }
             remove
