@@ -121,15 +121,9 @@ namespace Tests
             for (int i = 0; i < 30; i++)
             {
                 Xdotool("windowfocus " + boxes[0] + " key ctrl+c");
-                var info = new ProcessStartInfo("xclip", "-o -selection clipboard") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-                info.EnvironmentVariables["DISPLAY"] = Display;
-                using (Process p = Process.Start(info))
-                {
-                    string text = p.StandardOutput.ReadToEnd();
-                    p.WaitForExit();
-                    if (text != "")
-                        return text;
-                }
+                string text = Output("xclip", "-o -selection clipboard");
+                if (text != "")
+                    return text;
                 Thread.Sleep(100);
             }
             return "";
@@ -167,7 +161,15 @@ namespace Tests
 
         internal string Xdotool(string args)
         {
-            var info = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            return Output("xdotool", args);
+        }
+
+        /// <summary>
+        /// Runs an X program on this host's display to its end; returns what it printed.
+        /// </summary>
+        string Output(string program, string args)
+        {
+            var info = new ProcessStartInfo(program, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             info.EnvironmentVariables["DISPLAY"] = Display;
             using (Process p = Process.Start(info))
             {

@@ -36,8 +36,7 @@ namespace Tests
         {
             DataTable table = new DataTable();
             SqlDataAdapter adapter = new SqlDataAdapter(sql, LordaVexUi.SqlServer(world.Database));
-            for (int i = 0; i < values.Length; i++)
-                adapter.SelectCommand.Parameters.AddWithValue("@v" + i, values[i]);
+            LordaVexUi.Bind(adapter.SelectCommand, values);
             adapter.Fill(table);
             return table.Rows.Cast<DataRow>().Select(r => string.Join(";", r.ItemArray)).ToArray();
         }

@@ -45,10 +45,18 @@ namespace Tests
             {
                 conn.Open();
                 SqlCommand command = new SqlCommand(sql, conn);
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@v" + i, values[i] ?? DBNull.Value);
+                Bind(command, values);
                 return command.ExecuteScalar();
             }
+        }
+
+        /// <summary>
+        /// The values as the command's parameters @v0, @v1, ...; null is SQL's NULL.
+        /// </summary>
+        public static void Bind(SqlCommand command, object[] values)
+        {
+            for (int i = 0; i < values.Length; i++)
+                command.Parameters.AddWithValue("@v" + i, values[i] ?? DBNull.Value);
         }
 
         /// <summary>
