@@ -20,13 +20,15 @@ namespace Tests
             ProductDo products = new ProductDo();
             products.Load_All(null, 2, LordaVexUi.SqlServer(database), "Name", "Barcode");
             Assert.Equal(2, products.Count);
-            Assert.IsType<ProductDo>(products[1]);
+            Assert.Equal("Milk", products[1]["Name"]);
+            Assert.Equal("222", products[1]["Barcode"]);
+            Assert.Null(products[1]["ProductID"]);
 
             CustomerInvoicePickListListDo picks = new CustomerInvoicePickListListDo();
             SqlKeyCollection where = new SqlKeyCollection();
             where.Add("RefNumber", "INV-2");
             picks.Load_ByField(where, LordaVexUi.SqlServer(database));
-            Assert.Equal(2, picks.Count);
+            Assert.Equal(new object[] { "Milk", "Bread" }, new[] { picks[0]["Item"], picks[1]["Item"] });
             Assert.IsType<CustomerInvoicePickListDo>(picks[0]);
         }
     }

@@ -46,6 +46,11 @@ namespace Zed.DrawDB
             m_Reader = reader;
         }
 
+        public IDataRecord Record
+        {
+            get { return m_Reader; }
+        }
+
         public bool Read()
         {
             return m_Reader.Read();
@@ -92,13 +97,23 @@ namespace ProcessBarcoding.BarcodingProcess
 
     /// <summary>
     /// The generated half of the Zed business objects: each XDo reads table X (its name without
-    /// "Do") and holds the objects of the rows it loads.
+    /// "Do"), holds the columns of one row and the objects of the rows it loads.
     /// </summary>
     public class BusinessObject : Collection<BusinessObject>
     {
         protected List<SqlParameter> m_CmdParameters = new List<SqlParameter>();
         protected bool isLoaded = false;
         private string m_Where = string.Empty;
+        private Dictionary<string, object> m_Fields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+        public object this[string column]
+        {
+            get
+            {
+                object value;
+                return m_Fields.TryGetValue(column, out value) ? value : null;
+            }
+        }
 
         protected Zed.DrawDB.DataSession GetDrawSession()
         {
@@ -136,11 +151,10 @@ namespace ProcessBarcoding.BarcodingProcess
             return new SqlStructure("SELECT " + (limit > 0 ? "TOP (@limit) " : "") + columns + " FROM [" + table + "]" + m_Where);
         }
 
-        /// <summary>
-        /// Called by the loaders for each row read; nothing reads the row's columns, so none is kept.
-        /// </summary>
         internal void get_DataFromReader(Zed.DrawDB.DataDraw dd)
         {
+            for (int i = 0; i < dd.Record.FieldCount; i++)
+                m_Fields[dd.Record.GetName(i)] = dd.Record.GetValue(i);
         }
 
         /// <summary>
