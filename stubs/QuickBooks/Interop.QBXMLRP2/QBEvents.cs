@@ -1,16 +1,19 @@
 // Stand-in for QuickBooks' event delivery to add-ins. QuickBooks calls IQBEventCallback.inform on the
 // COM class an add-in subscribed with (by CLSID or ProgID); Mono has no COM, so delivery goes through a
 // spool folder beside the company file ("<company file>.events"). Every process that opens a connection
-// listens there and takes an event when it holds the subscribed class and has a window, then calls inform on
-// a new instance of it (on the thread of its open forms, as COM would on an STA server). When no running
-// process takes the event, Deliver starts the server registered for the CLSID (HKCR\CLSID\{clsid}\LocalServer32)
-// with -Embedding, as COM would, and waits for it to take the event.
+// offers its callback classes there while it runs (a "<pid>.listener" file that it holds locked lists them),
+// and takes an event when it holds the subscribed class and has a window, then calls inform on a new instance
+// of it (on the thread of its open forms, as COM would on an STA server). Deliver waits, as a COM call does,
+// while a running process offers the class; when none does, it starts the server registered for the CLSID
+// (HKCR\CLSID\{clsid}\LocalServer32) with -Embedding, as COM would, and waits while that server runs.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -21,7 +24,8 @@ namespace Interop.QBXMLRP2
     public static class QBEvents
     {
         static Thread listener;
-        static readonly System.Collections.Generic.Dictionary<string, Type> found = new System.Collections.Generic.Dictionary<string, Type>();
+        static FileStream offer;
+        static readonly Dictionary<string, Type> found = new Dictionary<string, Type>();
 
         static string SpoolFolder(string companyFile)
         {
@@ -35,6 +39,15 @@ namespace Interop.QBXMLRP2
             {
                 if (listener != null) return;
                 string folder = SpoolFolder(QBEngine.CompanyFile());
+                // The offer is written and locked under another name, so Deliver never finds it unlocked.
+                string offered = Path.Combine(Directory.CreateDirectory(folder).FullName, Process.GetCurrentProcess().Id + ".listener");
+                offer = new FileStream(offered + ".new", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
+                byte[] classes = Encoding.UTF8.GetBytes(string.Join("\n", Callbacks().Select(t => Id<GuidAttribute>(t) + "|" + Id<ProgIdAttribute>(t))));
+                offer.Write(classes, 0, classes.Length);
+                offer.Flush();
+                offer.Lock(0, 1);
+                File.Delete(offered);
+                File.Move(offered + ".new", offered);
                 listener = new Thread(() =>
                 {
                     while (true)
@@ -85,20 +98,57 @@ namespace Interop.QBXMLRP2
 
         static Type Search(string clsid, string progId)
         {
+            return Callbacks().FirstOrDefault(t => Matches(Id<GuidAttribute>(t), Id<ProgIdAttribute>(t), clsid, progId));
+        }
+
+        // The classes of the loaded assemblies that implement IQBEventCallback.
+        static IEnumerable<Type> Callbacks()
+        {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
             {
                 Type[] types;
                 try { types = a.GetTypes(); }
                 catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                 foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && typeof(IQBEventCallback).IsAssignableFrom(t)))
-                {
-                    var guid = (GuidAttribute)Attribute.GetCustomAttribute(t, typeof(GuidAttribute));
-                    var prog = (ProgIdAttribute)Attribute.GetCustomAttribute(t, typeof(ProgIdAttribute));
-                    if ((clsid != "" && guid != null && new Guid(guid.Value) == new Guid(clsid)) || (progId != "" && prog != null && prog.Value == progId))
-                        return t;
-                }
+                    yield return t;
             }
-            return null;
+        }
+
+        // The class's [Guid] or [ProgId], or "".
+        static string Id<T>(Type t) where T : Attribute
+        {
+            Attribute id = Attribute.GetCustomAttribute(t, typeof(T));
+            return id is GuidAttribute ? ((GuidAttribute)id).Value : id is ProgIdAttribute ? ((ProgIdAttribute)id).Value : "";
+        }
+
+        static bool Matches(string guid, string prog, string clsid, string progId)
+        {
+            return (clsid != "" && guid != "" && new Guid(guid) == new Guid(clsid)) || (progId != "" && prog == progId);
+        }
+
+        // Whether a running process offers the class: its listener file is locked. An unlocked one is left from
+        // a process that has ended.
+        static bool Offered(string folder, string clsid, string progId)
+        {
+            foreach (string offered in Directory.GetFiles(folder, "*.listener"))
+            {
+                try
+                {
+                    using (var f = new FileStream(offered, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    {
+                        try { f.Lock(0, 1); }
+                        catch (IOException)
+                        {
+                            if (new StreamReader(f).ReadToEnd().Split('\n').Select(c => c.Split('|')).Any(c => c.Length == 2 && Matches(c[0], c[1], clsid, progId)))
+                                return true;
+                            continue;
+                        }
+                    }
+                    File.Delete(offered);
+                }
+                catch (IOException) { }
+            }
+            return false;
         }
 
         // Hands an event to the subscribed class; returns what happened. mayStart: start the registered
@@ -110,22 +160,18 @@ namespace Interop.QBXMLRP2
             string file = Path.Combine(folder, DateTime.UtcNow.Ticks + "-" + Guid.NewGuid().ToString("N") + ".event");
             File.WriteAllText(file + ".new", "CLSID=" + clsid + "\nProgID=" + progId + "\n" + eventXml);
             File.Move(file + ".new", file);
-            if (Gone(file, 5)) return "delivered to a running process";
+            while (File.Exists(file) && Offered(folder, clsid, progId)) Thread.Sleep(100);
+            if (!File.Exists(file)) return "delivered to a running process";
             string server = mayStart ? Server(clsid, progId) : null;
             if (server != null)
             {
-                Process.Start(new ProcessStartInfo(server, "-Embedding") { UseShellExecute = false });
-                if (Gone(file, 60)) return "delivered to " + server + " started with -Embedding";
+                using (Process started = Process.Start(new ProcessStartInfo(server, "-Embedding") { UseShellExecute = false }))
+                    while (File.Exists(file) && !started.HasExited) Thread.Sleep(100);
+                if (!File.Exists(file)) return "delivered to " + server + " started with -Embedding";
             }
             try { File.Move(file, file + ".dropped"); File.Delete(file + ".dropped"); }
             catch (IOException) { return "delivered"; }
             return "not delivered: no running process holds the class" + (!mayStart ? " (the subscription delivers only if running)" : server == null ? " and no server is registered for it" : " and the started server did not take it");
-        }
-
-        static bool Gone(string file, int seconds)
-        {
-            for (int i = 0; i <= seconds * 10 && File.Exists(file); i++) Thread.Sleep(100);
-            return !File.Exists(file);
         }
 
         // The LocalServer32 command registered for the CLSID (or the ProgID's CLSID), without its arguments.
