@@ -108,8 +108,8 @@ namespace Interop.QBXMLRP2
                 if (work(company))
                 {
                     company.Save(file + ".new");
-                    File.Copy(file + ".new", file, true);
-                    File.Delete(file + ".new");
+                    // Replaced at once, so a reader never finds the file half written.
+                    File.Replace(file + ".new", file, null);
                 }
             }
             finally { held.Close(); File.Delete(lockFile); }
