@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.IO;
-using System.Text;
 using Xunit;
 
 namespace Tests
@@ -31,12 +30,9 @@ namespace Tests
             {
                 File.WriteAllText(host.Registry, "HKEY_CLASSES_ROOT cannot be written here");
                 Process install = host.Start("FensaVia.exe", "install");
-                var output = new StringBuilder();
-                install.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
-                install.BeginOutputReadLine();
-                Assert.True(host.WaitFor(() => { lock (output) return output.ToString().Contains("registration was unsuccessful"); }));
+                Assert.True(host.WaitFor(() => host.Printed(install).Contains("registration was unsuccessful")));
                 install.StandardInput.WriteLine();
-                Assert.True(install.WaitForExit(30000));
+                Assert.True(LandeToHost.Until(() => install.HasExited));
                 Assert.False(host.Subscribed("UIExtension"));
             }
         }

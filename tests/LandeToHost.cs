@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 
 namespace Tests
@@ -10,26 +14,42 @@ namespace Tests
     /// <summary>
     /// One test's own world for the programs it runs: a copy of the sample company file, a home, a
     /// HKEY_CLASSES_ROOT (MONO_REGISTRY_PATH) and an X display of its own, where message boxes are
-    /// answered with OK (xdotool) and windows are found by their text.
+    /// answered with OK (xdotool) and windows are found by their text. Everything that runs on its
+    /// display, also what the programs start themselves, ends with it.
     /// </summary>
     sealed class LandeToHost : IDisposable
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(LandeToHost).Assembly.Location);
         public static readonly string SubscriberId = "{a40a7386-b61d-43df-a622-2320ce6b19c5}";
+        /// <summary>How long a test waits for what a program shows, on however busy a machine.</summary>
+        public static readonly TimeSpan Deadline = TimeSpan.FromMinutes(2);
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "landeto-" + Guid.NewGuid().ToString("N"));
         public readonly string Display;
-        readonly List<Process> started = new List<Process>();
+        readonly Dictionary<Process, StringBuilder> started = new Dictionary<Process, StringBuilder>();
         readonly Process xvfb;
 
         public LandeToHost()
         {
-            Directory.CreateDirectory(Path.Combine(Dir, "home"));
-            File.Copy(Path.Combine(Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
-            int n = new Random().Next(300, 3000);
-            while (File.Exists("/tmp/.X" + n + "-lock")) n++;
-            Display = ":" + n;
-            xvfb = Process.Start(new ProcessStartInfo("Xvfb", Display + " -nolisten tcp -screen 0 1280x1024x24") { UseShellExecute = false, RedirectStandardError = true });
-            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + n); i++) Thread.Sleep(100);
+            try
+            {
+                Directory.CreateDirectory(Path.Combine(Dir, "home"));
+                File.Copy(Path.Combine(Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
+                // Xvfb takes a free display and writes its number once it takes clients; it does not reset (and
+                // refuse clients meanwhile) each time its last client, such as an xdotool, goes.
+                xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -noreset -nolisten tcp -screen 0 1280x1024x24") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                StringBuilder errors = new StringBuilder();
+                xvfb.ErrorDataReceived += (sender, e) => { lock (errors) errors.AppendLine(e.Data); };
+                xvfb.BeginErrorReadLine();
+                Task<string> display = xvfb.StandardOutput.ReadLineAsync();
+                Assert(display.Wait(Deadline) && display.Result != null, "Xvfb gave no display: " + errors);
+                Display = ":" + display.Result.Trim();
+                Assert(Xdotool("getdisplaygeometry") != "", "No client can open the display " + Display + ": " + errors);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public string Company { get { return Path.Combine(Dir, "company.qbxml"); } }
@@ -44,6 +64,9 @@ namespace Tests
             get { return File.Exists(Path.Combine(Registry, "ClassesRoot", "clsid", typeof(COMEventHandler.EventHandlerObj).GUID.ToString("B"), "localserver32", "values.xml")); }
         }
 
+        /// <summary>
+        /// Starts a program on this host; what it writes is kept (Printed).
+        /// </summary>
         public Process Start(string program, string args)
         {
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, program) + "\" " + args)
@@ -57,8 +80,25 @@ namespace Tests
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["INPUT_DEVICE_DIR"] = Devices;
             Process p = Process.Start(info);
-            started.Add(p);
+            StringBuilder printed = new StringBuilder();
+            DataReceivedEventHandler keep = (sender, e) => { lock (printed) printed.AppendLine(e.Data); };
+            p.OutputDataReceived += keep;
+            p.ErrorDataReceived += keep;
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            lock (started)
+                started[p] = printed;
             return p;
+        }
+
+        /// <summary>What a started program has written so far, output and errors.</summary>
+        public string Printed(Process p)
+        {
+            StringBuilder printed;
+            lock (started)
+                printed = started[p];
+            lock (printed)
+                return printed.ToString();
         }
 
         /// <summary>
@@ -68,45 +108,47 @@ namespace Tests
         {
             Process p = Start(program, args);
             messages = 0;
-            for (int i = 0; i < 600 && !p.WaitForExit(200); i++)
+            for (DateTime end = DateTime.Now + Deadline; !p.WaitForExit(200) && DateTime.Now < end; )
                 messages += AnswerMessages();
-            Assert(p.HasExited, program + " " + args + " did not end");
+            Assert(p.HasExited, program + " " + args + " did not end: " + Printed(p));
             return p.ExitCode;
         }
 
         /// <summary>
-        /// Waits up to a minute for the condition, answering message boxes meanwhile.
+        /// Polls the condition until it holds or the deadline has passed.
+        /// </summary>
+        public static bool Until(Func<bool> condition)
+        {
+            for (DateTime end = DateTime.Now + Deadline; DateTime.Now < end; Thread.Sleep(100))
+                if (condition())
+                    return true;
+            return condition();
+        }
+
+        /// <summary>
+        /// Waits for the condition, answering message boxes meanwhile.
         /// </summary>
         public bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 300; i++)
-            {
-                if (condition())
-                    return true;
-                AnswerMessages();
-                Thread.Sleep(200);
-            }
-            return condition();
+            return Until(() => condition() || AnswerMessages() < 0);
         }
 
         /// <summary>How many message boxes have been answered.</summary>
         public int Answered;
 
         /// <summary>
-        /// Clicks the OK button of every message box open on this display; returns how many.
+        /// Clicks the OK button of every message box open on this display and waits until they have
+        /// closed; returns how many.
         /// </summary>
         public int AnswerMessages()
         {
-            int clicked = 0;
-            foreach (string window in Xdotool("search --onlyvisible --name ^OK$").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                Xdotool("mousemove --window " + window + " 10 10 click 1");
-                clicked++;
-            }
-            Answered += clicked;
-            if (clicked > 0)
-                Thread.Sleep(500);
-            return clicked;
+            string[] boxes = Windows("^OK$");
+            foreach (string window in boxes)
+                Click(window, 10, 10);
+            if (boxes.Length > 0)
+                Until(() => !Windows("^OK$").Intersect(boxes).Any());
+            Answered += boxes.Length;
+            return boxes.Length;
         }
 
         /// <summary>
@@ -115,23 +157,41 @@ namespace Tests
         /// </summary>
         public string CopyMessage()
         {
-            string[] boxes = Xdotool("search --onlyvisible --name ^OK$").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            if (boxes.Length == 0)
-                return "";
-            for (int i = 0; i < 30; i++)
-            {
-                Xdotool("windowfocus " + boxes[0] + " key ctrl+c");
-                string text = Output("xclip", "-o -selection clipboard");
-                if (text != "")
-                    return text;
-                Thread.Sleep(100);
-            }
-            return "";
+            string[] boxes = Windows("^OK$");
+            string text = "";
+            if (boxes.Length > 0)
+                Until(() =>
+                {
+                    Xdotool("windowfocus " + boxes[0] + " key ctrl+c");
+                    return (text = Output("xclip", "-o -selection clipboard")) != "";
+                });
+            return text;
         }
 
         public bool HasWindow(string text)
         {
-            return Xdotool("search --onlyvisible --name \"^" + text + "$\"").Trim() != "";
+            return Windows("^" + text + "$").Length > 0;
+        }
+
+        int lastX, lastY;
+
+        /// <summary>
+        /// Clicks the window at x, y. Mono takes a second press on the spot of the one before, within the
+        /// double-click time, as a double click even on another window; a click there goes one pixel over.
+        /// </summary>
+        public void Click(string window, int x, int y)
+        {
+            if (x == lastX && y == lastY)
+                x++;
+            lastX = x;
+            lastY = y;
+            Xdotool("mousemove --window " + window + " " + x + " " + y + " click 1");
+        }
+
+        /// <summary>The shown windows whose text matches the pattern.</summary>
+        internal string[] Windows(string pattern)
+        {
+            return Xdotool("search --onlyvisible --name \"" + pattern + "\"").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         /// <summary>
@@ -145,6 +205,30 @@ namespace Tests
             info.EnvironmentVariables["INPUT_DEVICE_DIR"] = Devices;
             using (Process p = Process.Start(info))
                 p.WaitForExit();
+        }
+
+        [DllImport("libc")]
+        static extern int readlink(string path, byte[] target, int size);
+
+        /// <summary>
+        /// Whether the program has the scanner open, as it has while it reads the scanner.
+        /// </summary>
+        public bool Reads(Process program)
+        {
+            string device = Path.Combine(Devices, "event5");
+            byte[] target = new byte[4096];
+            try
+            {
+                return Directory.GetFiles("/proc/" + program.Id + "/fd").Any(fd =>
+                {
+                    int length = readlink(fd, target, target.Length);
+                    return length > 0 && Encoding.UTF8.GetString(target, 0, length) == device;
+                });
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         public XmlDocument CompanyXml()
@@ -173,6 +257,7 @@ namespace Tests
             info.EnvironmentVariables["DISPLAY"] = Display;
             using (Process p = Process.Start(info))
             {
+                Task<string> errors = p.StandardError.ReadToEndAsync();
                 string output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
                 return output;
@@ -185,13 +270,47 @@ namespace Tests
                 throw new Xunit.Sdk.XunitException(message);
         }
 
+        /// <summary>
+        /// Ends every process that runs on this host's display: those started here, what they started in
+        /// turn (QuickBooks' -Embedding start of the add-in) and the X programs of the tests.
+        /// </summary>
+        void EndPrograms()
+        {
+            string mark = "\0DISPLAY=" + Display + "\0";
+            Until(() =>
+            {
+                bool none = true;
+                foreach (string proc in Directory.GetDirectories("/proc"))
+                {
+                    int pid;
+                    try
+                    {
+                        // An ended process (Z) keeps no environment.
+                        if (!int.TryParse(Path.GetFileName(proc), out pid) || pid == Process.GetCurrentProcess().Id || File.ReadAllText(proc + "/stat").Split(')').Last().Trim().StartsWith("Z")
+                            || !("\0" + File.ReadAllText(proc + "/environ")).Contains(mark))
+                            continue;
+                        none = false;
+                        Process.GetProcessById(pid).Kill();
+                    }
+                    catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is InvalidOperationException || e is System.ComponentModel.Win32Exception)
+                    {
+                        // It ended meanwhile.
+                    }
+                }
+                return none;
+            });
+        }
+
         public void Dispose()
         {
-            foreach (Process p in started)
-                if (!p.HasExited)
-                    p.Kill();
-            xvfb.Kill();
-            xvfb.WaitForExit();
+            if (Display != null)
+                EndPrograms();
+            if (xvfb != null)
+            {
+                if (!xvfb.HasExited)
+                    xvfb.Kill();
+                xvfb.WaitForExit();
+            }
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using Xunit;
 
@@ -24,10 +23,10 @@ namespace Tests
             using (var addIn = new RunningAddIn())
             {
                 addIn.Host.Scan(Unknown);
-                addIn.Click("Assign to an existing item");
+                addIn.Press("Assign to an existing item");
                 // Items whose barcode is taken are left out, which puts Delivery Fee first.
                 addIn.Click("Items without a barcode only");
-                addIn.Click("OK");
+                addIn.Press("OK");
                 Assert.True(addIn.Until(() => addIn.Lines().Contains("Delivery Fee x 1")));
                 Assert.Equal(Unknown, addIn.Sql("select Barcode from Item where FullName = @v0", "Delivery Fee"));
                 Assert.Equal(Unknown, addIn.Text("/*/ItemOtherChargeRet[Name='Delivery Fee']/DataExtRet[DataExtName='barcode']/DataExtValue"));
@@ -44,9 +43,9 @@ namespace Tests
             using (var addIn = new RunningAddIn("PurchaseOrder", "5001"))
             {
                 addIn.Host.Scan("254321000450");
-                addIn.Click("Assign to an existing item");
+                addIn.Press("Assign to an existing item");
                 addIn.Click("Items without a barcode only");
-                addIn.Click("OK");
+                addIn.Press("OK");
                 Assert.True(addIn.Until(() => addIn.Lines().Contains("Delivery Fee x 0.09")));
             }
         }
@@ -57,7 +56,7 @@ namespace Tests
             using (var addIn = new RunningAddIn())
             {
                 addIn.Host.Scan(Unknown);
-                addIn.Click("Add a new item");
+                addIn.Press("Add a new item");
                 Assert.True(addIn.Until(() => addIn.Host.HasWindow("Save the new item in QuickBooks to give it the barcode " + Unknown + ".")));
                 Assert.Equal("ItemDiscount", addIn.Text("/*/ListDisplay/@ListDisplayAddType"));
                 Assert.Equal(0, addIn.Play("add-item NonInventory \"Gift Card\" 20.00"));
@@ -77,13 +76,16 @@ namespace Tests
             {
                 List<string> before = addIn.Lines();
                 addIn.Host.Scan(Unknown);
-                addIn.Click("Cancel");
+                addIn.Press("Cancel");
+                addIn.Handled(Unknown);
                 addIn.Host.Scan(Unknown);
-                addIn.Click("Assign to an existing item");
-                addIn.Click("Cancel", "Items without a barcode only");
+                addIn.Press("Assign to an existing item");
+                addIn.Press("Cancel", "Items without a barcode only");
+                addIn.Handled(Unknown);
                 addIn.Host.Scan(Unknown);
-                addIn.Click("Add a new item");
-                addIn.Click("Cancel", "Save the new item in QuickBooks to give it the barcode " + Unknown + ".");
+                addIn.Press("Add a new item");
+                addIn.Press("Cancel", "Save the new item in QuickBooks to give it the barcode " + Unknown + ".");
+                addIn.Handled(Unknown);
                 Assert.Equal(0, addIn.Play("add-item Inventory \"Orange Juice 1L\" 3.80"));
 
                 addIn.Host.Scan(AppleJuice);
@@ -107,7 +109,7 @@ namespace Tests
                 addIn.Host.Xdotool("type UPC");
                 addIn.Host.Xdotool("key shift+Tab Home");
                 addIn.Click("Group similar items");
-                addIn.Click("OK");
+                addIn.Press("OK");
                 Assert.True(addIn.Until(() => addIn.FormLeft() < 100));
 
                 addIn.Restart();
@@ -135,16 +137,24 @@ namespace Tests
             {
                 this.type = type;
                 this.number = number;
-                Host.Scan(null);
-                database.Create(Host.Company);
-                Sql("Insert into Item(QBListID,IsActive,Name,FullName,SalesDescription,SalesPrice,Type,CompanyID) " +
-                    "select @v0,1,@v1,@v1,@v2,@v3,@v4,CompanyID from CompanyFile", "80000023-1709301600", "Delivery Fee", "Home delivery", "5.00", "Other charge");
-                int messages;
-                Host.Run("LandeTo.exe", "-silent -subscribe", out messages);
-                Start();
-                Assert.True(Until(() => Host.HasWindow("Scan a barcode with the scanner to use.")));
-                Host.Scan("1");
-                Assert.True(Until(() => Host.HasWindow("Inserting to " + type + " Number: " + number + " ")));
+                try
+                {
+                    Host.Scan(null);
+                    database.Create(Host.Company);
+                    Sql("Insert into Item(QBListID,IsActive,Name,FullName,SalesDescription,SalesPrice,Type,CompanyID) " +
+                        "select @v0,1,@v1,@v1,@v2,@v3,@v4,CompanyID from CompanyFile", "80000023-1709301600", "Delivery Fee", "Home delivery", "5.00", "Other charge");
+                    int messages;
+                    Host.Run("LandeTo.exe", "-silent -subscribe", out messages);
+                    Start();
+                    Assert.True(Until(() => Host.HasWindow("Scan a barcode with the scanner to use.")));
+                    Host.Scan("1");
+                    Assert.True(Until(() => Host.HasWindow("Inserting to " + type + " Number: " + number + " ")));
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
             }
 
             void Start()
@@ -168,17 +178,36 @@ namespace Tests
                 return Host.Run("QBPlay.exe", args, out messages);
             }
 
-            /// <summary>Clicks the window with that text once it (and the one named by whenShown) is shown.</summary>
-            public void Click(string window, string whenShown = null, int x = 5, int y = 5)
+            /// <summary>
+            /// Clicks the window with that text once it (and the one named by whenShown) is shown; returns it.
+            /// </summary>
+            public string Click(string window, string whenShown = null, int x = 5, int y = 5)
             {
                 Assert.True(Until(() => Host.HasWindow(window) && (whenShown == null || Host.HasWindow(whenShown))), window);
-                Host.Xdotool("search --onlyvisible --name \"^" + window + "$\" mousemove --window %1 " + x + " " + y + " click 1");
-                Thread.Sleep(500);
+                string shown = Host.Windows("^" + window + "$")[0];
+                Host.Click(shown, x, y);
+                return shown;
             }
 
             public void Click(string window, int x, int y)
             {
                 Click(window, null, x, y);
+            }
+
+            /// <summary>Clicks a button that closes its window, and waits until the window has closed.</summary>
+            public void Press(string button, string whenShown = null)
+            {
+                string window = Click(button, whenShown);
+                Assert.True(Until(() => !Host.Windows("^" + button + "$").Contains(window)), button);
+            }
+
+            /// <summary>
+            /// Waits until the on-screen form shows the barcode, which it does once it has dealt with the
+            /// scan and reads the scanner again.
+            /// </summary>
+            public void Handled(string barcode)
+            {
+                Assert.True(Until(() => Host.HasWindow(barcode)), barcode);
             }
 
             public int FormLeft()
@@ -189,23 +218,14 @@ namespace Tests
 
             public bool Until(Func<bool> condition)
             {
-                for (int i = 0; i < 150 && !condition(); i++)
-                    Thread.Sleep(200);
-                return condition();
+                return LandeToHost.Until(condition);
             }
 
             /// <summary>The transaction's lines as "item x quantity".</summary>
             public List<string> Lines()
             {
-                try
-                {
-                    return Host.CompanyXml().SelectNodes("/*/" + type + "Ret[RefNumber='" + number + "']/" + type + "LineRet").Cast<XmlElement>()
-                        .Select(l => l["ItemRef"]["FullName"].InnerText + " x " + l["Quantity"].InnerText).ToList();
-                }
-                catch (XmlException)
-                {
-                    return new List<string>();
-                }
+                return Host.CompanyXml().SelectNodes("/*/" + type + "Ret[RefNumber='" + number + "']/" + type + "LineRet").Cast<XmlElement>()
+                    .Select(l => l["ItemRef"]["FullName"].InnerText + " x " + l["Quantity"].InnerText).ToList();
             }
 
             public string Text(string xpath)

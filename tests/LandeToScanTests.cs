@@ -2,7 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
+using System.Linq;
 using System.Xml;
 using Xunit;
 
@@ -73,7 +73,7 @@ namespace Tests
     public class LandeToScanJobTests
     {
         public const string Picker = "Scan a barcode with the scanner to use.";
-        const string AppleJuice = "9316626600182";
+        const string AppleJuice = "9316626600182", WholeMilk = "12345";
 
         [Fact]
         public void TheMenuOnEachTransactionOpensTheFormAndAScanAddsTheItem()
@@ -113,29 +113,35 @@ namespace Tests
             using (Process windowManager = Display(host, "evilwm", "-fn fixed"))
             {
                 database.Create(host.Company);
-                StartAddIn(host);
+                Process addIn = StartAddIn(host);
                 bool asked = false;
                 Menu(host, "Invoice", "1001", () => { if (!asked && host.HasWindow(Picker)) { asked = true; host.Scan("1"); } });
                 string toolStrip = host.Xdotool("search --onlyvisible --name ^toolStrip1$").Trim();
                 int lines = Lines(host, "Invoice", "1001");
-                Action<int> scanAdds = added =>
+                // Once the add-in has let go of the scanner, milk is scanned; once run again has it read the
+                // scanner, apple juice: only the apple juice is added.
+                Action<Action> stoppedThenRun = run =>
                 {
+                    Assert.True(host.WaitFor(() => !host.Reads(addIn)));
+                    host.Scan(WholeMilk);
+                    run();
+                    Assert.True(host.WaitFor(() => host.Reads(addIn)));
                     host.Scan(AppleJuice);
-                    Thread.Sleep(3000);
-                    Assert.Equal(lines += added, Lines(host, "Invoice", "1001"));
+                    Assert.True(host.WaitFor(() => Lines(host, "Invoice", "1001") > lines && LastItem(host, "Invoice", "1001") == "Apple Juice 1L"));
+                    Assert.Equal(++lines, Lines(host, "Invoice", "1001"));
                 };
 
-                host.Xdotool("mousemove --window " + toolStrip + " 12 12 click 1");   // Pause
-                scanAdds(0);
-                host.Xdotool("mousemove --window " + toolStrip + " 12 12 click 1");   // Run
-                scanAdds(1);
-                using (Process clock = Display(host, "xclock", ""))
+                host.Click(toolStrip, 12, 12);   // Pause
+                stoppedThenRun(() => host.Click(toolStrip, 12, 12));   // Run
+                string[] before = host.Windows(".*");
+                using (Process clock = Display(host, "xclock", "-geometry 100x100+0+0"))
                 {
-                    Thread.Sleep(1000);
+                    // xclock, in the top left corner, takes the focus; the add-in's overlay and its play button show
+                    // below, where the form is.
+                    Assert.True(host.WaitFor(() => host.HasWindow("xclock")));
                     host.Xdotool("search --name ^xclock$ windowactivate --sync");
-                    scanAdds(0);
-                    host.Xdotool("mousemove --window " + toolStrip + " 125 75 click 1");   // the play button on the overlay
-                    scanAdds(1);
+                    Assert.True(host.WaitFor(() => host.Windows(".*").Except(before).Any(w => host.Xdotool("getwindowgeometry " + w).Contains("Position: " + Left(host, toolStrip)))));
+                    stoppedThenRun(() => host.Click(toolStrip, 125, 75));   // the play button on the overlay
                 }
             }
         }
@@ -161,6 +167,11 @@ namespace Tests
             Assert.True(host.WaitFor(() => { meanwhile(); return host.HasWindow("Inserting to " + type + " Number: " + refNumber + " "); }), type);
         }
 
+        static string Left(LandeToHost host, string window)
+        {
+            return host.Xdotool("getwindowgeometry " + window).Split(new[] { "Position: " }, StringSplitOptions.None)[1].Split(',')[0] + ",";
+        }
+
         static Process Display(LandeToHost host, string program, string args)
         {
             var info = new ProcessStartInfo(program, args) { UseShellExecute = false, RedirectStandardError = true };
@@ -170,28 +181,13 @@ namespace Tests
 
         static int Lines(LandeToHost host, string type, string refNumber)
         {
-            return (int)(double)Company(host).CreateNavigator().Evaluate("count(/*/" + type + "Ret[RefNumber='" + refNumber + "']/*[ItemRef])");
+            return (int)(double)host.CompanyXml().CreateNavigator().Evaluate("count(/*/" + type + "Ret[RefNumber='" + refNumber + "']/*[ItemRef])");
         }
 
         static string LastItem(LandeToHost host, string type, string refNumber)
         {
-            return Company(host).SelectSingleNode("(/*/" + type + "Ret[RefNumber='" + refNumber + "']/*[ItemRef])[last()]/ItemRef/FullName").InnerText;
+            return host.CompanyXml().SelectSingleNode("(/*/" + type + "Ret[RefNumber='" + refNumber + "']/*[ItemRef])[last()]/ItemRef/FullName").InnerText;
         }
 
-        /// <summary>The company file, read again while QuickBooks may be writing it.</summary>
-        static XmlDocument Company(LandeToHost host)
-        {
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    return host.CompanyXml();
-                }
-                catch (Exception ex) when ((ex is IOException || ex is XmlException) && i < 20)
-                {
-                    Thread.Sleep(100);
-                }
-            }
-        }
     }
 }

@@ -125,7 +125,7 @@ namespace Tests
                 host.Scan(null);
                 Process addIn = host.Start("LandeTo.exe", args);
                 Assert.True(PlayMenu(host, transaction));
-                Assert.True(host.WaitFor(() => seen(host)));
+                Assert.True(LandeToHost.Until(() => seen(host)));
                 Assert.False(addIn.HasExited);
             }
         }
@@ -136,9 +136,11 @@ namespace Tests
         /// </summary>
         static bool PlayMenu(LandeToHost host, string transaction)
         {
-            int ignored;
-            return host.WaitFor(() => host.HasWindow("Midi"))
-                && host.Run("QBPlay.exe", "menu \"Initialize Barcode Reader\" " + transaction, out ignored) == 0;
+            if (!host.WaitFor(() => host.HasWindow("Midi")))
+                return false;
+            // The message box that the click brings is left for the test to read.
+            Process play = host.Start("QBPlay.exe", "menu \"Initialize Barcode Reader\" " + transaction);
+            return LandeToHost.Until(() => play.HasExited) && play.ExitCode == 0;
         }
     }
 }

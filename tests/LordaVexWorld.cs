@@ -20,11 +20,24 @@ namespace Tests
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "lordavex-" + Guid.NewGuid().ToString("N"));
         public readonly string Database = "LordaVexWorld" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        public readonly Rewards.Rewards Form;
+        public Rewards.Rewards Form { get; private set; }
         static readonly string[] Settings = { "QB_COMPANY_FILE", "HANDHELD_DEVICE_DIR" };
         readonly List<string> before = new List<string>();
 
         public LordaVexWorld()
+        {
+            try
+            {
+                Build();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        void Build()
         {
             Directory.CreateDirectory(Device);
             File.Copy(Path.Combine(LandeToHost.Bin, "..", "stubs", "QuickBooks", "Sample.qbxml"), Company);
@@ -105,11 +118,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Pumps the form's messages until the condition holds or 10 seconds have passed.
+        /// Pumps the form's messages until the condition holds or the deadline has passed.
         /// </summary>
         public bool Until(Func<bool> condition)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
+            DateTime end = DateTime.Now + LandeToHost.Deadline;
             while (!condition() && DateTime.Now < end)
             {
                 Application.DoEvents();
@@ -193,11 +206,12 @@ namespace Tests
 
         public void Dispose()
         {
-            Form.Dispose();
+            if (Form != null)
+                Form.Dispose();
             LordaVexUi.RemoveSettingsCopies();
             foreach (string request in Requests)
                 File.Delete(Path.Combine(Application.StartupPath, request));
-            for (int i = 0; i < Settings.Length; i++)
+            for (int i = 0; i < before.Count; i++)
                 Environment.SetEnvironmentVariable(Settings[i], before[i]);
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }

@@ -23,52 +23,79 @@ namespace Tests
                 p.WaitForExit();
         }
 
-        /// <summary>When the device picker opens within a few seconds, a scan on device answers it.</summary>
-        static void AnswerPicker(string device)
+        /// <summary>
+        /// Starts the scanner; a device picker that opens meanwhile is answered by a scan on device. Returns
+        /// the picker's device reader, or null when no picker opened.
+        /// </summary>
+        static InputDeviceBase Start(USBBarcodeScanner scanner, string device)
         {
-            new Thread(() =>
+            InputDeviceBase picked = null;
+            using (var answer = new System.Windows.Forms.Timer { Interval = 50 })
             {
-                for (int i = 0; i < 100; i++, Thread.Sleep(50))
+                // The picker's message loop runs the timer; a shown picker reads the devices.
+                answer.Tick += delegate
+                {
                     foreach (Form form in Application.OpenForms)
-                        if (form is BarcodeDeviceSearch picker && picker.rawInput != null)
+                        if (form is BarcodeDeviceSearch picker && picker.Visible && picked == null)
                         {
-                            Thread.Sleep(300);
+                            picked = picker.rawInput;
                             Type(device, "1");
                             return;
                         }
-            }) { IsBackground = true }.Start();
+                };
+                answer.Start();
+                Assert.True(scanner.Start());
+            }
+            return picked;
         }
 
         [Fact]
         public void PickedScannerIsRememberedAndOnlyItsScansCount()
         {
-            Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName);
-            Type(Keyboard, "");
-            Type(Scanner, "");
-            Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-            QuickBooksMenuHandlers.SharedProperties.Clear();
-            var scans = new BlockingCollection<string>();
-
-            AnswerPicker(Scanner);
+            string devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
             var scanner = new USBBarcodeScanner();
-            Assert.True(scanner.Start());
-            scanner.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
-            Type(Keyboard, "999");
-            Type(Scanner, "4006381333931");
-            Assert.True(scans.TryTake(out string barcode, 5000));
-            Assert.Equal("4006381333931", barcode);
-            Assert.False(scans.TryTake(out barcode, 500));
-            scanner.Stop();
-
-            // A new run knows only the saved device; were the picker shown, the keyboard would be picked.
-            QuickBooksMenuHandlers.SharedProperties.Clear();
-            AnswerPicker(Keyboard);
             var restarted = new USBBarcodeScanner();
-            Assert.True(restarted.Start());
-            restarted.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
-            Type(Scanner, "ABC123");
-            Assert.True(scans.TryTake(out barcode, 5000));
-            Assert.Equal("ABC123", barcode);
+            try
+            {
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", devices);
+                Type(Keyboard, "");
+                Type(Scanner, "");
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                var scans = new BlockingCollection<string>();
+
+                InputDeviceBase reader = Start(scanner, Scanner);
+                scanner.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
+                // The keyboard's Return, once the reader has handed it to the scanner as well.
+                var keyboardDone = new ManualResetEvent(false);
+                InputDeviceBase.DeviceEventHandler onKeyboard = (s, e) => { if (e.Keyboard.deviceName == Keyboard + " keys" && e.Keyboard.key == (int)Keys.Return) keyboardDone.Set(); };
+                reader.KeyPressed += onKeyboard;
+                Type(Keyboard, "999");
+                Assert.True(keyboardDone.WaitOne(LandeToHost.Deadline));
+                reader.KeyPressed -= onKeyboard;
+                Type(Scanner, "4006381333931");
+                Assert.True(scans.TryTake(out string barcode, LandeToHost.Deadline));
+                Assert.Equal("4006381333931", barcode);
+                Assert.False(scans.TryTake(out barcode));
+                scanner.Stop();
+
+                // A new run knows only the saved device; were the picker shown, the keyboard would be picked.
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                Start(restarted, Keyboard);
+                restarted.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
+                Type(Scanner, "ABC123");
+                Assert.True(scans.TryTake(out barcode, LandeToHost.Deadline));
+                Assert.Equal("ABC123", barcode);
+            }
+            finally
+            {
+                scanner.Stop();
+                restarted.Stop();
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
+                Directory.Delete(devices, true);
+            }
         }
     }
 }
