@@ -78,6 +78,7 @@ namespace Tests
             info.EnvironmentVariables["QB_COMPANY_FILE"] = Company;
             info.EnvironmentVariables["DISPLAY"] = Display;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["MONO_WINFORMS_XIM_STYLE"] = "disabled";
             info.EnvironmentVariables["INPUT_DEVICE_DIR"] = Devices;
             Process p = Process.Start(info);
             StringBuilder printed = new StringBuilder();
