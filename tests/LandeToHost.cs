@@ -177,8 +177,9 @@ namespace Tests
         int lastX, lastY;
 
         /// <summary>
-        /// Clicks the window at x, y. Mono takes a second press on the spot of the one before, within the
-        /// double-click time, as a double click even on another window; a click there goes one pixel over.
+        /// Clicks the window at x, y once no other window, such as a tooltip that comes late, is shown over
+        /// that spot. Mono takes a second press on the spot of the one before, within the double-click
+        /// time, as a double click even on another window; a click there goes one pixel over.
         /// </summary>
         public void Click(string window, int x, int y)
         {
@@ -186,7 +187,55 @@ namespace Tests
                 x++;
             lastX = x;
             lastY = y;
-            Xdotool("mousemove --window " + window + " " + x + " " + y + " click 1");
+            Xdotool("mousemove --window " + window + " " + x + " " + y);
+            Assert(Until(() => Toplevel(Xdotool("getmouselocation").Split(new[] { "window:" }, StringSplitOptions.None)[1].Trim()) == Toplevel(window)), "A window is shown over " + window);
+            Xdotool("click 1");
+        }
+
+        [DllImport("libX11")]
+        static extern IntPtr XOpenDisplay(string name);
+        [DllImport("libX11")]
+        static extern int XCloseDisplay(IntPtr display);
+        [DllImport("libX11")]
+        static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+        [DllImport("libX11")]
+        static extern int XFree(IntPtr data);
+        [DllImport("libX11")]
+        static extern IntPtr XSetErrorHandler(IntPtr handler);
+        delegate int XErrorHandler(IntPtr display, IntPtr error);
+        static readonly XErrorHandler IgnoreErrors = (display, error) => 0;
+        static readonly object XLock = new object();
+
+        /// <summary>
+        /// The top-level window that holds the window; a window that has gone meanwhile is its own.
+        /// Xlib's default error handler would end the process, so the errors of these queries are ignored.
+        /// </summary>
+        string Toplevel(string window)
+        {
+            IntPtr w = new IntPtr(long.Parse(window)), root, parent, children;
+            int count;
+            lock (XLock)
+            {
+                IntPtr display = XOpenDisplay(Display);
+                IntPtr handler = XSetErrorHandler(Marshal.GetFunctionPointerForDelegate(IgnoreErrors));
+                try
+                {
+                    while (w != IntPtr.Zero && XQueryTree(display, w, out root, out parent, out children, out count) != 0)
+                    {
+                        if (children != IntPtr.Zero)
+                            XFree(children);
+                        if (parent == root || parent == IntPtr.Zero)
+                            break;
+                        w = parent;
+                    }
+                    return w.ToString();
+                }
+                finally
+                {
+                    XCloseDisplay(display);
+                    XSetErrorHandler(handler);
+                }
+            }
         }
 
         /// <summary>The shown windows whose text matches the pattern.</summary>
