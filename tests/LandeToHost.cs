@@ -147,7 +147,7 @@ namespace Tests
             foreach (string window in boxes)
                 Click(window, 10, 10);
             if (boxes.Length > 0)
-                Until(() => !Windows("^OK$").Intersect(boxes).Any());
+                Closed(() => !Windows("^OK$").Intersect(boxes).Any());
             Answered += boxes.Length;
             return boxes.Length;
         }
@@ -167,6 +167,18 @@ namespace Tests
                     return (text = Output("xclip", "-o -selection clipboard")) != "";
                 });
             return text;
+        }
+
+        /// <summary>
+        /// Waits until clicked windows have closed, the pointer going a pixel to and fro meanwhile as a hand
+        /// on the mouse does. Mono puts an X event for a window of another thread (the add-in shows its
+        /// dialogs from its scan thread) in that thread's queue without waking it; the thread takes the
+        /// event when the next input wakes it.
+        /// </summary>
+        public bool Closed(Func<bool> closed)
+        {
+            int step = 1;
+            return Until(() => closed() || Xdotool("mousemove_relative -- " + (step = -step) + " 0") == null);
         }
 
         public bool HasWindow(string text)

@@ -198,7 +198,7 @@ namespace Tests
             public void Press(string button, string whenShown = null)
             {
                 string window = Click(button, whenShown);
-                Assert.True(Until(() => !Host.Windows("^" + button + "$").Contains(window)), button);
+                Assert.True(Host.Closed(() => !Host.Windows("^" + button + "$").Contains(window)), button);
             }
 
             /// <summary>
