@@ -178,7 +178,13 @@ namespace Tests
         public bool Closed(Func<bool> closed)
         {
             int step = 1;
-            return Until(() => closed() || Xdotool("mousemove_relative -- " + (step = -step) + " 0") == null);
+            return Until(() =>
+            {
+                if (closed())
+                    return true;
+                Xdotool("mousemove_relative -- " + (step = -step) + " 0");
+                return false;
+            });
         }
 
         public bool HasWindow(string text)
@@ -200,7 +206,8 @@ namespace Tests
             lastX = x;
             lastY = y;
             Xdotool("mousemove --window " + window + " " + x + " " + y);
-            Assert(Until(() => Toplevel(Xdotool("getmouselocation").Split(new[] { "window:" }, StringSplitOptions.None)[1].Trim()) == Toplevel(window)), "A window is shown over " + window);
+            string toplevel = Toplevel(window);
+            Assert(Until(() => Toplevel(Xdotool("getmouselocation").Split(new[] { "window:" }, StringSplitOptions.None)[1].Trim()) == toplevel), "A window is shown over " + window);
             Xdotool("click 1");
         }
 
