@@ -324,7 +324,7 @@ namespace Rewards.QuickBooks
                 {
                 }
 
-                string ticket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 // Any exception from the request processor is swallowed, and an empty response
                 // then counts as failure below.
                 xmlResponse = rp.ProcessRequest(ticket, report.OuterXml);
@@ -823,10 +823,15 @@ namespace Rewards.QuickBooks
             try
             {
                 RequestProcessor2 rp = CommonUtilities.GetInstance().QBRequestProcessor;
-                // Unlike the export methods, a failure to end the earlier session is not ignored;
-                // it becomes a plain Exception carrying only the COM message.
-                rp.EndSession(CommonUtilities.GetInstance().QBSessionTicket);
-                string ticket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                // As in the export methods, a failure to end the earlier session is ignored.
+                try
+                {
+                    rp.EndSession(CommonUtilities.GetInstance().QBSessionTicket);
+                }
+                catch
+                {
+                }
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 xmlResponse = rp.ProcessRequest(ticket, requestXml);
             }
             catch (COMException ex)
@@ -1000,7 +1005,7 @@ namespace Rewards.QuickBooks
                 {
                 }
 
-                string ticket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 xmlResponse = rp.ProcessRequest(ticket, report.OuterXml);
             }
             catch (Exception)

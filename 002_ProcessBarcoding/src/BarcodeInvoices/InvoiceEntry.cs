@@ -160,7 +160,7 @@ namespace BarcodeInvoices
 
                 try
                 {
-                    string ticket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                    string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                     response = rp.ProcessRequest(ticket, requestText);
 
                 }

@@ -292,9 +292,8 @@ namespace Rewards
             catch
             {
             }
-            // This local shadows the field of the same name, so the new ticket is not saved to
-            // QBSessionTicket. The singleton keeps the ended ticket.
-            string m_Tickect = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+            // The new ticket is saved to QBSessionTicket, so the next request ends this session.
+            string m_Tickect = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
             responseDataExt = rp.ProcessRequest(m_Tickect, strInput);
         }
         # endregion
@@ -664,7 +663,7 @@ namespace Rewards
 
             try
             {
-                m_Tickect = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                m_Tickect = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                 strOuput = rp.ProcessRequest(m_Tickect, strInput);
             }

@@ -223,7 +223,7 @@ namespace Rewards
                                     // An empty path means the company file QuickBooks already has
                                     // open, and qbFileOpenDoNotCare accepts it in whichever mode
                                     // it is open.
-                                    string _sessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                                    string _sessionTicket = CommonUtilities.GetInstance().QBSessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                                     response = _requestProcessor.ProcessRequest(_sessionTicket, XMLParameters);
                                     XmlDocument _responseXmlDoc = new XmlDocument();
                                     _responseXmlDoc.LoadXml(response);
@@ -345,7 +345,7 @@ namespace Rewards
                                             _requestProcessor.EndSession(CommonUtilities.GetInstance().QBSessionTicket);
                                         }
                                         catch { }
-                                        string _sessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                                        string _sessionTicket = CommonUtilities.GetInstance().QBSessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                                         response = _requestProcessor.ProcessRequest(_sessionTicket, XMLParameters);
                                         XmlDocument _responseXmlDoc = new XmlDocument();
                                         _responseXmlDoc.LoadXml(response);
@@ -475,7 +475,7 @@ namespace Rewards
 
                                         }
                                         catch { }
-                                        string _sessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                                        string _sessionTicket = CommonUtilities.GetInstance().QBSessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                                         response = _requestProcessor.ProcessRequest(_sessionTicket, XMLParameters);
                                         XmlDocument _responseXmlDoc = new XmlDocument();
                                         _responseXmlDoc.LoadXml(response);
@@ -639,7 +639,7 @@ namespace Rewards
                                 _requestProcessor.EndSession(CommonUtilities.GetInstance().QBSessionTicket);
                             }
                             catch { }
-                            string _sessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                            string _sessionTicket = CommonUtilities.GetInstance().QBSessionTicket = _requestProcessor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                             response = _requestProcessor.ProcessRequest(_sessionTicket, XMLParameters);
                             XmlDocument _responseXmlDoc = new XmlDocument();
                             _responseXmlDoc.LoadXml(response);

@@ -556,7 +556,7 @@ namespace Rewards
                                     // An empty file name opens a session on the company file
                                     // QuickBooks currently has open, and qbFileOpenDoNotCare
                                     // accepts it whatever the open mode.
-                                    string ticket = rp.BeginSession("", Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                                    string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession("", Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
 
                                     xml2 = rp.ProcessRequest(ticket, strxml);
 
@@ -728,7 +728,7 @@ namespace Rewards
                                     }
                                     catch
                                     { }
-                                    string ticket1 = rp1.BeginSession("", Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                                    string ticket1 = CommonUtilities.GetInstance().QBSessionTicket = rp1.BeginSession("", Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
 
                                     xml3 = rp1.ProcessRequest(ticket1, strxml1);
                                     XmlDocument xmldoc1 = new XmlDocument();

@@ -318,7 +318,7 @@ namespace Rewards
                             catch
                             {
                             }
-                            ticket = mRequestProcessor.BeginSession("", QBFileMode.qbFileOpenDoNotCare);
+                            ticket = CommonUtilities.GetInstance().QBSessionTicket = mRequestProcessor.BeginSession("", QBFileMode.qbFileOpenDoNotCare);
                             response = mRequestProcessor.ProcessRequest(ticket, str3);
                                 XmlDocument responseDoc = new XmlDocument();
                                 responseDoc.LoadXml(response);

@@ -75,7 +75,7 @@ namespace Rewards
                 // QuickBooks. qbFileOpenDoNotCare accepts it in either single-user or multi-user
                 // mode.
                 string CompanyTitle = string.Empty;
-                string QBSessionticket = QBRequestProcessor.BeginSession(CompanyTitle, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                string QBSessionticket = CommonUtilities.GetInstance().QBSessionTicket = QBRequestProcessor.BeginSession(CompanyTitle, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 responseStr = QBRequestProcessor.ProcessRequest(QBSessionticket, inputXMLDocIn);
             }
 
@@ -478,7 +478,7 @@ namespace Rewards
                 {
                 }
                 string CompanyTitle = string.Empty;
-                string QBSessionticket = QBRequestProcessor.BeginSession(CompanyTitle, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                string QBSessionticket = CommonUtilities.GetInstance().QBSessionTicket = QBRequestProcessor.BeginSession(CompanyTitle, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 responseStr = QBRequestProcessor.ProcessRequest(QBSessionticket, inputXMLDocIn);
             }
 

@@ -84,9 +84,9 @@ namespace Rewards
 
                 }
                 // An empty file name with qbFileOpenDoNotCare attaches to whatever company file is
-                // open in the accounting application. The new ticket lives only in this local and
-                // is not stored back on CommonUtilities.
-                string ticket = rp.BeginSession("", Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                // open in the accounting application. The new ticket is stored back on CommonUtilities,
+                // so the next request ends this session.
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession("", Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 result = rp.ProcessRequest(ticket, resultStr);
             }
             catch (System.Runtime.InteropServices.COMException ex)

@@ -71,7 +71,7 @@ namespace Rewards
                 catch (System.Exception) { }
                 // An empty file name with qbFileOpenDoNotCare attaches to whichever company file
                 // QuickBooks currently has open.
-                strticket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare); //start a session with the QuickBooks company data file 
+                strticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare); //start a session with the QuickBooks company data file 
                 strResponse = rp.ProcessRequest(strticket, strcustomerInput);
 
             }

@@ -97,9 +97,9 @@ namespace Rewards
                     }
 
                     // An empty file name with qbFileOpenDoNotCare uses the company file currently
-                    // open in QuickBooks. The new ticket stays local to this method and is not
-                    // written back to QBSessionTicket.
-                    ticket = rp.BeginSession(String.Empty, QBFileMode.qbFileOpenDoNotCare);
+                    // open in QuickBooks. The new ticket is written back to QBSessionTicket, so the
+                    // next request ends this session.
+                    ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(String.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                     response = rp.ProcessRequest(ticket, inputXML);
 
@@ -501,7 +501,7 @@ namespace Rewards
 
                     }
 
-                    ticket = rp.BeginSession(String.Empty, QBFileMode.qbFileOpenDoNotCare);
+                    ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(String.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                     response = rp.ProcessRequest(ticket, inputXML);
                 }

@@ -50,7 +50,7 @@ namespace Rewards
                 }
                 // An empty path makes QuickBooks use the company file that is currently open.
                 // qbFileOpenDoNotCare accepts that file in whichever mode it is open.
-                string ticket = processor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = processor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                 responseXml = processor.ProcessRequest(ticket, requestXml);
             }
             catch (COMException ex)
@@ -192,7 +192,7 @@ namespace Rewards
                 catch
                 {
                 }
-                string ticket = processor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = processor.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
                 responseXml = processor.ProcessRequest(ticket, requestXml);
             }
             catch (COMException ex)

@@ -302,7 +302,7 @@ namespace Rewards
                                     }
 
                                     //Opens a new session for our request processing
-                                    string ticket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                                    string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                                     // Do the request and get the response message set object
                                     responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);
@@ -553,7 +553,7 @@ namespace Rewards
                                         }
 
                                         //Opens a new session for our request processing
-                                        string ticket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                                        string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                                         // Do the request and get the response message set object
                                         responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);
@@ -795,7 +795,7 @@ namespace Rewards
                                         }
 
                                         //Opens a new session for our request processing
-                                        string ticket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                                        string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                                         // Do the request and get the response message set object
                                         responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);
@@ -1102,7 +1102,7 @@ namespace Rewards
                             }
 
                             //Opens a new session for our request processing
-                            string ticket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                            string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
 
                             // Do the request and get the response message set object
                             responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);

@@ -445,8 +445,8 @@ namespace Rewards
                 }
                 catch { }
                 // An empty file name makes QuickBooks use the company file currently open. The new
-                // ticket is kept only in this local variable.
-                string ticket = rp.BeginSession("", QBFileMode.qbFileOpenDoNotCare);
+                // ticket is stored, so the next request ends this session.
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession("", QBFileMode.qbFileOpenDoNotCare);
                 resp = rp.ProcessRequest(ticket, inputXMLDoc);
             }
 

@@ -1778,7 +1778,7 @@ namespace Rewards
                 RequestProcessor2 rp = CommonUtilities.GetInstance().QBRequestProcessor;
                 try { ((IRequestProcessor3)rp).EndSession(CommonUtilities.GetInstance().QBSessionTicket); }
                 catch { }
-                string ticket = ((IRequestProcessor3)rp).BeginSession("", QBFileMode.qbFileOpenDoNotCare);
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = ((IRequestProcessor3)rp).BeginSession("", QBFileMode.qbFileOpenDoNotCare);
 
                 resp = ((IRequestProcessor3)rp).ProcessRequest(ticket, inputXML);
             }

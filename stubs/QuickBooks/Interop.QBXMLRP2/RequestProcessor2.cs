@@ -51,13 +51,20 @@ namespace Interop.QBXMLRP2
             if (!string.IsNullOrEmpty(qbFileName) && !string.Equals(System.IO.Path.GetFullPath(qbFileName), file, StringComparison.OrdinalIgnoreCase))
                 throw new COMException("The QuickBooks company data file is already open and it is different from the one requested.", unchecked((int)0x80040403));
             string ticket = "{" + Guid.NewGuid().ToString() + "}";
-            lock (tickets) tickets.Add(ticket);
+            lock (tickets)
+            {
+                // A connection holds one session at a time, as QuickBooks' does.
+                if (tickets.Count > 0) throw new COMException("A session is already open on this connection.", unchecked((int)0x80040401));
+                tickets.Add(ticket);
+            }
             return ticket;
         }
 
         public void EndSession(string ticket)
         {
-            lock (tickets) tickets.Remove(ticket ?? "");
+            bool known;
+            lock (tickets) known = tickets.Remove(ticket ?? "");
+            if (!known) throw new COMException("Invalid ticket parameter.", unchecked((int)0x80040401));
         }
 
         public string GetCurrentCompanyFileName(string ticket)

@@ -168,7 +168,7 @@ namespace Rewards.QuickBooks
                 catch
                 { 
                 }
-                string ticket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
                 connectionResponse = rp.ProcessRequest(ticket, itemXmlDoc.OuterXml);
             }
             catch (Exception)

@@ -140,10 +140,15 @@ namespace Rewards.QuickBooks
             try
             {
                 Interop.QBXMLRP2.RequestProcessor2 qbRequestProcessor = CommonUtilities.GetInstance().QBRequestProcessor;
-                // The new ticket is used only for this request; it is not stored back, so
-                // CommonUtilities still holds the session ended just above.
-                qbRequestProcessor.EndSession(CommonUtilities.GetInstance().QBSessionTicket);
-                string ticket = qbRequestProcessor.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
+                // The stored session is ended, if there is one, and the new ticket is stored in its place.
+                try
+                {
+                    qbRequestProcessor.EndSession(CommonUtilities.GetInstance().QBSessionTicket);
+                }
+                catch
+                {
+                }
+                string ticket = CommonUtilities.GetInstance().QBSessionTicket = qbRequestProcessor.BeginSession(string.Empty, Interop.QBXMLRP2.QBFileMode.qbFileOpenDoNotCare);
 
                 connectionResponse = qbRequestProcessor.ProcessRequest(ticket, strXMLData);
             }
