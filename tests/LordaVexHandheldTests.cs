@@ -121,6 +121,21 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void CopyToDeviceTellsWhyTheOrdersCouldNotBeFetched()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.OpenHandheldPanel();
+                world.Control<CheckBox>("chkSalesOrder").Checked = true;
+                // QuickBooks' company file is closed after the program connected.
+                File.Move(world.Company, world.Company + ".closed");
+                var boxes = LordaVexWorld.Run(world.Control<Button>("btnCopytoDevice").PerformClick, shown => shown.Close());
+                Assert.Contains("no company file is open", Assert.Single(boxes));
+                Assert.False(File.Exists(Path.Combine(world.Device, "SalesOrder.xml")));
+            }
+        }
+
         /// <summary>
         /// Copy from device, naming the stock take's account when asked; returns the message
         /// boxes and the summary's seven counts.

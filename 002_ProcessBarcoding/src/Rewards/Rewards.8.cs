@@ -176,8 +176,9 @@ namespace Rewards
 
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
             else
@@ -287,9 +288,9 @@ namespace Rewards
             // Only active handheld customers go to the device. Both the customer row and its
             // address row must belong to the current company file.
             string sql = string.Format("select * from customer C , [Address] A  where C.IsHandheld='true' and C.IsActive ='true' And A.AddressID=C.AddressID and C.CompanyID = {0} and A.CompanyID = {0}", CommonUtilities.GetInstance().MidiQBFileID, CommonUtilities.GetInstance().MidiQBFileID);
+            SqlConnection sqlcon = new SqlConnection(DataBasePath);
             try
             {
-                SqlConnection sqlcon = new SqlConnection(DataBasePath);
                 sqlcon.Open();
                 SqlDataAdapter sqlda = new SqlDataAdapter(sql, sqlcon);
 
@@ -424,6 +425,10 @@ namespace Rewards
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            finally
+            {
+                sqlcon.Close();
             }
         }
         #endregion
@@ -609,6 +614,7 @@ namespace Rewards
                 }
                 catch (Exception Ex)
                 {
+                    errBuider.Append(Ex.Message);
                 }
             }
 
@@ -682,6 +688,7 @@ namespace Rewards
                 }
                 catch (Exception Ex)
                 {
+                    errBuider.Append(Ex.Message);
                 }
             }
 
@@ -737,6 +744,7 @@ namespace Rewards
                 }
                 catch (Exception Ex)
                 {
+                    errBuider.Append(Ex.Message);
                 }
 
             }
