@@ -122,6 +122,46 @@ namespace Tests
         }
 
         [Fact]
+        public void ASaleAndAnInvoiceThatCannotBeReadAreWarnedAndStayOnTheDevice()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                // The second sale and the second invoice carry a date written day first.
+                string sale = "<QbItemRef>" + Juice + "</QbItemRef><ItemFullName>Apple Juice 1L</ItemFullName><Quantity>1</Quantity><Amount>3.50</Amount><QbCustRefListID>" + Alice + "</QbCustRefListID><QbCustRefFullName>Alice Brown</QbCustRefFullName><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>";
+                world.Place("RewardsPDA_SRTable.xml", "<SalesRecieptID>1</SalesRecieptID>" + sale + "<TxnDate>2024-03-05</TxnDate>", "<SalesRecieptID>2</SalesRecieptID>" + sale + "<TxnDate>31/03/2024</TxnDate>");
+                world.Place("RewardsPDA_INVTable.xml", "<SalesRecieptID>7</SalesRecieptID>" + sale + "<TxnDate>2024-03-05</TxnDate>", "<SalesRecieptID>8</SalesRecieptID>" + sale + "<TxnDate>31/03/2024</TxnDate>");
+                world.OpenHandheldPanel();
+                string[] summary;
+                var boxes = CopyFromDevice(world, out summary);
+                Assert.Contains("Sales Receipt could not added to QuickBooks.Please try again.Please check the error logs.", boxes);
+                Assert.Contains("Invoices could not be added to QuickBooks.Please try again.Please check the error logs.", boxes);
+                Assert.Equal(new[] { "1", "1" }, summary.Take(2));
+                Assert.Equal(2, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog")));
+                Assert.Equal(new[] { "RewardsPDA_INVTable.xml", "RewardsPDA_SRTable.xml" }, Directory.GetFiles(world.Device).Select(Path.GetFileName).OrderBy(f => f));
+            }
+        }
+
+        [Fact]
+        public void SalesAndInvoicesWhileQuickBooksHasNoCompanyFileAreWarnedAndStayOnTheDevice()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                string sale = "<QbItemRef>" + Juice + "</QbItemRef><ItemFullName>Apple Juice 1L</ItemFullName><Quantity>1</Quantity><Amount>3.50</Amount><QbCustRefListID>" + Alice + "</QbCustRefListID><QbCustRefFullName>Alice Brown</QbCustRefFullName><TxnDate>2024-03-05</TxnDate><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>";
+                world.Place("RewardsPDA_SRTable.xml", "<SalesRecieptID>1</SalesRecieptID>" + sale);
+                world.Place("RewardsPDA_INVTable.xml", "<SalesRecieptID>7</SalesRecieptID>" + sale);
+                world.OpenHandheldPanel();
+                // QuickBooks' company file is closed after the program connected.
+                File.Move(world.Company, world.Company + ".closed");
+                string[] summary;
+                var boxes = CopyFromDevice(world, out summary);
+                Assert.Contains("Sales Receipt could not added to QuickBooks.Please try again.Please check the error logs.", boxes);
+                Assert.Contains("Invoices could not be added to QuickBooks.Please try again.Please check the error logs.", boxes);
+                Assert.Equal(new[] { "0", "0" }, summary.Take(2));
+                Assert.Equal(new[] { "RewardsPDA_INVTable.xml", "RewardsPDA_SRTable.xml" }, Directory.GetFiles(world.Device).Select(Path.GetFileName).OrderBy(f => f));
+            }
+        }
+
+        [Fact]
         public void CopyToDeviceTellsWhyTheOrdersCouldNotBeFetched()
         {
             using (LordaVexWorld world = new LordaVexWorld())

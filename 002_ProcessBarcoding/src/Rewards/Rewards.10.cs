@@ -25,8 +25,9 @@ namespace Rewards
             // single warning is shown at the end. Both copies of the file are deleted only if the
             // loop runs to the end.
             string strfilepath = Application.StartupPath + "\\RewardsPDA_SRTable.xml";
-            // Any exception other than a COM failure during a send lands in the empty catch at the
-            // end. No message is shown and neither file is deleted.
+            // Any exception, a COM failure during a send included, lands in the catch at the end.
+            // If the file was copied from the device, the error is logged and the warning shown;
+            // neither file is deleted.
             try
             {
                
@@ -255,10 +256,11 @@ namespace Rewards
                                 }
                                 catch (System.Runtime.InteropServices.COMException)
                                 {
-                                    // A COM failure stops the whole run. Later receipts are not
-                                    // sent, and neither the local copy nor the device file is
+                                    // A COM failure stops the whole run through the outer catch.
+                                    // Later receipts are not sent, the failure is logged and
+                                    // warned, and neither the local copy nor the device file is
                                     // deleted.
-                                    return;
+                                    throw;
                                 }                               
                             }
                             else
@@ -367,7 +369,7 @@ namespace Rewards
                                     catch (System.Runtime.InteropServices.COMException)
                                     {
                                      
-                                        return;
+                                        throw;
                                     }
                                 }
                                 else
@@ -497,7 +499,7 @@ namespace Rewards
                                     }
                                     catch (System.Runtime.InteropServices.COMException)
                                     {
-                                        return;
+                                        throw;
                                     }                                    
                                 }
                             }
@@ -660,7 +662,7 @@ namespace Rewards
                         }
                         catch (System.Runtime.InteropServices.COMException)
                         {
-                            return;
+                            throw;
                         }
                     }
                 }
@@ -683,8 +685,15 @@ namespace Rewards
                 // receipt in it has been tried.
                 rapi.DeleteDeviceFile("\\RewardsPDA_SRTable.xml");             
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A device without the file has nothing to send; any other failure is logged and
+                // warned.
+                if (System.IO.File.Exists(strfilepath))
+                {
+                    CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
+                    MessageBox.Show("Sales Receipt could not added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
             }
 
         }

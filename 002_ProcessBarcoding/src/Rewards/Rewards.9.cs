@@ -24,12 +24,12 @@ namespace Rewards
         /// </summary>
         private void InvoicAddQuery()
         {
-            // Any exception that escapes the inner handlers lands in the empty catch at the end.
-            // The method then stops without a message, and neither copy of the file is deleted.
+            // Any exception that escapes the inner handlers, a COM failure included, lands in the
+            // catch at the end. The method then stops; if the file was copied from the device, the
+            // error is logged and the warning shown, and neither copy of the file is deleted.
+            string strCustomersFilePath = string.Empty;
             try
             {
-                string strCustomersFilePath;
-
                 // The device file is copied next to the executable under the same name. Both
                 // copies are removed only after the whole table has been processed.
                 strCustomersFilePath = System.Windows.Forms.Application.StartupPath + "\\RewardsPDA_INVTable.xml";
@@ -427,10 +427,10 @@ namespace Rewards
                                 }
                                 catch (System.Runtime.InteropServices.COMException)
                                 {
-                                    // A COM failure ends the whole method here: later receipts are
-                                    // not sent, no warning is shown, and neither copy of the file
-                                    // is deleted.
-                                    return;
+                                    // A COM failure ends the whole method through the outer
+                                    // catch: later receipts are not sent, the failure is logged
+                                    // and warned, and neither copy of the file is deleted.
+                                    throw;
                                 }
                             }
                             else
@@ -651,7 +651,7 @@ namespace Rewards
                                     }
                                     catch (System.Runtime.InteropServices.COMException)
                                     {
-                                        return;
+                                        throw;
                                     }
                                 }
                                 else
@@ -891,7 +891,7 @@ namespace Rewards
                                     }
                                     catch (System.Runtime.InteropServices.COMException)
                                     {
-                                        return;
+                                        throw;
                                     }
                                 }
                         }
@@ -1198,7 +1198,7 @@ namespace Rewards
                         }
                         catch (System.Runtime.InteropServices.COMException)
                         {
-                            return;
+                            throw;
 
                         }
                     }
@@ -1227,9 +1227,15 @@ namespace Rewards
                 // catch swallows the exception.
                 rapi.DeleteDeviceFile("\\RewardsPDA_INVTable.xml");
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                // A device without the file has nothing to send; any other failure is logged and
+                // warned.
+                if (System.IO.File.Exists(strCustomersFilePath))
+                {
+                    CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
+                    MessageBox.Show("Invoices could not be added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
             }
 
         }
