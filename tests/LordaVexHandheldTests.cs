@@ -162,6 +162,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ASaleAndAnInvoiceWithOnlyTheClassNameGoToQuickBooksInThatClass()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                string sale = "<QbItemRef>" + Juice + "</QbItemRef><ItemFullName>Apple Juice 1L</ItemFullName><Quantity>1</Quantity><Amount>3.50</Amount><QbCustRefListID>" + Alice + "</QbCustRefListID><QbCustRefFullName>Alice Brown</QbCustRefFullName><QbClassRefFullName>Store</QbClassRefFullName><TxnDate>2024-03-05</TxnDate><PaymentMethodRef>80000013-1709301600</PaymentMethodRef>";
+                world.Place("RewardsPDA_SRTable.xml", "<SalesRecieptID>1</SalesRecieptID>" + sale, "<SalesRecieptID>2</SalesRecieptID>" + sale);
+                world.Place("RewardsPDA_INVTable.xml", "<SalesRecieptID>7</SalesRecieptID>" + sale);
+                world.OpenHandheldPanel();
+                string[] summary;
+                var boxes = CopyFromDevice(world, out summary);
+                Assert.Empty(boxes);
+                Assert.Equal(new[] { "2", "1" }, summary.Take(2));
+                var company = world.CompanyXml();
+                Assert.Equal(new[] { "Store", "Store" }, company.SelectNodes("/*/SalesReceiptRet[TxnDate='2024-03-05']/ClassRef/FullName").Cast<System.Xml.XmlNode>().Select(n => n.InnerText));
+                string invoice = (string)world.Sql("SELECT TxnID FROM TransList WHERE SalesOrInvoiceID = @v0", "7");
+                Assert.Equal("Store", company.SelectSingleNode("/*/InvoiceRet[TxnID='" + invoice + "']/ClassRef/FullName").InnerText);
+            }
+        }
+
+        [Fact]
         public void CopyToDeviceTellsWhyTheOrdersCouldNotBeFetched()
         {
             using (LordaVexWorld world = new LordaVexWorld())

@@ -76,7 +76,7 @@ namespace Rewards
                         XmlElement classRef = null;
                         // ClassRef and SalesRepRef exist only when the device table has those
                         // columns. Without them the request leaves those elements out.
-                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") )
+                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             classRef = reqXML.CreateElement("ClassRef");
                         }
@@ -90,7 +90,7 @@ namespace Rewards
                         // The header elements are appended now, in this order, and filled in later
                         // through the same references. Every SalesReceiptLineAdd is appended after
                         // them, so the lines always follow the header fields.
-                        if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
+                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             salesReceiptAdd.AppendChild(classRef);
                         }
@@ -530,7 +530,7 @@ namespace Rewards
                         XmlElement salesReceiptLineAdd = reqXML.CreateElement("SalesReceiptLineAdd");
                         XmlElement itemRef = reqXML.CreateElement("ItemRef");
                         XmlElement classRef = null;
-                        if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
+                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             classRef = reqXML.CreateElement("ClassRef");
                         }
@@ -542,7 +542,7 @@ namespace Rewards
                             salesRepRef = reqXML.CreateElement("SalesRepRef");
                         }
                         XmlElement paymentMethodRef = reqXML.CreateElement("PaymentMethodRef");
-                        if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
+                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             salesReceiptAdd.AppendChild(classRef);
                         }

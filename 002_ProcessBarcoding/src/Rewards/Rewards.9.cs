@@ -96,10 +96,9 @@ namespace Rewards
 
                         XmlElement ClassRef = null;
 
-                        // ClassRef exists only when the QbClassRefListID column does. The later
-                        // FullName code appends to this element, so it relies on both class
-                        // columns being present together.
-                        if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
+                        // ClassRef exists only when a class column does; the ListID and FullName
+                        // code below append to it.
+                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             ClassRef = Doc.CreateElement("ClassRef");
                             InvoiceAddRq.AppendChild(ClassRef);
@@ -935,7 +934,7 @@ namespace Rewards
 
                         XmlElement ClassRef = null;
 
-                        if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
+                        if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             ClassRef = Doc.CreateElement("ClassRef");
                             InvoiceAddRq.AppendChild(ClassRef);
