@@ -35,9 +35,11 @@ namespace Rewards
                 // replaces any file left from an earlier run.
                 rapi.CopyFileFromDevice(strfilepath, "\\RewardsPDA_SRTable.xml", true);              
                 DataSet ds = new DataSet();
-                // ds.Tables[0] below assumes the XML yields at least one table. If it yields none,
-                // the outer catch ends the method and both files stay in place.
+                // A file that yields no table has no receipt to send; the method ends and both
+                // files stay in place.
                 ds.ReadXml(strfilepath);
+                if (ds.Tables.Count == 0)
+                    return;
                 int nSalesreceiptId = 0;
                 string response = null;
                 string logStatus = string.Empty;

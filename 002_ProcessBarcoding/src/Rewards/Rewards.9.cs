@@ -36,9 +36,11 @@ namespace Rewards
                 rapi.CopyFileFromDevice(strCustomersFilePath, "\\RewardsPDA_INVTable.xml", true);
 
                 DataSet ds = new DataSet();
-                // ds.Tables[0] is read without a check, so a file that yields no table throws here
-                // and ends the run through the outer catch.
+                // A file that yields no table has no invoice to send; the run ends and both copies
+                // stay in place.
                 ds.ReadXml(strCustomersFilePath);
+                if (ds.Tables.Count == 0)
+                    return;
                 int InvoiceID = 0;
                 string responseInvoice = null;
                 // Collects the text "Error" for failed invoices, and any non-empty value at the
@@ -1223,7 +1225,7 @@ namespace Rewards
                 {
                 }
                 // Removing the device file sits outside any inner try; if it throws, the outer
-                // catch swallows the exception.
+                // catch logs and warns.
                 rapi.DeleteDeviceFile("\\RewardsPDA_INVTable.xml");
             }
             catch (System.Exception ex)
