@@ -31,16 +31,16 @@ namespace FensaVia
 
                 switch (args[0])
                 {
-                    // On older Windows "install" does the same unsubscribe and unregister as
-                    // "uninstall".
+                    // On older Windows "install" registers and subscribes as InstallBarcodeScanner
+                    // does, without the UAC launcher.
                     case "relaunch":
                     case "install":
                         {
-                            // Unsubscribe must finish before unregistering, so the second process
+                            // Registering must finish before subscribing, so the second process
                             // is started only after this one exits.
-                            Process proc = Process.Start(barcodeScannerPath, "-silent -unsubscribe");
+                            Process proc = Process.Start(barcodeScannerPath, "-silent -regserver");
                             proc.WaitForExit();
-                            Process.Start(barcodeScannerPath, "-silent -unregserver");
+                            Process.Start(barcodeScannerPath, "-subscribe");
                             break;
                         }
                     case "uninstall":
