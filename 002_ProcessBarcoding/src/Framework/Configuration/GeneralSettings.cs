@@ -22,12 +22,11 @@ namespace Framework.Configuration
         }
 
         [ConfigurationProperty("FTPPassword", DefaultValue = "#")]
-        [IntegerValidator(ExcludeRange = false, MinValue = 0, MaxValue = 8)]
-        public int FTPPassword
+        public string FTPPassword
         {
             get
             {
-                return (int)this["FTPPassword"];
+                return (string)this["FTPPassword"];
             }
             set
             {
