@@ -65,13 +65,14 @@ namespace Rewards
         #region CID1
         /// <summary>
         /// Returns text such as " CompanyID = 12 " for use in a WHERE clause. When no ID is known,
-        /// MidiQBFileID looks it up first, and an empty result leaves "CompanyID =" with nothing
-        /// after it.
+        /// MidiQBFileID looks it up first, and an empty result gives " CompanyID IS NULL ", the
+        /// rows that belong to no company file.
         /// </summary>
         public string GetCompanyIDCriteria()
         {
-            return string.Format(" {0} = {1} ", "CompanyID",
-                GetInstance().MidiQBFileID);
+            string companyID = GetInstance().MidiQBFileID;
+            return companyID == string.Empty ? " CompanyID IS NULL " : string.Format(" {0} = {1} ", "CompanyID",
+                companyID);
         }
         #endregion
         #region EL1 Log Error in Database Methods.
@@ -86,11 +87,12 @@ namespace Rewards
             {
                 sqlConnection.Open();
                 string computerName = WindowsIdentity.GetCurrent().Name.ToString();
-                // CompanyID is appended as raw text, not as a parameter, so it must be numeric. If
-                // MidiQBFileID is empty, the statement ends in ",)" and the insert fails.
-                string strInsert = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError," +
-                    GetInstance().MidiQBFileID + ")";
+                // CompanyID is a parameter. When no company file ID is known yet, the row is
+                // stored with a NULL CompanyID.
+                string companyID = GetInstance().MidiQBFileID;
+                string strInsert = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError,@CompanyID)";
                 SqlCommand sqlCommand = new SqlCommand(strInsert, sqlConnection);
+                sqlCommand.Parameters.AddWithValue("@CompanyID", companyID == string.Empty ? (object)DBNull.Value : companyID);
                 sqlCommand.Parameters.AddWithValue("@ClientID", computerName);
                 // A null message is stored as an empty string, because AddWithValue with a null
                 // value would send no parameter value at all.
