@@ -114,6 +114,42 @@ namespace Tests
         }
 
         [Fact]
+        public void UpdateListsFindsTheBarcodeAfterAnotherCustomField()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                var company = world.CompanyXml();
+                var barcode = company.SelectSingleNode("/*/ItemServiceRet[Name='Gift Wrapping']/DataExtRet");
+                var colour = (System.Xml.XmlElement)barcode.CloneNode(true);
+                colour["DataExtName"].InnerText = "Colour";
+                colour["DataExtValue"].InnerText = "Red";
+                barcode.ParentNode.InsertBefore(colour, barcode);
+                company.Save(world.Company);
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                Assert.Equal(new[] { "9300000000024" }, Rows(world, "SELECT Barcode FROM Item WHERE Name = @v0", "Gift Wrapping"));
+            }
+        }
+
+        [Fact]
+        public void UpdateListsTakesTheSalesDetailsOfAnItemWithSeparateSalesAndPurchase()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                var company = world.CompanyXml();
+                var item = company.SelectSingleNode("/*/ItemOtherChargeRet[Name='Delivery Fee']");
+                var both = company.CreateElement("SalesAndPurchase");
+                both.InnerXml = "<SalesDesc>Home delivery</SalesDesc><SalesPrice>5.00</SalesPrice><IncomeAccountRef><FullName>Sales</FullName></IncomeAccountRef>"
+                    + "<PurchaseDesc>Courier</PurchaseDesc><PurchaseCost>3.00</PurchaseCost><ExpenseAccountRef><FullName>Cost of Goods Sold</FullName></ExpenseAccountRef>";
+                item.ReplaceChild(both, item["SalesOrPurchase"]);
+                company.Save(world.Company);
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                Assert.Equal(new[] { "Home delivery;5" }, Rows(world, "SELECT SalesDescription, SalesPrice FROM Item WHERE Name = @v0", "Delivery Fee"));
+            }
+        }
+
+        [Fact]
         public void UpdateListsWritesEachListWithMembershipDatesAndBarcodesAndTheNote()
         {
             using (LordaVexWorld world = new LordaVexWorld())

@@ -12,6 +12,12 @@ namespace Rewards
     public partial class Rewards : System.Windows.Forms.Form
     {
         /// <summary>
+        /// An item's custom field named barcode, in any case and with any spaces, wherever it
+        /// stands among the item's custom fields.
+        /// </summary>
+        private const string BarcodeDataExt = "DataExtRet[translate(DataExtName, 'BARCODE ', 'barcode') = 'barcode']";
+
+        /// <summary>
         /// Pulls every item from the open company file in a single ItemQueryRq and logs any error
         /// status. It then walks each item kind in turn and either inserts or updates the SQL row
         /// keyed by ListID within the current company. Each pass reads the same set of fields; only
@@ -245,22 +251,21 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("SalesOrPurchase/Desc") != null)
+                    if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString() != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString();
                         }
                     }
 
-                    if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
+                    if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString() != "")
                         {
-                            // Price is read only from SalesOrPurchase. An item set up with
-                            // SalesAndPurchase carries its price under a different path, so
-                            // SalesPrice stays empty for it.
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            // An item set up with separate sales and purchase details carries
+                            // its sales description and price under SalesAndPurchase instead.
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString();
                         }
                     }
 
@@ -272,18 +277,16 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                // Only the first DataExtRet under the item is examined. The name
-                                // is lowercased and stripped of spaces before comparing, so "Bar
-                                // Code" and "BARCODE" both match. If the first custom field has
-                                // any other name, A_A_Value stays empty even when a barcode field
-                                // follows it.
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                // The barcode field is found among all the item's custom fields.
+                                // The name is lowercased and stripped of spaces before comparing,
+                                // so "Bar Code" and "BARCODE" both match.
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -388,19 +391,19 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("SalesOrPurchase/Desc") != null)
+                    if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString() != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString();
                         }
                     }
 
-                    if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
+                    if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString() != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString();
                         }
                     }
 
@@ -412,13 +415,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
 
                             }
                         }
@@ -554,13 +557,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -591,8 +594,8 @@ namespace Rewards
                 foreach (XmlNode Node1 in doc.SelectNodes("/QBXML/QBXMLMsgsRs/ItemQueryRs/ItemNonInventoryRet"))
                 {
 
-                    // Non-inventory items take description and price from SalesOrPurchase, as
-                    // services and other charges do.
+                    // Non-inventory items take description and price from SalesOrPurchase or
+                    // SalesAndPurchase, as services and other charges do.
                     string ListID = ""; string EditSequence = ""; string ShortName = ""; string FullName = ""; string IsActive = ""; string Description = ""; string SalesPrice = "";
                     string Amount_Included_VAT = ""; System.DateTime SQL_TimeCreated = new System.DateTime(); System.DateTime SQL_TimeModified = new System.DateTime(); string A_A_Value = "";
                     string SalesTaxCodeRef_FulLName = ""; string TempSQL_ID = "";
@@ -661,19 +664,19 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("SalesOrPurchase/Desc") != null)
+                    if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString() != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString();
                         }
                     }
 
-                    if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
+                    if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString() != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString();
                         }
                     }
 
@@ -685,13 +688,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -815,13 +818,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -943,13 +946,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -1071,13 +1074,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -1201,13 +1204,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
@@ -1329,13 +1332,13 @@ namespace Rewards
                         }
                     }
 
-                    if (Node1.SelectSingleNode("DataExtRet/DataExtValue") != null)
+                    if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue") != null)
                     {
-                        if (Node1.SelectSingleNode("DataExtRet/DataExtName") != null)
+                        if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
                             {
-                                if ((Node1.SelectSingleNode("DataExtRet/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode("DataExtRet/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
                             }
                         }
                     }
