@@ -149,6 +149,40 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Updates the lists, makes Apple Juice a point item with no type, as the barcode reader
+        /// stores an item it adds, adds the sale for Alice today and updates again.
+        /// </summary>
+        static List<string> UpdateWithASaleOfAPointItemWithoutAType(LordaVexWorld world, string kind)
+        {
+            Note(new DateTime(2024, 1, 1, 9, 0, 0));
+            Update(world);
+            world.Sql("UPDATE Item SET Type = @v0, IsPoint = @v1, PointRatio = @v2 WHERE Name = @v3", "", 1, 0.1, "Apple Juice 1L");
+            Interop.QBXMLRP2.QBEngine.Process("<?xml version=\"1.0\"?><?qbxml version=\"7.0\"?><QBXML><QBXMLMsgsRq onError=\"stopOnError\"><" + kind + "AddRq><" + kind + "Add><CustomerRef><FullName>Alice Brown</FullName></CustomerRef><TxnDate>"
+                + DateTime.Today.ToString("yyyy-MM-dd") + "</TxnDate><" + kind + "LineAdd><ItemRef><FullName>Apple Juice 1L</FullName></ItemRef><Quantity>2</Quantity></" + kind + "LineAdd></" + kind + "Add></" + kind + "AddRq></QBXMLMsgsRq></QBXML>");
+            return Update(world);
+        }
+
+        [Fact]
+        public void AnInvoiceOfAPointItemWithoutATypeIsRecordedWithoutPoints()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Assert.Equal(new[] { "Data saved successfully." }, UpdateWithASaleOfAPointItemWithoutAType(world, "Invoice"));
+                Assert.Equal(new[] { "Invoice;Apple Juice 1L;2;0;0" }, Rows(world, "SELECT Type, Name, ItemQuantity, TxnValue, PointsValue FROM PointsRegister"));
+            }
+        }
+
+        [Fact]
+        public void ASalesReceiptOfAPointItemWithoutATypeIsRecordedWithoutPoints()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Assert.Equal(new[] { "Data saved successfully." }, UpdateWithASaleOfAPointItemWithoutAType(world, "SalesReceipt"));
+                Assert.Equal(new[] { "SalesReceipt;Apple Juice 1L;2;0;0" }, Rows(world, "SELECT Type, Name, ItemQuantity, TxnValue, PointsValue FROM PointsRegister"));
+            }
+        }
+
         [Fact]
         public void UpdateListsWritesEachListWithMembershipDatesAndBarcodesAndTheNote()
         {

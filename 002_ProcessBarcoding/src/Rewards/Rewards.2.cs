@@ -270,11 +270,12 @@ namespace Rewards
                                                     itemQty = itemNode.SelectSingleNode("Quantity").InnerText.ToString();
                                                 }
                                             }
-                                            // Without an Amount the line is still written, with
-                                            // empty TxnValue and PointsValue.
+                                            // Without an Amount, or without a stored SalesPrice of
+                                            // the item, the line is still written, with empty
+                                            // TxnValue and PointsValue.
                                             if (itemNode.SelectSingleNode("Amount") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("Amount").InnerText.ToString() != "")
+                                                if (itemNode.SelectSingleNode("Amount").InnerText.ToString() != "" && itemAmt != "")
                                                 {
                                                     TxnValue = itemAmt.ToString();
 

@@ -287,12 +287,13 @@ namespace Rewards
                                                                 ItemQuantity = oNode2.SelectSingleNode("Quantity").InnerText.ToString();
                                                             }
                                                         }
-                                                        // When the line has no Amount, PointsValue and
-                                                        // TxnValue stay empty and the row is still written
-                                                        // with empty strings.
+                                                        // When the line has no Amount, or the item has no
+                                                        // stored SalesPrice, PointsValue and TxnValue stay
+                                                        // empty and the row is still written with empty
+                                                        // strings.
                                                         if (oNode2.SelectSingleNode("Amount") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("Amount").InnerText.ToString() != "")
+                                                            if (oNode2.SelectSingleNode("Amount").InnerText.ToString() != "" && ItemSalesPrice != "")
                                                             {
                                                                 TxnValue = ItemSalesPrice.ToString();
                                                                 // Ratio, price and quantity are parsed with the
