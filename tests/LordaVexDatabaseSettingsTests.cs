@@ -77,6 +77,9 @@ namespace Tests
             {
                 Type(databases, database);
                 LordaVexUi.Get<Button>(dialog, "buttonSave").PerformClick();
+                // A save that fails leaves the dialog open, as Cancel would close it.
+                if (dialog.Visible)
+                    dialog.Close();
             };
             return LordaVexUi.Drive(LordaVexUi.Get<ToolStripMenuItem>(main, "DatabaseToolStripMenuItem").PerformClick, steps).ToArray();
         }
@@ -119,6 +122,42 @@ namespace Tests
             Assert.Equal("Windows", CommonUtilities.GetAppSettingValue("AuthMode"));
             Assert.Equal(created, CommonUtilities.GetAppSettingValue("DBName"));
             Assert.Equal(0, Convert.ToInt32(LordaVexUi.Scalar(created, "SELECT COUNT(*) FROM Item")));
+        }
+
+        [Fact]
+        public void SqlLoginSetsUpTheNewDatabaseWhereTheWindowsUserCannotSignIn()
+        {
+            string created = "LordaVexSqlOnly" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string users = Environment.GetEnvironmentVariable("NTLM_USER_FILE");
+            // This Windows user has no sign-in to the server; no pooled connection signs in for it.
+            Environment.SetEnvironmentVariable("NTLM_USER_FILE", null);
+            SqlConnection.ClearAllPools();
+            try
+            {
+                Assert.Equal(new[] { "Database Settings saved successfully." }, SaveThroughTheMenu(created, true));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
+            }
+            Assert.Equal(0, Convert.ToInt32(LordaVexUi.Scalar(created, "SELECT COUNT(*) FROM customer")));
+        }
+
+        [Fact]
+        public void SavingWithoutTheSchemaScriptIsNotShownAsSaved()
+        {
+            string created = "LordaVexNoScript" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            File.Move(schema, schema + ".away");
+            try
+            {
+                string[] boxes = SaveThroughTheMenu(created, true);
+                Assert.DoesNotContain("Database Settings saved successfully.", boxes);
+                Assert.Equal("Database Settings could not saved successfully.Please try again", boxes.Last());
+            }
+            finally
+            {
+                File.Move(schema + ".away", schema);
+            }
         }
     }
 }

@@ -669,9 +669,9 @@ namespace LordaVex
                     CommonUtilities.UpdateAppSettings("Pwd", "");
                     CommonUtilities.UpdateAppSettings("AuthMode", "Windows");
                 }
-                // The name is saved before the create and script steps. ExecuteAfterSql handles
-                // its own SQL errors, so a failed create or script does not make this method
-                // return false.
+                // The name is saved before the create and script steps. A failed create or script
+                // makes this method return false, except for a database or table that already
+                // exists.
                 CommonUtilities.UpdateAppSettings("DBName", strdatabasename);
 
                 //To create a new DB if it doesnt exist
@@ -983,15 +983,13 @@ namespace LordaVex
             }
             else
             {
-                // Statements always run against the instance found on this machine using the
-                // current Windows login, whatever server or login the dialog shows.
+                // Statements run on the saved server with the saved login: a SQL login when a
+                // user name is saved, else the current Windows login.
                 String strConn = String.Empty;
 
-                // To form connection string for the local server instance
-                strConn = "Data Source=devhost.example;Initial Catalog=master;Integrated Security=True";
-                // Data Source becomes the machine and instance found above, for example
-                // "PC1\SQLEXPRESS".
-                strConn = strConn.Replace("devhost.example", strMachine);
+                // To form connection string for the saved server
+                string strUser = CommonUtilities.GetAppSettingValue("UserName");
+                strConn = BuildConnectionString(CommonUtilities.GetAppSettingValue("DatabaseServer"), "master", strUser != string.Empty ? strUser : null, CommonUtilities.GetAppSettingValue("Pwd"));
 
                 SqlConnection conn = new SqlConnection(strConn);
                 SqlCommand SQLcmd = new SqlCommand(Sql, conn);
@@ -1002,18 +1000,25 @@ namespace LordaVex
                     // exist by this point. That is why CREATE DATABASE is sent with "master" as
                     // its database.
                     SQLcmd.Connection.ChangeDatabase(DatabaseName);
-                    // If GetSql returned null, executing fails and the error is caught below, like
-                    // any SQL error.
+                    // If GetSql returned null, executing fails and the error reaches the caller,
+                    // like any SQL error.
                     SQLcmd.ExecuteNonQuery();
                     SQLcmd.Connection.Close();
                 }
-                catch (System.Data.SqlClient.SqlException)
+                catch (System.Data.SqlClient.SqlException excep)
                 {
-
+                    // A database (1801) or table (2714) that already exists is kept, as when an
+                    // existing database is saved again; any other error fails the save.
+                    if (excep.Number != 1801 && excep.Number != 2714)
+                        throw;
                 }
                 catch (Exception)
                 {
-
+                    throw;
+                }
+                finally
+                {
+                    conn.Close();
                 }
             }
         }
