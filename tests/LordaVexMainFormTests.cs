@@ -114,6 +114,76 @@ namespace Tests
         }
 
         [Fact]
+        public void UpdateListsFindsTheBarcodeAfterAnotherCustomField()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                var company = world.CompanyXml();
+                var barcode = company.SelectSingleNode("/*/ItemServiceRet[Name='Gift Wrapping']/DataExtRet");
+                var colour = (System.Xml.XmlElement)barcode.CloneNode(true);
+                colour["DataExtName"].InnerText = "Colour";
+                colour["DataExtValue"].InnerText = "Red";
+                barcode.ParentNode.InsertBefore(colour, barcode);
+                company.Save(world.Company);
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                Assert.Equal(new[] { "9300000000024" }, Rows(world, "SELECT Barcode FROM Item WHERE Name = @v0", "Gift Wrapping"));
+            }
+        }
+
+        [Fact]
+        public void UpdateListsTakesTheSalesDetailsOfAnItemWithSeparateSalesAndPurchase()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                var company = world.CompanyXml();
+                var item = company.SelectSingleNode("/*/ItemOtherChargeRet[Name='Delivery Fee']");
+                var both = company.CreateElement("SalesAndPurchase");
+                both.InnerXml = "<SalesDesc>Home delivery</SalesDesc><SalesPrice>5.00</SalesPrice><IncomeAccountRef><FullName>Sales</FullName></IncomeAccountRef>"
+                    + "<PurchaseDesc>Courier</PurchaseDesc><PurchaseCost>3.00</PurchaseCost><ExpenseAccountRef><FullName>Cost of Goods Sold</FullName></ExpenseAccountRef>";
+                item.ReplaceChild(both, item["SalesOrPurchase"]);
+                company.Save(world.Company);
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Assert.Equal(new[] { "Data saved successfully." }, Update(world));
+                Assert.Equal(new[] { "Home delivery;5" }, Rows(world, "SELECT SalesDescription, SalesPrice FROM Item WHERE Name = @v0", "Delivery Fee"));
+            }
+        }
+
+        /// <summary>
+        /// Updates the lists, makes Apple Juice a point item with no type, as the barcode reader
+        /// stores an item it adds, adds the sale for Alice today and updates again.
+        /// </summary>
+        static List<string> UpdateWithASaleOfAPointItemWithoutAType(LordaVexWorld world, string kind)
+        {
+            Note(new DateTime(2024, 1, 1, 9, 0, 0));
+            Update(world);
+            world.Sql("UPDATE Item SET Type = @v0, IsPoint = @v1, PointRatio = @v2 WHERE Name = @v3", "", 1, 0.1, "Apple Juice 1L");
+            Interop.QBXMLRP2.QBEngine.Process("<?xml version=\"1.0\"?><?qbxml version=\"7.0\"?><QBXML><QBXMLMsgsRq onError=\"stopOnError\"><" + kind + "AddRq><" + kind + "Add><CustomerRef><FullName>Alice Brown</FullName></CustomerRef><TxnDate>"
+                + DateTime.Today.ToString("yyyy-MM-dd") + "</TxnDate><" + kind + "LineAdd><ItemRef><FullName>Apple Juice 1L</FullName></ItemRef><Quantity>2</Quantity></" + kind + "LineAdd></" + kind + "Add></" + kind + "AddRq></QBXMLMsgsRq></QBXML>");
+            return Update(world);
+        }
+
+        [Fact]
+        public void AnInvoiceOfAPointItemWithoutATypeIsRecordedWithoutPoints()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Assert.Equal(new[] { "Data saved successfully." }, UpdateWithASaleOfAPointItemWithoutAType(world, "Invoice"));
+                Assert.Equal(new[] { "Invoice;Apple Juice 1L;2;0;0" }, Rows(world, "SELECT Type, Name, ItemQuantity, TxnValue, PointsValue FROM PointsRegister"));
+            }
+        }
+
+        [Fact]
+        public void ASalesReceiptOfAPointItemWithoutATypeIsRecordedWithoutPoints()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Assert.Equal(new[] { "Data saved successfully." }, UpdateWithASaleOfAPointItemWithoutAType(world, "SalesReceipt"));
+                Assert.Equal(new[] { "SalesReceipt;Apple Juice 1L;2;0;0" }, Rows(world, "SELECT Type, Name, ItemQuantity, TxnValue, PointsValue FROM PointsRegister"));
+            }
+        }
+
+        [Fact]
         public void UpdateListsWritesEachListWithMembershipDatesAndBarcodesAndTheNote()
         {
             using (LordaVexWorld world = new LordaVexWorld())
