@@ -84,6 +84,17 @@ namespace Tests
             return Delegate.CreateDelegate(type, Form, typeof(Rewards.Rewards).GetMethod(method, Members));
         }
 
+        /// <summary>
+        /// The program's database connections from now on share a pool of that many, with a short
+        /// wait for a free one, so that a connection left open keeps its place.
+        /// </summary>
+        public void Pool(int size)
+        {
+            string pooled = LordaVexUi.SqlServer(Database) + ";Max Pool Size=" + size + ";Connect Timeout=3";
+            typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), pooled);
+            Set("DataBasePath", pooled);
+        }
+
         public T Control<T>(string name) where T : Control
         {
             return LordaVexUi.Get<T>(Form, name);
