@@ -326,6 +326,10 @@ namespace Rewards
                 MessageBox.Show("Please make sure SQL Server is Running....", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
+            finally
+            {
+                objConnection.Close();
+            }
             // This runs after both success and a caught failure, so the menu and loading indicator
             // are always restored.
             this.msfile.Enabled = true;
