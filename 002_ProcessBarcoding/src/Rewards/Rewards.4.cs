@@ -18,10 +18,10 @@ namespace Rewards
             Cmd.Parameters.AddWithValue("@SalesDescription", SalesOrPurchaseDesc.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
             Cmd.Parameters.AddWithValue("@SalesPrice", SalesOrPurchasePrice.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
             Cmd.Parameters.AddWithValue("@AmountsIncTax", AmountIncludesVAT.Trim().Replace("'", ""));
-            // Dates go as text with the time of day dropped; "/" takes the current culture's date
-            // separator, and SQL Server reads the text by its own date format setting.
-            Cmd.Parameters.AddWithValue("@DateCreated", TimeCreated.ToString("MM/dd/yyyy"));
-            Cmd.Parameters.AddWithValue("@DateModified", TimeModified.ToString("MM/dd/yyyy"));
+            // Dates go as datetime values with their time of day, not as text that the culture and
+            // the server's date format would read differently.
+            Cmd.Parameters.AddWithValue("@DateCreated", TimeCreated);
+            Cmd.Parameters.AddWithValue("@DateModified", TimeModified);
             Cmd.Parameters.AddWithValue("@Type", type ?? string.Empty);
             // An empty barcode is stored as NULL, while a null type or tax code becomes an empty
             // string.
@@ -47,8 +47,8 @@ namespace Rewards
             Cmd.Parameters.AddWithValue("@SalesDescription", SalesOrPurchaseDesc.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
             Cmd.Parameters.AddWithValue("@SalesPrice", SalesOrPurchasePrice.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
             Cmd.Parameters.AddWithValue("@AmountsIncTax", AmountIncludesVAT.Trim().Replace("'", ""));
-            Cmd.Parameters.AddWithValue("@DateCreated", TimeCreated.ToString("MM/dd/yyyy"));
-            Cmd.Parameters.AddWithValue("@DateModified", TimeModified.ToString("MM/dd/yyyy"));
+            Cmd.Parameters.AddWithValue("@DateCreated", TimeCreated);
+            Cmd.Parameters.AddWithValue("@DateModified", TimeModified);
             Cmd.Parameters.AddWithValue("@Barcode", string.IsNullOrEmpty(Barcode) ? (object)DBNull.Value : Barcode);
             Cmd.Parameters.AddWithValue("@SalesTaxCode", SalesTaxCode ?? string.Empty);
             // The match uses ListID as given, while InsertItem stores it trimmed and without
