@@ -128,7 +128,7 @@ namespace Rewards
                     }
                     else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Date of Expiry".Trim().ToLower())
                     {
-                        DateTime date = Convert.ToDateTime(dtSerch.Text.ToString());
+                        DateTime date = dtSerch.Value;
                         // dtSerch.Text is cleared at 126, so the label keeps the chosen date for
                         // the finally block at 244 to put back into the picker.
                         lblhidedate.Text = dtSerch.Text;
@@ -159,7 +159,7 @@ namespace Rewards
                     }
                     else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Modified from".Trim().ToLower())
                     {
-                            DateTime date = Convert.ToDateTime(dtSerch.Text.ToString());
+                            DateTime date = dtSerch.Value;
                             lblhidedate.Text = dtSerch.Text;
                             if (ctype.ToString() == "")
                             {
@@ -559,6 +559,10 @@ namespace Rewards
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+                finally
+                {
+                    SqlCon.Close();
                 }
             }
         }

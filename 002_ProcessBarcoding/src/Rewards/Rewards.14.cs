@@ -94,7 +94,7 @@ namespace Rewards
                 }
                 else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Date of Expiry".Trim().ToLower())
                 {
-                    DateTime dRefix = Convert.ToDateTime(dtSerch.Text.ToString());
+                    DateTime dRefix = dtSerch.Value;
                     lblhidedate.Text = dtSerch.Text;
                     if (strCusType.ToString() == "")
                         str += " RCExpiryDate='" + dRefix.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "' ";
@@ -117,7 +117,7 @@ namespace Rewards
                 }
                 else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Modified from".Trim().ToLower())
                 {
-                    DateTime dRefix = Convert.ToDateTime(dtSerch.Text.ToString());
+                    DateTime dRefix = dtSerch.Value;
                     lblhidedate.Text = dtSerch.Text;
                     if (strCusType.ToString() == "")
                         str += " DateModified >='" + dRefix.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "'";
