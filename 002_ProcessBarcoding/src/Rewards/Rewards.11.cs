@@ -15,11 +15,12 @@ namespace Rewards
         /// <summary>
         /// Copies the customer details file from the handheld, rewrites the matching local customer
         /// rows, then sends up to two CustomerMod requests per row to QuickBooks: customer type
-        /// first, then terms. Any exception other than a COMException is swallowed by the outer
-        /// catch.
+        /// first, then terms. A failure after the file was copied is logged and warned by the outer
+        /// catch; the database connections are closed however the method ends.
         /// </summary>
         private void CustomerToQuickBookQuery()
         {
+            SqlConnection dbConn1 = null, dbConn = null;
             try
             {
                 string fullImportFilePath = Application.StartupPath + "\\RewardsPDA_CustomerDetails.xml";
@@ -31,9 +32,9 @@ namespace Rewards
                 // ReadXml infers the schema from the file, so which columns exist depends on what
                 // the device wrote. That is why every optional field is guarded with
                 // Columns.Contains. A file with no table makes Tables[0] throw, which the outer
-                // catch absorbs.
+                // catch reports.
                 dsCustomerDetails.ReadXml(fullImportFilePath);
-                SqlConnection dbConn1 = new SqlConnection(DataBasePath);
+                dbConn1 = new SqlConnection(DataBasePath);
                 dbConn1.Open();
                 string qbid = "";
                 for (int k = 0; k < dsCustomerDetails.Tables[0].Rows.Count; k++)
@@ -440,8 +441,9 @@ namespace Rewards
                     for (int i = 0; i < dsCustomerDetails.Tables[0].Rows.Count; i++)
                     {
                         // A new connection is opened for each row and used for the customer type
-                        // and terms lookups. The EditSequence writes below use dbConn1.
-                        SqlConnection dbConn = new SqlConnection(DataBasePath);
+                        // and terms lookups, and closed at the row's end. The EditSequence writes
+                        // below use dbConn1.
+                        dbConn = new SqlConnection(DataBasePath);
                         dbConn.Open();
 
                         string termsname = string.Empty;
@@ -588,11 +590,11 @@ namespace Rewards
 
                                 catch (COMException )
                                 {
-                                    // A COMException from the request processor returns at once.
-                                    // The remaining rows, the error message box and both file
-                                    // deletions are then skipped, so the file stays on the device
-                                    // and is read again on the next run.
-                                    return;
+                                    // A COMException from the request processor ends the method
+                                    // through the outer catch, which logs and warns. The remaining
+                                    // rows and both file deletions are then skipped, so the file
+                                    // stays on the device and is read again on the next run.
+                                    throw;
                                 }
 
                             }
@@ -760,14 +762,15 @@ namespace Rewards
 
                                 catch (COMException )
                                 {
-                                    // Same early return as for the customer-type request. Rows
-                                    // already sent to QuickBooks are not rolled back.
-                                    return;
+                                    // Same as for the customer-type request. Rows already sent to
+                                    // QuickBooks are not rolled back.
+                                    throw;
                                 }
 
                             }
 
                         }
+                        dbConn.Close();
                     }
                 }
                 // Errors are reported once for the whole batch, not per customer. The details are
@@ -787,13 +790,28 @@ namespace Rewards
                     File.Delete(fullImportFilePath);
                 }
                 catch { }
-                // Reached only when no exception or COMException return occurred. The device file
+                // Reached only when no exception occurred. The device file
                 // is removed even if some rows failed in QuickBooks, so those rows are not sent
                 // again automatically.
                 rapi.DeleteDeviceFile(@"\RewardsPDA_CustomerDetails.xml");
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                // A device without the file has no customer details to send; any other failure is
+                // logged and warned.
+                if (File.Exists(Application.StartupPath + "\\RewardsPDA_CustomerDetails.xml"))
+                {
+                    CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
+                    MessageBox.Show("customer details could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
+            }
+            finally
+            {
+                if (dbConn1 != null)
+                    dbConn1.Close();
+                if (dbConn != null)
+                    dbConn.Close();
+            }
         }
         #endregion CustomerToQuickBookQuery
 
