@@ -79,6 +79,7 @@ namespace Rewards
                 DataSet dsdata = new DataSet();
                 dsdata.ReadXml(txFilepath);
                 string Result = string.Empty;
+                System.Collections.Generic.List<DataRow> posted = new System.Collections.Generic.List<DataRow>();
                 if (dsdata.Tables[0].Rows.Count > 0)
                 {
                     for (int icount = 0; icount < dsdata.Tables[0].Rows.Count; icount++)
@@ -247,51 +248,53 @@ namespace Rewards
                         {
                             Amount1 = Convert.ToDouble(dsdata.Tables[0].Rows[icount]["Amount"].ToString());
                         }
+                        // qbXML takes the amount with a point and without an exponent, whatever the
+                        // culture.
+                        string amount = Amount1.ToString("0.###############", System.Globalization.CultureInfo.InvariantCulture);
                         // PaymentAmount exists only for manual payments, so only this branch sets
                         // it. It always equals TotalAmount.
                         if (!isautoapply)
                         {
                             // The amount is padded to two decimals. For example, 12.5 gives
                             // "12.50", 7 gives "7.00", and 12.345 stays "12.345". An empty Amount
-                            // becomes 0, giving "0.00". The text comes from the current culture's
-                            // ToString.
-                            if (Amount1.ToString().Contains("."))
+                            // becomes 0, giving "0.00".
+                            if (amount.Contains("."))
                             {
-                                string[] value = Amount1.ToString().Split('.');
+                                string[] value = amount.Split('.');
                                 if (value[1].Length == 1)
                                 {
-                                    TotalAmount.InnerText = Amount1.ToString() + "0";
-                                    PaymentAmount.InnerText = Amount1.ToString() + "0";
+                                    TotalAmount.InnerText = amount + "0";
+                                    PaymentAmount.InnerText = amount + "0";
                                 }
                                 else
                                 {
-                                    TotalAmount.InnerText = Amount1.ToString();
-                                    PaymentAmount.InnerText = Amount1.ToString();
+                                    TotalAmount.InnerText = amount;
+                                    PaymentAmount.InnerText = amount;
                                 }
                             }
                             else
                             {
-                                TotalAmount.InnerText = Amount1.ToString() + ".00";
-                                PaymentAmount.InnerText = Amount1.ToString() + ".00";
+                                TotalAmount.InnerText = amount + ".00";
+                                PaymentAmount.InnerText = amount + ".00";
                             }
                         }
                         else
                         {
-                            if (Amount1.ToString().Contains("."))
+                            if (amount.Contains("."))
                             {
-                                string[] value = Amount1.ToString().Split('.');
+                                string[] value = amount.Split('.');
                                 if (value[1].Length == 1)
                                 {
-                                    TotalAmount.InnerText = Amount1.ToString() + "0";
+                                    TotalAmount.InnerText = amount + "0";
                                 }
                                 else
                                 {
-                                    TotalAmount.InnerText = Amount1.ToString();
+                                    TotalAmount.InnerText = amount;
                                 }
                             }
                             else
                             {
-                                TotalAmount.InnerText = Amount1.ToString() + ".00";
+                                TotalAmount.InnerText = amount + ".00";
                             }
                         }
                         // The handheld date is parsed with the current culture and written as
@@ -336,14 +339,18 @@ namespace Rewards
                                     CommonUtilities.GetInstance().InsertErrorLog(responseNode.Attributes["statusMessage"].Value.ToString());
                                 }
                                 else
+                                {
                                     m_CustomerPaymentValue++;
+                                    posted.Add(dsdata.Tables[0].Rows[icount]);
+                                }
                             }
                         }
                         catch (COMException)
                         {
-                            // A COM failure ends the whole method here. Later rows are not sent,
-                            // and neither the local nor the device copy of the file is deleted.
-                            return;
+                            // A COM failure ends the whole method through the catch at its end,
+                            // which logs and warns. Later rows are not sent, and neither the local
+                            // nor the device copy of the file is deleted.
+                            throw;
                         }
                        
                     }
@@ -355,20 +362,32 @@ namespace Rewards
                 else
                 {
                     MessageBox.Show("Payment could not added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    // The refused payments stay on the device for the next run; the posted ones
+                    // are taken out of its file, so they are not sent twice.
+                    foreach (DataRow row in posted)
+                        dsdata.Tables[0].Rows.Remove(row);
+                    dsdata.WriteXml(txFilepath);
+                    rapi.CopyFileToDevice(txFilepath, @"\RewardsPDA_PaymentDetails.xml", true);
                 }
                 try
                 {
-                    // Both copies are removed even when some rows returned errors. Those rows are
-                    // not read from the device again.
                     File.Delete(txFilepath);
                 }
                 catch
                 {
                 }
-                rapi.DeleteDeviceFile(@"\RewardsPDA_PaymentDetails.xml");
+                if (Result == string.Empty)
+                    rapi.DeleteDeviceFile(@"\RewardsPDA_PaymentDetails.xml");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A device without the file has no payments to send; any other failure is logged
+                // and warned.
+                if (File.Exists(txFilepath))
+                {
+                    CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
+                    MessageBox.Show("Payment could not added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
             }
         }
         #endregion
@@ -491,6 +510,7 @@ namespace Rewards
         {
             if (dgvitem.RowCount != 0 && dgvitem.IsCurrentCellDirty == true)
             {
+                SqlConnection dbConnection = new SqlConnection(DataBasePath);
                 try
                 {
                     // Cell 1 holds the item's QBListID, which is the key for the update.
@@ -500,7 +520,6 @@ namespace Rewards
                         IsHandheld = Convert.ToBoolean(dgvitem.CurrentRow.Cells[11].Value);
                     string sqlstr = "update dbo.Item set Item.IsHandheld=@IsHandheld where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
 
-                    SqlConnection dbConnection = new SqlConnection(DataBasePath);
                     dbConnection.Open();
                     SqlCommand dbCommand = new SqlCommand(sqlstr, dbConnection);
                     // Writes the new state. For example, a stored true becomes false.
@@ -515,6 +534,10 @@ namespace Rewards
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
+                finally
+                {
+                    dbConnection.Close();
                 }
             }
         }
