@@ -213,5 +213,58 @@ namespace Tests
                 Assert.NotNull(company.SelectSingleNode("/*/InvoiceRet[CustomerRef/ListID='" + Alice + "']/InvoiceLineRet[Quantity='4']"));
             }
         }
+
+        [Fact]
+        public void CustomerDetailsWithADateTheProgramCannotReadAreWarnedAndStayOnTheDevice()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Insert("customer", "QBListID, IsActive, Name, FullName, AddressID, CompanyID", Alice, 1, "Alice Brown", "Alice Brown", 1, 1);
+                world.Place("RewardsPDA_CustomerDetails.xml", "<QBListID>" + Alice + "</QBListID><RCJoiningDate>31/03/2024</RCJoiningDate><RCExpiryDate>31/03/2026</RCExpiryDate><Name>Alice Brown</Name><IsActive>true</IsActive><AddressID>1</AddressID>");
+                world.OpenHandheldPanel();
+                string[] summary;
+                Assert.Equal(new[] { "customer details could not updated to QuickBooks.Please check the error logs." }, CopyFromDevice(world, out summary));
+                Assert.Equal(1, Convert.ToInt32(world.Sql("SELECT COUNT(*) FROM ConnectionErroLog")));
+                Assert.Equal(new[] { "RewardsPDA_CustomerDetails.xml" }, Directory.GetFiles(world.Device).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void CustomerDetailsOfSeveralCustomersAreSentOnAPoolOfThreeConnections()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Insert("customer", "QBListID, IsActive, Name, FullName, AddressID, CompanyID", Alice, 1, "Alice Brown", "Alice Brown", 1, 1, "8000001B-1709301600", 1, "Bob's Bakery", "Bob's Bakery", 1, 1);
+                world.Insert("TermsList", "QBListID, Name, IsActive, CompanyID", "8000000E-1709301600", "Net 30", 1, 1);
+                world.Place("RewardsPDA_CustomerDetails.xml",
+                    "<QBListID>" + Alice + "</QBListID><TermsID>1</TermsID><Name>Alice Brown</Name><IsActive>true</IsActive><AddressID>1</AddressID>",
+                    "<QBListID>8000001B-1709301600</QBListID><TermsID>1</TermsID><Name>Bob's Bakery</Name><IsActive>true</IsActive><AddressID>1</AddressID>");
+                world.OpenHandheldPanel();
+                // The import holds one connection for the file and takes another for each customer,
+                // and a third while it asks QuickBooks for the customer's edit sequence.
+                world.Pool(3);
+                string[] summary;
+                Assert.Empty(CopyFromDevice(world, out summary));
+                Assert.Equal("2", summary[2]);
+                Assert.Equal("Net 30", world.CompanyXml().SelectSingleNode("/*/CustomerRet[ListID='8000001B-1709301600']/TermsRef/FullName").InnerText);
+            }
+        }
+
+        [Fact]
+        public void APaymentQuickBooksRefusesStaysOnTheDeviceWithoutThePostedOne()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                world.Insert("customer", "QBListID, IsActive, Name, FullName, AddressID, CompanyID", Alice, 1, "Alice Brown", "Alice Brown", 1, 1);
+                world.Insert("PaymentMethodList", "QBListID, Name, IsActive, CompanyID", "80000013-1709301600", "Cash", 1, 1);
+                string payment = "<IsAutoApply>true</IsAutoApply><Memo>At the door</Memo><PaymentMethodRef>80000013-1709301600</PaymentMethodRef><Amount>5</Amount><TxnDate>2024-03-06</TxnDate><QbCustRefID>";
+                world.Place("RewardsPDA_PaymentDetails.xml", payment + Alice + "</QbCustRefID>", payment + "80000099-1709301600</QbCustRefID>");
+                world.OpenHandheldPanel();
+                string[] summary;
+                Assert.Equal(new[] { "Payment could not added to QuickBooks.Please try again.Please check the error logs." }, CopyFromDevice(world, out summary));
+                Assert.Equal("1", summary[3]);
+                Assert.Equal(new[] { "80000099-1709301600" }, world.OnDevice("RewardsPDA_PaymentDetails.xml").Tables[0].Rows.Cast<DataRow>().Select(r => r["QbCustRefID"]));
+            }
+        }
     }
 }

@@ -368,5 +368,48 @@ namespace Tests
                 Assert.Throws<System.Runtime.InteropServices.COMException>(() => CommonUtilities.GetInstance().QBRequestProcessor.GetCurrentCompanyFileName(ticket));
             }
         }
+
+        [Fact]
+        public void UpdateListsKeepsTheTimeOfDayOfAnItemsDates()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                Note(new DateTime(2024, 1, 1, 9, 0, 0));
+                Update(world);
+                Assert.Equal(DateTime.Parse("2024-03-01T09:00:00-05:00", System.Globalization.CultureInfo.InvariantCulture),
+                    world.Sql("SELECT DateModified FROM Item WHERE Name = @v0", "Apple Juice 1L"));
+            }
+        }
+
+        [Fact]
+        public void TheCustomerPanelOpensAgainAndAgainOnAPoolOfThreeConnections()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                AddCustomers(world);
+                // The panel holds one connection while its type list, selected, loads the grid on a
+                // second, and the grid's first row, selected, its details on a third.
+                world.Pool(3);
+                for (int i = 0; i < 3; i++)
+                    Assert.Empty(Menu(world, "custToolStripMenuItem"));
+                Assert.Equal(new[] { "Alice Brown", "Bobs Bakery" }, Grid(world.Control<DataGridView>("gvCustomerName"), "Name"));
+            }
+        }
+
+        [Fact]
+        public void TheHandheldFlagIsSetAgainAndAgainOnAPoolOfOneConnection()
+        {
+            using (LordaVexWorld world = new LordaVexWorld())
+            {
+                AddCustomers(world);
+                Menu(world, "custToolStripMenuItem");
+                Pick(world.Control<DataGridView>("gvCustomerName"), 1);
+                CheckBox handheld = world.Control<CheckBox>("chkIsHandeled");
+                world.Pool(1);
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal(new[] { "Data updates successfully." }, LordaVexUi.Drive(() => LordaVexUi.Call(handheld, "OnClick", EventArgs.Empty)));
+                Assert.Equal(new[] { "C1;", "C2;True", "C3;" }, Rows(world, "SELECT QBListID, IsHandheld FROM customer ORDER BY QBListID"));
+            }
+        }
     }
 }
