@@ -97,9 +97,8 @@ namespace Rewards
                 // A null message is stored as an empty string, because AddWithValue with a null
                 // value would send no parameter value at all.
                 sqlCommand.Parameters.AddWithValue("@ErrorMessage", (object)statusMessage ?? string.Empty);
-                // The date is stored as a formatted string such as "03-07-2024", not as a
-                // DateTime. The column has to accept that month-day-year text.
-                sqlCommand.Parameters.AddWithValue("@TimeOfError", DateTime.Now.ToString("MM-dd-yyyy"));
+                // The date is stored as the day, with no time of day.
+                sqlCommand.Parameters.AddWithValue("@TimeOfError", DateTime.Now.Date);
                 sqlCommand.ExecuteNonQuery();
                 sqlCommand.Dispose();
             }
@@ -481,7 +480,7 @@ namespace Rewards
                 SqlCommand sqlCommand = new SqlCommand(strInsert, sqlConnection);
                 sqlCommand.Parameters.AddWithValue("@ClientID", computerName);
                 sqlCommand.Parameters.AddWithValue("@ErrorMessage", errorMessage);
-                sqlCommand.Parameters.AddWithValue("@TimeOfError", DateTime.Now.ToString("MM-dd-yyyy"));
+                sqlCommand.Parameters.AddWithValue("@TimeOfError", DateTime.Now.Date);
                 sqlCommand.ExecuteNonQuery();
                 sqlCommand.Dispose();
                 sqlConnection.Close();

@@ -28,12 +28,14 @@ namespace Rewards
             // Any exception, a COM failure during a send included, lands in the catch at the end.
             // If the file was copied from the device, the error is logged and the warning shown;
             // neither file is deleted.
+            bool copied = false;
             try
             {
                
                 // The device file is copied next to the executable and read from there. The copy
                 // replaces any file left from an earlier run.
                 rapi.CopyFileFromDevice(strfilepath, "\\RewardsPDA_SRTable.xml", true);              
+                copied = true;
                 DataSet ds = new DataSet();
                 // A file that yields no table has no receipt to send; the method ends and both
                 // files stay in place.
@@ -691,7 +693,7 @@ namespace Rewards
             {
                 // A device without the file has nothing to send; any other failure is logged and
                 // warned.
-                if (System.IO.File.Exists(strfilepath))
+                if (copied)
                 {
                     CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
                     MessageBox.Show("Sales Receipt could not added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -21,6 +21,7 @@ namespace Rewards
         private void CustomerToQuickBookQuery()
         {
             SqlConnection dbConn1 = null, dbConn = null;
+            bool copied = false;
             try
             {
                 string fullImportFilePath = Application.StartupPath + "\\RewardsPDA_CustomerDetails.xml";
@@ -28,6 +29,7 @@ namespace Rewards
                 // Overwrite is true, so a copy left in the startup folder by an earlier run is
                 // replaced.
                 rapi.CopyFileFromDevice(fullImportFilePath, @"\RewardsPDA_CustomerDetails.xml", true);
+                copied = true;
                 DataSet dsCustomerDetails = new DataSet();
                 // ReadXml infers the schema from the file, so which columns exist depends on what
                 // the device wrote. That is why every optional field is guarded with
@@ -799,7 +801,7 @@ namespace Rewards
             {
                 // A device without the file has no customer details to send; any other failure is
                 // logged and warned.
-                if (File.Exists(Application.StartupPath + "\\RewardsPDA_CustomerDetails.xml"))
+                if (copied)
                 {
                     CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
                     MessageBox.Show("customer details could not updated to QuickBooks.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -71,11 +71,13 @@ namespace Rewards
         private void ReceivePayment()
         {
         string txFilepath = Application.StartupPath + "\\RewardsPDA_PaymentDetails.xml";
+            bool copied = false;
             try
             {
                 // The device file is copied over any earlier local copy before it is read.
                 // Tables[0] holds one payment per row.
                 rapi.CopyFileFromDevice(txFilepath, @"\RewardsPDA_PaymentDetails.xml", true);
+                copied = true;
                 DataSet dsdata = new DataSet();
                 dsdata.ReadXml(txFilepath);
                 string Result = string.Empty;
@@ -383,7 +385,7 @@ namespace Rewards
             {
                 // A device without the file has no payments to send; any other failure is logged
                 // and warned.
-                if (File.Exists(txFilepath))
+                if (copied)
                 {
                     CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
                     MessageBox.Show("Payment could not added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

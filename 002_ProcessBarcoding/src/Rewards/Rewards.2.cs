@@ -109,9 +109,9 @@ namespace Rewards
                         SqlCommand sqlErrCommand = new SqlCommand(ErrorSql, objSQlcon);
                         sqlErrCommand.Parameters.AddWithValue("@ClientID", lmaClientID);
                         sqlErrCommand.Parameters.AddWithValue("@ErrorMessage", statusMessage);
-                        // TimeOfError is day-only text in MM-dd-yyyy form, so errors from the same
-                        // day can't be ordered by this column.
-                        sqlErrCommand.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.ToString("MM-dd-yyyy"));
+                        // TimeOfError is the day only, so errors from the same day can't be
+                        // ordered by this column.
+                        sqlErrCommand.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.Date);
                         sqlErrCommand.Parameters.AddWithValue("@CompanyID", CommonUtilities.GetInstance().MidiQBFileID);
                         sqlErrCommand.ExecuteNonQuery();
                         sqlErrCommand.Dispose();
@@ -367,18 +367,18 @@ namespace Rewards
                                                     // QuickBooks: a description "Kid's cap" is saved as
                                                     // "Kids cap". Name is stored as received.
                                                     myPointsCMD.Parameters.AddWithValue("@QBTxnID", qbtxnID.Trim().Replace("'", ""));
-                                                    // Dates go in as text. A "/" in a custom format is
-                                                    // the current culture's date separator, so the
-                                                    // stored form depends on the machine's culture.
-                                                    myPointsCMD.Parameters.AddWithValue("@Date", txndate.ToString("MM/dd/yyyy"));
+                                                    // Dates go in as date values of the day alone,
+                                                    // whatever the machine's culture or the server's
+                                                    // date format.
+                                                    myPointsCMD.Parameters.AddWithValue("@Date", txndate.Date);
                                                     myPointsCMD.Parameters.AddWithValue("@Type", qbtxnType.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@QBRefNumber", qbtxnRefNumber.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@ItemDescription", itemDesc.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@ItemQuantity", itemQty.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@TxnValue", TxnValue.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@PointsValue", pointsValue.Trim().Replace("'", ""));
-                                                    myPointsCMD.Parameters.AddWithValue("@DateCreated", dateCreated.ToString("MM/dd/yyyy"));
-                                                    myPointsCMD.Parameters.AddWithValue("@DateModified", dateModified.ToString("MM/dd/yyyy"));
+                                                    myPointsCMD.Parameters.AddWithValue("@DateCreated", dateCreated.Date);
+                                                    myPointsCMD.Parameters.AddWithValue("@DateModified", dateModified.Date);
                                                     myPointsCMD.Parameters.AddWithValue("@EditSequence", editSequence.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@CustomerRefListID", qbCustomerID.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@Name", qbfullName.ToString());
@@ -399,15 +399,15 @@ namespace Rewards
                                                                             " where QBTxnID=@QBTxnIDChk and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
 
                                                     SqlCommand myPointsCMD = new SqlCommand(myPointsSql, objSQlcon);
-                                                    myPointsCMD.Parameters.AddWithValue("@Date", txndate.ToString("MM/dd/yyyy"));
+                                                    myPointsCMD.Parameters.AddWithValue("@Date", txndate.Date);
                                                     myPointsCMD.Parameters.AddWithValue("@Type", qbtxnType.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@QBRefNumber", qbtxnRefNumber.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@ItemDescription", itemDesc.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@ItemQuantity", itemQty.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@TxnValue", TxnValue.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@PointsValue", pointsValue.Trim().Replace("'", ""));
-                                                    myPointsCMD.Parameters.AddWithValue("@DateCreated", dateCreated.ToString("MM/dd/yyyy"));
-                                                    myPointsCMD.Parameters.AddWithValue("@DateModified", dateModified.ToString("MM/dd/yyyy"));
+                                                    myPointsCMD.Parameters.AddWithValue("@DateCreated", dateCreated.Date);
+                                                    myPointsCMD.Parameters.AddWithValue("@DateModified", dateModified.Date);
                                                     myPointsCMD.Parameters.AddWithValue("@EditSequence", editSequence.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@CustomerRefListID", qbCustomerID.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@ItemRefListId", qbitemID.Trim().Replace("'", ""));
@@ -513,7 +513,7 @@ namespace Rewards
                             SqlCommand sqlErrCommand = new SqlCommand(ErrorSql, objSQlcon);
                             sqlErrCommand.Parameters.AddWithValue("@ClientID", lmaClientID);
                             sqlErrCommand.Parameters.AddWithValue("@ErrorMessage", statusMessage);
-                            sqlErrCommand.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.ToString("MM-dd-yyyy"));
+                            sqlErrCommand.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.Date);
                             sqlErrCommand.Parameters.AddWithValue("@CompanyID", CommonUtilities.GetInstance().MidiQBFileID);
                             sqlErrCommand.ExecuteNonQuery();
                             sqlErrCommand.Dispose();

@@ -141,9 +141,9 @@ namespace Rewards
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand(qryLog1, Cn);
                             Cmd1.Parameters.AddWithValue("@ClientID", uName1);
                             Cmd1.Parameters.AddWithValue("@ErrorMessage", em);
-                            // TimeOfError is sent as text in month-day-year order with no time of
-                            // day. Two errors on the same day cannot be told apart by time.
-                            Cmd1.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.ToString("MM-dd-yyyy"));
+                            // TimeOfError is sent as the day, with no time of day. Two errors on
+                            // the same day cannot be told apart by time.
+                            Cmd1.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.Date);
                             // A null file ID is passed as DBNull because a parameter whose value
                             // is null counts as not supplied, and the insert would then fail.
                             Cmd1.Parameters.AddWithValue("@CompanyID", (object)CommonUtilities.GetInstance().MidiQBFileID ?? System.DBNull.Value);

@@ -452,11 +452,9 @@ namespace Rewards
                         cmdInsertAddress.Parameters.AddWithValue("@PostalCode", sPostalCode.Trim().Replace("'", ""));
                         cmdInsertAddress.Parameters.AddWithValue("@Country", sBillcountry.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdInsertAddress.Parameters.AddWithValue("@EditSequence", sEditSequence.Trim().Replace("'", ""));
-                        // In a custom format the '/' is replaced by the current culture's date
-                        // separator. On a culture that uses '.' the string comes out in the shape
-                        // MM.dd.yyyy rather than MM/dd/yyyy. All date parameters in this method
-                        // are passed as such strings.
-                        cmdInsertAddress.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.ToString("MM/dd/yyyy"));
+                        // All date parameters in this method are passed as date values of the day
+                        // alone, whatever the machine's culture or the server's date format.
+                        cmdInsertAddress.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.Date);
 
                         cmdInsertAddress.ExecuteNonQuery();
                         cmdInsertAddress.Dispose();
@@ -495,8 +493,8 @@ namespace Rewards
                         cmdInsertCustomer.Parameters.AddWithValue("@SalesRepRef", sSalesRepRef.ToString().Replace("\r", "").Replace("\n", ""));
                         cmdInsertCustomer.Parameters.AddWithValue("@AccountNumber", sAccountNumber.Trim().Replace("'", ""));
                         cmdInsertCustomer.Parameters.AddWithValue("@Notes", sNotes.ToString().Replace("'", "").Replace("\r", "").Replace("\n", ""));
-                        cmdInsertCustomer.Parameters.AddWithValue("@DateCreated", dtCreatedateTime.ToString("MM/dd/yyyy"));
-                        cmdInsertCustomer.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.ToString("MM/dd/yyyy"));
+                        cmdInsertCustomer.Parameters.AddWithValue("@DateCreated", dtCreatedateTime.Date);
+                        cmdInsertCustomer.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.Date);
                         cmdInsertCustomer.Parameters.AddWithValue("@Balance", sBalance.Trim().Replace("'", ""));
                         cmdInsertCustomer.Parameters.AddWithValue("@CutomerType", sCutomerTypeRef.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         // EditSequence is stored trimmed but otherwise as received from
@@ -534,9 +532,9 @@ namespace Rewards
                             // A newly inserted Rewards customer always gets joining, expiry and
                             // renewal dates, with renewal equal to joining.
                             cmdInsertAddress = new SqlCommand("Update customer set RCJoiningDate=@RCJoiningDate,RCExpiryDate=@RCExpiryDate,RCrenewalDate=@RCrenewalDate  where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), sqlCon);
-                            cmdInsertAddress.Parameters.AddWithValue("@RCJoiningDate", rcJoiningDate.ToString("MM/dd/yyyy"));
-                            cmdInsertAddress.Parameters.AddWithValue("@RCExpiryDate", rcExpiryDate.ToString("MM/dd/yyyy"));
-                            cmdInsertAddress.Parameters.AddWithValue("@RCrenewalDate", rcRenewalDate.ToString("MM/dd/yyyy"));
+                            cmdInsertAddress.Parameters.AddWithValue("@RCJoiningDate", rcJoiningDate.Date);
+                            cmdInsertAddress.Parameters.AddWithValue("@RCExpiryDate", rcExpiryDate.Date);
+                            cmdInsertAddress.Parameters.AddWithValue("@RCrenewalDate", rcRenewalDate.Date);
                             cmdInsertAddress.Parameters.AddWithValue("@QBListID", ListID.Trim().Replace("'", ""));
                             cmdInsertAddress.ExecuteNonQuery();
                             cmdInsertAddress.Dispose();
@@ -568,8 +566,8 @@ namespace Rewards
                         cmdupdateCustomer.Parameters.AddWithValue("@Email", sEmail.Trim().Replace("'", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@AccountNumber", sAccountNumber.Trim().Replace("'", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@Notes", sNotes.ToString().Replace("'", "").Replace("\r", "").Replace("\n", ""));
-                        cmdupdateCustomer.Parameters.AddWithValue("@DateCreated", dtCreatedateTime.ToString("MM/dd/yyyy"));
-                        cmdupdateCustomer.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.ToString("MM/dd/yyyy"));
+                        cmdupdateCustomer.Parameters.AddWithValue("@DateCreated", dtCreatedateTime.Date);
+                        cmdupdateCustomer.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.Date);
                         cmdupdateCustomer.Parameters.AddWithValue("@Balance", sBalance.Trim().Replace("'", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@CutomerType", sCutomerTypeRef.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@EditSequence", sEditSequence.Trim());
@@ -616,9 +614,9 @@ namespace Rewards
                                 DateTime rcExpiryDate = rcJoiningDate.AddYears(2);
                                 DateTime rcRenewalDate = System.DateTime.Now;
                                 SqlCommand cmdInsertAddress = new SqlCommand("Update customer set RCJoiningDate=@RCJoiningDate,RCExpiryDate=@RCExpiryDate,RCrenewalDate=@RCrenewalDate where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), sqlCon);
-                                cmdInsertAddress.Parameters.AddWithValue("@RCJoiningDate", rcJoiningDate.ToString("MM/dd/yyyy"));
-                                cmdInsertAddress.Parameters.AddWithValue("@RCExpiryDate", rcExpiryDate.ToString("MM/dd/yyyy"));
-                                cmdInsertAddress.Parameters.AddWithValue("@RCrenewalDate", rcRenewalDate.ToString("MM/dd/yyyy"));
+                                cmdInsertAddress.Parameters.AddWithValue("@RCJoiningDate", rcJoiningDate.Date);
+                                cmdInsertAddress.Parameters.AddWithValue("@RCExpiryDate", rcExpiryDate.Date);
+                                cmdInsertAddress.Parameters.AddWithValue("@RCrenewalDate", rcRenewalDate.Date);
                                 cmdInsertAddress.Parameters.AddWithValue("@QBListID", sQbListId1.ToString());
                                 cmdInsertAddress.ExecuteNonQuery();
                                 cmdInsertAddress.Dispose();
@@ -655,7 +653,7 @@ namespace Rewards
                         cmdupdateAddres.Parameters.AddWithValue("@PostalCode", sPostalCode.Trim().Replace("'", ""));
                         cmdupdateAddres.Parameters.AddWithValue("@Country", sBillcountry.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdupdateAddres.Parameters.AddWithValue("@EditSequence", sEditSequence.Trim().Replace("'", ""));
-                        cmdupdateAddres.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.ToString("MM/dd/yyyy"));
+                        cmdupdateAddres.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.Date);
                         cmdupdateAddres.ExecuteNonQuery();
                         cmdupdateAddres.Dispose();
                         sQbListId1 = "";

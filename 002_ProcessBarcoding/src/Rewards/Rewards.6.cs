@@ -387,20 +387,19 @@ namespace Rewards
                                                                 // are stored without them. Lookups on these columns
                                                                 // must compare against the stripped form.
                                                                 cmd.Parameters.AddWithValue("@QBTxnID", TxnLineID.Trim().Replace("'", ""));
-                                                                // Dates are sent as MM/dd/yyyy text with the time
-                                                                // dropped, so DateCreated and DateModified keep only
-                                                                // the day. SQL Server converts the text under the
-                                                                // session's date format, which has to read it month
-                                                                // first.
-                                                                cmd.Parameters.AddWithValue("@Date", Date.ToString("MM/dd/yyyy"));
+                                                                // Dates are sent as date values of the day alone,
+                                                                // so DateCreated and DateModified keep only the
+                                                                // day, whatever the machine's culture or the
+                                                                // server's date format.
+                                                                cmd.Parameters.AddWithValue("@Date", Date.Date);
                                                                 cmd.Parameters.AddWithValue("@Type", Type.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                                                                 cmd.Parameters.AddWithValue("@QBRefNumber", RefNumber.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@ItemDescription", ItemDescription.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                                                                 cmd.Parameters.AddWithValue("@ItemQuantity", ItemQuantity.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@TxnValue", TxnValue.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@PointsValue", PointsValue.Trim().Replace("'", ""));
-                                                                cmd.Parameters.AddWithValue("@DateCreated", DateCreated.ToString("MM/dd/yyyy"));
-                                                                cmd.Parameters.AddWithValue("@DateModified", DateModified.ToString("MM/dd/yyyy"));
+                                                                cmd.Parameters.AddWithValue("@DateCreated", DateCreated.Date);
+                                                                cmd.Parameters.AddWithValue("@DateModified", DateModified.Date);
                                                                 cmd.Parameters.AddWithValue("@EditSequence", EditSequence.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@CustomerRefListID", CustomerRefListID.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@Name", FName.ToString());
@@ -414,15 +413,15 @@ namespace Rewards
                                                                 // leaves the stored item name as it was first
                                                                 // recorded.
                                                                 var cmd = new SqlCommand("Update PointsRegister set Date =@Date,Type=@Type,QBRefNumber= @QBRefNumber,ItemDescription=@ItemDescription,ItemQuantity=@ItemQuantity,TxnValue=@TxnValue,PointsValue=@PointsValue,DateCreated=@DateCreated,DateModified=@DateModified,EditSequence=@EditSequence,CustomerRefListID=@CustomerRefListID,ItemRefListId=@ItemRefListId,BalanceRemaining=@BalanceRemaining where QBTxnID=@QBTxnID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), conn);
-                                                                cmd.Parameters.AddWithValue("@Date", Date.ToString("MM/dd/yyyy"));
+                                                                cmd.Parameters.AddWithValue("@Date", Date.Date);
                                                                 cmd.Parameters.AddWithValue("@Type", Type.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@QBRefNumber", RefNumber.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@ItemDescription", ItemDescription.Trim().Replace("'", "").Replace("\r", "").Replace("\n", ""));
                                                                 cmd.Parameters.AddWithValue("@ItemQuantity", ItemQuantity.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@TxnValue", TxnValue.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@PointsValue", PointsValue.Trim().Replace("'", ""));
-                                                                cmd.Parameters.AddWithValue("@DateCreated", DateCreated.ToString("MM/dd/yyyy"));
-                                                                cmd.Parameters.AddWithValue("@DateModified", DateModified.ToString("MM/dd/yyyy"));
+                                                                cmd.Parameters.AddWithValue("@DateCreated", DateCreated.Date);
+                                                                cmd.Parameters.AddWithValue("@DateModified", DateModified.Date);
                                                                 cmd.Parameters.AddWithValue("@EditSequence", EditSequence.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@CustomerRefListID", CustomerRefListID.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@ItemRefListId", ItemRefListId.Trim().Replace("'", ""));

@@ -28,12 +28,14 @@ namespace Rewards
             // catch at the end. The method then stops; if the file was copied from the device, the
             // error is logged and the warning shown, and neither copy of the file is deleted.
             string strCustomersFilePath = string.Empty;
+            bool copied = false;
             try
             {
                 // The device file is copied next to the executable under the same name. Both
                 // copies are removed only after the whole table has been processed.
                 strCustomersFilePath = System.Windows.Forms.Application.StartupPath + "\\RewardsPDA_INVTable.xml";
                 rapi.CopyFileFromDevice(strCustomersFilePath, "\\RewardsPDA_INVTable.xml", true);
+                copied = true;
 
                 DataSet ds = new DataSet();
                 // A file that yields no table has no invoice to send; the run ends and both copies
@@ -1232,7 +1234,7 @@ namespace Rewards
             {
                 // A device without the file has nothing to send; any other failure is logged and
                 // warned.
-                if (System.IO.File.Exists(strCustomersFilePath))
+                if (copied)
                 {
                     CommonUtilities.GetInstance().InsertErrorLog(ex.Message);
                     MessageBox.Show("Invoices could not be added to QuickBooks.Please try again.Please check the error logs.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -480,13 +480,12 @@ namespace Rewards
                             string statusMessage = oNodeList0.Attributes["statusMessage"].Value.ToString();
                             string temp = System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToString();
                             // The company ID is written into the SQL text directly. The other
-                            // values go in as parameters, and the error date is stored as an
-                            // MM-dd-yyyy string.
+                            // values go in as parameters, and the error date is stored as the day.
                             string spr = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError, " + CommonUtilities.GetInstance().MidiQBFileID + ")";
                             SqlCommand objSPInsertRecord = new SqlCommand(spr, objConnection);
                             objSPInsertRecord.Parameters.AddWithValue("@ClientID", temp);
                             objSPInsertRecord.Parameters.AddWithValue("@ErrorMessage", statusMessage);
-                            objSPInsertRecord.Parameters.AddWithValue("@TimeOfError", DateTime.Now.ToString("MM-dd-yyyy"));
+                            objSPInsertRecord.Parameters.AddWithValue("@TimeOfError", DateTime.Now.Date);
                             objSPInsertRecord.ExecuteNonQuery();
                             objSPInsertRecord.Dispose();
                         }
