@@ -24,10 +24,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the scanner; a device picker that opens meanwhile is answered by a scan on device. Returns
-        /// the picker's device reader, or null when no picker opened.
+        /// Starts the scanner (with addNewDevice, the picker shows for a device to add); a device picker that
+        /// opens meanwhile is answered by a scan on device. Returns the picker's device reader, or null when no
+        /// picker opened.
         /// </summary>
-        static InputDeviceBase Start(USBBarcodeScanner scanner, string device)
+        static InputDeviceBase Start(USBBarcodeScanner scanner, string device, bool addNewDevice = false)
         {
             InputDeviceBase picked = null;
             using (var answer = new System.Windows.Forms.Timer { Interval = 50 })
@@ -44,7 +45,7 @@ namespace Tests
                         }
                 };
                 answer.Start();
-                Assert.True(scanner.Start());
+                Assert.True(scanner.Start(addNewDevice));
             }
             return picked;
         }
@@ -91,6 +92,86 @@ namespace Tests
             {
                 scanner.Stop();
                 restarted.Stop();
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
+                Directory.Delete(devices, true);
+            }
+        }
+
+        [Fact]
+        public void PickingTheSameScannerAgainStartsIt()
+        {
+            string devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
+            var scanner = new USBBarcodeScanner();
+            try
+            {
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", devices);
+                Type(Scanner, "");
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                Start(scanner, Scanner);
+                scanner.Stop();
+                // The picker shows again, and the user scans with the scanner already in use.
+                Assert.NotNull(Start(scanner, Scanner, true));
+                Assert.True(scanner.IsRunning);
+            }
+            finally
+            {
+                scanner.Stop();
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
+                Directory.Delete(devices, true);
+            }
+        }
+
+        /// <summary>A transaction client that fails on the barcode BAD and takes the others.</summary>
+        sealed class FailingClient : IBarcodeEventReceiverClient
+        {
+            public readonly BlockingCollection<string> Scans = new BlockingCollection<string>();
+            public event EventHandler StartProcessing { add { } remove { } }
+            public event EventHandler<BarcodeEventReceiverClientEndProcessArgs> EndProcessing { add { } remove { } }
+
+            public void BarcodeScanned(BarcodeReaderEventArgs arg)
+            {
+                if (arg.Barcode == "BAD")
+                    throw new InvalidOperationException("The transaction could not be read.");
+                Scans.Add(arg.Barcode);
+            }
+
+            public string GetTransactionNumberText()
+            {
+                return "";
+            }
+        }
+
+        // A scan that its client fails on does not keep the next scans from the client.
+        [Fact]
+        public void AfterAScanItsClientFailsOnTheNextScanReachesTheClient()
+        {
+            string devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
+            var scanner = new USBBarcodeScanner();
+            var client = new FailingClient();
+            var notifier = new BarcodeClientNotifier(client, new IBarcodeReader[] { scanner });
+            try
+            {
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", devices);
+                Type(Scanner, "");
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+                // The scanner is picked once; the notifier starts it again on the saved device.
+                Start(scanner, Scanner);
+                scanner.Stop();
+                Assert.True(notifier.StartListening());
+                Type(Scanner, "BAD");
+                Type(Scanner, "GOOD");
+                Assert.True(client.Scans.TryTake(out string barcode, LandeToHost.Deadline));
+                Assert.Equal("GOOD", barcode);
+            }
+            finally
+            {
+                notifier.StopListening();
                 Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
                 QuickBooksMenuHandlers.SharedProperties.Clear();
                 Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);

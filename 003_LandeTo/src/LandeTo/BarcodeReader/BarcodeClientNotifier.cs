@@ -84,10 +84,16 @@ namespace LandeTo.BarcodeReader
             // on their own threads, in no guaranteed order.
             BarcodeProcessingEvent.WaitOne();
             BarcodeProcessingEvent.Reset();
-            client.BarcodeScanned(e);
-            // The gate is released before listeners are told, so the next scan may already be
-            // running when this event fires.
-            BarcodeProcessingEvent.Set();
+            try
+            {
+                client.BarcodeScanned(e);
+            }
+            finally
+            {
+                // The gate is released also when the client throws, and before listeners are told,
+                // so the next scan may already be running when this event fires.
+                BarcodeProcessingEvent.Set();
+            }
             if (BarcodeScanned != null)
                 BarcodeScanned(this, e);
         }
@@ -96,8 +102,14 @@ namespace LandeTo.BarcodeReader
         {
             ProcessNewBarcodeDel d = (ProcessNewBarcodeDel)iar.AsyncState;
             // EndInvoke completes the asynchronous call and passes on any exception the client
-            // threw.
-            d.EndInvoke(iar);
+            // threw; that scan is dropped, as nothing on this pool thread could handle it.
+            try
+            {
+                d.EndInvoke(iar);
+            }
+            catch (Exception)
+            {
+            }
         }
 
 

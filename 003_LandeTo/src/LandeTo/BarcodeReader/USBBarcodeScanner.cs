@@ -84,8 +84,8 @@ namespace LandeTo.BarcodeReader
             if (InputForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 rawInput = InputForm.rawInput;
-                // Dictionary.Add throws if that handle is already in BarcodeDevices.
-                BarcodeDevices.Add(InputForm.SelectedDevice.deviceHandle.ToString(), InputForm.SelectedDevice);
+                // A device picked again, already in BarcodeDevices, stays listed once under its handle.
+                BarcodeDevices[InputForm.SelectedDevice.deviceHandle.ToString()] = InputForm.SelectedDevice;
                 PreserveDeviceInfo(BarcodeDevices);
                 AddRawInputHandlers();
                 return true;
@@ -183,7 +183,7 @@ namespace LandeTo.BarcodeReader
                     {
                         if (Device.Value.deviceName == ((InputDeviceBase.DeviceInfo)DevFound.Value).deviceName)
                         {
-                            BarcodeDevices.Add(DevFound.Key.ToString(), (InputDeviceBase.DeviceInfo)DevFound.Value);
+                            BarcodeDevices[DevFound.Key.ToString()] = (InputDeviceBase.DeviceInfo)DevFound.Value;
                             blDevicesFoundInSavedSettings = true;
                         }
                     }
