@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Xml;
 using LandeTo.BarcodeReader;
@@ -75,6 +76,81 @@ namespace Tests
                 Assert.Equal("Thank you", after.SelectSingleNode("*[TxnLineID]/Desc").InnerText);
                 Assert.Equal(Number(first, "Quantity") + 1, Number(after.SelectSingleNode("*[ItemRef]"), "Quantity"));
             });
+        }
+
+        // With grouping on, a price barcode whose quantity cannot be worked out (the item has no price to count
+        // it by) adds its price to the first line of its item and leaves that line's quantity as it is.
+        [Theory]
+        [InlineData("Bill")]
+        [InlineData("Estimate")]
+        [InlineData("Invoice")]
+        [InlineData("ItemReceipt")]
+        [InlineData("PurchaseOrder")]
+        [InlineData("SalesOrder")]
+        [InlineData("SalesReceipt")]
+        public void WithGroupingAPriceBarcodeWithoutAQuantityKeepsTheLinesQuantity(string type)
+        {
+            InCompany(host =>
+            {
+                XmlDocument company = host.CompanyXml();
+                XmlNode first = company.SelectSingleNode("/*/" + type + "Ret[TxnID='" + Txn[type] + "']/*[ItemRef]");
+                string item = first.SelectSingleNode("ItemRef/FullName").InnerText;
+                first.SelectSingleNode("Quantity").InnerText = "4";
+                // The item has no sales price in the database and no purchase cost in QuickBooks, and takes price barcodes.
+                XmlNode cost = company.SelectSingleNode("/*/*[FullName='" + item + "']/PurchaseCost");
+                cost.ParentNode.RemoveChild(cost);
+                company.Save(host.Company);
+                using (var cn = new SqlConnection(LandeTo.Appconfig.DatabaseConnectionString))
+                {
+                    cn.Open();
+                    var command = new SqlCommand("update Item set Barcode = '54321', SalesPrice = 0 where FullName = @FullName", cn);
+                    command.Parameters.AddWithValue("@FullName", item);
+                    command.ExecuteNonQuery();
+                }
+
+                UserPrefrences.CurrentInstance.GroupSimilarItems = true;
+                try
+                {
+                    Assert.Equal("", Scan(type, "254321008405"));   // 8.40
+                }
+                finally
+                {
+                    UserPrefrences.CurrentInstance.GroupSimilarItems = false;
+                }
+                XmlNode line = Transaction(host, type).SelectSingleNode("*[ItemRef]");
+                Assert.Equal(Number(first, "Quantity"), Number(line, "Quantity"));
+                Assert.Equal(Number(first, "Amount") + 8.40, Number(line, "Amount"), 2);
+            });
+        }
+
+        // QuickBooks refuses a change made on a transaction that was changed meanwhile; the scan says so.
+        [Fact]
+        public void AChangeQuickBooksRefusesIsAnError()
+        {
+            InCompany(host =>
+            {
+                var client = new InvoiceBarcodeClient(Txn["Invoice"]);
+                XmlDocument company = host.CompanyXml();
+                company.SelectSingleNode("/*/InvoiceRet[TxnID='" + Txn["Invoice"] + "']/EditSequence").InnerText = "1709309999";
+                company.Save(host.Company);
+                string before = Transaction(host, "Invoice").OuterXml, error = null;
+                client.EndProcessing += (sender, e) => error = e.ErrorMessage;
+                client.BarcodeScanned(new BarcodeReaderEventArgs("9316626600182"));
+                Assert.NotEqual("", error);
+                Assert.Equal(before, Transaction(host, "Invoice").OuterXml);
+            });
+        }
+
+        [Fact]
+        public void ACompanyFileWithoutDataExtensionsHasNoMidiID()
+        {
+            InCompany(host => Assert.Equal("", Utility.GetQBMidiID()));
+        }
+
+        [Fact]
+        public void TheSessionIsAvailableWhileQuickBooksAnswers()
+        {
+            InCompany(host => Assert.True(SessionManager.getInstance().isSessionAvailable()));
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace Session_Framework
 
             IResponseList responseList = responseMsgSet.ResponseList;
 
-            if(responseList.Count < 1)
+            if(responseList.Count > 0)
                 return true;
 
 			return false;

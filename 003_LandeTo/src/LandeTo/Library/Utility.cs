@@ -105,7 +105,8 @@ namespace LandeTo.Library
             sessionManager.doRequests(ref requestMsgSet);
 
             ICompanyRet companyStuff = (ICompanyRet)sessionManager.getResponse(0);
-            for (int j = 0; j < companyStuff.DataExtRetList.Count; j++)
+            // A company file without data extensions has no list, and so no ID.
+            for (int j = 0; companyStuff.DataExtRetList != null && j < companyStuff.DataExtRetList.Count; j++)
             {
                 if (companyStuff.DataExtRetList.GetAt(j).DataExtName.GetValue() == QBFileMidiExtensionIDName)
                 {

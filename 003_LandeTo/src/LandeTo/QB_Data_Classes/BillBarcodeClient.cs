@@ -44,7 +44,9 @@ namespace LandeTo.QB_Data_Classes
                     {
                         iBillLineModNew = modRq.ORItemLineModList.Append();
                         iBillLineModNew.ItemLineMod.TxnLineID.SetValue(CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());
-                        itemQuantity += Utility.GetSafeQBQuantity(CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.Quantity);
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.Quantity);
                         newItemAmount += Utility.GetSafeQBAmount(CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.Amount);
                     }
                     else

@@ -51,7 +51,9 @@ namespace LandeTo.QB_Data_Classes
                         newItem.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());
                         // The merged quantity is the scanned quantity plus the existing line's
                         // quantity, e.g. 2 scanned onto a line of 3 gives 5.
-                        itemQuantity += Utility.GetSafeQBQuantity(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.Quantity); // increase item quantity with the current line quantity
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.Quantity); // increase item quantity with the current line quantity
                         // The existing line amount is carried over so the price of the new scan is
                         // added to it and does not replace it.
                         totalAmountOfSimilar += Utility.GetSafeQBAmount(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.Amount);

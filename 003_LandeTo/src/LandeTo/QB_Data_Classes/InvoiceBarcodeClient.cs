@@ -35,7 +35,9 @@ namespace LandeTo.QB_Data_Classes
                     {
                         lineModNew = modRq.ORInvoiceLineModList.Append();
                         lineModNew.InvoiceLineMod.TxnLineID.SetValue(line.TxnLineID.GetValue());
-                        itemQuantity += Utility.GetSafeQBQuantity(line.Quantity);
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(line.Quantity);
                         newItemAmount += Utility.GetSafeQBAmount(line.Amount);
                     }
                     else

@@ -51,7 +51,9 @@ namespace LandeTo.QB_Data_Classes
                         newItem.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());
                         // The scanned quantity is added to the existing line's quantity, e.g. 1
                         // scanned onto 4 gives 5.
-                        itemQuantity += Utility.GetSafeQBQuantity(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.Quantity); // increase item quantity with the current line quantity
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.Quantity); // increase item quantity with the current line quantity
                         // The existing amount is kept so the new price is added to it and does not
                         // overwrite it.
                         totalAmountOfSimilar += Utility.GetSafeQBAmount(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.Amount);

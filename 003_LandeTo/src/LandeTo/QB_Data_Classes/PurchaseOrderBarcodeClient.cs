@@ -48,7 +48,9 @@ namespace LandeTo.QB_Data_Classes
                     {
                         lineToUpdate = purchaseOrder.ORPurchaseOrderLineModList.Append();
                         lineToUpdate.PurchaseOrderLineMod.TxnLineID.SetValue(CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.TxnLineID.GetValue());
-                        itemQuantity += Utility.GetSafeQBQuantity(CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.Quantity);
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.Quantity);
                         itemAmount += Utility.GetSafeQBAmount(CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.Amount);
                     }
                     else

@@ -104,8 +104,8 @@ namespace LandeTo.QB_Data_Classes
         }
 
         /// <summary>
-        /// Returns "Barcode Ignored" for empty input and the exception text on failure. Success, or
-        /// no item chosen, gives an empty string.
+        /// Returns "Barcode Ignored" for empty input, and the exception text or QuickBooks' refusal on
+        /// failure. Success, or no item chosen, gives an empty string.
         /// </summary>
         private string AddItem(string barcode)
         {
@@ -170,11 +170,13 @@ namespace LandeTo.QB_Data_Classes
 
 
 
-                    sessionMgr.doRequests(ref msgSet);
+                    bool refused = sessionMgr.doRequests(ref msgSet);
 
                     // Reloads on the same session, so the next scan builds on the transaction as
-                    // just changed.
+                    // just changed, or as changed elsewhere when QuickBooks refused this change.
                     LoadTransaction(sessionMgr);
+                    if (refused)
+                        return "QuickBooks refused the change to the transaction";
                 }
                 finally
                 {

@@ -51,7 +51,9 @@ namespace LandeTo.QB_Data_Classes
                         // Adds the existing line onto the scan. E.g. an existing quantity of 2 and
                         // amount of 10, plus a scan of 1 at price 5, gives quantity 3 and amount
                         // 15.
-                        itemQuantity += Utility.GetSafeQBQuantity(CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.Quantity);
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.Quantity);
                         newItemAmount += Utility.GetSafeQBAmount(CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.Amount);
                     }
                     else

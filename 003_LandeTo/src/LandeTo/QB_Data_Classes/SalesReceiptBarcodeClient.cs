@@ -70,7 +70,9 @@ namespace LandeTo.QB_Data_Classes
                         SalesReceiptLineMod = SalesReceiptMod.ORSalesReceiptLineModList.Append();
                         SalesReceiptLineMod.SalesReceiptLineMod.TxnLineID
                             .SetValue(CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.TxnLineID.GetValue());
-                        itemQuantity += Utility.GetSafeQBQuantity(CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.Quantity);
+                        // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
+                        if (itemQuantity > 0)
+                            itemQuantity += Utility.GetSafeQBQuantity(CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.Quantity);
                         amountAdded += Utility.GetSafeQBAmount(CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.Amount);
                     }
                     else
