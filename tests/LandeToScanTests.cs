@@ -146,6 +146,26 @@ namespace Tests
             }
         }
 
+        // Stored preferences that cannot be read back, as from another version, leave the defaults in use.
+        [Fact]
+        public void UnreadableStoredPreferencesLeaveTheDefaults()
+        {
+            using (var host = new LandeToHost())
+            using (var database = new MidiDatabase())
+            {
+                database.Create(host.Company);
+                string settings = Path.Combine(host.Dir, "home", ".mono", "registry", "CurrentUser", "software", "welteviaoffice", "midi", "1.0.0");
+                Directory.CreateDirectory(settings);
+                File.WriteAllText(Path.Combine(settings, "values.xml"), "<values><value name=\"Settings\" type=\"bytearray\">AAEC</value></values>");
+                StartAddIn(host);
+                int lines = Lines(host, "Invoice", "1001");
+                bool asked = false;
+                Menu(host, "Invoice", "1001", () => { if (!asked && host.HasWindow(Picker)) { asked = true; host.Scan("1"); } });
+                host.Scan(AppleJuice);
+                Assert.True(host.WaitFor(() => Lines(host, "Invoice", "1001") == lines + 1));
+            }
+        }
+
         static Process StartAddIn(LandeToHost host)
         {
             int ignored;

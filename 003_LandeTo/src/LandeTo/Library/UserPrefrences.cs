@@ -20,12 +20,19 @@ namespace LandeTo.Library
 
         /// <summary>
         /// Defaults are created first (BottomCenter, field name "barcode", empty device list). A
-        /// stored copy replaces them only if one exists.
+        /// stored copy replaces them only if one exists and can be read back.
         /// </summary>
         static UserPrefrences()
         {
             CurrentInstance = new UserPrefrences();
-            CurrentInstance.LoadPreservedSettings();
+            try
+            {
+                CurrentInstance.LoadPreservedSettings();
+            }
+            catch (Exception)
+            {
+                // Stored settings that are corrupt or from another version leave the defaults.
+            }
         }
 
         WindowLocations enmWindowLocation = WindowLocations.BottomCenter;
