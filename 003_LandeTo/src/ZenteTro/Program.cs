@@ -178,7 +178,7 @@ namespace ZenteTro
                     COMEventHandler.InformManager.SubscribeToQBDataEvents(new QBDataEventHandler(GlobalQBEventHandler.SingletonInstance.HandleDataEvents));
                     // The background thread ends the application when the accounting program
                     // exits.
-                    new Thread(HookToQuickBooksProcess).Start();
+                    new Thread(HookToQuickBooksProcess) { IsBackground = true }.Start();
                     
                     // Blocks until the keeper form closes or Application.Exit is called.
                     Application.Run(new LandeTo.UIThreadKeeperForm());
