@@ -63,7 +63,8 @@ namespace Subscription_Framework.Data
 			subscriptionDel.SubscriberID.SetValue(_guid.ToString("B"));
 			subscriptionDel.SubscriptionType.SetValue(ENSubscriptionType.stData);
 
-			sessionMgr.doSubscriptionRequests(ref request);
+			if (sessionMgr.doSubscriptionRequests(ref request))
+				throw new Exception("Error encountered while attempting to delete the Data Subscriptions!");
 		}
 
 		public void subscribe()

@@ -70,7 +70,8 @@ namespace Subscription_Framework.Menu
                 // requests use the same form.
                 extensionQuery.SubscriberID.SetValue(_guid.ToString("B"));
 
-                sessionMgr.doSubscriptionRequests(ref request);
+                if (sessionMgr.doSubscriptionRequests(ref request))
+                    throw new MenuSubscriptionException("Error: Unable to retrieve the menu subscription list");
 
                 IResponseList responseList = sessionMgr.getSubscriptionResponseList();
                 if (responseList == null)
@@ -104,7 +105,8 @@ namespace Subscription_Framework.Menu
                 // Removes every UI extension subscription of this subscriber, not just one menu.
                 subscriptionDel.SubscriptionType.SetValue(ENSubscriptionType.stUIExtension);
 
-                sessionMgr.doSubscriptionRequests(ref request);
+                if (sessionMgr.doSubscriptionRequests(ref request))
+                    throw new MenuSubscriptionException("Error encountered while attempting to delete the Menu Subscriptions!");
             }
             catch(Exception e) {
                 Logger.getInstance().logCritical("MenuSubscriptionManager.deleteMenuSubscriptions", e.Message);

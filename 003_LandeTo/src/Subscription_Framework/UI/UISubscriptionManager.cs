@@ -139,9 +139,11 @@ namespace Subscription_Framework.UI
 				_request.SubscriberID.SetValue(_guid.ToString("B"));
 				_request.SubscriptionType.SetValue(ENSubscriptionType.stUI);
 
-				sessionMgr.doSubscriptionRequests(ref _msgSet);				
+				bool failed = sessionMgr.doSubscriptionRequests(ref _msgSet);
 
 				_msgSet = null;
+				if (failed)
+					throw new UISubscriptionException("Error encountered while attempting to delete the UI Subscriptions!");
 				
 			}
 			catch (Exception ex) 
@@ -218,10 +220,12 @@ namespace Subscription_Framework.UI
 
 				// doSubscriptionRequests returns true when the send failed.
 				if (sessionMgr.doSubscriptionRequests(ref _msgSet))
+				{
+					// The next call builds its request anew, without this one's event operations.
+					cleanUpSubscriptionAddRq();
 					throw new UISubscriptionException("Error encountered while attempting to perform UI Subscription!");
+				}
 
-				// Reached only on success. After a failure the pending message set and request
-				// stay in place for the next call.
 				cleanUpSubscriptionAddRq();
 
 			}
