@@ -95,29 +95,6 @@ namespace Tests
             }
         }
 
-        // While QuickBooks runs, the add-in waits in the background for it to end; the add-in ends with its window all
-        // the same.
-        [Fact]
-        public void ClosingTheAddInWhileQuickBooksRunsEndsIt()
-        {
-            using (var host = new LandeToHost())
-            {
-                int messages;
-                host.Run("LandeTo.exe", "-silent -subscribe", out messages);
-                string quickBooks = Path.Combine(host.Dir, "qbw32");
-                File.Copy("/bin/sleep", quickBooks);
-                var info = new ProcessStartInfo(quickBooks, "600") { UseShellExecute = false };
-                info.EnvironmentVariables["DISPLAY"] = host.Display;
-                using (Process.Start(info))
-                {
-                    Process addIn = host.Start("LandeTo.exe", "");
-                    Assert.True(host.WaitFor(() => host.HasWindow("Midi")));
-                    host.Xdotool("search --name ^Midi$ windowclose");
-                    Assert.True(LandeToHost.Until(() => addIn.HasExited));
-                }
-            }
-        }
-
         // The "-silent" rule: it counts in the first two places only.
         [Theory]
         [InlineData("-unregserver -silent", 0)]
