@@ -50,79 +50,103 @@ namespace Tests
             return picked;
         }
 
+        /// <summary>
+        /// A folder of input devices for a test (INPUT_DEVICE_DIR), holding the devices named, with no scanner
+        /// saved; all put back at the end.
+        /// </summary>
+        sealed class Devices : IDisposable
+        {
+            readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
+
+            public Devices(params string[] devices)
+            {
+                try
+                {
+                    Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", dir);
+                    foreach (string device in devices)
+                        Type(device, "");
+                    Forget();
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
+            }
+
+            static void Forget()
+            {
+                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
+                QuickBooksMenuHandlers.SharedProperties.Clear();
+            }
+
+            public void Dispose()
+            {
+                Forget();
+                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
+                Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void PickedScannerIsRememberedAndOnlyItsScansCount()
         {
-            string devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
             var scanner = new USBBarcodeScanner();
             var restarted = new USBBarcodeScanner();
-            try
+            using (new Devices(Keyboard, Scanner))
             {
-                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", devices);
-                Type(Keyboard, "");
-                Type(Scanner, "");
-                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                var scans = new BlockingCollection<string>();
+                try
+                {
+                    var scans = new BlockingCollection<string>();
+                    InputDeviceBase reader = Start(scanner, Scanner);
+                    scanner.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
+                    // The keyboard's Return, once the reader has handed it to the scanner as well.
+                    var keyboardDone = new ManualResetEvent(false);
+                    InputDeviceBase.DeviceEventHandler onKeyboard = (s, e) => { if (e.Keyboard.deviceName == Keyboard + " keys" && e.Keyboard.key == (int)Keys.Return) keyboardDone.Set(); };
+                    reader.KeyPressed += onKeyboard;
+                    Type(Keyboard, "999");
+                    Assert.True(keyboardDone.WaitOne(LandeToHost.Deadline));
+                    reader.KeyPressed -= onKeyboard;
+                    Type(Scanner, "4006381333931");
+                    Assert.True(scans.TryTake(out string barcode, LandeToHost.Deadline));
+                    Assert.Equal("4006381333931", barcode);
+                    Assert.False(scans.TryTake(out barcode));
+                    scanner.Stop();
 
-                InputDeviceBase reader = Start(scanner, Scanner);
-                scanner.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
-                // The keyboard's Return, once the reader has handed it to the scanner as well.
-                var keyboardDone = new ManualResetEvent(false);
-                InputDeviceBase.DeviceEventHandler onKeyboard = (s, e) => { if (e.Keyboard.deviceName == Keyboard + " keys" && e.Keyboard.key == (int)Keys.Return) keyboardDone.Set(); };
-                reader.KeyPressed += onKeyboard;
-                Type(Keyboard, "999");
-                Assert.True(keyboardDone.WaitOne(LandeToHost.Deadline));
-                reader.KeyPressed -= onKeyboard;
-                Type(Scanner, "4006381333931");
-                Assert.True(scans.TryTake(out string barcode, LandeToHost.Deadline));
-                Assert.Equal("4006381333931", barcode);
-                Assert.False(scans.TryTake(out barcode));
-                scanner.Stop();
-
-                // A new run knows only the saved device; were the picker shown, the keyboard would be picked.
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                Start(restarted, Keyboard);
-                restarted.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
-                Type(Scanner, "ABC123");
-                Assert.True(scans.TryTake(out barcode, LandeToHost.Deadline));
-                Assert.Equal("ABC123", barcode);
-            }
-            finally
-            {
-                scanner.Stop();
-                restarted.Stop();
-                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
-                Directory.Delete(devices, true);
+                    // A new run knows only the saved device; were the picker shown, the keyboard would be picked.
+                    QuickBooksMenuHandlers.SharedProperties.Clear();
+                    Start(restarted, Keyboard);
+                    restarted.BarcodeScanned += (s, e) => scans.Add(e.Barcode);
+                    Type(Scanner, "ABC123");
+                    Assert.True(scans.TryTake(out barcode, LandeToHost.Deadline));
+                    Assert.Equal("ABC123", barcode);
+                }
+                finally
+                {
+                    scanner.Stop();
+                    restarted.Stop();
+                }
             }
         }
 
         [Fact]
         public void PickingTheSameScannerAgainStartsIt()
         {
-            string devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
             var scanner = new USBBarcodeScanner();
-            try
+            using (new Devices(Scanner))
             {
-                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", devices);
-                Type(Scanner, "");
-                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                Start(scanner, Scanner);
-                scanner.Stop();
-                // The picker shows again, and the user scans with the scanner already in use.
-                Assert.NotNull(Start(scanner, Scanner, true));
-                Assert.True(scanner.IsRunning);
-            }
-            finally
-            {
-                scanner.Stop();
-                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
-                Directory.Delete(devices, true);
+                try
+                {
+                    Start(scanner, Scanner);
+                    scanner.Stop();
+                    // The picker shows again, and the user scans with the scanner already in use.
+                    Assert.NotNull(Start(scanner, Scanner, true));
+                    Assert.True(scanner.IsRunning);
+                }
+                finally
+                {
+                    scanner.Stop();
+                }
             }
         }
 
@@ -150,32 +174,26 @@ namespace Tests
         [Fact]
         public void AfterAScanItsClientFailsOnTheNextScanReachesTheClient()
         {
-            string devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, before = Environment.GetEnvironmentVariable("INPUT_DEVICE_DIR");
             var scanner = new USBBarcodeScanner();
             var client = new FailingClient();
             var notifier = new BarcodeClientNotifier(client, new IBarcodeReader[] { scanner });
-            try
+            using (new Devices(Scanner))
             {
-                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", devices);
-                Type(Scanner, "");
-                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                // The scanner is picked once; the notifier starts it again on the saved device.
-                Start(scanner, Scanner);
-                scanner.Stop();
-                Assert.True(notifier.StartListening());
-                Type(Scanner, "BAD");
-                Type(Scanner, "GOOD");
-                Assert.True(client.Scans.TryTake(out string barcode, LandeToHost.Deadline));
-                Assert.Equal("GOOD", barcode);
-            }
-            finally
-            {
-                notifier.StopListening();
-                Application.UserAppDataRegistry.DeleteValue("BarcodeDevices", false);
-                QuickBooksMenuHandlers.SharedProperties.Clear();
-                Environment.SetEnvironmentVariable("INPUT_DEVICE_DIR", before);
-                Directory.Delete(devices, true);
+                try
+                {
+                    // The scanner is picked once; the notifier starts it again on the saved device.
+                    Start(scanner, Scanner);
+                    scanner.Stop();
+                    Assert.True(notifier.StartListening());
+                    Type(Scanner, "BAD");
+                    Type(Scanner, "GOOD");
+                    Assert.True(client.Scans.TryTake(out string barcode, LandeToHost.Deadline));
+                    Assert.Equal("GOOD", barcode);
+                }
+                finally
+                {
+                    notifier.StopListening();
+                }
             }
         }
     }
