@@ -123,6 +123,36 @@ namespace Tests
             });
         }
 
+        // A scan onto a transaction holding an item group line adds its line and keeps the group line as it is.
+        [Theory]
+        [InlineData("Bill", "ItemGroupLineRet", "ItemLineRet")]
+        [InlineData("Estimate", "EstimateLineGroupRet", "EstimateLineRet")]
+        [InlineData("Invoice", "InvoiceLineGroupRet", "InvoiceLineRet")]
+        [InlineData("ItemReceipt", "ItemGroupLineRet", "ItemLineRet")]
+        [InlineData("PurchaseOrder", "PurchaseOrderLineGroupRet", "PurchaseOrderLineRet")]
+        [InlineData("SalesOrder", "SalesOrderLineGroupRet", "SalesOrderLineRet")]
+        [InlineData("SalesReceipt", "SalesReceiptLineGroupRet", "SalesReceiptLineRet")]
+        public void AScanKeepsAnItemGroupLine(string type, string groupLine, string line)
+        {
+            InCompany(host =>
+            {
+                XmlDocument company = host.CompanyXml();
+                XmlNode transaction = company.SelectSingleNode("/*/" + type + "Ret[TxnID='" + Txn[type] + "']");
+                XmlElement group = company.CreateElement(groupLine);
+                group.InnerXml = "<TxnLineID>F01-1709301600</TxnLineID><ItemGroupRef><ListID>80000027-1709301600</ListID><FullName>Breakfast Pack</FullName></ItemGroupRef>" +
+                    "<Desc>Juice and milk</Desc><Quantity>1</Quantity><TotalAmount>3.50</TotalAmount><" + line + "><TxnLineID>F02-1709301600</TxnLineID>" +
+                    "<ItemRef><ListID>8000001D-1709301600</ListID><FullName>Apple Juice 1L</FullName></ItemRef><Quantity>1</Quantity><Amount>3.50</Amount></" + line + ">";
+                transaction.InsertAfter(group, transaction.SelectSingleNode("*[ItemRef]"));
+                company.Save(host.Company);
+                int lines = transaction.SelectNodes("*[TxnLineID]").Count;
+
+                Assert.Equal("", Scan(type, "9316626600182"));
+                XmlNode after = Transaction(host, type);
+                Assert.Equal(lines + 1, after.SelectNodes("*[TxnLineID]").Count);
+                Assert.Equal(group.OuterXml, after.SelectSingleNode(groupLine).OuterXml);
+            });
+        }
+
         // QuickBooks refuses a change made on a transaction that was changed meanwhile; the scan says so.
         [Fact]
         public void AChangeQuickBooksRefusesIsAnError()

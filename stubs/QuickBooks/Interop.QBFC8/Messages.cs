@@ -124,7 +124,8 @@ namespace Interop.QBFC8
     public interface ISalesOrPurchase { IQBStringType Desc { get; } IORPrice ORPrice { get; } }
     public interface IORPrice { IQBPriceType Price { get; } }
 
-    // Transactions: query by TxnID with their lines, then modify them line by line (TxnLineID "-1" adds a line)
+    // Transactions: query by TxnID with their lines, then modify them line by line (TxnLineID "-1" adds a line);
+    // a line list holds item lines and item group lines, each choice of an OR... list item.
     public interface ITxnQuery { IQBBoolType IncludeLineItems { get; } }
     public interface IORTxnQuery { IQBStringList TxnIDList { get; } }
     public interface ITxnRet : IQBBase { IQBIDType TxnID { get; } IQBStringType EditSequence { get; } IQBStringType RefNumber { get; } }
@@ -138,13 +139,15 @@ namespace Interop.QBFC8
         IQBQuanType Quantity { get; }
         IQBAmountType Amount { get; }
     }
+    public interface IGroupLineRet { IQBIDType TxnLineID { get; } }
+    public interface IGroupLineMod { IQBIDType TxnLineID { get; } }
 
     public interface IBillQuery : ITxnQuery { IORTxnQuery ORBillQuery { get; } }
     public interface IBillRetList : IQBRetList<IBillRet> { }
     public interface IBillRet : ITxnRet { IQBObjectList<IORItemLineRet> ORItemLineRetList { get; } }
     public interface IBillMod : ITxnMod { IQBObjectList<IORItemLineMod> ORItemLineModList { get; } }
-    public interface IORItemLineRet { ILineRet ItemLineRet { get; } }
-    public interface IORItemLineMod { ILineMod ItemLineMod { get; } }
+    public interface IORItemLineRet { ILineRet ItemLineRet { get; } IGroupLineRet ItemGroupLineRet { get; } }
+    public interface IORItemLineMod { ILineMod ItemLineMod { get; } IGroupLineMod ItemGroupLineMod { get; } }
 
     public interface IItemReceiptQuery : ITxnQuery { IORTxnQuery ORTxnQuery { get; } }
     public interface IItemReceiptRetList : IQBRetList<IItemReceiptRet> { }
@@ -155,36 +158,36 @@ namespace Interop.QBFC8
     public interface IEstimateRetList : IQBRetList<IEstimateRet> { }
     public interface IEstimateRet : ITxnRet { IQBObjectList<IOREstimateLineRet> OREstimateLineRetList { get; } }
     public interface IEstimateMod : ITxnMod { IQBObjectList<IOREstimateLineMod> OREstimateLineModList { get; } }
-    public interface IOREstimateLineRet { ILineRet EstimateLineRet { get; } }
-    public interface IOREstimateLineMod { ILineMod EstimateLineMod { get; } }
+    public interface IOREstimateLineRet { ILineRet EstimateLineRet { get; } IGroupLineRet EstimateLineGroupRet { get; } }
+    public interface IOREstimateLineMod { ILineMod EstimateLineMod { get; } IGroupLineMod EstimateLineGroupMod { get; } }
 
     public interface IInvoiceQuery : ITxnQuery { IORTxnQuery ORInvoiceQuery { get; } }
     public interface IInvoiceRetList : IQBRetList<IInvoiceRet> { }
     public interface IInvoiceRet : ITxnRet { IQBObjectList<IORInvoiceLineRet> ORInvoiceLineRetList { get; } }
     public interface IInvoiceMod : ITxnMod { IQBObjectList<IORInvoiceLineMod> ORInvoiceLineModList { get; } }
-    public interface IORInvoiceLineRet { ILineRet InvoiceLineRet { get; } }
-    public interface IORInvoiceLineMod { ILineMod InvoiceLineMod { get; } }
+    public interface IORInvoiceLineRet { ILineRet InvoiceLineRet { get; } IGroupLineRet InvoiceLineGroupRet { get; } }
+    public interface IORInvoiceLineMod { ILineMod InvoiceLineMod { get; } IGroupLineMod InvoiceLineGroupMod { get; } }
 
     public interface IPurchaseOrderQuery : ITxnQuery { IORTxnQuery ORTxnQuery { get; } }
     public interface IPurchaseOrderRetList : IQBRetList<IPurchaseOrderRet> { }
     public interface IPurchaseOrderRet : ITxnRet { IQBObjectList<IORPurchaseOrderLineRet> ORPurchaseOrderLineRetList { get; } }
     public interface IPurchaseOrderMod : ITxnMod { IQBObjectList<IORPurchaseOrderLineMod> ORPurchaseOrderLineModList { get; } }
-    public interface IORPurchaseOrderLineRet { ILineRet PurchaseOrderLineRet { get; } }
-    public interface IORPurchaseOrderLineMod { ILineMod PurchaseOrderLineMod { get; } }
+    public interface IORPurchaseOrderLineRet { ILineRet PurchaseOrderLineRet { get; } IGroupLineRet PurchaseOrderLineGroupRet { get; } }
+    public interface IORPurchaseOrderLineMod { ILineMod PurchaseOrderLineMod { get; } IGroupLineMod PurchaseOrderLineGroupMod { get; } }
 
     public interface ISalesOrderQuery : ITxnQuery { IORTxnQuery ORTxnNoAccountQuery { get; } }
     public interface ISalesOrderRetList : IQBRetList<ISalesOrderRet> { }
     public interface ISalesOrderRet : ITxnRet { IQBObjectList<IORSalesOrderLineRet> ORSalesOrderLineRetList { get; } }
     public interface ISalesOrderMod : ITxnMod { IQBObjectList<IORSalesOrderLineMod> ORSalesOrderLineModList { get; } }
-    public interface IORSalesOrderLineRet { ILineRet SalesOrderLineRet { get; } }
-    public interface IORSalesOrderLineMod { ILineMod SalesOrderLineMod { get; } }
+    public interface IORSalesOrderLineRet { ILineRet SalesOrderLineRet { get; } IGroupLineRet SalesOrderLineGroupRet { get; } }
+    public interface IORSalesOrderLineMod { ILineMod SalesOrderLineMod { get; } IGroupLineMod SalesOrderLineGroupMod { get; } }
 
     public interface ISalesReceiptQuery : ITxnQuery { IORTxnQuery ORTxnQuery { get; } }
     public interface ISalesReceiptRetList : IQBRetList<ISalesReceiptRet> { }
     public interface ISalesReceiptRet : ITxnRet { IQBObjectList<IORSalesReceiptLineRet> ORSalesReceiptLineRetList { get; } }
     public interface ISalesReceiptMod : ITxnMod { IQBObjectList<IORSalesReceiptLineMod> ORSalesReceiptLineModList { get; } }
-    public interface IORSalesReceiptLineRet { ILineRet SalesReceiptLineRet { get; } }
-    public interface IORSalesReceiptLineMod { ILineMod SalesReceiptLineMod { get; } }
+    public interface IORSalesReceiptLineRet { ILineRet SalesReceiptLineRet { get; } IGroupLineRet SalesReceiptLineGroupRet { get; } }
+    public interface IORSalesReceiptLineMod { ILineMod SalesReceiptLineMod { get; } IGroupLineMod SalesReceiptLineGroupMod { get; } }
 
     // Subscriptions: menu items (UI extension), company file open/close (UI events) and list changes (data events)
     public interface IUIExtensionSubscriptionQuery { IQBGUIDType SubscriberID { get; } }

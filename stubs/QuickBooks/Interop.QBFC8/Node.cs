@@ -23,9 +23,9 @@ namespace Interop.QBFC8
 
         const int Element = 0, List = 1, Item = 2, Detail = 3;
         readonly Node up;      // the node whose element holds this one while it is not written yet
-        readonly string name;  // this element's name under up; for a list, its items' name; null: up's own element
+        readonly string name;  // this element's name under up; for a list, its items' names (an OR list's choices, |-separated); null: up's own element
         readonly bool rs;      // read from an answer: a missing aggregate or list is null
-        readonly int kind;     // Item: got from a list, so an OR choice member is this element or null; Detail: a response's Detail
+        readonly int kind;     // Item: got from a list, so an OR choice member is this element or null (appended: becomes the one first asked for); Detail: a response's Detail
         XmlElement el;
 
         Node(XmlElement el, Node up, string name, bool rs, int kind) : base(typeof(IQBBase))
@@ -82,12 +82,12 @@ namespace Interop.QBFC8
             return i < 0 ? int.MaxValue : i;
         }
 
-        // A list's items: its elements of that name; a response's: all its elements.
+        // A list's items: its elements of those names; a response's: all its elements.
         List<XmlElement> Items()
         {
             XmlElement p = (kind == List ? up : this).El(false);
             if (p == null) return new List<XmlElement>();
-            return Children(p).Where(c => kind != List || c.Name == name).ToList();
+            return Children(p).Where(c => kind != List || name.Split('|').Contains(c.Name)).ToList();
         }
 
         static bool IsList(Type t) { return t.Name.Split('`')[0].EndsWith("List"); }
@@ -123,7 +123,7 @@ namespace Interop.QBFC8
                 case "get_Count": return Items().Count;
                 case "GetAt": return Wrap(Items()[(int)a[0]]);
                 case "Add": Insert(up.El(true), name).InnerText = Format(a[0], null); return null;
-                case "Append": return Wrap(Insert(up.El(true), name));
+                case "Append": return name.Contains('|') ? new Node(null, up, null, rs, Item).Proxy : Wrap(Insert(up.El(true), name));
                 case "get_Attributes": return Proxy;
                 case "ToResponseSet": return Response("<QBXML><QBXMLMsgsRs/></QBXML>");
             }
@@ -143,7 +143,7 @@ namespace Interop.QBFC8
                 return t.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => El(false) != null && Children(el).Any(c => c.Name == Strip(f.Name)))
                     .Select(f => f.GetValue(null)).FirstOrDefault() ?? Enum.ToObject(t, -1);
             if (kind == Item && m.DeclaringType.Name.StartsWith("IOR")) // the OR choice this list item is, or null
-                return El(false).Name == x ? new Node(el, null, null, rs, Element).Proxy : null;
+                return (el ?? (el = Insert(up.El(true), x))).Name == x ? new Node(el, null, null, rs, Element).Proxy : null;
             if (x.StartsWith("OR") && char.IsUpper(x[2]) && !IsList(t) || x == "ListDataExt")
                 return new Node(null, this, null, rs, Element).Proxy;
             if (IsList(t))
@@ -151,8 +151,9 @@ namespace Interop.QBFC8
                 Node owner = this;
                 if (x == "IncludeRetElementList" && El(true).ParentNode.Name == el.Name + "Rq")
                     owner = new Node((XmlElement)el.ParentNode, null, null, rs, Element);
+                Type each = t.IsGenericType ? t.GetGenericArguments()[0] : null;
                 string item = x.EndsWith("List") ? x.Substring(0, x.Length - 4) : x;
-                Node list = new Node(null, owner, x.StartsWith("OR") && char.IsUpper(item[2]) ? item.Substring(2) : item, rs, List);
+                Node list = new Node(null, owner, each != null && each.Name.StartsWith("IOR") ? string.Join("|", each.GetProperties().Select(p => p.Name)) : item, rs, List);
                 return rs && list.Items().Count == 0 ? null : list.Proxy;
             }
             Node child = new Node(null, this, x, rs, Element);

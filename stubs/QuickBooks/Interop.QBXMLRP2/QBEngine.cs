@@ -180,7 +180,7 @@ namespace Interop.QBXMLRP2
                 if ((from != "" || to != "") && !InRange(Text(ret, "TimeModified"), from, to)) continue;
                 XmlElement copy = (XmlElement)list.AppendChild(result.ImportNode(ret, true));
                 foreach (XmlElement c in copy.ChildNodes.OfType<XmlElement>().ToList())
-                    if ((!lines && c.Name.EndsWith("LineRet")) || (c.Name == "DataExtRet" && !owners.Contains(Text(c, "OwnerID"))))
+                    if ((!lines && IsLine(c, "Ret")) || (c.Name == "DataExtRet" && !owners.Contains(Text(c, "OwnerID"))))
                         copy.RemoveChild(c);
             }
             var missing = wanted.Where(w => !Rets(company, kind).Any(ret => Key(ret, w.Name).Equals(w.InnerText.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
@@ -250,20 +250,22 @@ namespace Interop.QBXMLRP2
             var changed = new List<XmlElement>();
             foreach (XmlElement c in mod.ChildNodes.OfType<XmlElement>())
             {
-                if (c.Name == idName || c.Name == "EditSequence" || c.Name.EndsWith("LineMod")) continue;
+                if (c.Name == idName || c.Name == "EditSequence" || IsLine(c, "Mod")) continue;
                 XmlElement now = (XmlElement)company.ImportNode(c, true);
                 if (ret[c.Name] != null) ret.ReplaceChild(now, ret[c.Name]); else ret.AppendChild(now);
                 changed.Add(now);
             }
-            // Lines: those sent are kept by TxnLineID (-1 adds one), in the order sent; those not sent are dropped.
-            foreach (var group in mod.ChildNodes.OfType<XmlElement>().Where(c => c.Name.EndsWith("LineMod")).GroupBy(c => c.Name))
+            // Lines of a list (item lines with group lines): those sent are kept by TxnLineID (-1 adds one), in the
+            // order sent; those not sent are dropped. A group line sent by its TxnLineID alone stays as it is.
+            foreach (var group in mod.ChildNodes.OfType<XmlElement>().Where(c => IsLine(c, "Mod")).GroupBy(c => c.Name.Replace("Group", "")))
             {
-                string lineName = group.Key.Substring(0, group.Key.Length - 3) + "Ret";
-                var old = ret.ChildNodes.OfType<XmlElement>().Where(c => c.Name == lineName).ToList();
+                string listName = group.Key.Substring(0, group.Key.Length - 3) + "Ret";
+                var old = ret.ChildNodes.OfType<XmlElement>().Where(c => c.Name.Replace("Group", "") == listName).ToList();
                 XmlNode marker = old.Count > 0 ? ret.InsertBefore(company.CreateComment(""), old[0]) : ret.AppendChild(company.CreateComment(""));
                 foreach (XmlElement lm in group)
                 {
-                    XmlElement line = Text(lm, "TxnLineID") == "-1" ? Element(company, lineName, null) : old.FirstOrDefault(o => Text(o, "TxnLineID") == Text(lm, "TxnLineID"));
+                    string lineName = lm.Name.Substring(0, lm.Name.Length - 3) + "Ret";
+                    XmlElement line = Text(lm, "TxnLineID") == "-1" ? Element(company, lineName, null) : old.FirstOrDefault(o => o.Name == lineName && Text(o, "TxnLineID") == Text(lm, "TxnLineID"));
                     if (line == null) throw new QBError(3000, "The given object ID \"" + Text(lm, "TxnLineID") + "\" in the field \"TxnLineID\" is invalid.");
                     if (line.ParentNode == null) line.AppendChild(Element(company, "TxnLineID", NewID(company)));
                     if (lm["Amount"] != null) { Remove(line, "Rate"); Remove(line, "Cost"); }
@@ -331,7 +333,7 @@ namespace Interop.QBXMLRP2
             }
             if (kind == "Invoice")
             {
-                Set(ret, "Subtotal", Money(Lines(ret).Sum(l => Number(l, "Amount", 0))));
+                Set(ret, "Subtotal", Money(Lines(ret).Sum(l => Number(l, "Amount|TotalAmount", 0))));
                 Balance(ret);
             }
         }
@@ -445,7 +447,13 @@ namespace Interop.QBXMLRP2
 
         static IEnumerable<XmlElement> Lines(XmlElement ret)
         {
-            return ret.ChildNodes.OfType<XmlElement>().Where(c => c.Name.EndsWith("LineRet")).ToList();
+            return ret.ChildNodes.OfType<XmlElement>().Where(c => IsLine(c, "Ret")).ToList();
+        }
+
+        // A transaction line or group line (ItemGroupLineRet, InvoiceLineGroupRet) of the kind that ends in end.
+        static bool IsLine(XmlElement e, string end)
+        {
+            return e.Name.Replace("Group", "").EndsWith("Line" + end);
         }
 
         // Copies a request aggregate into the company file, renaming ...Add/...Mod aggregates to ...Ret.

@@ -33,14 +33,16 @@ namespace LandeTo.QB_Data_Classes
             modRq.EditSequence.SetValue(CurrentBill.EditSequence.GetValue());
             IORItemLineMod iBillLineModNew = null;
             double newItemAmount = 0;
-            // All existing item lines are re-sent by TxnLineID so they stay on the bill. Expense
-            // lines are not included in this list.
+            // All existing item lines and item group lines are re-sent by TxnLineID so they stay on
+            // the bill. Expense lines are not included in this list.
             if (CurrentBill.ORItemLineRetList != null)
                 for (int i = 0; i < CurrentBill.ORItemLineRetList.Count; i++)
                 {
 
+                    if (CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet == null)
+                        modRq.ORItemLineModList.Append().ItemGroupLineMod.TxnLineID.SetValue(CurrentBill.ORItemLineRetList.GetAt(i).ItemGroupLineRet.TxnLineID.GetValue());
                     // Only the first line with a matching item full name absorbs the scan.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && iBillLineModNew == null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && iBillLineModNew == null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         iBillLineModNew = modRq.ORItemLineModList.Append();
                         iBillLineModNew.ItemLineMod.TxnLineID.SetValue(CurrentBill.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());

@@ -43,9 +43,12 @@ namespace LandeTo.QB_Data_Classes
             {
                 for (int i = 0; i < CurrentEstimate.OREstimateLineRetList.Count; i++) // loop throught all the items allready on estimate
                 {
+                    // A group line is re-sent by its TxnLineID, so it stays as it is.
+                    if (CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet == null)
+                        estimateMod.OREstimateLineModList.Append().EstimateLineGroupMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineGroupRet.TxnLineID.GetValue());
                     // Only the first line whose item full name matches is merged, because newItem
                     // stops being null after it; later duplicates are kept unchanged.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef != null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef != null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         newItem = estimateMod.OREstimateLineModList.Append();
                         newItem.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());

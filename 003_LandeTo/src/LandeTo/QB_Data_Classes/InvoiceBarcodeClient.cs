@@ -31,7 +31,10 @@ namespace LandeTo.QB_Data_Classes
                 for (int i = 0; i < CurrentInvoice.ORInvoiceLineRetList.Count; i++)
                 {
                     var line = CurrentInvoice.ORInvoiceLineRetList.GetAt(i).InvoiceLineRet;
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineModNew == null && line.ItemRef != null && line.ItemRef.FullName.GetValue() == item.Fullname)
+                    // A group line is re-sent by its TxnLineID, so it stays as it is.
+                    if (line == null)
+                        modRq.ORInvoiceLineModList.Append().InvoiceLineGroupMod.TxnLineID.SetValue(CurrentInvoice.ORInvoiceLineRetList.GetAt(i).InvoiceLineGroupRet.TxnLineID.GetValue());
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineModNew == null && line.ItemRef != null && line.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         lineModNew = modRq.ORInvoiceLineModList.Append();
                         lineModNew.InvoiceLineMod.TxnLineID.SetValue(line.TxnLineID.GetValue());

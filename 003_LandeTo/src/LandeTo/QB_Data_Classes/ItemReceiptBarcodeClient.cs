@@ -43,9 +43,12 @@ namespace LandeTo.QB_Data_Classes
             {
                 for (int i = 0; i < CurrentItemReceipt.ORItemLineRetList.Count; i++) // loop throught all the items allready on item receipt
                 {
+                    // An item group line is re-sent by its TxnLineID, so it stays as it is.
+                    if (CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet == null)
+                        invMod.ORItemLineModList.Append().ItemGroupLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemGroupLineRet.TxnLineID.GetValue());
                     // Only the first line with the same item full name is merged; newItem is set
                     // after it, so later matches are kept as they are.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         newItem = invMod.ORItemLineModList.Append();
                         newItem.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());

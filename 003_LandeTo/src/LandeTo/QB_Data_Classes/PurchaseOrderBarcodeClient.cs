@@ -39,10 +39,13 @@ namespace LandeTo.QB_Data_Classes
             if (CurrentPurchaseOrder.ORPurchaseOrderLineRetList != null)
                 for (int i = 0; i < CurrentPurchaseOrder.ORPurchaseOrderLineRetList.Count; ++i)
                 {
+                    // A group line is re-sent by its TxnLineID, so it stays as it is.
+                    if (CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet == null)
+                        purchaseOrder.ORPurchaseOrderLineModList.Append().PurchaseOrderLineGroupMod.TxnLineID.SetValue(CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineGroupRet.TxnLineID.GetValue());
                     // With GroupSimilarItems, the first line with the same full name absorbs the
                     // scan. Existing quantity 2 and amount 9.00, plus a scan of 1 at 4.50, give
                     // quantity 3 and amount 13.50.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems
                         && (lineToUpdate == null)
                         && CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.ItemRef != null && CurrentPurchaseOrder.ORPurchaseOrderLineRetList.GetAt(i).PurchaseOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {

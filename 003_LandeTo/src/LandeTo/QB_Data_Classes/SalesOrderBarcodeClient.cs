@@ -42,9 +42,12 @@ namespace LandeTo.QB_Data_Classes
                 for (int i = 0; i < CurrentSalesOrder.ORSalesOrderLineRetList.Count; i++)
                 {
 
+                    // A group line is re-sent by its TxnLineID, so it stays as it is.
+                    if (CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet == null)
+                        modRq.ORSalesOrderLineModList.Append().SalesOrderLineGroupMod.TxnLineID.SetValue(CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineGroupRet.TxnLineID.GetValue());
                     // Only the first line with the same item full name is merged. Later duplicates
                     // are re-sent unchanged.
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && iSalesOrderLineModNew == null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef != null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && iSalesOrderLineModNew == null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef != null && CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
                         iSalesOrderLineModNew = modRq.ORSalesOrderLineModList.Append();
                         iSalesOrderLineModNew.SalesOrderLineMod.TxnLineID.SetValue(CurrentSalesOrder.ORSalesOrderLineRetList.GetAt(i).SalesOrderLineRet.TxnLineID.GetValue());

@@ -59,7 +59,11 @@ namespace LandeTo.QB_Data_Classes
             {
                 for (int i = 0; i < CurrentSalesReceipt.ORSalesReceiptLineRetList.Count; ++i)
                 {
-                    if (UserPrefrences.CurrentInstance.GroupSimilarItems && SalesReceiptLineMod == null
+                    // A group line is re-sent by its TxnLineID, so it stays as it is.
+                    if (CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet == null)
+                        SalesReceiptMod.ORSalesReceiptLineModList.Append().SalesReceiptLineGroupMod.TxnLineID
+                            .SetValue(CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineGroupRet.TxnLineID.GetValue());
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && SalesReceiptLineMod == null
                         && CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.ItemRef != null
                         && CurrentSalesReceipt.ORSalesReceiptLineRetList.GetAt(i).SalesReceiptLineRet.ItemRef.FullName.GetValue()
                             == item.Fullname)
