@@ -177,6 +177,18 @@ namespace Tests
             InCompany(host => Assert.Equal("", Utility.GetQBMidiID()));
         }
 
+        // The ID set is stored on the company, and a later one replaces it.
+        [Fact]
+        public void AMidiIDSetIsReadBack()
+        {
+            InCompany(host =>
+            {
+                Utility.SetQBMidiID("7");
+                Utility.SetQBMidiID("8");
+                Assert.Equal("8", Utility.GetQBMidiID());
+            });
+        }
+
         [Fact]
         public void TheSessionIsAvailableWhileQuickBooksAnswers()
         {

@@ -72,8 +72,8 @@ namespace Interop.QBFC8
     {
         IQBGUIDType OwnerID { get; }
         IQBStringType DataExtName { get; }
+        IQBENType<ENDataExtType> DataExtType { get; }
         IQBENList<ENAssignToObject> AssignToObjectList { get; }
-        IQBStringList IncludeRetElementList { get; }
     }
     public interface IDataExtMod
     {
@@ -82,7 +82,7 @@ namespace Interop.QBFC8
         IORListTxn ORListTxn { get; }
         IQBStringType DataExtValue { get; }
     }
-    public interface IORListTxn { IListDataExt ListDataExt { get; } }
+    public interface IORListTxn { IListDataExt ListDataExt { get; } IQBENType<ENOtherDataExtType> OtherDataExtType { get; } }
     public interface IListDataExt { IQBENType<ENListDataExtType> ListDataExtType { get; } IQBBaseRef ListObjRef { get; } }
     public interface IQBBaseRef { IQBIDType ListID { get; } IQBStringType FullName { get; } }
     public interface IListDisplayAdd { IQBENType<ENListDisplayAddType> ListDisplayAddType { get; } }

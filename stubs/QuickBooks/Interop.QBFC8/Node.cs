@@ -19,7 +19,7 @@ namespace Interop.QBFC8
             "DeliverOwnEvents ListEventSubscription ListEventType ListEventOperation MenuExtensionSubscription " +
             "CompanyFileEventSubscription AddToMenu MenuText EventTag MenuItem Submenu SubscriptionType " +
             "TxnID EditSequence TxnLineID ListID FullName ItemRef Desc Quantity Amount " +
-            "IncludeLineItems DataExtDefAdd IncludeRetElement OwnerID DataExtName AssignToObject ListDataExtType ListObjRef DataExtValue").Split(' ').ToList();
+            "IncludeLineItems OwnerID DataExtName DataExtType AssignToObject ListDataExtType ListObjRef OtherDataExtType DataExtValue").Split(' ').ToList();
 
         const int Element = 0, List = 1, Item = 2, Detail = 3;
         readonly Node up;      // the node whose element holds this one while it is not written yet
@@ -148,12 +148,9 @@ namespace Interop.QBFC8
                 return new Node(null, this, null, rs, Element).Proxy;
             if (IsList(t))
             {
-                Node owner = this;
-                if (x == "IncludeRetElementList" && El(true).ParentNode.Name == el.Name + "Rq")
-                    owner = new Node((XmlElement)el.ParentNode, null, null, rs, Element);
                 Type each = t.IsGenericType ? t.GetGenericArguments()[0] : null;
                 string item = x.EndsWith("List") ? x.Substring(0, x.Length - 4) : x;
-                Node list = new Node(null, owner, each != null && each.Name.StartsWith("IOR") ? string.Join("|", each.GetProperties().Select(p => p.Name)) : item, rs, List);
+                Node list = new Node(null, this, each != null && each.Name.StartsWith("IOR") ? string.Join("|", each.GetProperties().Select(p => p.Name)) : item, rs, List);
                 return rs && list.Items().Count == 0 ? null : list.Proxy;
             }
             Node child = new Node(null, this, x, rs, Element);

@@ -36,6 +36,8 @@ namespace Interop.QBFC8
     public enum ENTxnEventOperation { }
     public enum ENORSalesPurchase { orspSalesAndPurchase, orspSalesOrPurchase }
     public enum ENAssignToObject { atoCompany }
+    public enum ENDataExtType { detSTR255TYPE }
+    public enum ENOtherDataExtType { odetCompany }
     public enum ENListDataExtType { ldetItem }
     public enum ENListDisplayAddType { ldatItemDiscount }
 

@@ -73,7 +73,7 @@ namespace Interop.QBXMLRP2
                     answer.SetAttribute("statusSeverity", code == 0 || code < 500 ? "Info" : code < 1000 ? "Warn" : "Error");
                     answer.SetAttribute("statusMessage", message);
                     rsMsgs.AppendChild(answer);
-                    if (code >= 1000) break;
+                    if (code >= 1000 && msgs.GetAttribute("onError") != "continueOnError") break;
                 }
                 return company.OuterXml != before;
             });
@@ -142,6 +142,11 @@ namespace Interop.QBXMLRP2
                     window.SetAttribute("ListDisplayAddType", Text(body, "ListDisplayAddType"));
                     company.DocumentElement.AppendChild(window);
                     return Empty(company);
+                case "DataExtDefAdd":
+                    Require(body, op, "DataExtType");
+                    if (Rets(company, "DataExtDef").Any(d => SameField(d, body)))
+                        throw new QBError(3100, "The name \"" + Text(body, "DataExtName") + "\" of the list element is already in use.");
+                    return One(company.DocumentElement.AppendChild(Copy(company, body, "DataExtDefRet")));
                 case "DataExtMod":
                     return One(SetDataExt(company, body));
             }
@@ -288,12 +293,13 @@ namespace Interop.QBXMLRP2
             return ret;
         }
 
-        // Sets a custom field value (DataExtRet) on a list entry.
+        // Sets a custom field value (DataExtRet) on a list entry or the company.
         static XmlElement SetDataExt(XmlDocument company, XmlElement body)
         {
             XmlElement def = Rets(company, "DataExtDef").FirstOrDefault(d => SameField(d, body));
             if (def == null) throw new QBError(3120, "Object \"" + Text(body, "DataExtName") + "\" specified in the request cannot be found.");
-            XmlElement target = Rets(company, Text(body, ".//ListDataExtType")).FirstOrDefault(o => Text(o, "ListID") == Text(body, ".//ListObjRef/ListID"));
+            XmlElement target = Text(body, "OtherDataExtType") == "Company" ? Rets(company, "Company").FirstOrDefault()
+                : Rets(company, Text(body, ".//ListDataExtType")).FirstOrDefault(o => Text(o, "ListID") == Text(body, ".//ListObjRef/ListID"));
             if (target == null) throw new QBError(3120, "Object \"" + Text(body, ".//ListObjRef/ListID") + "\" specified in the request cannot be found.");
             XmlElement value = target.ChildNodes.OfType<XmlElement>().FirstOrDefault(d => d.Name == "DataExtRet" && SameField(d, body));
             if (value == null) value = (XmlElement)target.AppendChild(company.CreateElement("DataExtRet"));

@@ -122,17 +122,25 @@ namespace LandeTo.Library
         }
 
         /// <summary>
-        /// Sets the company file Midi ID in the QB file.
+        /// Sets the company file Midi ID in the QB file: defines the extension on the company and
+        /// stores the ID as its value. When the extension is already defined (a second call), its
+        /// definition is refused and the value is still stored.
         /// </summary>
         public static void SetQBMidiID(string midiID)
         {
             SessionManager sm = SessionManager.getInstance();
             IMsgSetRequest request = sm.getMsgSetRequest();
+            request.Attributes.SetAttribute("onError", "continueOnError");
             IDataExtDefAdd soapIDExtension = request.AppendDataExtDefAddRq();
             soapIDExtension.DataExtName.SetValue(QBFileMidiExtensionIDName);
             soapIDExtension.OwnerID.SetValue("0");
+            soapIDExtension.DataExtType.SetValue(ENDataExtType.detSTR255TYPE);
             soapIDExtension.AssignToObjectList.Add(ENAssignToObject.atoCompany);
-            soapIDExtension.IncludeRetElementList.Add(midiID);
+            IDataExtMod soapID = request.AppendDataExtModRq();
+            soapID.DataExtName.SetValue(QBFileMidiExtensionIDName);
+            soapID.OwnerID.SetValue("0");
+            soapID.ORListTxn.OtherDataExtType.SetValue(ENOtherDataExtType.odetCompany);
+            soapID.DataExtValue.SetValue(midiID);
 
             sm.doRequests(ref request);
             sm.endSession();
