@@ -27,10 +27,11 @@ namespace Rewards
             // Any exception that escapes the inner handlers, a COM failure included, lands in the
             // catch at the end. The method then stops; if the file was copied from the device, the
             // error is logged and the warning shown, and neither copy of the file is deleted.
-            string strCustomersFilePath = string.Empty;
             bool copied = false;
             try
             {
+                string strCustomersFilePath;
+
                 // The device file is copied next to the executable under the same name. Both
                 // copies are removed only after the whole table has been processed.
                 strCustomersFilePath = System.Windows.Forms.Application.StartupPath + "\\RewardsPDA_INVTable.xml";
