@@ -264,7 +264,7 @@ namespace Session_Framework
 		/// </summary>
 		public ISubscriptionMsgSetRequest getSubscriptionMsgSetRequest()
 		{
-            ISubscriptionMsgSetRequest rqs = (ISubscriptionMsgSetRequest)this.QBSession.getSubscriptionMsgSetRequest();
+            ISubscriptionMsgSetRequest rqs = this.QBSession.getSubscriptionMsgSetRequest();
 			rqs.Attributes.SetAttribute("defMacro", "MacroID");
 
 			return rqs;
@@ -308,7 +308,7 @@ namespace Session_Framework
 
 			try 
 			{
-                rsp = (ISubscriptionMsgSetResponse)this.QBSession.doSubscriptions(rqs);
+                rsp = this.QBSession.doSubscriptions(rqs);
                 subscriptionResponse = rsp;
 
 				resp = rsp.ResponseList.GetAt(0);

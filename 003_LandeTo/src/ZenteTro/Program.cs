@@ -196,7 +196,7 @@ namespace ZenteTro
                 logger.logCritical("Program.Main", ex.Message);
 				logger.logCritical("Program.Main", "Application Terminating");
 				MessageBox.Show( "An error requires the application to close:\n" +
-								 "Logging File: " + Session_Framework.Logger.getInstance().LogLevel.ToString() + "\n" +
+								 "Logging File: " + Session_Framework.Logger.getInstance().LogLevel + "\n" +
 								 "Log File: " + logger.LogFile + "\n" +
 								 "Exception Caught: \n   " + ex.Message);
 			} // catch

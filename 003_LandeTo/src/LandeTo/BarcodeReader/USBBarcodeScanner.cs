@@ -171,7 +171,6 @@ namespace LandeTo.BarcodeReader
                 {
                     // rawInput is only built once per scanner instance, and the device enumeration
                     // is reused after that.
-                    rawInput = null;
                     rawInput = InputDeviceBase
                         .CreateInstance(QBOnScreenForm.CurrentInstance);
                     rawInput.EnumerateDevices();
@@ -267,7 +266,7 @@ namespace LandeTo.BarcodeReader
             }
             else
             {
-                CachedKeys += (char)keyChar;
+                CachedKeys += keyChar;
             }
         }
     }

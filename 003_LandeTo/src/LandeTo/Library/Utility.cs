@@ -173,7 +173,7 @@ namespace LandeTo.Library
         public static bool IsEmptyString(object obj)
         {
             // Null, DBNull and any value whose ToString() is empty all count as empty.
-            if (obj == null || DBNull.Value.Equals(obj) || obj.ToString() == string.Empty || obj.ToString().Equals(string.Empty))
+            if (obj == null || DBNull.Value.Equals(obj) || obj.ToString() == string.Empty)
                 return true;
             return false;
         }

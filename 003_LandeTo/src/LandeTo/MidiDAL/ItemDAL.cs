@@ -120,7 +120,7 @@ namespace LandeTo.MidiDAL
             // session is ended and the connection closed afterwards, whatever the outcome.
             Session_Framework.SessionManager _SessionManager = Session_Framework.SessionManager.getInstance();
             MidiItemEntity item;
-            item = item = new MidiItemEntity();
+            item = new MidiItemEntity();
             item.QBItemList = itemList;
             try
             {

@@ -139,7 +139,7 @@ namespace Subscription_Framework.Menu
             if (_classId != Guid.Empty)
                 extensionAdd.COMCallbackInfo.ORProgCLSID.CLSID.SetValue(_classId.ToString("B"));
             else if (_progId != null)
-                extensionAdd.COMCallbackInfo.ORProgCLSID.ProgID.SetValue(_progId.ToString());
+                extensionAdd.COMCallbackInfo.ORProgCLSID.ProgID.SetValue(_progId);
             else
             {
                 Logger.getInstance().logError("MenuSubscriptionManager.addMenuItem",

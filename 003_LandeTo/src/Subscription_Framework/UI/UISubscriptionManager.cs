@@ -103,7 +103,7 @@ namespace Subscription_Framework.UI
 			if (!_classId.Equals(Guid.Empty))
 				_request.COMCallbackInfo.ORProgCLSID.CLSID.SetValue(_classId.ToString("B"));
 			else if (_progId != null)
-				_request.COMCallbackInfo.ORProgCLSID.ProgID.SetValue( (string) _progId.ToString());
+				_request.COMCallbackInfo.ORProgCLSID.ProgID.SetValue(_progId);
 			else 
 			{
 				Logger.getInstance().logError("UISubscriptionManager.getSubscriptionAddRq", 
