@@ -131,10 +131,10 @@ namespace Subscription_Framework.Menu
             IUIExtensionSubscriptionAdd extensionAdd = _menuSet.AppendUIExtensionSubscriptionAddRq();
             extensionAdd.SubscriberID.SetValue(_guid.ToString("B"));
 
-            // 2. Application name
+            // Application name
             extensionAdd.COMCallbackInfo.AppName.SetValue(sessionMgr.AppName);
 
-            // 3. The name of the class for the COM callback
+            // The name of the class for the COM callback
             // get the class name or prog name
             if (_classId != Guid.Empty)
                 extensionAdd.COMCallbackInfo.ORProgCLSID.CLSID.SetValue(_classId.ToString("B"));
@@ -147,10 +147,10 @@ namespace Subscription_Framework.Menu
                 throw new MenuSubscriptionException("Error: Either the COM classID or COM progID must be provided!");
             }
 
-            // 4. Menu
+            // Menu
             extensionAdd.MenuExtensionSubscription.AddToMenu.SetValue(menuName);
 
-            // 5. create the menu list
+            // create the menu list
             // need to know which type of menu
             if (menu is MenuItemType)
             {
