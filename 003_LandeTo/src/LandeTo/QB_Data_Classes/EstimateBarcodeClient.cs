@@ -36,7 +36,7 @@ namespace LandeTo.QB_Data_Classes
             // Setup for Quick Books Edit Sequence
             estimateMod.EditSequence.SetValue(CurrentEstimate.EditSequence.GetValue());
 
-            IOREstimateLineMod newItem = null;
+            IOREstimateLineMod lineToUpdate = null;
             double totalAmountOfSimilar = 0;
             
             if (CurrentEstimate.OREstimateLineRetList != null)
@@ -46,12 +46,12 @@ namespace LandeTo.QB_Data_Classes
                     // A group line is re-sent by its TxnLineID, so it stays as it is.
                     if (CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet == null)
                         estimateMod.OREstimateLineModList.Append().EstimateLineGroupMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineGroupRet.TxnLineID.GetValue());
-                    // Only the first line whose item full name matches is merged, because newItem
+                    // Only the first line whose item full name matches is merged, because lineToUpdate
                     // stops being null after it; later duplicates are kept unchanged.
-                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef != null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineToUpdate == null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef != null && CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
-                        newItem = estimateMod.OREstimateLineModList.Append();
-                        newItem.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());
+                        lineToUpdate = estimateMod.OREstimateLineModList.Append();
+                        lineToUpdate.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());
                         // The merged quantity is the scanned quantity plus the existing line's
                         // quantity, e.g. 2 scanned onto a line of 3 gives 5.
                         // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
@@ -65,25 +65,25 @@ namespace LandeTo.QB_Data_Classes
                     {
                         // Each existing line is listed by its TxnLineID alone so it is kept
                         // unchanged in the modified estimate.
-                        IOREstimateLineMod yyzz = estimateMod.OREstimateLineModList.Append(); // don't add or increase so just add the reference to this existsting item
-                        yyzz.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());
+                        IOREstimateLineMod lineMod = estimateMod.OREstimateLineModList.Append(); // don't add or increase so just add the reference to this existsting item
+                        lineMod.EstimateLineMod.TxnLineID.SetValue(CurrentEstimate.OREstimateLineRetList.GetAt(i).EstimateLineRet.TxnLineID.GetValue());
                     }
                 }
             }
-            if (newItem == null)
+            if (lineToUpdate == null)
             {
-                newItem = estimateMod.OREstimateLineModList.Append();
+                lineToUpdate = estimateMod.OREstimateLineModList.Append();
                 // A TxnLineID of "-1" makes QuickBooks add a new line rather than edit an existing
                 // one.
-                newItem.EstimateLineMod.TxnLineID.SetValue("-1"); // append a new item (not in QB) an so use a dummy line id.
-                newItem.EstimateLineMod.ItemRef.FullName.SetValue(item.Fullname);
-                newItem.EstimateLineMod.Desc.SetValue(item.SalesDescription);
+                lineToUpdate.EstimateLineMod.TxnLineID.SetValue("-1"); // append a new item (not in QB) an so use a dummy line id.
+                lineToUpdate.EstimateLineMod.ItemRef.FullName.SetValue(item.Fullname);
+                lineToUpdate.EstimateLineMod.Desc.SetValue(item.SalesDescription);
             }
             
             // A zero or negative quantity is not sent, so the line keeps its quantity from
             // QuickBooks.
             if (itemQuantity > 0)
-                newItem.EstimateLineMod.Quantity.SetValue(Utility.FormatQuickBooksQuantity(itemQuantity));
+                lineToUpdate.EstimateLineMod.Quantity.SetValue(Utility.FormatQuickBooksQuantity(itemQuantity));
 
             // With no positive price the amount is not sent, so a merged line keeps its old
             // amount.
@@ -93,7 +93,7 @@ namespace LandeTo.QB_Data_Classes
                 // For example, an existing amount of 10.00 plus a price of 4.50 is written as
                 // 14.50, rounded to 3 places.
                 totalAmountOfSimilar += itemPrice;
-                newItem.EstimateLineMod.Amount.SetValue(Utility.FormatQuickBooksAmount(totalAmountOfSimilar));
+                lineToUpdate.EstimateLineMod.Amount.SetValue(Utility.FormatQuickBooksAmount(totalAmountOfSimilar));
         }
 
 

@@ -30,13 +30,13 @@ namespace LandeTo.QB_Data_Classes
         /// <param name="itemPrice">The desired item price.</param>
         protected override void AppendItem(MidiItemEntity item, IMsgSetRequest msgSet, double itemQuantity, double itemPrice)
         {
-            IItemReceiptMod invMod = msgSet.AppendItemReceiptModRq();
+            IItemReceiptMod itemReceiptMod = msgSet.AppendItemReceiptModRq();
             // Setup for modification
-            invMod.TxnID.SetValue(CurrentItemReceipt.TxnID.GetValue());
+            itemReceiptMod.TxnID.SetValue(CurrentItemReceipt.TxnID.GetValue());
             // Setup for Quick Books Edit Sequence
-            invMod.EditSequence.SetValue(CurrentItemReceipt.EditSequence.GetValue());
+            itemReceiptMod.EditSequence.SetValue(CurrentItemReceipt.EditSequence.GetValue());
 
-            IORItemLineMod newItem = null;
+            IORItemLineMod lineToUpdate = null;
             double totalAmountOfSimilar = 0;
 
             if (CurrentItemReceipt.ORItemLineRetList != null)
@@ -45,13 +45,13 @@ namespace LandeTo.QB_Data_Classes
                 {
                     // An item group line is re-sent by its TxnLineID, so it stays as it is.
                     if (CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet == null)
-                        invMod.ORItemLineModList.Append().ItemGroupLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemGroupLineRet.TxnLineID.GetValue());
-                    // Only the first line with the same item full name is merged; newItem is set
+                        itemReceiptMod.ORItemLineModList.Append().ItemGroupLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemGroupLineRet.TxnLineID.GetValue());
+                    // Only the first line with the same item full name is merged; lineToUpdate is set
                     // after it, so later matches are kept as they are.
-                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && newItem == null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
+                    else if (UserPrefrences.CurrentInstance.GroupSimilarItems && lineToUpdate == null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef != null && CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.ItemRef.FullName.GetValue() == item.Fullname)
                     {
-                        newItem = invMod.ORItemLineModList.Append();
-                        newItem.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());
+                        lineToUpdate = itemReceiptMod.ORItemLineModList.Append();
+                        lineToUpdate.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());
                         // The scanned quantity is added to the existing line's quantity, e.g. 1
                         // scanned onto 4 gives 5.
                         // A scan whose quantity could not be worked out (-1) leaves the line's quantity as it is.
@@ -65,24 +65,24 @@ namespace LandeTo.QB_Data_Classes
                     {
                         // Listing each other line by its TxnLineID keeps it unchanged in the
                         // modified receipt.
-                        IORItemLineMod yyzz = invMod.ORItemLineModList.Append(); // don't add or increase so just add the reference to this existsting item
-                        yyzz.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());
+                        IORItemLineMod lineMod = itemReceiptMod.ORItemLineModList.Append(); // don't add or increase so just add the reference to this existsting item
+                        lineMod.ItemLineMod.TxnLineID.SetValue(CurrentItemReceipt.ORItemLineRetList.GetAt(i).ItemLineRet.TxnLineID.GetValue());
                     }
                 }
             }
-            if (newItem == null)
+            if (lineToUpdate == null)
             {
-                newItem = invMod.ORItemLineModList.Append();
+                lineToUpdate = itemReceiptMod.ORItemLineModList.Append();
                 // A TxnLineID of "-1" tells QuickBooks to add this as a new line.
-                newItem.ItemLineMod.TxnLineID.SetValue("-1"); // append a new item (not in QB) an so use a dummy line id.
-                newItem.ItemLineMod.ItemRef.FullName.SetValue(item.Fullname);
-                newItem.ItemLineMod.Desc.SetValue(item.SalesDescription);
+                lineToUpdate.ItemLineMod.TxnLineID.SetValue("-1"); // append a new item (not in QB) an so use a dummy line id.
+                lineToUpdate.ItemLineMod.ItemRef.FullName.SetValue(item.Fullname);
+                lineToUpdate.ItemLineMod.Desc.SetValue(item.SalesDescription);
             }
 
             // A quantity that is not positive is left out, so the line keeps its quantity from
             // QuickBooks.
             if (itemQuantity > 0)
-                newItem.ItemLineMod.Quantity.SetValue(Utility.FormatQuickBooksQuantity(itemQuantity));
+                lineToUpdate.ItemLineMod.Quantity.SetValue(Utility.FormatQuickBooksQuantity(itemQuantity));
 
             // Without a positive price no amount is written, so a merged line keeps its current
             // amount.
@@ -91,7 +91,7 @@ namespace LandeTo.QB_Data_Classes
 
             // For example, an existing 20.00 plus a price of 5.00 is written as 25.000.
             totalAmountOfSimilar += itemPrice;
-            newItem.ItemLineMod.Amount.SetValue(Utility.FormatQuickBooksAmount(totalAmountOfSimilar));
+            lineToUpdate.ItemLineMod.Amount.SetValue(Utility.FormatQuickBooksAmount(totalAmountOfSimilar));
         }
 
 
@@ -107,10 +107,10 @@ namespace LandeTo.QB_Data_Classes
         /// <param name="msgSet">MsgSetRequest/</param>
         protected override void SetTransactionQuery(IMsgSetRequest msgSet)
         {
-            IItemReceiptQuery invQuery = msgSet.AppendItemReceiptQueryRq();
-            invQuery.ORTxnQuery.TxnIDList.Add(txnId);
+            IItemReceiptQuery itemReceiptQuery = msgSet.AppendItemReceiptQueryRq();
+            itemReceiptQuery.ORTxnQuery.TxnIDList.Add(txnId);
             // Line items must be returned so AppendItem can see and merge the existing lines.
-            invQuery.IncludeLineItems.SetValue(true);
+            itemReceiptQuery.IncludeLineItems.SetValue(true);
         }
 
         public override string GetTransactionNumberText()
