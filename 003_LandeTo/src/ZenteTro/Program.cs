@@ -274,7 +274,7 @@ namespace ZenteTro
 				Session_Framework.Defaults.CLASS_ID);
 
 			Subscription_Framework.Menu.MenuItemType[] menuItemArray = null;	// add menus
-            Subscription_Framework.Menu.SubMenuType subMenuArray = null;	// add menus	
+            Subscription_Framework.Menu.SubMenuType subMenu = null;	// add menus	
 			Subscription_Framework.Menu.MenuItemType menuItem = null;
 			
             QBMenuBuilder midiMenu = new QBMenuBuilder();
@@ -292,12 +292,12 @@ namespace ZenteTro
 			} // for i
 
 
-            subMenuArray = new Subscription_Framework.Menu.SubMenuType(menuItemArray);
-            subMenuArray.VisibleIf = new Interop.QBFC8.ENVisibleIf[0];
-            subMenuArray.VisibleIfNot = new Interop.QBFC8.ENVisibleIfNot[0];
-            subMenuArray.EnabledIf = new Interop.QBFC8.ENEnabledIf[0];
-            subMenuArray.EnabledIfNot = new Interop.QBFC8.ENEnabledIfNot[0];
-			menuMgr.addMenuItem(Interop.QBFC8.ENAddToMenu.amFile, subMenuArray);
+            subMenu = new Subscription_Framework.Menu.SubMenuType(menuItemArray);
+            subMenu.VisibleIf = new Interop.QBFC8.ENVisibleIf[0];
+            subMenu.VisibleIfNot = new Interop.QBFC8.ENVisibleIfNot[0];
+            subMenu.EnabledIf = new Interop.QBFC8.ENEnabledIf[0];
+            subMenu.EnabledIfNot = new Interop.QBFC8.ENEnabledIfNot[0];
+			menuMgr.addMenuItem(Interop.QBFC8.ENAddToMenu.amFile, subMenu);
 
 			menuMgr.subscribe();
 		} // subscribeMenuItems()

@@ -131,16 +131,16 @@ namespace LandeTo.Library
             SessionManager sm = SessionManager.getInstance();
             IMsgSetRequest request = sm.getMsgSetRequest();
             request.Attributes.SetAttribute("onError", "continueOnError");
-            IDataExtDefAdd soapIDExtension = request.AppendDataExtDefAddRq();
-            soapIDExtension.DataExtName.SetValue(QBFileMidiExtensionIDName);
-            soapIDExtension.OwnerID.SetValue("0");
-            soapIDExtension.DataExtType.SetValue(ENDataExtType.detSTR255TYPE);
-            soapIDExtension.AssignToObjectList.Add(ENAssignToObject.atoCompany);
-            IDataExtMod soapID = request.AppendDataExtModRq();
-            soapID.DataExtName.SetValue(QBFileMidiExtensionIDName);
-            soapID.OwnerID.SetValue("0");
-            soapID.ORListTxn.OtherDataExtType.SetValue(ENOtherDataExtType.odetCompany);
-            soapID.DataExtValue.SetValue(midiID);
+            IDataExtDefAdd midiIDExtensionDef = request.AppendDataExtDefAddRq();
+            midiIDExtensionDef.DataExtName.SetValue(QBFileMidiExtensionIDName);
+            midiIDExtensionDef.OwnerID.SetValue("0");
+            midiIDExtensionDef.DataExtType.SetValue(ENDataExtType.detSTR255TYPE);
+            midiIDExtensionDef.AssignToObjectList.Add(ENAssignToObject.atoCompany);
+            IDataExtMod midiIDExtensionValue = request.AppendDataExtModRq();
+            midiIDExtensionValue.DataExtName.SetValue(QBFileMidiExtensionIDName);
+            midiIDExtensionValue.OwnerID.SetValue("0");
+            midiIDExtensionValue.ORListTxn.OtherDataExtType.SetValue(ENOtherDataExtType.odetCompany);
+            midiIDExtensionValue.DataExtValue.SetValue(midiID);
 
             sm.doRequests(ref request);
             sm.endSession();

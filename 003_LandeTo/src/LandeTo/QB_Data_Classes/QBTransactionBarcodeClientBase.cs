@@ -206,10 +206,10 @@ namespace LandeTo.QB_Data_Classes
                 {
                     SystemSounds.Beep.Play();
                     QBOnScreenForm.CurrentInstance.PauseScanners();
-                    ItemNotFoundAction newItem = new ItemNotFoundAction();
-                    newItem.ShowDialog();
-                    ItemNotFoundAction.ItemActions userSelection = newItem.ItemAction;
-                    newItem = null;
+                    ItemNotFoundAction actionDialog = new ItemNotFoundAction();
+                    actionDialog.ShowDialog();
+                    ItemNotFoundAction.ItemActions userSelection = actionDialog.ItemAction;
+                    actionDialog = null;
                     switch (userSelection)
                     {
                         case ItemNotFoundAction.ItemActions.AssignToExisting:
