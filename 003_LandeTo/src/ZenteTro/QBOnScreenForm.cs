@@ -296,7 +296,7 @@ namespace ZenteTro
 
         private void QBOnScreenForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Clearing the static field lets DisposeFocus open a new form once this one is gone.
+            // Clearing the static field lets ShowIfNotOpen open a new form once this one is gone.
             currentInstance = null;
             if (CurrentBarcodeClient != null)
             {
@@ -331,7 +331,7 @@ namespace ZenteTro
         /// A new form is created only when none is open. It is shown through Invoke on the first
         /// open form, which becomes its owner.
         /// </summary>
-        internal static void DisposeFocus()
+        internal static void ShowIfNotOpen()
         {
             if (CurrentInstance == null)
             {

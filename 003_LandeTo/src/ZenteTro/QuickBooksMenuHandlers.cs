@@ -42,7 +42,7 @@ namespace ZenteTro
             }
 
             // The form is made on a thread of its own and shown on the UI thread, which may be this one.
-            QBOnScreenForm.DisposeFocus();
+            QBOnScreenForm.ShowIfNotOpen();
             while (QBOnScreenForm.CurrentInstance == null || !QBOnScreenForm.CurrentInstance.IsHandleCreated)
             {
                 Application.DoEvents();
