@@ -354,15 +354,15 @@ namespace ZenteTro
 
 		#region External Calls
 		/// <summary>
-		/// Finds the company file (args, or the one open in QuickBooks when empty) in the Midi
+		/// Finds the company file (companyFilePath, or the one open in QuickBooks when empty) in the Midi
 		/// database and keeps its CompanyID for the item lookups. Without the database the add-in
 		/// still runs; the failure is logged.
 		/// </summary>
-		internal static void ConnectToMidi(string args)
+		internal static void ConnectToMidi(string companyFilePath)
 		{
 			try
 			{
-				string companyFile = args == "" ? Session_Framework.SessionManager.getInstance().QBCompanyFile : args;
+				string companyFile = companyFilePath == "" ? Session_Framework.SessionManager.getInstance().QBCompanyFile : companyFilePath;
 				GlobalQBEventHandler.SingletonInstance.CompanyFileMidiID = new LandeTo.MidiDAL.ItemDAL().LoadCompanyFileMIDIID(companyFile);
 			}
 			catch (Exception ex)
