@@ -196,7 +196,7 @@ namespace ZenteTro
                 logger.logCritical("Program.Main", ex.Message);
 				logger.logCritical("Program.Main", "Application Terminating");
 				MessageBox.Show( "An error requires the application to close:\n" +
-								 "Logging File: " + Session_Framework.Logger.getInstance().LogLevel.ToString() + "\n" +
+								 "Logging File: " + Session_Framework.Logger.getInstance().LogLevel + "\n" +
 								 "Log File: " + logger.LogFile + "\n" +
 								 "Exception Caught: \n   " + ex.Message);
 			} // catch
@@ -274,7 +274,7 @@ namespace ZenteTro
 				Session_Framework.Defaults.CLASS_ID);
 
 			Subscription_Framework.Menu.MenuItemType[] menuItemArray = null;	// add menus
-            Subscription_Framework.Menu.SubMenuType subMenuArray = null;	// add menus	
+            Subscription_Framework.Menu.SubMenuType subMenu = null;	// add menus	
 			Subscription_Framework.Menu.MenuItemType menuItem = null;
 			
             QBMenuBuilder midiMenu = new QBMenuBuilder();
@@ -292,12 +292,12 @@ namespace ZenteTro
 			} // for i
 
 
-            subMenuArray = new Subscription_Framework.Menu.SubMenuType(menuItemArray);
-            subMenuArray.VisibleIf = new Interop.QBFC8.ENVisibleIf[0];
-            subMenuArray.VisibleIfNot = new Interop.QBFC8.ENVisibleIfNot[0];
-            subMenuArray.EnabledIf = new Interop.QBFC8.ENEnabledIf[0];
-            subMenuArray.EnabledIfNot = new Interop.QBFC8.ENEnabledIfNot[0];
-			menuMgr.addMenuItem(Interop.QBFC8.ENAddToMenu.amFile, subMenuArray);
+            subMenu = new Subscription_Framework.Menu.SubMenuType(menuItemArray);
+            subMenu.VisibleIf = new Interop.QBFC8.ENVisibleIf[0];
+            subMenu.VisibleIfNot = new Interop.QBFC8.ENVisibleIfNot[0];
+            subMenu.EnabledIf = new Interop.QBFC8.ENEnabledIf[0];
+            subMenu.EnabledIfNot = new Interop.QBFC8.ENEnabledIfNot[0];
+			menuMgr.addMenuItem(Interop.QBFC8.ENAddToMenu.amFile, subMenu);
 
 			menuMgr.subscribe();
 		} // subscribeMenuItems()
@@ -354,15 +354,15 @@ namespace ZenteTro
 
 		#region External Calls
 		/// <summary>
-		/// Finds the company file (args, or the one open in QuickBooks when empty) in the Midi
+		/// Finds the company file (companyFilePath, or the one open in QuickBooks when empty) in the Midi
 		/// database and keeps its CompanyID for the item lookups. Without the database the add-in
 		/// still runs; the failure is logged.
 		/// </summary>
-		internal static void ConnectToMidi(string args)
+		internal static void ConnectToMidi(string companyFilePath)
 		{
 			try
 			{
-				string companyFile = args == "" ? Session_Framework.SessionManager.getInstance().QBCompanyFile : args;
+				string companyFile = companyFilePath == "" ? Session_Framework.SessionManager.getInstance().QBCompanyFile : companyFilePath;
 				GlobalQBEventHandler.SingletonInstance.CompanyFileMidiID = new LandeTo.MidiDAL.ItemDAL().LoadCompanyFileMIDIID(companyFile);
 			}
 			catch (Exception ex)
