@@ -12,7 +12,7 @@ namespace Tests
 {
     /// <summary>
     /// The main form behind the licence check, with its own database on the SQL Server stand-in, a
-    /// copy of the sample company connected through the form's own connect (MyClass.QBTest) and a
+    /// copy of the sample company connected through the form's own connect (QuickBooksConnector.Connect) and a
     /// handheld: the folder HANDHELD_DEVICE_DIR, hooked to the form as its constructor does.
     /// </summary>
     sealed class LordaVexWorld : IDisposable
@@ -53,7 +53,7 @@ namespace Tests
                 CommonUtilities.UpdateAppSettings("DatabaseServer", "127.0.0.1");
             typeof(CommonUtilities).GetField("m_CommoUtilities", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             typeof(CommonUtilities).GetField("m_ConnectionString", Members).SetValue(CommonUtilities.GetInstance(), LordaVexUi.SqlServer(Database));
-            string connected = new MyClass(null).QBTest();
+            string connected = new QuickBooksConnector(null).Connect();
             Form = LordaVexUi.BuildRewards();
             // What the form shows once its connect is ready.
             Control<TextBox>("textBoxQBFileName").Text = connected;

@@ -401,8 +401,8 @@ namespace Rewards
                 this.Cursor = Cursors.WaitCursor;
                 pictureBoxLoad1.Visible = true;
                 panelLoad.Visible = true;
-                proc = new MyClass(new EventHandler(ProcessReady));
-                ThreadPool.QueueUserWorkItem(new WaitCallback(proc.LongProcess));
+                proc = new QuickBooksConnector(new EventHandler(ProcessReady));
+                ThreadPool.QueueUserWorkItem(new WaitCallback(proc.ConnectAndRaiseReady));
                 Control.CheckForIllegalCrossThreadCalls = false;
 
                 this.Cursor = Cursors.Default;

@@ -17,7 +17,7 @@ namespace Rewards
     public partial class Rewards : Form
     {
         public bool flag = false;
-        private MyClass proc = null;
+        private QuickBooksConnector proc = null;
 
         public string strEdited = string.Empty;
         public bool itemFlag = false;

@@ -12,7 +12,7 @@ using Desktop.Communication;
 
 namespace Rewards
 {
-    class MyClass
+    class QuickBooksConnector
     {
 
         
@@ -72,10 +72,10 @@ namespace Rewards
 
         #region Methods for Communicating to QuickBooks - Connect and Validate
         /// <summary>
-        /// The handler passed in is attached to Ready. The event is raised once per LongProcess
+        /// The handler passed in is attached to Ready. The event is raised once per ConnectAndRaiseReady
         /// call.
         /// </summary>
-        public MyClass(EventHandler method)
+        public QuickBooksConnector(EventHandler method)
         {
             handle = new ManualResetEvent(false);
             this.readyHandler += method;
@@ -86,9 +86,9 @@ namespace Rewards
         /// before Ready is raised, so waiters may resume before handlers run, and handlers run on
         /// this worker thread, not on the UI thread.
         /// </summary>
-        public void LongProcess(Object stateInfo)
+        public void ConnectAndRaiseReady(Object stateInfo)
         {
-            Response = QBTest();
+            Response = Connect();
             // call back into main
             handle.Set();
             if (this.readyHandler != null)
@@ -100,7 +100,7 @@ namespace Rewards
         /// requests. Success is reported before the file name and host queries run, and a COM
         /// failure after that point leaves Successful true.
         /// </summary>
-        public string QBTest()
+        public string Connect()
         {
             string strOutput = string.Empty;
             RequestProcessor2 rp = null;
@@ -129,7 +129,7 @@ namespace Rewards
             catch (System.Runtime.InteropServices.COMException exce)
             {
                 MsgResponse = "Unable to connect QuickBooks Company file." + "<<" +
-                    exce.Message.ToString() + ">>";
+                    exce.Message + ">>";
                 return strOutput;
             }
            
