@@ -59,10 +59,10 @@ namespace Rewards
         /// text between single quotes, so a value that contains a quote alters the SQL statement.
         /// </summary>
         public string invoiceQuery = "INSERT INTO SalesReceipt ([QB.CustomerRef.FullName],[QB.ClassRef.FullName],TxnDate,RefNumber,TypeofSale,[QB.ItemRef],Quantity,Amount,[QB.CustomerRef.ListID],[QB.ClassRef.ListID]) VALUES ('{0}','{1}','{2}','{3}','INVOICE','{4}','{5}','{6}','{7}','{8}')";
-        #region Excel Datasource
+        #region Company file ID
         private string m_QBMidiFileID = string.Empty;
         #endregion
-        #region CID1
+        #region Company file ID
         /// <summary>
         /// Returns text such as " CompanyID = 12 " for use in a WHERE clause. When no ID is known,
         /// MidiQBFileID looks it up first, and an empty result gives " CompanyID IS NULL ", the
@@ -75,7 +75,7 @@ namespace Rewards
                 companyID);
         }
         #endregion
-        #region EL1 Log Error in Database Methods.
+        #region Log Error in Database Methods.
         /// <summary>
         /// Writes one row to ConnectionErroLog, tagged with the current company ID. Failures are
         /// shown in a message box and never thrown.
@@ -86,7 +86,7 @@ namespace Rewards
             try
             {
                 sqlConnection.Open();
-                string computerName = WindowsIdentity.GetCurrent().Name.ToString();
+                string computerName = WindowsIdentity.GetCurrent().Name;
                 // CompanyID is a parameter. When no company file ID is known yet, the row is
                 // stored with a NULL CompanyID.
                 string companyID = GetInstance().MidiQBFileID;
@@ -131,22 +131,22 @@ namespace Rewards
                     // A non-empty UserName selects SQL authentication with User Id and Password.
                     // Otherwise Windows integrated security is used. Values are concatenated
                     // unescaped, so a ';' inside any setting splits it into separate keywords.
-                    if (GetAppSettingValue("UserName").ToString() != string.Empty)
+                    if (GetAppSettingValue("UserName") != string.Empty)
                     {
-                        m_ConnectionString = m_ConnectionString + "Data Source=" + GetAppSettingValue("DatabaseServer").ToString()
+                        m_ConnectionString = m_ConnectionString + "Data Source=" + GetAppSettingValue("DatabaseServer")
                             + ";";
-                        m_ConnectionString = m_ConnectionString + "User Id=" + GetAppSettingValue("UserName").ToString()
+                        m_ConnectionString = m_ConnectionString + "User Id=" + GetAppSettingValue("UserName")
                             + ";";
-                        m_ConnectionString = m_ConnectionString + "Password=" + GetAppSettingValue("Pwd").ToString() +
+                        m_ConnectionString = m_ConnectionString + "Password=" + GetAppSettingValue("Pwd") +
                             ";";
-                        m_ConnectionString = m_ConnectionString + "Initial Catalog=" + GetAppSettingValue("DBName").ToString();
+                        m_ConnectionString = m_ConnectionString + "Initial Catalog=" + GetAppSettingValue("DBName");
 
                     }
                     else
                     {
-                        m_ConnectionString = m_ConnectionString + "Data Source=" + GetAppSettingValue("DatabaseServer").ToString() +
+                        m_ConnectionString = m_ConnectionString + "Data Source=" + GetAppSettingValue("DatabaseServer") +
                        ";";
-                        m_ConnectionString = m_ConnectionString + "Initial Catalog=" + GetAppSettingValue("DBName").ToString()
+                        m_ConnectionString = m_ConnectionString + "Initial Catalog=" + GetAppSettingValue("DBName")
                             + ";Integrated Security=True";
                     }
                 }
@@ -192,7 +192,7 @@ namespace Rewards
                 m_QBFileName = value;
             }
         }
-        #region CID1
+        #region Company file ID
         /// <summary>
         /// Lazily resolved from the database on first read. An empty result is not cached, so every
         /// read repeats the lookup until SetMidiQbFileID stores a value.
@@ -233,7 +233,7 @@ namespace Rewards
             }
             catch (Exception exception)
             {
-                MessageBox.Show(exception.Message.ToString(), ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(exception.Message, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             finally
             {
@@ -294,8 +294,8 @@ namespace Rewards
             {
             }
             // The new ticket is saved to QBSessionTicket, so the next request ends this session.
-            string m_Tickect = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
-            responseDataExt = rp.ProcessRequest(m_Tickect, strInput);
+            string ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+            responseDataExt = rp.ProcessRequest(ticket, strInput);
         }
         # endregion
 
@@ -474,7 +474,7 @@ namespace Rewards
                 SqlConnection sqlConnection = new SqlConnection(dataBasePath);
                 sqlConnection.Open();
                 errorMessage = errorMessage.Replace("'", string.Empty);
-                string computerName = WindowsIdentity.GetCurrent().Name.ToString();
+                string computerName = WindowsIdentity.GetCurrent().Name;
 
                 string strInsert = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError) values (@ClientID,@ErrorMessage,@TimeOfError)";
                 SqlCommand sqlCommand = new SqlCommand(strInsert, sqlConnection);
@@ -487,7 +487,7 @@ namespace Rewards
             }
             catch (Exception exception)
             {
-                MessageBox.Show(exception.Message.ToString(), ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(exception.Message, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
@@ -526,7 +526,7 @@ namespace Rewards
             {
                 // Copies the saved config next to a second executable and then takes a backup. Any
                 // failure in either copy is silently ignored.
-                File.Copy(Application.ExecutablePath + ".config", Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "FensaVia.exe" + ".config"), true);
+                File.Copy(Application.ExecutablePath + ".config", Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), Program.BarcodeReaderFileName + ".config"), true);
                 SaveLastConfigFile();
             }
             catch
@@ -650,7 +650,7 @@ namespace Rewards
             Name.InnerText = name;
             nameFilter.AppendChild(Name);
             string strInput = inputXMLDoc.OuterXml;
-            string m_Tickect = string.Empty;
+            string ticket = string.Empty;
             string strOuput = string.Empty;
             RequestProcessor2 rp = CommonUtilities.GetInstance().QBRequestProcessor;
 
@@ -664,9 +664,9 @@ namespace Rewards
 
             try
             {
-                m_Tickect = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
+                ticket = CommonUtilities.GetInstance().QBSessionTicket = rp.BeginSession(string.Empty, QBFileMode.qbFileOpenDoNotCare);
 
-                strOuput = rp.ProcessRequest(m_Tickect, strInput);
+                strOuput = rp.ProcessRequest(ticket, strInput);
             }
             catch (COMException comException)
             {
