@@ -601,7 +601,7 @@ namespace LordaVex
                     {
                         foreach (string instance in instalkey.GetValueNames())
                         {
-                            comboBoxServers.Items.Add(Environment.MachineName + "\\" + instance.ToString());
+                            comboBoxServers.Items.Add(Environment.MachineName + "\\" + instance);
                         }
                     }
                 }
@@ -676,19 +676,19 @@ namespace LordaVex
 
                 //To create a new DB if it doesnt exist
                 if (!arrDatabases.Contains(strdatabasename))
-                    ExecuteAfterSql("master", string.Format("CREATE DATABASE [{0}]",
+                    ExecuteSql("master", string.Format("CREATE DATABASE [{0}]",
                          strdatabasename.Replace("]", "]]")));
                 // Before this line, CREATE DATABASE runs in master when the name was not listed.
                 // Any "]" in the name is doubled so it stays inside the brackets: a]b becomes
                 // [a]]b]. The schema script then runs on every save, for new and existing
                 // databases alike.
-                ExecuteAfterSql(strdatabasename, GetSql());
+                ExecuteSql(strdatabasename, GetSql());
             }
             catch (Exception excep)
             {
                 MessageBox.Show("Database Settings could not be saved successfully.Please try again", CommonUtilities.ApplicationName, MessageBoxButtons.OK,
                                 MessageBoxIcon.Warning);
-                MessageBox.Show(excep.Message.ToString());
+                MessageBox.Show(excep.Message);
                 blSaveStatus = false;
             }
             return blSaveStatus;
@@ -897,7 +897,7 @@ namespace LordaVex
 
             // Only members of the built-in Administrators role may change settings. Anyone else
             // gets the message, and the dialog closes with Cancel.
-            bool bstatus = CheckLoginDetails();
+            bool bstatus = IsRunAsAdministrator();
 
             if (!bstatus)
             {
@@ -916,19 +916,19 @@ namespace LordaVex
                     // If the stored AuthMode is neither "Sql Server" nor "Windows", no radio
                     // button is checked. The login panel and the database group then stay
                     // disabled.
-                    if (CommonUtilities.GetAppSettingValue("AuthMode").ToString() == "Sql Server")
+                    if (CommonUtilities.GetAppSettingValue("AuthMode") == "Sql Server")
                     {
                         radioButtonSqlServer.Checked = true;
-                        textBoxUsername.Text = CommonUtilities.GetAppSettingValue("UserName").ToString();
-                        textBoxPassword.Text = CommonUtilities.GetAppSettingValue("Pwd").ToString();
+                        textBoxUsername.Text = CommonUtilities.GetAppSettingValue("UserName");
+                        textBoxPassword.Text = CommonUtilities.GetAppSettingValue("Pwd");
                     }
-                    if (CommonUtilities.GetAppSettingValue("AuthMode").ToString() == "Windows")
+                    if (CommonUtilities.GetAppSettingValue("AuthMode") == "Windows")
                     {
                         radioButtonWindows.Checked = true;
                     }
                     // This sets the text only, not SelectedItem, so an untouched dialog saves this
                     // typed value.
-                    comboBoxSelectDatabase.Text = CommonUtilities.GetAppSettingValue("DBName").ToString();
+                    comboBoxSelectDatabase.Text = CommonUtilities.GetAppSettingValue("DBName");
                 }
                 catch
                 {
@@ -942,20 +942,20 @@ namespace LordaVex
         /// </summary>
         /// <param name="DatabaseName"></param>
         /// <param name="Sql"></param>
-        public void ExecuteAfterSql(string DatabaseName, string Sql)
+        public void ExecuteSql(string DatabaseName, string Sql)
         {
             string strMachine = string.Empty;
             RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine;
             // The first lookup lists the installed instance names. The second key is read only
             // when the first is missing.
-            RegistryKey regSubKey = regKey.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server\\Instance Names\\Sql");
+            RegistryKey regSubKey = regKey.OpenSubKey(CommonUtilities.SqlRegistryAddress);
             bool blvalue = true;
             if (regSubKey != null)
             {
                 foreach (string instance in regSubKey.GetValueNames())
                 {
                     // If there are several instances, the last value name read is the one used.
-                    strMachine = Environment.MachineName + "\\" + instance.ToString();
+                    strMachine = Environment.MachineName + "\\" + instance;
                 }
             }
             else
@@ -970,7 +970,7 @@ namespace LordaVex
                 {
                     foreach (string inst in regSubKey1.GetValueNames())
                     {
-                        strMachine = Environment.MachineName + "\\" + inst.ToString();
+                        strMachine = Environment.MachineName + "\\" + inst;
                     }
                 }
             }
@@ -1063,7 +1063,7 @@ namespace LordaVex
             return builder.ConnectionString;
         }
 
-        private bool CheckLoginDetails()
+        private bool IsRunAsAdministrator()
         {
 
             // True only when the current Windows identity is in the built-in Administrators role
