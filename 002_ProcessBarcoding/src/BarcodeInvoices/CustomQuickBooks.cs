@@ -204,7 +204,7 @@ namespace Rewards.QuickBooks
         /// a line, and the last non-empty Memo wins. Returns null when the table has no rows or
         /// when any step throws, after showing the error.
         /// </summary>
-        public static InventoryAdjustmentReceiveCollection ProcessData(string fileContent)
+        public static InventoryAdjustmentReceiveCollection ProcessData(string fileName)
         {
             try
             {
@@ -212,20 +212,20 @@ namespace Rewards.QuickBooks
 
                 System.Data.DataSet data = new System.Data.DataSet();
                 // DataSet.ReadXml treats the string as a file path or URL, not as XML text.
-                data.ReadXml(fileContent);
+                data.ReadXml(fileName);
 
                 if (data.Tables[0].Rows.Count > 0)
                 {
-                    InventoryAdjusttReceive objInvoice;
+                    InventoryAdjusttReceive objAdjustment;
                     header = new InventoryAdjustmentReceiveCollection();
-                    objInvoice = new InventoryAdjusttReceive();
+                    objAdjustment = new InventoryAdjusttReceive();
                     // The adjustment account is taken from shared settings, not from the file, so
                     // every line in one call posts against the same account.
-                    objInvoice.AccountRef.FullName = CommonUtilities.GetInstance().AccountRefFullName;
+                    objAdjustment.AccountRef.FullName = CommonUtilities.GetInstance().AccountRefFullName;
                     foreach (System.Data.DataRow drow in data.Tables[0].Rows)
                     {
                         if (!string.IsNullOrEmpty(drow["Memo"].ToString()))
-                            objInvoice.Memo = drow["Memo"].ToString();
+                            objAdjustment.Memo = drow["Memo"].ToString();
 
                         InventoryAdjustmentLineAdd objDetail = new InventoryAdjustmentLineAdd();
 
@@ -233,15 +233,15 @@ namespace Rewards.QuickBooks
                         // The physical count is sent as the new quantity, not as a difference from
                         // the current stock.
                         objDetail.QuantityAdjustment.NewQuantity = drow["PhysicalCount"].ToString();
-                        objInvoice.InventoryAdjustmentLineAdd.Add(objDetail);
+                        objAdjustment.InventoryAdjustmentLineAdd.Add(objDetail);
                     }
-                    header.Add(objInvoice);
+                    header.Add(objAdjustment);
                 }
                 return header;
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex.Message.ToString() + "\n " + ex.StackTrace.ToString(),
+                System.Windows.Forms.MessageBox.Show(ex.Message + "\n " + ex.StackTrace,
                  CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return null;
             }
@@ -254,13 +254,12 @@ namespace Rewards.QuickBooks
         /// </summary>
         public bool ExportToQuickBooks(ref string statusMessage)
         {
-            string path = System.Windows.Forms.Application.StartupPath;
             // The file name uses the current tick count so that two exports do not reuse the same
             // temporary file.
-            string invoicePath = path + System.IO.Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
+            string adjustmentPath = System.Windows.Forms.Application.StartupPath + System.IO.Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
             try
             {
-                CommonUtilities.SerializeToXml<InventoryAdjusttReceive>(this, invoicePath);
+                CommonUtilities.SerializeToXml<InventoryAdjusttReceive>(this, adjustmentPath);
             }
             catch
             {
@@ -271,7 +270,7 @@ namespace Rewards.QuickBooks
 
 
             XmlDocument report = new XmlDocument();
-            report.Load(@invoicePath);
+            report.Load(adjustmentPath);
             // Only the children of the serialized root are kept, so the serializer's own root
             // element never reaches the request.
             string innerXml = report.DocumentElement.InnerXml;
@@ -280,7 +279,7 @@ namespace Rewards.QuickBooks
 
             // The temporary file is deleted before the request is sent; the copy saved below is
             // the one left for inspection.
-            File.Delete(invoicePath);
+            File.Delete(adjustmentPath);
 
             report.AppendChild(report.CreateXmlDeclaration("1.0", "", ""));
             report.AppendChild(report.CreateProcessingInstruction("qbxml", @"version=""" + CommonUtilities.GetInstance().SuportedVersion + @""""));
@@ -293,20 +292,20 @@ namespace Rewards.QuickBooks
             // message set.
             qbXMLMsgsRq.SetAttribute("onError", "stopOnError");
 
-            XmlElement invoiceAddRq = report.CreateElement("InventoryAdjustmentAddRq");
+            XmlElement adjustmentAddRq = report.CreateElement("InventoryAdjustmentAddRq");
 
-            qbXMLMsgsRq.AppendChild(invoiceAddRq);
+            qbXMLMsgsRq.AppendChild(adjustmentAddRq);
 
-            XmlElement invoiceAdd = report.CreateElement("InventoryAdjustmentAdd");
+            XmlElement adjustmentAdd = report.CreateElement("InventoryAdjustmentAdd");
 
-            invoiceAddRq.AppendChild(invoiceAdd);
+            adjustmentAddRq.AppendChild(adjustmentAdd);
             // The wrapper element named by XmlArray is stripped so that the line elements sit
             // directly under InventoryAdjustmentAdd. The empty form is removed first, because an
             // adjustment with no lines serializes as a self-closing tag.
             innerXml = innerXml.Replace("<InventoryAdjustmentLineAddREM />", string.Empty);
             innerXml = innerXml.Replace("<InventoryAdjustmentLineAddREM>", string.Empty);
             innerXml = innerXml.Replace("</InventoryAdjustmentLineAddREM>", string.Empty);
-            invoiceAdd.InnerXml = innerXml;
+            adjustmentAdd.InnerXml = innerXml;
             report.Save(Application.StartupPath + "\\QBInventoryAdjustmentRequest.xml");
             string xmlResponse = string.Empty;
             try
@@ -347,12 +346,12 @@ namespace Rewards.QuickBooks
                         {
                             // A response node without statusSeverity or statusMessage throws, and
                             // the catch below skips that node quietly.
-                            status = node.Attributes["statusSeverity"].Value.ToString();
+                            status = node.Attributes["statusSeverity"].Value;
 
                             if (status == "Error")
                             {
                                 statusMessage = statusMessage + "\n ";
-                                statusMessage = statusMessage + node.Attributes["statusMessage"].Value.ToString();
+                                statusMessage = statusMessage + node.Attributes["statusMessage"].Value;
                                 statusMessage = statusMessage + "\n ";
                             }
                         }
@@ -948,8 +947,7 @@ namespace Rewards.QuickBooks
         /// </summary>
         public bool ExportToQuickBook(ref string statusMessage)
         {
-            string path = System.Windows.Forms.Application.StartupPath;
-            string invoicePath = path + System.IO.Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
+            string invoicePath = System.Windows.Forms.Application.StartupPath + System.IO.Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
             try
             {
                 CommonUtilities.SerializeToXml<QBInvoice>(this, invoicePath);
@@ -1024,12 +1022,12 @@ namespace Rewards.QuickBooks
                         string status = string.Empty;
                         try
                         {
-                            status = node.Attributes["statusSeverity"].Value.ToString();
+                            status = node.Attributes["statusSeverity"].Value;
 
                             if (status == "Error")
                             {
                                 statusMessage = statusMessage + "\n ";
-                                statusMessage = statusMessage + node.Attributes["statusMessage"].Value.ToString();
+                                statusMessage = statusMessage + node.Attributes["statusMessage"].Value;
                                 statusMessage = statusMessage + "\n ";
                             }
                         }
@@ -1070,12 +1068,12 @@ namespace Rewards.QuickBooks
         /// <summary>
         /// The second parameter is compared with LinkToTxnID, not with a list ID.
         /// </summary>
-        public bool IsExist(string qbCustID, string qbListID)
+        public bool IsExist(string qbCustID, string qbTxnID)
         {
             foreach (QBInvoice invoice in Items)
             {
                 // The match is exact and case-sensitive; both values must be equal.
-                if (invoice.CustomerRef.ListID == qbCustID && invoice.LinkToTxnID == qbListID)
+                if (invoice.CustomerRef.ListID == qbCustID && invoice.LinkToTxnID == qbTxnID)
                     return true;
             }
             return false;

@@ -40,7 +40,7 @@ namespace BarcodeInvoices
                     {
                         return null;
                     }
-                    return Convert.ToString(m_TxnDate);
+                    return m_TxnDate;
                 }
                 catch
                 {
@@ -81,10 +81,9 @@ namespace BarcodeInvoices
         /// </summary>
         public Boolean ExportToQuickBooks(ref String statusMessage, ref String requestText, int rowcount, string AppName)
         {
-            string path = Application.StartupPath;
             // The tick count keeps the temp file names unique between calls. The file is deleted
             // only after a successful load.
-            string XMLPath = path + System.IO.Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
+            string XMLPath = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
             try
             {
 
@@ -129,18 +128,18 @@ namespace BarcodeInvoices
             xmlDoc = xmlDoc.Replace("<InvoiceLineAddREM>", string.Empty);
             xmlDoc = xmlDoc.Replace("</InvoiceLineAddREM>", string.Empty);
             invoiceAdd.InnerXml = xmlDoc;
-            String requestID = string.Empty;
+            String refNumber = string.Empty;
 
             foreach (XmlNode node in doc.SelectNodes("/QBXML/QBXMLMsgsRq/InvoiceAddRq/InvoiceAdd"))
             {
                 if (node.SelectSingleNode("RefNumber") != null)
                 {
-                    requestID = node.SelectSingleNode("RefNumber").InnerText.ToString();
+                    refNumber = node.SelectSingleNode("RefNumber").InnerText;
                 }
             }
 
-            if (requestID != string.Empty)
-                invoiceAddRq.SetAttribute("requestID", "RefNumber :" + requestID + " RowNumber (By Refnumber) : " + rowcount.ToString());
+            if (refNumber != string.Empty)
+                invoiceAddRq.SetAttribute("requestID", "RefNumber :" + refNumber + " RowNumber (By Refnumber) : " + rowcount.ToString());
             else
                 invoiceAddRq.SetAttribute("requestID", "Row Number : " + rowcount.ToString());
             requestText = doc.OuterXml;
@@ -185,19 +184,19 @@ namespace BarcodeInvoices
 
                     foreach (XmlNode node in outputXMLDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                     {
-                        string statusSeverity = node.Attributes["statusSeverity"].Value.ToString();
+                        string statusSeverity = node.Attributes["statusSeverity"].Value;
                         if (statusSeverity == "Error")
                         {
                             string requestIDHere = string.Empty;
                             try
                             {
-                                requestIDHere = node.Attributes["requestID"].Value.ToString();
+                                requestIDHere = node.Attributes["requestID"].Value;
                             }
                             catch
                             {
                             }
                             statusMessage += "\n ";
-                            statusMessage += node.Attributes["statusMessage"].Value.ToString();
+                            statusMessage += node.Attributes["statusMessage"].Value;
                         }
                     }
 
