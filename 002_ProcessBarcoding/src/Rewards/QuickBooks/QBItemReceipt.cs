@@ -103,11 +103,9 @@ namespace Rewards.QuickBooks
         /// </summary>
         public bool ExportToQuickBook(ref string statusMessage)
         {
-            string startupPath = Application.StartupPath;
-            char directorySeparatorChar = Path.DirectorySeparatorChar;
             // The tick count gives a distinct temporary file in the application folder. The file
             // is deleted once its content is read.
-            string fileName = startupPath + directorySeparatorChar.ToString() + DateTime.Now.Ticks.ToString() + ".xml";
+            string fileName = Application.StartupPath + Path.DirectorySeparatorChar + DateTime.Now.Ticks.ToString() + ".xml";
             try
             {
                 CommonUtilities.SerializeToXml<QBItemReceipt>(this, fileName);
@@ -190,12 +188,12 @@ namespace Rewards.QuickBooks
                         {
                             // A response node without these attributes throws and is skipped. Only
                             // Error severity is reported, not warnings.
-                            statusSeverity = node.Attributes["statusSeverity"].Value.ToString();
+                            statusSeverity = node.Attributes["statusSeverity"].Value;
 
                             if (statusSeverity == "Error")
                             {
                                 statusMessage += "\n ";
-                                statusMessage += node.Attributes["statusMessage"].Value.ToString();
+                                statusMessage += node.Attributes["statusMessage"].Value;
                                 statusMessage += "\n ";
                             }
                         }

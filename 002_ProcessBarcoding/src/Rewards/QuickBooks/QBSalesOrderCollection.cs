@@ -40,11 +40,11 @@ namespace Rewards.QuickBooks
 
             XmlDocument doc = new XmlDocument();  //doc is document type object
             doc.LoadXml(strResponse);
-            XmlNodeList wordNodes = doc.GetElementsByTagName("SalesOrderRet");
-            foreach (XmlNode wordNode in wordNodes)
+            XmlNodeList orderList = doc.GetElementsByTagName("SalesOrderRet");
+            foreach (XmlNode orderNode in orderList)
             {
                 QBSalesOrder tmpSaleOrder = new QBSalesOrder();
-                foreach (XmlNode Node in wordNode.ChildNodes)
+                foreach (XmlNode Node in orderNode.ChildNodes)
                 {
                     if (Node.Name.Equals("TxnID"))
                         tmpSaleOrder.QBTxnID = Node.InnerText;
@@ -113,9 +113,9 @@ namespace Rewards.QuickBooks
             XmlElement inner = doc.CreateElement("QBXMLMsgsRq");
             outer.AppendChild(inner);
             inner.SetAttribute("onError", "stopOnError");
-            XmlElement ItemQuery = doc.CreateElement("SalesOrderQueryRq");
-            inner.AppendChild(ItemQuery);
-            ItemQuery.SetAttribute("requestID", "1");
+            XmlElement queryRq = doc.CreateElement("SalesOrderQueryRq");
+            inner.AppendChild(queryRq);
+            queryRq.SetAttribute("requestID", "1");
             if (lastDate != DateTime.MinValue)
             {
 
@@ -129,12 +129,12 @@ namespace Rewards.QuickBooks
                 // Both bounds are whole dates, and the upper bound is today.
                 FilterBottom.InnerText = DateTime.Now.ToString("yyyy-MM-dd");
                 FilterRoot.AppendChild(FilterBottom);
-                ItemQuery.AppendChild(FilterRoot);
+                queryRq.AppendChild(FilterRoot);
             }
             XmlElement IncludeLineItems = doc.CreateElement("IncludeLineItems");
             // Without IncludeLineItems the response has no SalesOrderLineRet elements, so every
             // order would come back with no lines.
-            ItemQuery.AppendChild(IncludeLineItems).InnerText="1";
+            queryRq.AppendChild(IncludeLineItems).InnerText="1";
             string strXMLData = doc.OuterXml;
             string connectionResponse = string.Empty;
             try
