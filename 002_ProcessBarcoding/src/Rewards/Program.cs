@@ -26,8 +26,8 @@ namespace Rewards
             // The flag lives in this user's application registry key and is read back as text,
             // because SetValue stores a bool as a string. It defaults to false, so the first run
             // installs.
-            bool rn = bool.Parse(Application.UserAppDataRegistry.GetValue(BarcodeReaderRegKeyName, false).ToString());
-            if (rn) return;
+            bool installed = bool.Parse(Application.UserAppDataRegistry.GetValue(BarcodeReaderRegKeyName, false).ToString());
+            if (installed) return;
             InstallBarcodeReader("install");
             // The flag is set only after the installer has exited. If starting it throws, the flag
             // stays unset and the next launch tries again.
