@@ -208,7 +208,7 @@ namespace Rewards.QuickBooks
         {
             try
             {
-                InventoryAdjustmentReceiveCollection header = null;
+                InventoryAdjustmentReceiveCollection adjustments = null;
 
                 System.Data.DataSet data = new System.Data.DataSet();
                 // DataSet.ReadXml treats the string as a file path or URL, not as XML text.
@@ -217,7 +217,7 @@ namespace Rewards.QuickBooks
                 if (data.Tables[0].Rows.Count > 0)
                 {
                     InventoryAdjusttReceive objAdjustment;
-                    header = new InventoryAdjustmentReceiveCollection();
+                    adjustments = new InventoryAdjustmentReceiveCollection();
                     objAdjustment = new InventoryAdjusttReceive();
                     // The adjustment account is taken from shared settings, not from the file, so
                     // every line in one call posts against the same account.
@@ -235,9 +235,9 @@ namespace Rewards.QuickBooks
                         objDetail.QuantityAdjustment.NewQuantity = drow["PhysicalCount"].ToString();
                         objAdjustment.InventoryAdjustmentLineAdd.Add(objDetail);
                     }
-                    header.Add(objAdjustment);
+                    adjustments.Add(objAdjustment);
                 }
-                return header;
+                return adjustments;
             }
             catch (Exception ex)
             {
