@@ -30,14 +30,14 @@ namespace Rewards
 
         private void btnSearch_Click(object sender, EventArgs e)
         {
-            // The "all customers" check box is shown only while a search has results; 215, 238 and
-            // 250 hide it again.
+            // The "all customers" check box is shown only while a search has results; an empty
+            // result, the catch after the query and an empty search box hide it again.
             checkBox1.Visible = true;
             try
             {
                 // This text ends in "and", so every mode branch below must append a condition. A
                 // mode that matches none of them leaves the query ending in "and", Fill throws,
-                // and the catch at 237 shows the error.
+                // and the catch after the query shows the error.
                 string Query = "Select * From customer where  "+ CommonUtilities.GetInstance().GetCompanyIDCriteria() +" and ";
                 string searchText = txtSearch.Text.ToString();
                 // Active Rewards needs no input, so it may run with an empty text box.
@@ -129,8 +129,8 @@ namespace Rewards
                     else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Date of Expiry".Trim().ToLower())
                     {
                         DateTime date = dtSerch.Value;
-                        // dtSerch.Text is cleared at 126, so the label keeps the chosen date for
-                        // the finally block at 244 to put back into the picker.
+                        // dtSerch.Text is cleared at the end of this branch, so the label keeps the
+                        // chosen date for the finally block below to put back into the picker.
                         lblhidedate.Text = dtSerch.Text;
                         if (ctype.ToString() == "")
                         {
@@ -193,7 +193,7 @@ namespace Rewards
                             // The HAVING clause keeps customers whose summed PointsValue is at
                             // least the entered amount, e.g. 150 keeps a customer whose entries
                             // total 160. The amount is pasted in as text, and only input that
-                            // passed the pattern at 157 gets this far.
+                            // passed the pattern check above gets this far.
                             Query = Query + " QBListID IN (SELECT CustomerRefListID FROM PointsRegister  GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= " + txtSearch.Text.ToString() + " ) AND  IsActive ='" + true + "'  and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
                         }
                         else
@@ -284,8 +284,8 @@ namespace Rewards
                     finally
                     {
                         SqlCon.Close();
-                        // This runs on every exit path, including the early return at 216, so the
-                        // picker always shows the date that was searched.
+                        // This runs on every exit path, including the early return for an empty
+                        // result, so the picker always shows the date that was searched.
                         if (lblhidedate.Text != "")
                             dtSerch.Value = Convert.ToDateTime(lblhidedate.Text);
                     }

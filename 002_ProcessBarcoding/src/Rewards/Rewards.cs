@@ -113,7 +113,7 @@ namespace Rewards
                     DateTime LoginTimeStart1 = DateTime.Now;
                     DateTime dt1 = DateTime.Now;
                     // Stored as short time, a comma, then the long date, all in the current
-                    // culture. Line 115 parses it back with the same culture, so the two formats
+                    // culture. It is parsed back below with the same culture, so the two formats
                     // must stay readable by Convert.ToDateTime.
                     sw.Write(dt1.ToShortTimeString() + "," + LoginTimeStart1.ToLongDateString());
                     sw.Close();
