@@ -570,7 +570,7 @@ namespace Rewards
                                     {
                                         // statusSeverity is Info, Warn or Error. Only Error counts
                                         // as a failure, so warnings pass as success.
-                                        string severity = nd.Attributes["statusSeverity"].Value.ToString();
+                                        string severity = nd.Attributes["statusSeverity"].Value;
 
 
                                         if (severity == "Error")
@@ -579,7 +579,7 @@ namespace Rewards
                                             errorstatus += severity;
                                             // The QuickBooks status message goes to the error log.
                                             // The user only sees one summary message at the end.
-                                            CommonUtilities.GetInstance().InsertErrorLog(nd.Attributes["statusMessage"].Value.ToString());
+                                            CommonUtilities.GetInstance().InsertErrorLog(nd.Attributes["statusMessage"].Value);
                                         }
                                         else
                                         {
@@ -611,9 +611,9 @@ namespace Rewards
                         {
                             if (nd.SelectSingleNode("EditSequence") != null)
                             {
-                                if (nd.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                                if (nd.SelectSingleNode("EditSequence").InnerText != "")
                                 {
-                                    qbfinalist = nd.SelectSingleNode("EditSequence").InnerText.ToString();
+                                    qbfinalist = nd.SelectSingleNode("EditSequence").InnerText;
 
                                 }
                             }
@@ -742,12 +742,12 @@ namespace Rewards
                                     foreach (XmlNode nd in xmldoc1.SelectNodes("/QBXML/QBXMLMsgsRs/CustomerModRs"))
                                     {
 
-                                        string severity = nd.Attributes["statusSeverity"].Value.ToString();
+                                        string severity = nd.Attributes["statusSeverity"].Value;
 
                                         if (severity == "Error")
                                         {
                                             errorstatus += severity;
-                                            CommonUtilities.GetInstance().InsertErrorLog(nd.Attributes["statusMessage"].Value.ToString());
+                                            CommonUtilities.GetInstance().InsertErrorLog(nd.Attributes["statusMessage"].Value);
 
                                         }
                                         else

@@ -155,7 +155,7 @@ namespace Rewards
                         // throws, ending the run through the outer catch.
                         TransID = string.Format("{0:x}", pin1 - DateTime.Now.Ticks).Substring(0, 10);
 
-                        string TransactionID = "TxnID:" + TransID.ToString();
+                        string TransactionID = "TxnID:" + TransID;
                         // The defMacro value names this transaction "TxnID:" plus TransID inside
                         // the request. The same TransID is stored in TransList after a successful
                         // add.
@@ -318,7 +318,7 @@ namespace Rewards
                                     foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                                     {
 
-                                        string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value.ToString();
+                                        string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
 
                                         // Only severity "Error" counts as a failure. "Warn" and
                                         // "Info" replies go through the success path and are
@@ -326,7 +326,7 @@ namespace Rewards
                                         if (statusSeverity == "Error")
                                         {
                                             pin += statusSeverity;
-                                            CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value.ToString());
+                                            CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                         }
                                         else
                                         {
@@ -360,9 +360,9 @@ namespace Rewards
                                             // is absent, SelectSingleNode returns null, the
                                             // InnerText call throws, and the run ends through the
                                             // outer catch.
-                                            txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText.ToString();
-                                            custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText.ToString();
-                                            ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText.ToString();
+                                            txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                            custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                            ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                             // With no earlier link for this receipt and customer,
                                             // a new row is inserted and tagged with MidiQBFileID;
@@ -376,7 +376,7 @@ namespace Rewards
                                                     // m_InvoiceValue still increases.
                                                     SqlCommand SqlCmd = new SqlCommand("INSERT INTO TransList (TransID,SalesOrInvoiceID,TxnID,QBCustListID,ARAccountFullName,CompanyID) VALUES (@TransID,@SalesOrInvoiceID,@TxnID,@QBCustListID,@ARAccountFullName,@CompanyID)",
                                                          SqlConnection);
-                                                    SqlCmd.Parameters.AddWithValue("@TransID", TransID.ToString());
+                                                    SqlCmd.Parameters.AddWithValue("@TransID", TransID);
                                                     SqlCmd.Parameters.AddWithValue("@SalesOrInvoiceID", ds.Tables[0].Rows[counter]["SalesRecieptID"].ToString());
                                                     SqlCmd.Parameters.AddWithValue("@TxnID", txnIDInvoice);
                                                     SqlCmd.Parameters.AddWithValue("@QBCustListID", custListIDInvoice);
@@ -420,7 +420,7 @@ namespace Rewards
 
                                             // strEdited takes the first child of the last
                                             // InvoiceRet in the reply.
-                                            strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText.ToString();
+                                            strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                             // m_InvoiceValue counts invoices whose reply came back
                                             // without an Error status.
                                             m_InvoiceValue = m_InvoiceValue + 1;
@@ -567,7 +567,7 @@ namespace Rewards
                                         foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                                         {
 
-                                            string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value.ToString();
+                                            string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
 
                                             if (statusSeverity == "Error")
                                             {
@@ -575,7 +575,7 @@ namespace Rewards
                                                 // one-line branch and the single-row path below add
                                                 // to pin.
                                                 pin += statusSeverity;
-                                                CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value.ToString());
+                                                CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                             }
                                             else
                                             {
@@ -596,9 +596,9 @@ namespace Rewards
                                                 string custListIDInvoice = string.Empty;
                                                 string ARAccountFullName = string.Empty;
 
-                                                txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText.ToString();
-                                                custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText.ToString();
-                                                ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText.ToString();
+                                                txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                                custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                                ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                                 if (TransID1 == string.Empty)
                                                 {
@@ -607,7 +607,7 @@ namespace Rewards
                                                     {
                                                         SqlCommand SqlCmd = new SqlCommand("INSERT INTO TransList (TransID,SalesOrInvoiceID,TxnID,QBCustListID,ARAccountFullName,CompanyID) VALUES (@TransID,@SalesOrInvoiceID,@TxnID,@QBCustListID,@ARAccountFullName,@CompanyID)",
                                                              SqlConnection);
-                                                        SqlCmd.Parameters.AddWithValue("@TransID", TransID.ToString());
+                                                        SqlCmd.Parameters.AddWithValue("@TransID", TransID);
                                                         SqlCmd.Parameters.AddWithValue("@SalesOrInvoiceID", ds.Tables[0].Rows[counter]["SalesRecieptID"].ToString());
                                                         SqlCmd.Parameters.AddWithValue("@TxnID", txnIDInvoice);
                                                         SqlCmd.Parameters.AddWithValue("@QBCustListID", custListIDInvoice);
@@ -647,7 +647,7 @@ namespace Rewards
                                                 
                                                 SqlConnection.Close();
 
-                                                strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText.ToString();
+                                                strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                                 m_InvoiceValue = m_InvoiceValue + 1;
                                             }
                                         }
@@ -809,12 +809,12 @@ namespace Rewards
                                         foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                                         {
 
-                                            string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value.ToString();
+                                            string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
 
                                             if (statusSeverity == "Error")
                                             {
                                                 pin += statusSeverity;
-                                                CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value.ToString());
+                                                CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                             }
                                             else
                                             {
@@ -838,9 +838,9 @@ namespace Rewards
                                                 string custListIDInvoice = string.Empty;
                                                 string ARAccountFullName = string.Empty;
 
-                                                txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText.ToString();
-                                                custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText.ToString();
-                                                ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText.ToString();
+                                                txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                                custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                                ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                                 if (TransID1 == string.Empty)
                                                 {
@@ -848,7 +848,7 @@ namespace Rewards
                                                     {
                                                         SqlCommand SqlCmd = new SqlCommand("INSERT INTO TransList (TransID,SalesOrInvoiceID,TxnID,QBCustListID,ARAccountFullName,CompanyID) VALUES (@TransID,@SalesOrInvoiceID,@TxnID,@QBCustListID,@ARAccountFullName,@CompanyID)",
                                                              SqlConnection);
-                                                        SqlCmd.Parameters.AddWithValue("@TransID", TransID.ToString());
+                                                        SqlCmd.Parameters.AddWithValue("@TransID", TransID);
                                                         SqlCmd.Parameters.AddWithValue("@SalesOrInvoiceID", ds.Tables[0].Rows[counter]["SalesRecieptID"].ToString());
                                                         SqlCmd.Parameters.AddWithValue("@TxnID", txnIDInvoice);
                                                         SqlCmd.Parameters.AddWithValue("@QBCustListID", custListIDInvoice);
@@ -887,7 +887,7 @@ namespace Rewards
                                                 
                                                 SqlConnection.Close();
 
-                                                strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText.ToString();
+                                                strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                                 m_InvoiceValue = m_InvoiceValue + 1;
                                             }
                                         }
@@ -979,7 +979,7 @@ namespace Rewards
 
                         TransID = string.Format("{0:x}", pin1 - DateTime.Now.Ticks).Substring(0, 10);
 
-                        string TransactionID = "TxnID:" + TransID.ToString();
+                        string TransactionID = "TxnID:" + TransID;
                         InvoiceAddRq.SetAttribute("defMacro", TransactionID);
 
                         // Here the placeholder elements themselves are appended, since only one
@@ -1116,14 +1116,14 @@ namespace Rewards
                             foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                             {
 
-                                string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value.ToString();
+                                string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
 
                                 if (statusSeverity == "Error")
                                 {
                                     // A failure on the single-row path also adds to pin and so
                                     // triggers the closing warning.
                                     pin += statusSeverity;
-                                    CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value.ToString());
+                                    CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                 }
                                 else
                                 {
@@ -1144,9 +1144,9 @@ namespace Rewards
                                     string custListIDInvoice = string.Empty;
                                     string ARAccountFullName = string.Empty;
 
-                                    txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText.ToString();
-                                    custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText.ToString();
-                                    ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText.ToString();
+                                    txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                    custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                    ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                     if (TransID1 == string.Empty)
                                     {
@@ -1154,7 +1154,7 @@ namespace Rewards
                                         {
                                             SqlCommand SqlCmd = new SqlCommand("INSERT INTO TransList (TransID,SalesOrInvoiceID,TxnID,QBCustListID,ARAccountFullName,CompanyID) VALUES (@TransID,@SalesOrInvoiceID,@TxnID,@QBCustListID,@ARAccountFullName,@CompanyID)",
                                                  SqlConnection);
-                                            SqlCmd.Parameters.AddWithValue("@TransID", TransID.ToString());
+                                            SqlCmd.Parameters.AddWithValue("@TransID", TransID);
                                             SqlCmd.Parameters.AddWithValue("@SalesOrInvoiceID", ds.Tables[0].Rows[counter]["SalesRecieptID"].ToString());
                                             SqlCmd.Parameters.AddWithValue("@TxnID", txnIDInvoice);
                                             SqlCmd.Parameters.AddWithValue("@QBCustListID", custListIDInvoice);
@@ -1193,7 +1193,7 @@ namespace Rewards
                                     
                                     SqlConnection.Close();
 
-                                    strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText.ToString();
+                                    strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                     m_InvoiceValue = m_InvoiceValue + 1;
                                 }
                             }

@@ -149,7 +149,7 @@ namespace Rewards
                             SqlConnection adminconnection = new SqlConnection(DataBasePath);
                             adminconnection.Open();
                             SqlCommand cmdadmin = new SqlCommand("SELECT TransID FROM TransList WHERE SalesOrInvoiceID=@SalesOrInvoiceID AND QBCustListID=@QBCustListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), adminconnection);
-                            cmdadmin.Parameters.AddWithValue("@SalesOrInvoiceID", txnid.ToString());
+                            cmdadmin.Parameters.AddWithValue("@SalesOrInvoiceID", txnid);
                             cmdadmin.Parameters.AddWithValue("@QBCustListID", dsdata.Tables[0].Rows[icount]["QbCustRefID"].ToString());
                             SqlDataReader dread = cmdadmin.ExecuteReader();
                             while (dread.Read())
@@ -192,7 +192,7 @@ namespace Rewards
                                 if (txnid != string.Empty)
                                 {
                                     string txnvalue = string.Empty;
-                                    txnvalue = txnid.ToString();
+                                    txnvalue = txnid;
                                     TxnID.SetAttribute("useMacro", txnvalue);
                                 }
                                 AppliedToTxnAdd.AppendChild(TxnID);
@@ -334,11 +334,11 @@ namespace Rewards
                             XmlNodeList responseList = responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/ReceivePaymentAddRs");                       
                             foreach (XmlNode responseNode in responseList)
                             {
-                                string statusSeverity = responseNode.Attributes["statusSeverity"].Value.ToString();
+                                string statusSeverity = responseNode.Attributes["statusSeverity"].Value;
                                 if (statusSeverity == "Error")
                                 {
                                     Result += statusSeverity;
-                                    CommonUtilities.GetInstance().InsertErrorLog(responseNode.Attributes["statusMessage"].Value.ToString());
+                                    CommonUtilities.GetInstance().InsertErrorLog(responseNode.Attributes["statusMessage"].Value);
                                 }
                                 else
                                 {
@@ -493,7 +493,7 @@ namespace Rewards
             catch (Exception ex)
             {
                 this.Cursor = Cursors.Default;
-                MessageBox.Show(ex.Message.ToString(), CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 pictureBoxLoad1.Visible = false;
                 panelLoad.Visible = false;
                 return;
@@ -526,7 +526,7 @@ namespace Rewards
                     SqlCommand dbCommand = new SqlCommand(sqlstr, dbConnection);
                     // Writes the new state. For example, a stored true becomes false.
                     dbCommand.Parameters.AddWithValue("@IsHandheld", !IsHandheld);
-                    dbCommand.Parameters.AddWithValue("@QBListID", ItemQBid.ToString());
+                    dbCommand.Parameters.AddWithValue("@QBListID", ItemQBid);
                     ItemQBid = "";
                     int rowsAffected = dbCommand.ExecuteNonQuery();
                     // The message is shown only when a row was actually changed.

@@ -234,7 +234,7 @@ namespace Rewards
                                     _responseXmlDoc.LoadXml(response);
                                     foreach (XmlNode _oNode in _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs"))
                                     {
-                                        string statusSeverity = _oNode.Attributes["statusSeverity"].Value.ToString();
+                                        string statusSeverity = _oNode.Attributes["statusSeverity"].Value;
                                         // Only Error counts as a rejection. Info and Warn
                                         // responses are treated as accepted.
                                         if (statusSeverity == "Error")
@@ -243,7 +243,7 @@ namespace Rewards
                                             // after all receipts have been tried. The message
                                             // itself goes to the error log.
                                             logStatus += statusSeverity;                                          
-                                            CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value.ToString());
+                                            CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value);
                                         }
                                         else
                                         {                                           
@@ -251,7 +251,7 @@ namespace Rewards
                                             // SalesReceiptRet in strEdited. Each accepted receipt
                                             // overwrites it, so after the run it holds the value
                                             // from the last one.
-                                            strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText.ToString();
+                                            strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText;
                                            
                                             // Counts the receipts QuickBooks accepted.
                                             m_SalesReceiptValue++;                                           
@@ -357,15 +357,15 @@ namespace Rewards
                                         _responseXmlDoc.LoadXml(response);
                                         foreach (XmlNode _oNode in _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs"))
                                         {
-                                            string statusSeverity = _oNode.Attributes["statusSeverity"].Value.ToString();
+                                            string statusSeverity = _oNode.Attributes["statusSeverity"].Value;
                                             if (statusSeverity == "Error")
                                             {                                                
                                                 logStatus += statusSeverity;
-                                                CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value.ToString());
+                                                CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value);
                                             }
                                             else
                                             {                                               
-                                                strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText.ToString();                                              
+                                                strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText;                                              
                                                 m_SalesReceiptValue++;                                              
                                             }
                                         }
@@ -487,16 +487,16 @@ namespace Rewards
                                         _responseXmlDoc.LoadXml(response);
                                         foreach (XmlNode _oNode in _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs"))
                                         {
-                                            string statusSeverity = _oNode.Attributes["statusSeverity"].Value.ToString();
+                                            string statusSeverity = _oNode.Attributes["statusSeverity"].Value;
                                             if (statusSeverity == "Error")
                                             {
                                                
                                                 logStatus += statusSeverity;
-                                                CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value.ToString());
+                                                CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value);
                                             }
                                             else
                                             {                                              
-                                                strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText.ToString();
+                                                strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText;
                                                 m_SalesReceiptValue++;                                               
                                             }
                                         }
@@ -651,15 +651,15 @@ namespace Rewards
                             _responseXmlDoc.LoadXml(response);
                             foreach (XmlNode _oNode in _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs"))
                             {
-                                string statusSeverity = _oNode.Attributes["statusSeverity"].Value.ToString();
+                                string statusSeverity = _oNode.Attributes["statusSeverity"].Value;
                                 if (statusSeverity == "Error")
                                 {
                                     logStatus += statusSeverity;
-                                    CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value.ToString());
+                                    CommonUtilities.GetInstance().InsertErrorLog(_oNode.Attributes["statusMessage"].Value);
                                 }
                                 else
                                 {
-                                    strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText.ToString();
+                                    strEdited = _responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet")[_responseXmlDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesReceiptAddRs/SalesReceiptRet").Count - 1].FirstChild.InnerText;
                                     m_SalesReceiptValue++;
                                 }
                             }                       

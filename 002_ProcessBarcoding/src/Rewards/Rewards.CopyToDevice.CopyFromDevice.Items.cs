@@ -254,7 +254,7 @@ namespace Rewards
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString(), CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 

@@ -39,15 +39,15 @@ namespace Rewards
                 // mode that matches none of them leaves the query ending in "and", Fill throws,
                 // and the catch after the query shows the error.
                 string Query = "Select * From customer where  "+ CommonUtilities.GetInstance().GetCompanyIDCriteria() +" and ";
-                string searchText = txtSearch.Text.ToString();
+                string searchText = txtSearch.Text;
                 // Active Rewards needs no input, so it may run with an empty text box.
-                if (txtSearch.Text != "" || dtSerch.Text.ToString() != "" || cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Active Rewards".Trim().ToLower())
+                if (txtSearch.Text != "" || dtSerch.Text != "" || cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "active rewards")
                 {
                     string ctype = "";
                     // "None" means no type filter. An empty ctype selects the branches without the
                     // CutomerType condition. Both sides are lower-cased, so the match ignores
                     // case.
-                    if (cbCustomerType.SelectedItem.ToString().Trim().ToLower() == "None".Trim().ToLower())
+                    if (cbCustomerType.SelectedItem.ToString().Trim().ToLower() == "none")
                     {
                         ctype = "";
                     }
@@ -55,9 +55,9 @@ namespace Rewards
                     {
                         ctype = cbCustomerType.SelectedItem.ToString();
                     }
-                    if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "First name".Trim().ToLower())
+                    if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "first name")
                     {
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             // Concatenating the bool true yields "True", so the condition reads
                             // IsActive ='True'. SQL Server converts that string to bit 1.
@@ -68,9 +68,9 @@ namespace Rewards
                             Query = Query + " FirstName like @SearchText + '%' and CutomerType =@CustomerType and IsActive ='" + true + "' ";
                         }
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "None".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "none")
                     {
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             Query = Query + " IsActive ='" + true + "' ";
                         }
@@ -79,9 +79,9 @@ namespace Rewards
                             Query =Query + " CutomerType =@CustomerType and IsActive ='" + true + "' ";
                         }
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Last name".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "last name")
                     {
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             Query = Query + " LastName like @SearchText + '%' and  IsActive ='" + true + "' ";
                         }
@@ -90,9 +90,9 @@ namespace Rewards
                             Query =Query + " LastName like @SearchText + '%' and CutomerType =@CustomerType and IsActive ='" + true + "' ";
                         }
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "FullName".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "fullname")
                     {
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             Query = Query+ " FullName like @SearchText + '%' and IsActive ='" + true + "' ";
                         }
@@ -102,9 +102,9 @@ namespace Rewards
                         }                    
                     
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Name".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "name")
                     {
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             Query =Query + " Name like @SearchText + '%' and IsActive ='" + true + "' ";
                         }
@@ -114,9 +114,9 @@ namespace Rewards
                         }                    
                     
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Rewards program number".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "rewards program number")
                     {
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             Query = Query + " AccountNumber like @SearchText + '%' and IsActive ='" + true + "' ";
                         }
@@ -126,13 +126,13 @@ namespace Rewards
                         }
                     
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Date of Expiry".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "date of expiry")
                     {
                         DateTime date = dtSerch.Value;
                         // dtSerch.Text is cleared at the end of this branch, so the label keeps the
                         // chosen date for the finally block below to put back into the picker.
                         lblhidedate.Text = dtSerch.Text;
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             Query =Query + " RCExpiryDate='" + date.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "' ";
                         }
@@ -142,10 +142,10 @@ namespace Rewards
                         }
                         dtSerch.Text = "";
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Active Rewards".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "active rewards")
                     {
                         DateTime date = DateTime.Now;
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             // The format drops the time of day, so a card that expires today still
                             // counts as active.
@@ -157,11 +157,11 @@ namespace Rewards
                         }
                         dtSerch.Text = "";
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Modified from".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "modified from")
                     {
                             DateTime date = dtSerch.Value;
                             lblhidedate.Text = dtSerch.Text;
-                            if (ctype.ToString() == "")
+                            if (ctype == "")
                             {
                                 Query = Query + " DateModified >='" + date.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "'";
                             }
@@ -171,7 +171,7 @@ namespace Rewards
                             }
                             dtSerch.Text = "";
                     }
-                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Outstanding Balance".Trim().ToLower())
+                    else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "outstanding balance")
                     {
                         // The pattern allows 1 to 10 digits with an optional 1 to 3 decimals and
                         // rejects an all-zero value. For example "150" and "12.5" pass, while "0",
@@ -188,17 +188,17 @@ namespace Rewards
                             txtSearch.Focus();
                             return;
                         }
-                        if (ctype.ToString() == "")
+                        if (ctype == "")
                         {
                             // The HAVING clause keeps customers whose summed PointsValue is at
                             // least the entered amount, e.g. 150 keeps a customer whose entries
                             // total 160. The amount is pasted in as text, and only input that
                             // passed the pattern check above gets this far.
-                            Query = Query + " QBListID IN (SELECT CustomerRefListID FROM PointsRegister  GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= " + txtSearch.Text.ToString() + " ) AND  IsActive ='" + true + "'  and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
+                            Query = Query + " QBListID IN (SELECT CustomerRefListID FROM PointsRegister  GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= " + txtSearch.Text + " ) AND  IsActive ='" + true + "'  and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
                         }
                         else
                         {
-                            Query = Query + " QBListID IN (SELECT CustomerRefListID FROM PointsRegister  GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= " + txtSearch.Text.ToString() + " ) AND CutomerType =@CustomerType and IsActive ='" + true + "'  and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
+                            Query = Query + " QBListID IN (SELECT CustomerRefListID FROM PointsRegister  GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= " + txtSearch.Text + " ) AND CutomerType =@CustomerType and IsActive ='" + true + "'  and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
                         }
                     }
                     DataSet dsSearchResult = new DataSet();
@@ -208,7 +208,7 @@ namespace Rewards
                         SqlCon.Open();
                         // GlobalQuery is saved before Fill, so a query that then fails is still
                         // the one re-run by Search and checkBox1.
-                        GlobalQuery = Query.ToString();
+                        GlobalQuery = Query;
                         // These values are bound to @SearchText and @CustomerType whenever
                         // GlobalQuery is re-run. They must be stored together with GlobalQuery, or
                         // Search and checkBox1 would run the saved text with other values.
@@ -405,7 +405,7 @@ namespace Rewards
 
         private void cbSerchleast_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Date of Expiry".Trim().ToLower())
+            if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "date of expiry")
             {
                 txtSearch.Visible = false;
                 dtSerch.Enabled = true;
@@ -416,7 +416,7 @@ namespace Rewards
                 dtSerch.Value =DateTime.Now;
                 MessageBox.Show("Select the datetime form Datetime picker,", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
-            else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Outstanding Balance".Trim().ToLower())
+            else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "outstanding balance")
             {
                 txtSearch.Visible = true;
                 dtSerch.Enabled = false;
@@ -432,12 +432,12 @@ namespace Rewards
                 txtSearch.Visible = true;
                 dtSerch.Enabled = false;
                 dtSerch.Visible = false;
-                if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Active Rewards".Trim().ToLower())
+                if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "active rewards")
                 {
                     txtSearch.Visible = false;
                     dtSerch.Visible = false;
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == " Modified from".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "modified from")
                 {
                     txtSearch.Visible = false;
                     dtSerch.Enabled = true;
@@ -465,7 +465,7 @@ namespace Rewards
             {
                 // No saved search means no rows to update, so the box does nothing until a search
                 // has run.
-                if (GlobalQuery.ToString() != "")
+                if (GlobalQuery != "")
                 {
                     DataSet dsSearchResult = new DataSet();
                     SqlConnection SqlCon = new SqlConnection(DataBasePath);
@@ -500,7 +500,7 @@ namespace Rewards
             }
             else 
             {
-                if (GlobalQuery.ToString() != "")
+                if (GlobalQuery != "")
                 {
                     DataSet dsSearchResult = new DataSet();
                     SqlConnection SqlCon = new SqlConnection(DataBasePath);
@@ -540,7 +540,7 @@ namespace Rewards
         /// </summary>
         private void chkIsHandeled_Click(object sender, EventArgs e)
         {
-            if (CustomerName.ToString() != "")
+            if (CustomerName != "")
             {
                 string Query = "update dbo.customer set customer.IsHandheld=@IsHandheld where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
                 SqlConnection SqlCon = new SqlConnection(DataBasePath);
@@ -550,7 +550,7 @@ namespace Rewards
                     SqlCommand cmd = new SqlCommand(Query, SqlCon);
                     // A checked box gives "True" and an unchecked box gives "False".
                     cmd.Parameters.AddWithValue("@IsHandheld", chkIsHandeled.Checked.ToString());
-                    cmd.Parameters.AddWithValue("@QBListID", CustomerName.ToString());
+                    cmd.Parameters.AddWithValue("@QBListID", CustomerName);
                     cmd.ExecuteNonQuery();
                     MessageBox.Show("Data updates successfully.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 

@@ -24,7 +24,7 @@ namespace Rewards
         {
             string str = "Select * From customer where " + CommonUtilities.GetInstance().GetCompanyIDCriteria() + " and ";
             #region To build query for search
-            if ((txtSearch.Text != "") || (dtSerch.Text.ToString() != "") || (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Active Rewards".Trim().ToLower()))
+            if ((txtSearch.Text != "") || (dtSerch.Text != "") || (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "active rewards"))
             {
                 if (btnRefresh.Text == "Refresh" && btnRefresh.Width == 80)
                 {
@@ -40,7 +40,7 @@ namespace Rewards
                 }
 
                 string strCusType = "";
-                if (cbCustomerType.SelectedItem.ToString().Trim().ToLower() == "None".Trim().ToLower())
+                if (cbCustomerType.SelectedItem.ToString().Trim().ToLower() == "none")
                 {
                     strCusType = "";
                 }
@@ -48,85 +48,85 @@ namespace Rewards
                 {
                     strCusType = cbCustomerType.SelectedItem.ToString().Replace("'", "''");
                 }
-                string strSearch = txtSearch.Text.ToString().Replace("'", "''");
-                if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "First name".Trim().ToLower())
+                string strSearch = txtSearch.Text.Replace("'", "''");
+                if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "first name")
                 {
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " FirstName like '" + strSearch + "%' and IsActive ='" + true + "' ";
                     else
-                        str += " FirstName like '" + strSearch + "%' and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " FirstName like '" + strSearch + "%' and CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
 
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "None".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "none")
                 {
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " IsActive ='" + true + "' ";
                     else
-                        str += " CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Last name".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "last name")
                 {
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " LastName like '" + strSearch + "%'and  IsActive ='" + true + "' ";
                     else
-                        str += " LastName like '" + strSearch + "%'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " LastName like '" + strSearch + "%'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "FullName".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "fullname")
                 {
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " FullName like '" + strSearch + "%'and IsActive ='" + true + "' ";
                     else
-                        str += " FullName like '" + strSearch + "%'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " FullName like '" + strSearch + "%'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Name".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "name")
                 {
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " Name like '" + strSearch + "%' and IsActive ='" + true + "' ";
                     else
-                        str += " Name like '" + strSearch + "%'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " Name like '" + strSearch + "%'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Rewards program number".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "rewards program number")
                 {
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " AccountNumber like '" + strSearch + "%'and IsActive ='" + true + "' ";
                     else
-                        str += " AccountNumber like '" + strSearch + "%'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " AccountNumber like '" + strSearch + "%'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Date of Expiry".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "date of expiry")
                 {
                     DateTime dRefix = dtSerch.Value;
                     lblhidedate.Text = dtSerch.Text;
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " RCExpiryDate='" + dRefix.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "' ";
                     else
-                        str += " RCExpiryDate='" + dRefix.ToString("MM/dd/yyyy") + "'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "' ";
+                        str += " RCExpiryDate='" + dRefix.ToString("MM/dd/yyyy") + "'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "' ";
                     dtSerch.Text = "";
 
                 }
 
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Active Rewards".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "active rewards")
                 {
                     DateTime dRefix = System.DateTime.Now;
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " RCExpiryDate >='" + dRefix.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "'";
                     else
-                        str += " RCExpiryDate >='" + dRefix.ToString("MM/dd/yyyy") + "'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "'";
+                        str += " RCExpiryDate >='" + dRefix.ToString("MM/dd/yyyy") + "'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "'";
 
                     dtSerch.Text = "";
 
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Modified from".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "modified from")
                 {
                     DateTime dRefix = dtSerch.Value;
                     lblhidedate.Text = dtSerch.Text;
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " DateModified >='" + dRefix.ToString("MM/dd/yyyy") + "' and IsActive ='" + true + "'";
                     else
-                        str += " DateModified >='" + dRefix.ToString("MM/dd/yyyy") + "'and CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true + "'";
+                        str += " DateModified >='" + dRefix.ToString("MM/dd/yyyy") + "'and CutomerType ='" + strCusType + "'and IsActive ='" + true + "'";
                     dtSerch.Text = "";
 
                 }
-                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "Outstanding Balance".Trim().ToLower())
+                else if (cbSerchleast.SelectedItem.ToString().Trim().ToLower() == "outstanding balance")
                 {
                     //Added for validation
                     if (!System.Text.RegularExpressions.Regex.IsMatch(txtSearch.Text, @"(?!^0*$)(?!^0*\.0*$)^\d{1,10}(\.\d{1,3})?$"))
@@ -142,18 +142,18 @@ namespace Rewards
                         return;
                     }
 
-                    if (strCusType.ToString() == "")
+                    if (strCusType == "")
                         str += " QBListID IN (SELECT CustomerRefListID FROM PointsRegister "
                                              + " GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= "
-                                             + txtSearch.Text.ToString()
+                                             + txtSearch.Text
                                              + " ) AND "
                                              + " IsActive ='" + true + "' and CompanyID =" + CommonUtilities.GetInstance().MidiQBFileID;
                     else
                         str += " QBListID IN (SELECT CustomerRefListID FROM PointsRegister "
                                             + " GROUP BY CustomerRefListID HAVING SUM(PointsValue) >= "
-                                            + txtSearch.Text.ToString()
+                                            + txtSearch.Text
                                             + " ) AND "
-                                            + "CutomerType ='" + strCusType.ToString() + "'and IsActive ='" + true +
+                                            + "CutomerType ='" + strCusType + "'and IsActive ='" + true +
                                             "' and CompanyID =" + CommonUtilities.GetInstance().MidiQBFileID;
                 }
 
@@ -187,7 +187,7 @@ namespace Rewards
                 SqlConnection cnn1 = new SqlConnection(DataBasePath);
                 cnn1.Open();
                 SqlDataAdapter myCommand = new SqlDataAdapter(str, cnn1);
-                GlobalQuery = str.ToString();
+                GlobalQuery = str;
                 DataSet Dset = new DataSet();
                 myCommand.Fill(Dset);
                 myCommand.Dispose();

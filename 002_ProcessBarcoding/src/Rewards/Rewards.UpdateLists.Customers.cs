@@ -98,10 +98,10 @@ namespace Rewards
                     // Error statuses are logged and processing continues with whatever CustomerRet
                     // nodes the response holds. A node without a statusSeverity attribute throws
                     // here and ends the batch through the outer catch.
-                    string StatusSeverity = oNode.Attributes["statusSeverity"].Value.ToString();
+                    string StatusSeverity = oNode.Attributes["statusSeverity"].Value;
                     if (StatusSeverity == "Error")
                     {
-                        CommonUtilities.GetInstance().InsertErrorLog(oNode.Attributes["statusMessage"].Value.ToString());
+                        CommonUtilities.GetInstance().InsertErrorLog(oNode.Attributes["statusMessage"].Value);
 
                     }
                 }
@@ -156,9 +156,9 @@ namespace Rewards
                     // field absent from the response clears the stored value.
                     if (oCustomerNode.SelectSingleNode("ListID") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = oCustomerNode.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = oCustomerNode.SelectSingleNode("ListID").InnerText;
 
                             #region Check QBListId exists in Database or not
                             // The company filter from GetCompanyIDCriteria restricts the match to
@@ -180,245 +180,245 @@ namespace Rewards
 
                     if (oCustomerNode.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("TimeCreated").InnerText != "")
                         {
                             // Convert.ToDateTime parses the qbXML timestamp with its offset and
                             // yields local time. When TimeCreated or TimeModified is missing or
                             // empty, the default DateTime stays, and it is stored as "01/01/0001".
-                            dtCreatedateTime = Convert.ToDateTime(oCustomerNode.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            dtCreatedateTime = Convert.ToDateTime(oCustomerNode.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("TimeModified") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            dtModifiedDateTime = Convert.ToDateTime(oCustomerNode.SelectSingleNode("TimeModified").InnerText.ToString());
+                            dtModifiedDateTime = Convert.ToDateTime(oCustomerNode.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (oCustomerNode.SelectSingleNode("EditSequence") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            sEditSequence = oCustomerNode.SelectSingleNode("EditSequence").InnerText.ToString();
+                            sEditSequence = oCustomerNode.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Name") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Name").InnerText != "")
                         {
-                            sName = oCustomerNode.SelectSingleNode("Name").InnerText.ToString();
+                            sName = oCustomerNode.SelectSingleNode("Name").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("FullName") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("FullName").InnerText != "")
                         {
-                            sFullName = oCustomerNode.SelectSingleNode("FullName").InnerText.ToString();
+                            sFullName = oCustomerNode.SelectSingleNode("FullName").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("AltPhone") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("AltPhone").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("AltPhone").InnerText != "")
                         {
-                            sAltphone = oCustomerNode.SelectSingleNode("AltPhone").InnerText.ToString();
+                            sAltphone = oCustomerNode.SelectSingleNode("AltPhone").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("IsActive") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            sIsActive = oCustomerNode.SelectSingleNode("IsActive").InnerText.ToString();
+                            sIsActive = oCustomerNode.SelectSingleNode("IsActive").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Sublevel") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Sublevel").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Sublevel").InnerText != "")
                         {
-                            sSublevel = oCustomerNode.SelectSingleNode("Sublevel").InnerText.ToString();
+                            sSublevel = oCustomerNode.SelectSingleNode("Sublevel").InnerText;
                         }
                     }
 
                     if (oCustomerNode.SelectSingleNode("CompanyName") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("CompanyName").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("CompanyName").InnerText != "")
                         {
-                            sCompanyName = oCustomerNode.SelectSingleNode("CompanyName").InnerText.ToString();
+                            sCompanyName = oCustomerNode.SelectSingleNode("CompanyName").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Salutation") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Salutation").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Salutation").InnerText != "")
                         {
-                            sSalutation = oCustomerNode.SelectSingleNode("Salutation").InnerText.ToString();
+                            sSalutation = oCustomerNode.SelectSingleNode("Salutation").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("FirstName") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("FirstName").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("FirstName").InnerText != "")
                         {
-                            sFirstName = oCustomerNode.SelectSingleNode("FirstName").InnerText.ToString();
+                            sFirstName = oCustomerNode.SelectSingleNode("FirstName").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("LastName") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("LastName").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("LastName").InnerText != "")
                         {
-                            sLastName = oCustomerNode.SelectSingleNode("LastName").InnerText.ToString();
+                            sLastName = oCustomerNode.SelectSingleNode("LastName").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Phone") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Phone").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Phone").InnerText != "")
                         {
-                            sPhone = oCustomerNode.SelectSingleNode("Phone").InnerText.ToString();
+                            sPhone = oCustomerNode.SelectSingleNode("Phone").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Fax") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Fax").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Fax").InnerText != "")
                         {
-                            sFax = oCustomerNode.SelectSingleNode("Fax").InnerText.ToString();
+                            sFax = oCustomerNode.SelectSingleNode("Fax").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Email") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Email").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Email").InnerText != "")
                         {
-                            sEmail = oCustomerNode.SelectSingleNode("Email").InnerText.ToString();
+                            sEmail = oCustomerNode.SelectSingleNode("Email").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Contact") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Contact").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Contact").InnerText != "")
                         {
-                            sContact = oCustomerNode.SelectSingleNode("Contact").InnerText.ToString();
+                            sContact = oCustomerNode.SelectSingleNode("Contact").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("AltContact") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("AltContact").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("AltContact").InnerText != "")
                         {
-                            sAltcontact = oCustomerNode.SelectSingleNode("AltContact").InnerText.ToString();
+                            sAltcontact = oCustomerNode.SelectSingleNode("AltContact").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Balance") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Balance").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Balance").InnerText != "")
                         {
-                            sBalance = oCustomerNode.SelectSingleNode("Balance").InnerText.ToString();
+                            sBalance = oCustomerNode.SelectSingleNode("Balance").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("TotalBalance") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("TotalBalance").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("TotalBalance").InnerText != "")
                         {
-                            sTotalbalnce = oCustomerNode.SelectSingleNode("TotalBalance").InnerText.ToString();
+                            sTotalbalnce = oCustomerNode.SelectSingleNode("TotalBalance").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("AccountNumber") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("AccountNumber").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("AccountNumber").InnerText != "")
                         {
-                            sAccountNumber = oCustomerNode.SelectSingleNode("AccountNumber").InnerText.ToString();
+                            sAccountNumber = oCustomerNode.SelectSingleNode("AccountNumber").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/Addr1") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr1").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr1").InnerText != "")
                         {
-                            sBillAddr1 = oCustomerNode.SelectSingleNode("BillAddress/Addr1").InnerText.ToString();
+                            sBillAddr1 = oCustomerNode.SelectSingleNode("BillAddress/Addr1").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/Addr2") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr2").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr2").InnerText != "")
                         {
-                            sBillAddr2 = oCustomerNode.SelectSingleNode("BillAddress/Addr2").InnerText.ToString();
+                            sBillAddr2 = oCustomerNode.SelectSingleNode("BillAddress/Addr2").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/Addr3") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr3").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr3").InnerText != "")
                         {
-                            sBillAddr3 = oCustomerNode.SelectSingleNode("BillAddress/Addr3").InnerText.ToString();
+                            sBillAddr3 = oCustomerNode.SelectSingleNode("BillAddress/Addr3").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/Addr4") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr4").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr4").InnerText != "")
                         {
-                            sBillAddr4 = oCustomerNode.SelectSingleNode("BillAddress/Addr4").InnerText.ToString();
+                            sBillAddr4 = oCustomerNode.SelectSingleNode("BillAddress/Addr4").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/Addr5") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr5").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/Addr5").InnerText != "")
                         {
-                            sBillAddr5 = oCustomerNode.SelectSingleNode("BillAddress/Addr5").InnerText.ToString();
+                            sBillAddr5 = oCustomerNode.SelectSingleNode("BillAddress/Addr5").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/City") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/City").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/City").InnerText != "")
                         {
-                            sBillCity = oCustomerNode.SelectSingleNode("BillAddress/City").InnerText.ToString();
+                            sBillCity = oCustomerNode.SelectSingleNode("BillAddress/City").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/Country") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/Country").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/Country").InnerText != "")
                         {
-                            sBillcountry = oCustomerNode.SelectSingleNode("BillAddress/Country").InnerText.ToString();
+                            sBillcountry = oCustomerNode.SelectSingleNode("BillAddress/Country").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/PostalCode") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/PostalCode").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/PostalCode").InnerText != "")
                         {
-                            sPostalCode = oCustomerNode.SelectSingleNode("BillAddress/PostalCode").InnerText.ToString();
+                            sPostalCode = oCustomerNode.SelectSingleNode("BillAddress/PostalCode").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("BillAddress/County") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("BillAddress/County").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("BillAddress/County").InnerText != "")
                         {
-                            sCounty = oCustomerNode.SelectSingleNode("BillAddress/County").InnerText.ToString();
+                            sCounty = oCustomerNode.SelectSingleNode("BillAddress/County").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName").InnerText != "")
                         {
-                            sCutomerTypeRef = oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName").InnerText.ToString();
+                            sCutomerTypeRef = oCustomerNode.SelectSingleNode("CustomerTypeRef/FullName").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("ParentRef/ListID") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("ParentRef/ListID").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("ParentRef/ListID").InnerText != "")
                         {
-                            sParentRefListID = oCustomerNode.SelectSingleNode("ParentRef/ListID").InnerText.ToString();
+                            sParentRefListID = oCustomerNode.SelectSingleNode("ParentRef/ListID").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("ParentRef/FullName") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("ParentRef/FullName").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("ParentRef/FullName").InnerText != "")
                         {
-                            sParentRefFullName = oCustomerNode.SelectSingleNode("ParentRef/FullName").InnerText.ToString();
+                            sParentRefFullName = oCustomerNode.SelectSingleNode("ParentRef/FullName").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("SalesRepRef/ListID") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("SalesRepRef/ListID").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("SalesRepRef/ListID").InnerText != "")
                         {
-                            sSalesRepRef = oCustomerNode.SelectSingleNode("SalesRepRef/ListID").InnerText.ToString();
+                            sSalesRepRef = oCustomerNode.SelectSingleNode("SalesRepRef/ListID").InnerText;
                         }
                     }
                     if (oCustomerNode.SelectSingleNode("Notes") != null)
                     {
-                        if (oCustomerNode.SelectSingleNode("Notes").InnerText.ToString() != "")
+                        if (oCustomerNode.SelectSingleNode("Notes").InnerText != "")
                         {
-                            sNotes = oCustomerNode.SelectSingleNode("Notes").InnerText.ToString();
+                            sNotes = oCustomerNode.SelectSingleNode("Notes").InnerText;
                         }
                     }
 
@@ -490,9 +490,9 @@ namespace Rewards
                         // SalesRepRef stores the sales rep's ListID, not the name, and is not
                         // trimmed. Only the insert path writes SalesRepRef and AddressID. The
                         // update leaves both unchanged.
-                        cmdInsertCustomer.Parameters.AddWithValue("@SalesRepRef", sSalesRepRef.ToString().Replace("\r", "").Replace("\n", ""));
+                        cmdInsertCustomer.Parameters.AddWithValue("@SalesRepRef", sSalesRepRef.Replace("\r", "").Replace("\n", ""));
                         cmdInsertCustomer.Parameters.AddWithValue("@AccountNumber", sAccountNumber.Trim().Replace("'", ""));
-                        cmdInsertCustomer.Parameters.AddWithValue("@Notes", sNotes.ToString().Replace("'", "").Replace("\r", "").Replace("\n", ""));
+                        cmdInsertCustomer.Parameters.AddWithValue("@Notes", sNotes.Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdInsertCustomer.Parameters.AddWithValue("@DateCreated", dtCreatedateTime.Date);
                         cmdInsertCustomer.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.Date);
                         cmdInsertCustomer.Parameters.AddWithValue("@Balance", sBalance.Trim().Replace("'", ""));
@@ -565,7 +565,7 @@ namespace Rewards
                         cmdupdateCustomer.Parameters.AddWithValue("@Fax", sFax.Trim().Replace("'", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@Email", sEmail.Trim().Replace("'", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@AccountNumber", sAccountNumber.Trim().Replace("'", ""));
-                        cmdupdateCustomer.Parameters.AddWithValue("@Notes", sNotes.ToString().Replace("'", "").Replace("\r", "").Replace("\n", ""));
+                        cmdupdateCustomer.Parameters.AddWithValue("@Notes", sNotes.Replace("'", "").Replace("\r", "").Replace("\n", ""));
                         cmdupdateCustomer.Parameters.AddWithValue("@DateCreated", dtCreatedateTime.Date);
                         cmdupdateCustomer.Parameters.AddWithValue("@DateModified", dtModifiedDateTime.Date);
                         cmdupdateCustomer.Parameters.AddWithValue("@Balance", sBalance.Trim().Replace("'", ""));
@@ -573,7 +573,7 @@ namespace Rewards
                         cmdupdateCustomer.Parameters.AddWithValue("@EditSequence", sEditSequence.Trim());
                         // The update is keyed by the QBListID read back from the database, which
                         // equals this record's ListID.
-                        cmdupdateCustomer.Parameters.AddWithValue("@QBListID", sQbListId1.ToString());
+                        cmdupdateCustomer.Parameters.AddWithValue("@QBListID", sQbListId1);
                         cmdupdateCustomer.ExecuteNonQuery();
                         cmdupdateCustomer.Dispose();
 
@@ -596,7 +596,7 @@ namespace Rewards
                             // fresh dates on the first sync after the move. Moving a customer away
                             // from Rewards leaves the dates in place.
                             SqlCommand cmdinsertCustomerType1 = new SqlCommand("Select RCJoiningDate from customer where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), sqlCon);
-                            cmdinsertCustomerType1.Parameters.AddWithValue("@QBListID", sQbListId1.ToString());
+                            cmdinsertCustomerType1.Parameters.AddWithValue("@QBListID", sQbListId1);
                             string RCJoiningDAte = "";
                             SqlDataReader SDRcmdInsertCustomerType1 = cmdinsertCustomerType1.ExecuteReader();
                             while (SDRcmdInsertCustomerType1.Read())
@@ -617,7 +617,7 @@ namespace Rewards
                                 cmdInsertAddress.Parameters.AddWithValue("@RCJoiningDate", rcJoiningDate.Date);
                                 cmdInsertAddress.Parameters.AddWithValue("@RCExpiryDate", rcExpiryDate.Date);
                                 cmdInsertAddress.Parameters.AddWithValue("@RCrenewalDate", rcRenewalDate.Date);
-                                cmdInsertAddress.Parameters.AddWithValue("@QBListID", sQbListId1.ToString());
+                                cmdInsertAddress.Parameters.AddWithValue("@QBListID", sQbListId1);
                                 cmdInsertAddress.ExecuteNonQuery();
                                 cmdInsertAddress.Dispose();
 

@@ -122,10 +122,10 @@ namespace Rewards
                         {
                             // Only the "Error" severity is logged, and any records in the response
                             // are still processed below.
-                            string statusSeverityAttributeValue = oNodeX.Attributes["statusSeverity"].Value.ToString();
+                            string statusSeverityAttributeValue = oNodeX.Attributes["statusSeverity"].Value;
                             if (statusSeverityAttributeValue == "Error")
                             {
-                                CommonUtilities.GetInstance().InsertErrorLog(oNodeX.Attributes["statusMessage"].Value.ToString());
+                                CommonUtilities.GetInstance().InsertErrorLog(oNodeX.Attributes["statusMessage"].Value);
                             }
                         }
                         foreach (XmlNode oNode in doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceQueryRs/InvoiceRet"))
@@ -135,9 +135,9 @@ namespace Rewards
                             string RenewalPlus = "";
                             if (oNode.SelectSingleNode("CustomerRef/ListID") != null)
                             {
-                                if (oNode.SelectSingleNode("CustomerRef/ListID").InnerText.ToString() != "")
+                                if (oNode.SelectSingleNode("CustomerRef/ListID").InnerText != "")
                                 {
-                                    CustomerListID = oNode.SelectSingleNode("CustomerRef/ListID").InnerText.ToString();
+                                    CustomerListID = oNode.SelectSingleNode("CustomerRef/ListID").InnerText;
                                     // Only the first matching customer row is used. A customer
                                     // missing from the table, or with any of the three dates
                                     // empty, earns no points on this invoice.
@@ -151,7 +151,7 @@ namespace Rewards
                                         {
                                             var RCrenewalDate = Convert.ToDateTime(ds.Tables[0].Rows[0]["RCRenewalDate"].ToString());
                                             var RCexpiryDate = Convert.ToDateTime(ds.Tables[0].Rows[0]["RCExpiryDate"].ToString());
-                                            var txndate = Convert.ToDateTime(oNode.SelectSingleNode("TxnDate").InnerText.ToString());
+                                            var txndate = Convert.ToDateTime(oNode.SelectSingleNode("TxnDate").InnerText);
                                             // All three bounds are inclusive, so an invoice dated
                                             // on the renewal day or on the expiry day still earns
                                             // points. RCJoiningDate must be filled in but takes no
@@ -177,9 +177,9 @@ namespace Rewards
                                     string ItemSalesPrice = "";
                                     if (oNode2.SelectSingleNode("ItemRef/ListID") != null)
                                     {
-                                        if (oNode2.SelectSingleNode("ItemRef/ListID").InnerText.ToString() != "")
+                                        if (oNode2.SelectSingleNode("ItemRef/ListID").InnerText != "")
                                         {
-                                            ItemListID = oNode2.SelectSingleNode("ItemRef/ListID").InnerText.ToString();
+                                            ItemListID = oNode2.SelectSingleNode("ItemRef/ListID").InnerText;
                                             var da = new SqlDataAdapter("Select IsPoint,PointRatio,[Type],SalesPrice from Item where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), conn);
                                             da.SelectCommand.Parameters.AddWithValue("@QBListID", ItemListID);
                                             var ds = new DataSet();
@@ -236,9 +236,9 @@ namespace Rewards
                                                         string IDKey = "";
                                                         if (oNode2.SelectSingleNode("TxnLineID") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("TxnLineID").InnerText.ToString() != "")
+                                                            if (oNode2.SelectSingleNode("TxnLineID").InnerText != "")
                                                             {
-                                                                TxnLineID = oNode2.SelectSingleNode("TxnLineID").InnerText.ToString();
+                                                                TxnLineID = oNode2.SelectSingleNode("TxnLineID").InnerText;
                                                                 // PointsRegister.QBTxnID holds the invoice line's
                                                                 // TxnLineID, not the invoice's TxnID, so each
                                                                 // eligible line gets its own row. If several rows
@@ -260,31 +260,31 @@ namespace Rewards
                                                         }
                                                         if (oNode.SelectSingleNode("TxnDate") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("TxnDate").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("TxnDate").InnerText != "")
                                                             {
-                                                                Date = System.DateTime.Parse(oNode.SelectSingleNode("TxnDate").InnerText.ToString());
+                                                                Date = System.DateTime.Parse(oNode.SelectSingleNode("TxnDate").InnerText);
                                                             }
                                                         }
                                                         if (oNode.SelectSingleNode("RefNumber") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("RefNumber").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("RefNumber").InnerText != "")
                                                             {
-                                                                RefNumber = oNode.SelectSingleNode("RefNumber").InnerText.ToString();
+                                                                RefNumber = oNode.SelectSingleNode("RefNumber").InnerText;
                                                             }
                                                         }
                                                         if (oNode2.SelectSingleNode("Desc") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("Desc").InnerText.ToString() != "")
+                                                            if (oNode2.SelectSingleNode("Desc").InnerText != "")
                                                             {
 
-                                                                ItemDescription = oNode2.SelectSingleNode("Desc").InnerText.ToString();
+                                                                ItemDescription = oNode2.SelectSingleNode("Desc").InnerText;
                                                             }
                                                         }
                                                         if (oNode2.SelectSingleNode("Quantity") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("Quantity").InnerText.ToString() != "")
+                                                            if (oNode2.SelectSingleNode("Quantity").InnerText != "")
                                                             {
-                                                                ItemQuantity = oNode2.SelectSingleNode("Quantity").InnerText.ToString();
+                                                                ItemQuantity = oNode2.SelectSingleNode("Quantity").InnerText;
                                                             }
                                                         }
                                                         // When the line has no Amount, or the item has no
@@ -293,14 +293,14 @@ namespace Rewards
                                                         // strings.
                                                         if (oNode2.SelectSingleNode("Amount") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("Amount").InnerText.ToString() != "" && ItemSalesPrice != "")
+                                                            if (oNode2.SelectSingleNode("Amount").InnerText != "" && ItemSalesPrice != "")
                                                             {
-                                                                TxnValue = ItemSalesPrice.ToString();
+                                                                TxnValue = ItemSalesPrice;
                                                                 // Ratio, price and quantity are parsed with the
                                                                 // current culture.
                                                                 var ratio = Convert.ToDouble(PointRatio);
                                                                 var sales = Convert.ToDouble(TxnValue);
-                                                                var itemqty = ItemQuantity.ToString() != "" ? Convert.ToDouble(ItemQuantity.ToString()) : 1;
+                                                                var itemqty = ItemQuantity != "" ? Convert.ToDouble(ItemQuantity) : 1;
                                                                 // Points come from the item's SalesPrice stored in
                                                                 // the Item table, not from the invoice line's Amount
                                                                 // or Rate. Amount only has to be present. For a
@@ -308,65 +308,65 @@ namespace Rewards
                                                                 // 4, PointsValue is 10 and TxnValue is 100. A
                                                                 // missing Quantity counts as 1.
                                                                 PointsValue = Convert.ToString(ratio * sales * itemqty);
-                                                                if (ItemQuantity.ToString() != "")
+                                                                if (ItemQuantity != "")
                                                                 {
-                                                                    TxnValue = Convert.ToString(Convert.ToDouble(ItemQuantity.ToString()) * Convert.ToDouble(ItemSalesPrice.ToString()));
+                                                                    TxnValue = Convert.ToString(Convert.ToDouble(ItemQuantity) * Convert.ToDouble(ItemSalesPrice));
                                                                 }
                                                                 else
                                                                 {
-                                                                    TxnValue = ItemSalesPrice.ToString();
+                                                                    TxnValue = ItemSalesPrice;
                                                                 }
                                                             }
                                                         }
                                                         if (oNode.SelectSingleNode("TimeCreated") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("TimeCreated").InnerText != "")
                                                             {
-                                                                DateCreated = Convert.ToDateTime(oNode.SelectSingleNode("TimeCreated").InnerText.ToString());
+                                                                DateCreated = Convert.ToDateTime(oNode.SelectSingleNode("TimeCreated").InnerText);
 
                                                             }
                                                         }
                                                         if (oNode.SelectSingleNode("TimeModified") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("TimeModified").InnerText != "")
                                                             {
-                                                                DateModified = Convert.ToDateTime(oNode.SelectSingleNode("TimeModified").InnerText.ToString());
+                                                                DateModified = Convert.ToDateTime(oNode.SelectSingleNode("TimeModified").InnerText);
 
                                                             }
                                                         }
                                                         if (oNode.SelectSingleNode("EditSequence") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("EditSequence").InnerText != "")
                                                             {
-                                                                EditSequence = oNode.SelectSingleNode("EditSequence").InnerText.ToString();
+                                                                EditSequence = oNode.SelectSingleNode("EditSequence").InnerText;
                                                             }
                                                         }
                                                         if (oNode.SelectSingleNode("CustomerRef/ListID") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("CustomerRef/ListID").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("CustomerRef/ListID").InnerText != "")
                                                             {
-                                                                CustomerRefListID = oNode.SelectSingleNode("CustomerRef/ListID").InnerText.ToString();
+                                                                CustomerRefListID = oNode.SelectSingleNode("CustomerRef/ListID").InnerText;
                                                             }
                                                         }
                                                         if (oNode2.SelectSingleNode("ItemRef/ListID") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("ItemRef/ListID").InnerText.ToString() != "")
+                                                            if (oNode2.SelectSingleNode("ItemRef/ListID").InnerText != "")
                                                             {
-                                                                ItemRefListId = oNode2.SelectSingleNode("ItemRef/ListID").InnerText.ToString();
+                                                                ItemRefListId = oNode2.SelectSingleNode("ItemRef/ListID").InnerText;
                                                             }
                                                         }
                                                         if (oNode2.SelectSingleNode("ItemRef/FullName") != null)
                                                         {
-                                                            if (oNode2.SelectSingleNode("ItemRef/FullName").InnerText.ToString() != "")
+                                                            if (oNode2.SelectSingleNode("ItemRef/FullName").InnerText != "")
                                                             {
-                                                                FName = oNode2.SelectSingleNode("ItemRef/FullName").InnerText.ToString();
+                                                                FName = oNode2.SelectSingleNode("ItemRef/FullName").InnerText;
                                                             }
                                                         }
                                                         if (oNode.SelectSingleNode("BalanceRemaining") != null)
                                                         {
-                                                            if (oNode.SelectSingleNode("BalanceRemaining").InnerText.ToString() != "")
+                                                            if (oNode.SelectSingleNode("BalanceRemaining").InnerText != "")
                                                             {
-                                                                BalanceRemaining = oNode.SelectSingleNode("BalanceRemaining").InnerText.ToString();
+                                                                BalanceRemaining = oNode.SelectSingleNode("BalanceRemaining").InnerText;
                                                             }
                                                         }
                                                         try
@@ -402,7 +402,7 @@ namespace Rewards
                                                                 cmd.Parameters.AddWithValue("@DateModified", DateModified.Date);
                                                                 cmd.Parameters.AddWithValue("@EditSequence", EditSequence.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@CustomerRefListID", CustomerRefListID.Trim().Replace("'", ""));
-                                                                cmd.Parameters.AddWithValue("@Name", FName.ToString());
+                                                                cmd.Parameters.AddWithValue("@Name", FName);
                                                                 cmd.Parameters.AddWithValue("@ItemRefListId", ItemRefListId.Trim().Replace("'", ""));
                                                                 cmd.Parameters.AddWithValue("@BalanceRemaining", BalanceRemaining.Trim().Replace("'", ""));
                                                                 cmd.ExecuteNonQuery();
@@ -521,9 +521,9 @@ namespace Rewards
                 conn.Open();
                 foreach (XmlNode oNodeX in doc1.SelectNodes("/QBXML/QBXMLMsgsRs/CustomerTypeQueryRs"))
                 {
-                    string statusSeverityAttributeValue = oNodeX.Attributes["statusSeverity"].Value.ToString();
+                    string statusSeverityAttributeValue = oNodeX.Attributes["statusSeverity"].Value;
                     if (statusSeverityAttributeValue == "Error")
-                        CommonUtilities.GetInstance().InsertErrorLog(oNodeX.Attributes["statusMessage"].Value.ToString());
+                        CommonUtilities.GetInstance().InsertErrorLog(oNodeX.Attributes["statusMessage"].Value);
 
                 }
                 foreach (XmlNode oNode in doc1.SelectNodes("/QBXML/QBXMLMsgsRs/CustomerTypeQueryRs/CustomerTypeRet"))
@@ -535,9 +535,9 @@ namespace Rewards
                     string IDKey = "";
                     if (oNode.SelectSingleNode("ListID") != null)
                     {
-                        if (oNode.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (oNode.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = oNode.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = oNode.SelectSingleNode("ListID").InnerText;
                             var cmd = new SqlCommand("Select distinct(QBListID) from customertype where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), conn);
                             cmd.Parameters.AddWithValue("@QBListID", ListID);
                             SqlDataReader dr1 = cmd.ExecuteReader();
@@ -551,23 +551,23 @@ namespace Rewards
                     }
                     if (oNode.SelectSingleNode("Name") != null)
                     {
-                        if (oNode.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (oNode.SelectSingleNode("Name").InnerText != "")
                         {
-                            Name = oNode.SelectSingleNode("Name").InnerText.ToString();
+                            Name = oNode.SelectSingleNode("Name").InnerText;
                         }
                     }
                     if (oNode.SelectSingleNode("FullName") != null)
                     {
-                        if (oNode.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (oNode.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = oNode.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = oNode.SelectSingleNode("FullName").InnerText;
                         }
                     }
                     if (oNode.SelectSingleNode("IsActive") != null)
                     {
-                        if (oNode.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (oNode.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = oNode.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = oNode.SelectSingleNode("IsActive").InnerText;
                             // Only "true" is rewritten to "True". Any other value, including
                             // "false", is stored trimmed but otherwise as received.
                             if (IsActive.Trim() == "true")

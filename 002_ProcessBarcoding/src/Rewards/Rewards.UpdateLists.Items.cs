@@ -126,7 +126,7 @@ namespace Rewards
                 {
                     // Each ItemQueryRs must carry statusSeverity. Without it this line throws, and
                     // the outer catch ends the whole run before any item is written.
-                    string ss1 = Node1.Attributes["statusSeverity"].Value.ToString();
+                    string ss1 = Node1.Attributes["statusSeverity"].Value;
                     // Only Error is logged. Info and Warn pass silently, including the Info status
                     // returned when no items match, and the item loops below still run afterwards.
                     if (ss1 == "Error")
@@ -135,8 +135,8 @@ namespace Rewards
                         // item sync that follows.
                         try
                         {
-                            string em = Node1.Attributes["statusMessage"].Value.ToString();
-                            string uName1 = System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToString();
+                            string em = Node1.Attributes["statusMessage"].Value;
+                            string uName1 = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
                             string qryLog1 = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError,@CompanyID)";
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand(qryLog1, Cn);
                             Cmd1.Parameters.AddWithValue("@ClientID", uName1);
@@ -172,9 +172,9 @@ namespace Rewards
                     {
                         // An empty or missing ListID skips the lookup and leaves TempSQL_ID empty,
                         // so such an item always goes down the insert path.
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
                             // The match is limited by the company criteria, which are appended as
                             // SQL text. The same ListID stored under another company file counts
                             // as not found here and takes the insert path.
@@ -198,82 +198,82 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
                             // Convert.ToDateTime uses the current culture. A timestamp carrying a
                             // UTC offset is converted to the machine's local time, and unparseable
                             // text throws and ends the run through the outer catch.
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
                             // FullName includes parent names joined by colons, for example
                             // Parent:Child for a sub-item, while Name holds only the last part.
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
                             // IsActive is kept as the text the response sends, true or false, not
                             // as a bool.
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText != "")
                         {
                             // An item set up with separate sales and purchase details carries
                             // its sales description and price under SalesAndPurchase instead.
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -281,23 +281,23 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
                                 // The barcode field is found among all the item's custom fields.
                                 // The name is lowercased and stripped of spaces before comparing,
                                 // so "Bar Code" and "BARCODE" both match.
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
                             // Only the tax code's FullName is kept, so a renamed tax code shows
                             // its new name after the next run.
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
 
@@ -327,9 +327,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             // This is the same company-scoped lookup, and the reader is again
                             // closed before the insert or update runs on Cn.
@@ -345,73 +345,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -419,9 +419,9 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
 
                             }
                         }
@@ -429,9 +429,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
 
@@ -460,9 +460,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             // This is the same company-scoped lookup, and the reader is closed
                             // before the next command on Cn.
@@ -478,82 +478,82 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesPrice").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesPrice").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesPrice").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesPrice").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("QuantityOnHand") != null)
                     {
-                        if (Node1.SelectSingleNode("QuantityOnHand").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("QuantityOnHand").InnerText != "")
                         {
-                            QuantityOnHand = Node1.SelectSingleNode("QuantityOnHand").InnerText.ToString();
+                            QuantityOnHand = Node1.SelectSingleNode("QuantityOnHand").InnerText;
 
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -561,18 +561,18 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
 
@@ -602,9 +602,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand("Select distinct(QBListID) from Item where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), Cn);
                             Cmd1.Parameters.AddWithValue("@ListID", ListID);
@@ -618,73 +618,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesOrPurchase/Desc|SalesAndPurchase/SalesDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price|SalesAndPurchase/SalesPrice").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -692,18 +692,18 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
 
@@ -732,9 +732,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand("Select distinct(QBListID) from Item where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), Cn);
                             Cmd1.Parameters.AddWithValue("@ListID", ListID);
@@ -748,73 +748,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("SalesDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("SalesDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesPrice") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesPrice").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesPrice").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesPrice").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesPrice").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -822,18 +822,18 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
                     if (TempSQL_ID == "")
@@ -860,9 +860,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand("Select distinct(QBListID) from Item where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), Cn);
                             Cmd1.Parameters.AddWithValue("@ListID", ListID);
@@ -876,73 +876,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("ItemDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("ItemDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ItemDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("ItemDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("ItemDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -950,18 +950,18 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
                     if (TempSQL_ID == "")
@@ -988,9 +988,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand("Select distinct(QBListID) from Item where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), Cn);
                             Cmd1.Parameters.AddWithValue("@ListID", ListID);
@@ -1004,73 +1004,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("ItemDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("ItemDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ItemDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("ItemDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("ItemDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -1078,17 +1078,17 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
 
@@ -1118,9 +1118,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand("Select distinct(QBListID) from Item where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), Cn);
                             Cmd1.Parameters.AddWithValue("@ListID", ListID);
@@ -1134,73 +1134,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("ItemDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("ItemDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ItemDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("ItemDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("ItemDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -1208,9 +1208,9 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -1218,9 +1218,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
                     if (TempSQL_ID == "")
@@ -1246,9 +1246,9 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("ListID") != null)
                     {
-                        if (Node1.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListID = Node1.SelectSingleNode("ListID").InnerText.ToString();
+                            ListID = Node1.SelectSingleNode("ListID").InnerText;
 
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand("Select distinct(QBListID) from Item where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), Cn);
                             Cmd1.Parameters.AddWithValue("@ListID", ListID);
@@ -1262,73 +1262,73 @@ namespace Rewards
 
                     if (Node1.SelectSingleNode("TimeCreated") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeCreated").InnerText != "")
                         {
-                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText.ToString());
+                            SQL_TimeCreated = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeCreated").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("TimeModified") != null)
                     {
-                        if (Node1.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("TimeModified").InnerText != "")
                         {
-                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText.ToString());
+                            SQL_TimeModified = System.Convert.ToDateTime(Node1.SelectSingleNode("TimeModified").InnerText);
                         }
                     }
 
                     if (Node1.SelectSingleNode("EditSequence") != null)
                     {
-                        if (Node1.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("EditSequence").InnerText != "")
                         {
-                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText.ToString();
+                            EditSequence = Node1.SelectSingleNode("EditSequence").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("Name") != null)
                     {
-                        if (Node1.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("Name").InnerText != "")
                         {
-                            ShortName = Node1.SelectSingleNode("Name").InnerText.ToString();
+                            ShortName = Node1.SelectSingleNode("Name").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("FullName").InnerText != "")
                         {
-                            FullName = Node1.SelectSingleNode("FullName").InnerText.ToString();
+                            FullName = Node1.SelectSingleNode("FullName").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("IsActive") != null)
                     {
-                        if (Node1.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = Node1.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = Node1.SelectSingleNode("IsActive").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("ItemDesc") != null)
                     {
-                        if (Node1.SelectSingleNode("ItemDesc").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("ItemDesc").InnerText != "")
                         {
-                            Description = Node1.SelectSingleNode("ItemDesc").InnerText.ToString();
+                            Description = Node1.SelectSingleNode("ItemDesc").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesOrPurchase/Price") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText != "")
                         {
-                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText.ToString();
+                            SalesPrice = Node1.SelectSingleNode("SalesOrPurchase/Price").InnerText;
                         }
                     }
 
                     if (Node1.SelectSingleNode("AmountIncludesVAT") != null)
                     {
-                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("AmountIncludesVAT").InnerText != "")
                         {
-                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText.ToString();
+                            Amount_Included_VAT = Node1.SelectSingleNode("AmountIncludesVAT").InnerText;
                         }
                     }
 
@@ -1336,18 +1336,18 @@ namespace Rewards
                     {
                         if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName") != null)
                         {
-                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString() != "")
+                            if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToString().ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText.ToString();
+                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
 
                     if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName") != null)
                     {
-                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString() != "")
+                        if (Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText != "")
                         {
-                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText.ToString();
+                            SalesTaxCodeRef_FulLName = Node1.SelectSingleNode("SalesTaxCodeRef/FullName").InnerText;
                         }
                     }
                     if (TempSQL_ID == "")

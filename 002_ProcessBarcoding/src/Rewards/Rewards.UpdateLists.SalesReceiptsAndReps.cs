@@ -96,14 +96,14 @@ namespace Rewards
             {
                 // Only "Error" severity is logged. "Info" and "Warn" responses fall through to the
                 // receipt loop, which handles whatever SalesReceiptRet nodes are present.
-                string statusCode = PointsRec.Attributes["statusSeverity"].Value.ToString();
+                string statusCode = PointsRec.Attributes["statusSeverity"].Value;
                 if (statusCode == ("Error"))
                 {
                     try
                     {
-                        string statusMessage = PointsRec.Attributes["statusMessage"].Value.ToString();
+                        string statusMessage = PointsRec.Attributes["statusMessage"].Value;
                         // The Windows account running the tool identifies the client in the log.
-                        string lmaClientID = WindowsIdentity.GetCurrent().Name.ToString();
+                        string lmaClientID = WindowsIdentity.GetCurrent().Name;
 
                         string ErrorSql = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError,@CompanyID)";
                         SqlCommand sqlErrCommand = new SqlCommand(ErrorSql, objSQlcon);
@@ -133,9 +133,9 @@ namespace Rewards
                 //--[Customer Renewed or Not]----
                 if (PointsRec.SelectSingleNode("CustomerRef/ListID") != null)
                 {
-                    if (PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText.ToString() != "")
+                    if (PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText != "")
                     {
-                        custListID = PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText.ToString();
+                        custListID = PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText;
                         // Only the first matching customer row is used.
                         SqlDataAdapter renGetAdapt = new SqlDataAdapter("Select RCJoiningDate,RCExpiryDate,RCRenewalDate from customer where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), objSQlcon);
                         renGetAdapt.SelectCommand.Parameters.AddWithValue("@QBListID", custListID);
@@ -153,7 +153,7 @@ namespace Rewards
                                 // renewal-to-expiry window, both ends inclusive, and expiry is not
                                 // before renewal. With renewal on day 10 and expiry on day 40, a
                                 // sale on day 25 qualifies, but sales on day 5 or day 41 do not.
-                                DateTime SaleTxnDate = Convert.ToDateTime(PointsRec.SelectSingleNode("TxnDate").InnerText.ToString());
+                                DateTime SaleTxnDate = Convert.ToDateTime(PointsRec.SelectSingleNode("TxnDate").InnerText);
                                 //-----------------[check condition]---
                                 if ((SaleTxnDate >= RCRenewDate) && (RCExpDate >= RCRenewDate) && (RCExpDate >= SaleTxnDate))
                                 {
@@ -177,9 +177,9 @@ namespace Rewards
                         string itemAmt = "";
                         if (itemNode.SelectSingleNode("ItemRef/ListID") != null)
                         {
-                            if (itemNode.SelectSingleNode("ItemRef/ListID").InnerText.ToString() != "")
+                            if (itemNode.SelectSingleNode("ItemRef/ListID").InnerText != "")
                             {
-                                itemListID = itemNode.SelectSingleNode("ItemRef/ListID").InnerText.ToString();
+                                itemListID = itemNode.SelectSingleNode("ItemRef/ListID").InnerText;
                                 // Only the first matching Item row is used.
                                 SqlDataAdapter daAmtAdapt = new SqlDataAdapter("Select IsPoint,PointRatio,[Type],SalesPrice from Item where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), objSQlcon);
                                 daAmtAdapt.SelectCommand.Parameters.AddWithValue("@QBListID", itemListID);
@@ -227,9 +227,9 @@ namespace Rewards
                                             // always inserted.
                                             if (itemNode.SelectSingleNode("TxnLineID") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("TxnLineID").InnerText.ToString() != "")
+                                                if (itemNode.SelectSingleNode("TxnLineID").InnerText != "")
                                                 {
-                                                    qbtxnID = itemNode.SelectSingleNode("TxnLineID").InnerText.ToString();
+                                                    qbtxnID = itemNode.SelectSingleNode("TxnLineID").InnerText;
                                                     SqlCommand qbtxnidCheck = new SqlCommand("Select QBTxnID from PointsRegister where QBTxnID=@QBTxnID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), objSQlcon);
                                                     qbtxnidCheck.Parameters.AddWithValue("@QBTxnID", qbtxnID);
                                                     SqlDataReader qbtxnChkReader = qbtxnidCheck.ExecuteReader();
@@ -244,30 +244,30 @@ namespace Rewards
                                             }
                                             if (PointsRec.SelectSingleNode("TxnDate") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("TxnDate").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("TxnDate").InnerText != "")
                                                 {
-                                                    txndate = DateTime.Parse(PointsRec.SelectSingleNode("TxnDate").InnerText.ToString());
+                                                    txndate = DateTime.Parse(PointsRec.SelectSingleNode("TxnDate").InnerText);
                                                 }
                                             }
                                             if (PointsRec.SelectSingleNode("RefNumber") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("RefNumber").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("RefNumber").InnerText != "")
                                                 {
-                                                    qbtxnRefNumber = PointsRec.SelectSingleNode("RefNumber").InnerText.ToString();
+                                                    qbtxnRefNumber = PointsRec.SelectSingleNode("RefNumber").InnerText;
                                                 }
                                             }
                                             if (itemNode.SelectSingleNode("Desc") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("Desc").InnerText.ToString() != "")
+                                                if (itemNode.SelectSingleNode("Desc").InnerText != "")
                                                 {
-                                                    itemDesc = itemNode.SelectSingleNode("Desc").InnerText.ToString();
+                                                    itemDesc = itemNode.SelectSingleNode("Desc").InnerText;
                                                 }
                                             }
                                             if (itemNode.SelectSingleNode("Quantity") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("Quantity").InnerText.ToString() != "")
+                                                if (itemNode.SelectSingleNode("Quantity").InnerText != "")
                                                 {
-                                                    itemQty = itemNode.SelectSingleNode("Quantity").InnerText.ToString();
+                                                    itemQty = itemNode.SelectSingleNode("Quantity").InnerText;
                                                 }
                                             }
                                             // Without an Amount, or without a stored SalesPrice of
@@ -275,25 +275,25 @@ namespace Rewards
                                             // TxnValue and PointsValue.
                                             if (itemNode.SelectSingleNode("Amount") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("Amount").InnerText.ToString() != "" && itemAmt != "")
+                                                if (itemNode.SelectSingleNode("Amount").InnerText != "" && itemAmt != "")
                                                 {
-                                                    TxnValue = itemAmt.ToString();
+                                                    TxnValue = itemAmt;
 
                                                     double buyingPointRatio = Convert.ToDouble(PointRatio);
                                                     double buyAmt = Convert.ToDouble(TxnValue);
-                                                    double qty = itemQty.ToString() != "" ? Convert.ToDouble(itemQty.ToString()) : 1;
+                                                    double qty = itemQty != "" ? Convert.ToDouble(itemQty) : 1;
                                                     pointsValue = Convert.ToString(buyingPointRatio * buyAmt * qty);
 
                                                     // TxnValue is recomputed as quantity × SalesPrice,
                                                     // so with the numbers above it becomes 60; without a
                                                     // quantity it stays the single price, 20.
-                                                    if (itemQty.ToString() != "")
+                                                    if (itemQty != "")
                                                     {
-                                                        TxnValue = Convert.ToString(Convert.ToDouble(itemQty.ToString()) * Convert.ToDouble(itemAmt.ToString()));
+                                                        TxnValue = Convert.ToString(Convert.ToDouble(itemQty) * Convert.ToDouble(itemAmt));
                                                     }
                                                     else
                                                     {
-                                                        TxnValue = itemAmt.ToString();
+                                                        TxnValue = itemAmt;
                                                     }
 
                                                     itemAmt = "";
@@ -301,53 +301,53 @@ namespace Rewards
                                             }
                                             if (PointsRec.SelectSingleNode("TimeCreated") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("TimeCreated").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("TimeCreated").InnerText != "")
                                                 {
-                                                    dateCreated = Convert.ToDateTime(PointsRec.SelectSingleNode("TimeCreated").InnerText.ToString());
+                                                    dateCreated = Convert.ToDateTime(PointsRec.SelectSingleNode("TimeCreated").InnerText);
                                                 }
                                             }
                                             if (PointsRec.SelectSingleNode("TimeModified") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("TimeModified").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("TimeModified").InnerText != "")
                                                 {
-                                                    dateModified = Convert.ToDateTime(PointsRec.SelectSingleNode("TimeModified").InnerText.ToString());
+                                                    dateModified = Convert.ToDateTime(PointsRec.SelectSingleNode("TimeModified").InnerText);
                                                 }
                                             }
                                             if (PointsRec.SelectSingleNode("EditSequence") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("EditSequence").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("EditSequence").InnerText != "")
                                                 {
-                                                    editSequence = PointsRec.SelectSingleNode("EditSequence").InnerText.ToString();
+                                                    editSequence = PointsRec.SelectSingleNode("EditSequence").InnerText;
                                                 }
                                             }
 
                                             if (PointsRec.SelectSingleNode("CustomerRef/ListID") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText != "")
                                                 {
-                                                    qbCustomerID = PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText.ToString();
+                                                    qbCustomerID = PointsRec.SelectSingleNode("CustomerRef/ListID").InnerText;
                                                 }
                                             }
                                             if (itemNode.SelectSingleNode("ItemRef/ListID") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("ItemRef/ListID").InnerText.ToString() != "")
+                                                if (itemNode.SelectSingleNode("ItemRef/ListID").InnerText != "")
                                                 {
-                                                    qbitemID = itemNode.SelectSingleNode("ItemRef/ListID").InnerText.ToString();
+                                                    qbitemID = itemNode.SelectSingleNode("ItemRef/ListID").InnerText;
                                                 }
                                             }
 
                                             if (itemNode.SelectSingleNode("ItemRef/FullName") != null)
                                             {
-                                                if (itemNode.SelectSingleNode("ItemRef/FullName").InnerText.ToString() != "")
+                                                if (itemNode.SelectSingleNode("ItemRef/FullName").InnerText != "")
                                                 {
-                                                    qbfullName = itemNode.SelectSingleNode("ItemRef/FullName").InnerText.ToString();
+                                                    qbfullName = itemNode.SelectSingleNode("ItemRef/FullName").InnerText;
                                                 }
                                             }
                                             if (PointsRec.SelectSingleNode("BalanceRemaining") != null)
                                             {
-                                                if (PointsRec.SelectSingleNode("BalanceRemaining").InnerText.ToString() != "")
+                                                if (PointsRec.SelectSingleNode("BalanceRemaining").InnerText != "")
                                                 {
-                                                    qbBalanceRemaining = PointsRec.SelectSingleNode("BalanceRemaining").InnerText.ToString();
+                                                    qbBalanceRemaining = PointsRec.SelectSingleNode("BalanceRemaining").InnerText;
                                                 }
                                             }
 
@@ -381,7 +381,7 @@ namespace Rewards
                                                     myPointsCMD.Parameters.AddWithValue("@DateModified", dateModified.Date);
                                                     myPointsCMD.Parameters.AddWithValue("@EditSequence", editSequence.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@CustomerRefListID", qbCustomerID.Trim().Replace("'", ""));
-                                                    myPointsCMD.Parameters.AddWithValue("@Name", qbfullName.ToString());
+                                                    myPointsCMD.Parameters.AddWithValue("@Name", qbfullName);
                                                     myPointsCMD.Parameters.AddWithValue("@ItemRefListId", qbitemID.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@BalanceRemaining", qbBalanceRemaining.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@CompanyID", CommonUtilities.GetInstance().MidiQBFileID);
@@ -412,7 +412,7 @@ namespace Rewards
                                                     myPointsCMD.Parameters.AddWithValue("@CustomerRefListID", qbCustomerID.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@ItemRefListId", qbitemID.Trim().Replace("'", ""));
                                                     myPointsCMD.Parameters.AddWithValue("@BalanceRemaining", qbBalanceRemaining.Trim().Replace("'", ""));
-                                                    myPointsCMD.Parameters.AddWithValue("@QBTxnIDChk", qbtxnIDChk.ToString());
+                                                    myPointsCMD.Parameters.AddWithValue("@QBTxnIDChk", qbtxnIDChk);
                                                     myPointsCMD.ExecuteNonQuery();
                                                 }
                                             }
@@ -501,13 +501,13 @@ namespace Rewards
                 objSQlcon.Open();
                 foreach (System.Xml.XmlNode instanceCheck in outputXMLDoc.SelectNodes("/QBXML/QBXMLMsgsRs/SalesRepQueryRs"))
                 {
-                    string statusCode = instanceCheck.Attributes["statusSeverity"].Value.ToString();
+                    string statusCode = instanceCheck.Attributes["statusSeverity"].Value;
                     if (statusCode == ("Error"))
                     {
                         try
                         {
-                            string statusMessage = instanceCheck.Attributes["statusMessage"].Value.ToString();
-                            string lmaClientID = WindowsIdentity.GetCurrent().Name.ToString();
+                            string statusMessage = instanceCheck.Attributes["statusMessage"].Value;
+                            string lmaClientID = WindowsIdentity.GetCurrent().Name;
 
                             string ErrorSql = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError,@CompanyID)";
                             SqlCommand sqlErrCommand = new SqlCommand(ErrorSql, objSQlcon);
@@ -531,9 +531,9 @@ namespace Rewards
                     string ListId = ""; string Initial = ""; string IsActive = ""; string EntityRefListId = ""; string CheckListId = "";
                     if (instanceRec.SelectSingleNode("ListID") != null)
                     {
-                        if (instanceRec.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (instanceRec.SelectSingleNode("ListID").InnerText != "")
                         {
-                            ListId = instanceRec.SelectSingleNode("ListID").InnerText.ToString();
+                            ListId = instanceRec.SelectSingleNode("ListID").InnerText;
                             // distinct only removes duplicates from the lookup. CheckListId ends
                             // up holding the last value read, and a non-empty value selects the
                             // update branch.
@@ -550,23 +550,23 @@ namespace Rewards
                     }
                     if (instanceRec.SelectSingleNode("Initial") != null)
                     {
-                        if (instanceRec.SelectSingleNode("Initial").InnerText.ToString() != "")
+                        if (instanceRec.SelectSingleNode("Initial").InnerText != "")
                         {
-                            Initial = instanceRec.SelectSingleNode("Initial").InnerText.ToString();
+                            Initial = instanceRec.SelectSingleNode("Initial").InnerText;
                         }
                     }
                     if (instanceRec.SelectSingleNode("IsActive") != null)
                     {
-                        if (instanceRec.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (instanceRec.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            IsActive = instanceRec.SelectSingleNode("IsActive").InnerText.ToString();
+                            IsActive = instanceRec.SelectSingleNode("IsActive").InnerText;
                         }
                     }
                     if (instanceRec.SelectSingleNode("SalesRepEntityRef/ListID") != null)
                     {
-                        if (instanceRec.SelectSingleNode("SalesRepEntityRef/ListID").InnerText.ToString() != "")
+                        if (instanceRec.SelectSingleNode("SalesRepEntityRef/ListID").InnerText != "")
                         {
-                            EntityRefListId = instanceRec.SelectSingleNode("SalesRepEntityRef/ListID").InnerText.ToString();
+                            EntityRefListId = instanceRec.SelectSingleNode("SalesRepEntityRef/ListID").InnerText;
                         }
                     }
                     // The lookup is narrowed by the company criteria, so a rep found only under
@@ -631,9 +631,9 @@ namespace Rewards
 
                 int bytes = reader.ReadBlock(buffer, 0, 60);
                 string b = new string(buffer);
-                lbllastsync.Text = "Last Updated : " + b.ToString(); 
+                lbllastsync.Text = "Last Updated : " + b; 
                 reader.Close();
-           return b.ToString();
+           return b;
         }
         #endregion
 

@@ -72,9 +72,9 @@ namespace Rewards
                     // An error status is only logged; the saves below still run over whatever Ret
                     // elements the response holds. A response element without statusSeverity
                     // throws here and lands in the catch below.
-                    if (node.Attributes["statusSeverity"].Value.ToString() == "Error")
+                    if (node.Attributes["statusSeverity"].Value == "Error")
                     {
-                        CommonUtilities.GetInstance().InsertErrorLog(node.Attributes["statusMessage"].Value.ToString());
+                        CommonUtilities.GetInstance().InsertErrorLog(node.Attributes["statusMessage"].Value);
                     }
                 }
                 // Standard and date-driven terms both go into TermsList through the same
@@ -104,9 +104,9 @@ namespace Rewards
                 string existingListID = "";
                 // A node without a ListID keeps existingListID empty, so it always takes the
                 // insert path with an empty QBListID.
-                if (node.SelectSingleNode("ListID") != null && node.SelectSingleNode("ListID").InnerText.ToString() != "")
+                if (node.SelectSingleNode("ListID") != null && node.SelectSingleNode("ListID").InnerText != "")
                 {
-                    listID = node.SelectSingleNode("ListID").InnerText.ToString();
+                    listID = node.SelectSingleNode("ListID").InnerText;
                     SqlCommand cmd = new SqlCommand("Select distinct(QBListID) from TermsList where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), conn);
                     cmd.Parameters.AddWithValue("@ListID", listID);
                     // DISTINCT leaves at most one row, so existingListID ends up either as that
@@ -119,13 +119,13 @@ namespace Rewards
                     cmd.Dispose();
                     reader.Close();
                 }
-                if (node.SelectSingleNode("Name") != null && node.SelectSingleNode("Name").InnerText.ToString() != "")
+                if (node.SelectSingleNode("Name") != null && node.SelectSingleNode("Name").InnerText != "")
                 {
-                    name = node.SelectSingleNode("Name").InnerText.ToString();
+                    name = node.SelectSingleNode("Name").InnerText;
                 }
-                if (node.SelectSingleNode("IsActive") != null && node.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                if (node.SelectSingleNode("IsActive") != null && node.SelectSingleNode("IsActive").InnerText != "")
                 {
-                    isActive = node.SelectSingleNode("IsActive").InnerText.ToString();
+                    isActive = node.SelectSingleNode("IsActive").InnerText;
                 }
                 SqlCommand saveCmd;
                 if (existingListID == "")
@@ -209,9 +209,9 @@ namespace Rewards
                 conn.Open();
                 foreach (XmlNode node in responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/ClassQueryRs"))
                 {
-                    if (node.Attributes["statusSeverity"].Value.ToString() == "Error")
+                    if (node.Attributes["statusSeverity"].Value == "Error")
                     {
-                        CommonUtilities.GetInstance().InsertErrorLog(node.Attributes["statusMessage"].Value.ToString());
+                        CommonUtilities.GetInstance().InsertErrorLog(node.Attributes["statusMessage"].Value);
                     }
                 }
                 foreach (XmlNode node in responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/ClassQueryRs/ClassRet"))
@@ -221,9 +221,9 @@ namespace Rewards
                     string fullName = "";
                     string isActive = "";
                     string existingListID = "";
-                    if (node.SelectSingleNode("ListID") != null && node.SelectSingleNode("ListID").InnerText.ToString() != "")
+                    if (node.SelectSingleNode("ListID") != null && node.SelectSingleNode("ListID").InnerText != "")
                     {
-                        listID = node.SelectSingleNode("ListID").InnerText.ToString();
+                        listID = node.SelectSingleNode("ListID").InnerText;
                         SqlCommand cmd = new SqlCommand("Select distinct(QBListID) from ClassList where QBListID=@ListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), conn);
                         cmd.Parameters.AddWithValue("@ListID", listID);
                         SqlDataReader reader = cmd.ExecuteReader();
@@ -234,17 +234,17 @@ namespace Rewards
                         cmd.Dispose();
                         reader.Close();
                     }
-                    if (node.SelectSingleNode("Name") != null && node.SelectSingleNode("Name").InnerText.ToString() != "")
+                    if (node.SelectSingleNode("Name") != null && node.SelectSingleNode("Name").InnerText != "")
                     {
-                        name = node.SelectSingleNode("Name").InnerText.ToString();
+                        name = node.SelectSingleNode("Name").InnerText;
                     }
-                    if (node.SelectSingleNode("FullName") != null && node.SelectSingleNode("FullName").InnerText.ToString() != "")
+                    if (node.SelectSingleNode("FullName") != null && node.SelectSingleNode("FullName").InnerText != "")
                     {
-                        fullName = node.SelectSingleNode("FullName").InnerText.ToString();
+                        fullName = node.SelectSingleNode("FullName").InnerText;
                     }
-                    if (node.SelectSingleNode("IsActive") != null && node.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                    if (node.SelectSingleNode("IsActive") != null && node.SelectSingleNode("IsActive").InnerText != "")
                     {
-                        isActive = node.SelectSingleNode("IsActive").InnerText.ToString();
+                        isActive = node.SelectSingleNode("IsActive").InnerText;
                     }
                     SqlCommand saveCmd;
                     if (existingListID == "")
@@ -308,7 +308,7 @@ namespace Rewards
                 SqlDataAdapter da = new SqlDataAdapter(query, conn);
                 // Captured before the loop below, which reuses query for the points sums, so
                 // GlobalQuery holds the customer list query.
-                GlobalQuery = query.ToString();
+                GlobalQuery = query;
                 DataSet ds = new DataSet();
                 da.Fill(ds);
                 da.Dispose();

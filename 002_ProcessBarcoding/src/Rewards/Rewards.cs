@@ -121,11 +121,11 @@ namespace Rewards
                     readLenth = sr.ReadBlock(strChars, 0, 60);
                     strLastupdateTime = new string(strChars);
                     sr.Close();
-                    restartTime = Convert.ToDateTime(strLastupdateTime.ToString());
+                    restartTime = Convert.ToDateTime(strLastupdateTime);
                 }
                 else
                 {
-                    restartTime = Convert.ToDateTime(strLastupdateTime.ToString());
+                    restartTime = Convert.ToDateTime(strLastupdateTime);
                 }
 
                 // Only the calendar day is compared, because both sides are formatted as
@@ -137,7 +137,7 @@ namespace Rewards
                 }
                 flag = false;
                 // Shows the raw file text, including any '\0' padding left in the buffer.
-                lbllastsync.Text = "Last Updated : " + strLastupdateTime.ToString();
+                lbllastsync.Text = "Last Updated : " + strLastupdateTime;
             }
             catch (Exception ex)
             {
@@ -472,13 +472,13 @@ namespace Rewards
                 {
                     // A response element without statusSeverity throws here. The outer catch then
                     // stops the import of every payment method.
-                    string statusSeverity = oNodeList0.Attributes["statusSeverity"].Value.ToString();
+                    string statusSeverity = oNodeList0.Attributes["statusSeverity"].Value;
                     if (statusSeverity == "Error")
                     {
                         try
                         {
-                            string statusMessage = oNodeList0.Attributes["statusMessage"].Value.ToString();
-                            string temp = System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToString();
+                            string statusMessage = oNodeList0.Attributes["statusMessage"].Value;
+                            string temp = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
                             // The company ID is written into the SQL text directly. The other
                             // values go in as parameters, and the error date is stored as the day.
                             string spr = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError, " + CommonUtilities.GetInstance().MidiQBFileID + ")";
@@ -505,9 +505,9 @@ namespace Rewards
                     string temp = "";
                     if (oNodeList0.SelectSingleNode("ListID") != null)
                     {
-                        if (oNodeList0.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (oNodeList0.SelectSingleNode("ListID").InnerText != "")
                         {
-                            listid = oNodeList0.SelectSingleNode("ListID").InnerText.ToString();
+                            listid = oNodeList0.SelectSingleNode("ListID").InnerText;
                             // The lookup is limited by GetCompanyIDCriteria, so the same ListID
                             // under another company counts as new.
                             SqlCommand objCuscust = new SqlCommand("Select distinct(QBListID) from PaymentMethodList where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), objConnection);
@@ -524,16 +524,16 @@ namespace Rewards
                     }
                     if (oNodeList0.SelectSingleNode("Name") != null)
                     {
-                        if (oNodeList0.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (oNodeList0.SelectSingleNode("Name").InnerText != "")
                         {
-                            Name = oNodeList0.SelectSingleNode("Name").InnerText.ToString();
+                            Name = oNodeList0.SelectSingleNode("Name").InnerText;
                         }
                     }
                     if (oNodeList0.SelectSingleNode("IsActive") != null)
                     {
-                        if (oNodeList0.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (oNodeList0.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            Isactive = oNodeList0.SelectSingleNode("IsActive").InnerText.ToString();
+                            Isactive = oNodeList0.SelectSingleNode("IsActive").InnerText;
                         }
                     }
                     // An empty temp means no matching row was found for this company, so the row

@@ -1797,12 +1797,12 @@ namespace Rewards
             foreach (XmlNode oCustomerRet in outputXMLDoc.SelectNodes("/QBXML/QBXMLMsgsRs/CustomerQueryRs/CustomerRet"))
             {
                 if (oCustomerRet.SelectSingleNode("EditSequence") != null)
-                    if (oCustomerRet.SelectSingleNode("EditSequence").InnerText.ToString() != "")
-                        EditSequence = oCustomerRet.SelectSingleNode("EditSequence").InnerText.ToString();
+                    if (oCustomerRet.SelectSingleNode("EditSequence").InnerText != "")
+                        EditSequence = oCustomerRet.SelectSingleNode("EditSequence").InnerText;
 
                 if (oCustomerRet.SelectSingleNode("ListID") != null)
-                    if (oCustomerRet.SelectSingleNode("ListID").InnerText.ToString() != "")
-                        QBListID = oCustomerRet.SelectSingleNode("ListID").InnerText.ToString();
+                    if (oCustomerRet.SelectSingleNode("ListID").InnerText != "")
+                        QBListID = oCustomerRet.SelectSingleNode("ListID").InnerText;
 
                 if ((EditSequence != string.Empty) && (QBListID != string.Empty))
                 {
