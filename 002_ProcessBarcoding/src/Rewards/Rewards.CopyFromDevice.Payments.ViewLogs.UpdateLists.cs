@@ -401,7 +401,7 @@ namespace Rewards
             if (btnConnect.Enabled == false)//Check if in connecting state
                 return;
 
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application.\n Go To Admin => Database", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
@@ -440,7 +440,7 @@ namespace Rewards
             // company file.
             if (btnConnect.Enabled == false)//Check if in connecting state
                 return;
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application.\n Go To Admin => Database", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;

@@ -233,7 +233,7 @@ namespace Rewards
                 if (btnConnect.Enabled == false)
                     return;
                 // Without a database server setting, there is no connection string to load.
-                if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+                if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
                 {
                     MessageBox.Show("Please set Database settings before using this application.\n Go To Admin => Database", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;

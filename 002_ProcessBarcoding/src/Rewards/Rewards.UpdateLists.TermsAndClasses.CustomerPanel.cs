@@ -516,7 +516,7 @@ namespace Rewards
                 return;
             }
             DataBasePath = string.Empty;
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application.\n Go To Admin => Database", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;

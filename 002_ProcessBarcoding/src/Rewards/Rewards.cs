@@ -56,7 +56,7 @@ namespace Rewards
             // application inside this call.
             ValidateLicencingLP();
             CommonUtilities.GetInstance().OSName = GetOSFriendlyName();
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == String.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == String.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 if (LordaVex.DatabaseSettings.GetInstance().ShowDialog() != DialogResult.OK)
@@ -271,7 +271,7 @@ namespace Rewards
             // Cleared first so that an old connection string is not used when the settings are
             // missing.
             DataBasePath = string.Empty;
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application." 
                     + "\n Go To Admin => Database", CommonUtilities.ApplicationName, 
@@ -391,7 +391,7 @@ namespace Rewards
         private void qbToolStripMenuItem_Click(object sender, EventArgs e)
         {
             DataBasePath = string.Empty;
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application." 
                     + "\n Go To Admin => Database", CommonUtilities.ApplicationName,
