@@ -499,7 +499,7 @@ namespace Rewards
 
                         // Neither request is sent when this returns an empty string. CustomerMod
                         // needs the customer's current EditSequence.
-                        editsequence = EditAllSequences(listid);
+                        editsequence = RefreshCustomerEditSequence(listid);
 
                         // Created outside the request block, so the CustomerRet scan below finds
                         // no nodes when no request was sent.

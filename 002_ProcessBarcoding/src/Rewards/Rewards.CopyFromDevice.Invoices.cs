@@ -30,18 +30,18 @@ namespace Rewards
             bool copied = false;
             try
             {
-                string strCustomersFilePath;
+                string strInvoiceFilePath;
 
                 // The device file is copied next to the executable under the same name. Both
                 // copies are removed only after the whole table has been processed.
-                strCustomersFilePath = System.Windows.Forms.Application.StartupPath + "\\RewardsPDA_INVTable.xml";
-                rapi.CopyFileFromDevice(strCustomersFilePath, "\\RewardsPDA_INVTable.xml", true);
+                strInvoiceFilePath = System.Windows.Forms.Application.StartupPath + "\\RewardsPDA_INVTable.xml";
+                rapi.CopyFileFromDevice(strInvoiceFilePath, "\\RewardsPDA_INVTable.xml", true);
                 copied = true;
 
                 DataSet ds = new DataSet();
                 // A file that yields no table has no invoice to send; the run ends and both copies
                 // stay in place.
-                ds.ReadXml(strCustomersFilePath);
+                ds.ReadXml(strInvoiceFilePath);
                 if (ds.Tables.Count == 0)
                     return;
                 int InvoiceID = 0;
@@ -49,7 +49,7 @@ namespace Rewards
                 // Collects the text "Error" for failed invoices, and any non-empty value at the
                 // end shows the warning box. Only the branches that append to it count toward that
                 // warning.
-                string pin = "";
+                string failedStatuses = "";
 
                 // With two or more rows, consecutive rows sharing a SalesRecieptID become one
                 // invoice with several lines. With zero or one row, the else branch makes one
@@ -64,9 +64,9 @@ namespace Rewards
                         // ProcessRequest call carries exactly one InvoiceAddRq.
                         XmlDocument Doc = new XmlDocument();
                         //Create the XML declaration section.
-                        XmlNode XmlDe;
-                        XmlDe = Doc.CreateXmlDeclaration("1.0", null, null);
-                        Doc.AppendChild(XmlDe);
+                        XmlNode xmlDeclaration;
+                        xmlDeclaration = Doc.CreateXmlDeclaration("1.0", null, null);
+                        Doc.AppendChild(xmlDeclaration);
                         //Create the root element.
                         Doc.AppendChild(Doc.CreateProcessingInstruction("qbxml", "version=\"" + CommonUtilities.GetInstance().SuportedVersion + "\""));
                         XmlElement qbXmlNode = Doc.CreateElement("QBXML");
@@ -80,18 +80,18 @@ namespace Rewards
                         // qbXML checks the order of child elements. The header elements are
                         // therefore appended here in schema order while still empty and filled in
                         // later, and line items are appended after all of them.
-                        XmlElement InvoiceAdd = Doc.CreateElement("InvoiceAddRq");
-                        MsgsRqNode.AppendChild(InvoiceAdd);
-                        InvoiceAdd.SetAttribute("requestID", "72");
+                        XmlElement InvoiceAddRq = Doc.CreateElement("InvoiceAddRq");
+                        MsgsRqNode.AppendChild(InvoiceAddRq);
+                        InvoiceAddRq.SetAttribute("requestID", "72");
 
-                        XmlElement InvoiceAddRq = Doc.CreateElement("InvoiceAdd");
-                        InvoiceAdd.AppendChild(InvoiceAddRq);
+                        XmlElement InvoiceAdd = Doc.CreateElement("InvoiceAdd");
+                        InvoiceAddRq.AppendChild(InvoiceAdd);
 
                         //Create the element CustomerRef. 
                         XmlElement CustomerRef = Doc.CreateElement("CustomerRef");
                         // Attached now so that it sits first in InvoiceAdd; its ListID and
                         // FullName are added once the row is known.
-                        InvoiceAddRq.AppendChild(CustomerRef);
+                        InvoiceAdd.AppendChild(CustomerRef);
 
                         // These two are placeholders; each branch creates fresh elements before
                         // appending any line.
@@ -106,13 +106,13 @@ namespace Rewards
                         if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             ClassRef = Doc.CreateElement("ClassRef");
-                            InvoiceAddRq.AppendChild(ClassRef);
+                            InvoiceAdd.AppendChild(ClassRef);
                         }
                         XmlElement TxnDate = Doc.CreateElement("TxnDate");
-                        InvoiceAddRq.AppendChild(TxnDate);
+                        InvoiceAdd.AppendChild(TxnDate);
 
                         XmlElement PONumber = Doc.CreateElement("PONumber");
-                        InvoiceAddRq.AppendChild(PONumber);
+                        InvoiceAdd.AppendChild(PONumber);
 
                         XmlElement SalesRepRef = null;
 
@@ -121,7 +121,7 @@ namespace Rewards
                         if (ds.Tables[0].Columns.Contains("SalesRepRef"))
                         {
                             SalesRepRef = Doc.CreateElement("SalesRepRef");
-                            InvoiceAddRq.AppendChild(SalesRepRef);
+                            InvoiceAdd.AppendChild(SalesRepRef);
                         }
 
                         // IsTaxIncluded is sent as true for every country version except "CA".
@@ -129,7 +129,7 @@ namespace Rewards
                         {
                             XmlElement IsTaxIncluded = Doc.CreateElement("IsTaxIncluded");
                             IsTaxIncluded.InnerText = "true";
-                            InvoiceAddRq.AppendChild(IsTaxIncluded);
+                            InvoiceAdd.AppendChild(IsTaxIncluded);
                         }
 
                         // Convert.ToInt32 throws on an empty or non-numeric receipt ID, which ends
@@ -137,7 +137,7 @@ namespace Rewards
                         InvoiceID = System.Convert.ToInt32(ds.Tables[0].Rows[counter]["SalesRecieptID"].ToString());
 
                         string TransID = string.Empty;
-                        long pin1 = 1;
+                        long guidProduct = 1;
 
                         // TransID is derived by multiplying (byte + 1) over the 16 bytes of a
                         // fresh GUID, subtracting the current Ticks, formatting in lower-case hex
@@ -146,20 +146,20 @@ namespace Rewards
                         byte[] bytes = Guid.NewGuid().ToByteArray();
                         for (int i = 0; i < bytes.Length; i++)
                         {
-                            pin1 *= bytes[i] + 1;
+                            guidProduct *= bytes[i] + 1;
                         }
 
                         // A negative difference prints as 16 hex digits: for example, -1 gives
                         // ffffffffffffffff and TransID ffffffffff. A positive difference below
                         // 0x1000000000 prints fewer than 10 digits, and Substring(0, 10) then
                         // throws, ending the run through the outer catch.
-                        TransID = string.Format("{0:x}", pin1 - DateTime.Now.Ticks).Substring(0, 10);
+                        TransID = string.Format("{0:x}", guidProduct - DateTime.Now.Ticks).Substring(0, 10);
 
                         string TransactionID = "TxnID:" + TransID;
                         // The defMacro value names this transaction "TxnID:" plus TransID inside
                         // the request. The same TransID is stored in TransList after a successful
                         // add.
-                        InvoiceAddRq.SetAttribute("defMacro", TransactionID);
+                        InvoiceAdd.SetAttribute("defMacro", TransactionID);
 
                         if (counter < ds.Tables[0].Rows.Count)
                         {
@@ -174,7 +174,7 @@ namespace Rewards
 
                                 InvoiceLineAdd = Doc.CreateElement("InvoiceLineAdd");
                                 ItemRef = Doc.CreateElement("ItemRef");
-                                InvoiceAddRq.AppendChild(InvoiceLineAdd);
+                                InvoiceAdd.AppendChild(InvoiceLineAdd);
                                 InvoiceLineAdd.AppendChild(ItemRef);
 
                                 // Both ListID and FullName are sent for the item, copied as read
@@ -206,9 +206,9 @@ namespace Rewards
 
                                 //ClassRef
 
-                                int convertproblem = 0;
+                                int classRefEmpty = 0;
 
-                                // convertproblem ends up reflecting whichever class column was
+                                // classRefEmpty ends up reflecting whichever class column was
                                 // checked last. With both columns present, an empty FullName
                                 // removes the whole ClassRef even when a ListID was added. A
                                 // non-empty FullName keeps it even when the ListID was empty.
@@ -220,13 +220,13 @@ namespace Rewards
                                     if (ds.Tables[0].Rows[counter]["QbClassRefListID"] != null)
                                         if (ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString() != string.Empty)
                                         {
-                                            convertproblem = 0;
-                                            XmlElement ClassFullNames = Doc.CreateElement("ListID");
-                                            ClassRef.AppendChild(ClassFullNames);
-                                            ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
+                                            classRefEmpty = 0;
+                                            XmlElement ClassListIDS = Doc.CreateElement("ListID");
+                                            ClassRef.AppendChild(ClassListIDS);
+                                            ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
                                         }
                                         else
-                                            convertproblem = 1;
+                                            classRefEmpty = 1;
                                 }
 
                                 if (ds.Tables[0].Columns.Contains("QbClassRefFullName"))
@@ -234,26 +234,26 @@ namespace Rewards
                                     if (ds.Tables[0].Rows[counter]["QbClassRefFullName"] != null)
                                         if (ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString() != string.Empty)
                                         {
-                                            convertproblem = 0;
-                                            XmlElement ClassListIDS = Doc.CreateElement("FullName");
-                                            ClassRef.AppendChild(ClassListIDS);
-                                            ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
+                                            classRefEmpty = 0;
+                                            XmlElement ClassFullNames = Doc.CreateElement("FullName");
+                                            ClassRef.AppendChild(ClassFullNames);
+                                            ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
                                         }
                                         else
-                                            convertproblem = 1;
+                                            classRefEmpty = 1;
 
                                 }
 
                                 // SelectSingleNode returns null when there is no ClassRef, and
                                 // RemoveChild(null) then throws. The empty catch leaves the
                                 // request unchanged in that case.
-                                if (convertproblem == 1)
+                                if (classRefEmpty == 1)
                                 {
                                     try
                                     {
-                                        XmlNode MyDialogBox;
-                                        MyDialogBox = InvoiceAddRq.SelectSingleNode("ClassRef");
-                                        InvoiceAddRq.RemoveChild(MyDialogBox);
+                                        XmlNode classRefNode;
+                                        classRefNode = InvoiceAdd.SelectSingleNode("ClassRef");
+                                        InvoiceAdd.RemoveChild(classRefNode);
                                     }
                                     catch
                                     {
@@ -279,9 +279,9 @@ namespace Rewards
                                         SalesRepRef.AppendChild(Doc.CreateElement("ListID")).InnerText = ds.Tables[0].Rows[counter]["SalesRepRef"].ToString();
                                     else
                                     {
-                                        XmlNode MyDialogBox1;
-                                        MyDialogBox1 = InvoiceAddRq.SelectSingleNode("SalesRepRef");
-                                        InvoiceAddRq.RemoveChild(MyDialogBox1);
+                                        XmlNode salesRepRefNode;
+                                        salesRepRefNode = InvoiceAdd.SelectSingleNode("SalesRepRef");
+                                        InvoiceAdd.RemoveChild(salesRepRefNode);
                                     }
 
 
@@ -313,9 +313,9 @@ namespace Rewards
 
                                     // Every InvoiceAddRs in the reply is examined; with one
                                     // request per document there is one.
-                                    XmlDocument Doc1 = new XmlDocument();
-                                    Doc1.LoadXml(responseInvoice);
-                                    foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
+                                    XmlDocument responseDoc = new XmlDocument();
+                                    responseDoc.LoadXml(responseInvoice);
+                                    foreach (XmlNode nodeOutput in responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                                     {
 
                                         string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
@@ -325,7 +325,7 @@ namespace Rewards
                                         // recorded in TransList.
                                         if (statusSeverity == "Error")
                                         {
-                                            pin += statusSeverity;
+                                            failedStatuses += statusSeverity;
                                             CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                         }
                                         else
@@ -360,9 +360,9 @@ namespace Rewards
                                             // is absent, SelectSingleNode returns null, the
                                             // InnerText call throws, and the run ends through the
                                             // outer catch.
-                                            txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
-                                            custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
-                                            ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
+                                            txnIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                            custListIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                            ARAccountFullName = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                             // With no earlier link for this receipt and customer,
                                             // a new row is inserted and tagged with MidiQBFileID;
@@ -420,7 +420,7 @@ namespace Rewards
 
                                             // strEdited takes the first child of the last
                                             // InvoiceRet in the reply.
-                                            strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
+                                            strEdited = responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                             // m_InvoiceValue counts invoices whose reply came back
                                             // without an Error status.
                                             m_InvoiceValue = m_InvoiceValue + 1;
@@ -445,7 +445,7 @@ namespace Rewards
                                     // last-row branch above.
                                     InvoiceLineAdd = Doc.CreateElement("InvoiceLineAdd");
                                     ItemRef = Doc.CreateElement("ItemRef");
-                                    InvoiceAddRq.AppendChild(InvoiceLineAdd);
+                                    InvoiceAdd.AppendChild(InvoiceLineAdd);
                                     InvoiceLineAdd.AppendChild(ItemRef);
 
                                     XmlElement ItemListIDS = Doc.CreateElement("ListID");
@@ -472,7 +472,7 @@ namespace Rewards
 
                                     //ClassRef
 
-                                    int convertproblem = 0;
+                                    int classRefEmpty = 0;
 
 
                                     if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
@@ -480,13 +480,13 @@ namespace Rewards
                                         if (ds.Tables[0].Rows[counter]["QbClassRefListID"] != null)
                                             if (ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString() != string.Empty)
                                             {
-                                                convertproblem = 0;
-                                                XmlElement ClassFullNames = Doc.CreateElement("ListID");
-                                                ClassRef.AppendChild(ClassFullNames);
-                                                ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
+                                                classRefEmpty = 0;
+                                                XmlElement ClassListIDS = Doc.CreateElement("ListID");
+                                                ClassRef.AppendChild(ClassListIDS);
+                                                ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
                                             }
                                             else
-                                                convertproblem = 1;
+                                                classRefEmpty = 1;
                                     }
 
                                     if (ds.Tables[0].Columns.Contains("QbClassRefFullName"))
@@ -494,23 +494,23 @@ namespace Rewards
                                         if (ds.Tables[0].Rows[counter]["QbClassRefFullName"] != null)
                                             if (ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString() != string.Empty)
                                             {
-                                                convertproblem = 0;
-                                                XmlElement ClassListIDS = Doc.CreateElement("FullName");
-                                                ClassRef.AppendChild(ClassListIDS);
-                                                ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
+                                                classRefEmpty = 0;
+                                                XmlElement ClassFullNames = Doc.CreateElement("FullName");
+                                                ClassRef.AppendChild(ClassFullNames);
+                                                ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
                                             }
                                             else
-                                                convertproblem = 1;
+                                                classRefEmpty = 1;
 
                                     }
 
-                                    if (convertproblem == 1)
+                                    if (classRefEmpty == 1)
                                     {
                                         try
                                         {
-                                            XmlNode MyDialogBox;
-                                            MyDialogBox = InvoiceAddRq.SelectSingleNode("ClassRef");
-                                            InvoiceAddRq.RemoveChild(MyDialogBox);
+                                            XmlNode classRefNode;
+                                            classRefNode = InvoiceAdd.SelectSingleNode("ClassRef");
+                                            InvoiceAdd.RemoveChild(classRefNode);
                                         }
                                         catch
                                         {
@@ -529,9 +529,9 @@ namespace Rewards
                                         {
                                             try
                                             {
-                                                XmlNode MyDialogBox1;
-                                                MyDialogBox1 = InvoiceAddRq.SelectSingleNode("SalesRepRef");
-                                                InvoiceAddRq.RemoveChild(MyDialogBox1);
+                                                XmlNode salesRepRefNode;
+                                                salesRepRefNode = InvoiceAdd.SelectSingleNode("SalesRepRef");
+                                                InvoiceAdd.RemoveChild(salesRepRefNode);
                                             }
                                             catch
                                             {
@@ -562,9 +562,9 @@ namespace Rewards
                                         // Do the request and get the response message set object
                                         responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);
 
-                                        XmlDocument Doc1 = new XmlDocument();
-                                        Doc1.LoadXml(responseInvoice);
-                                        foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
+                                        XmlDocument responseDoc = new XmlDocument();
+                                        responseDoc.LoadXml(responseInvoice);
+                                        foreach (XmlNode nodeOutput in responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                                         {
 
                                             string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
@@ -573,8 +573,8 @@ namespace Rewards
                                             {
                                                 // Of the paths that send invoices, only this
                                                 // one-line branch and the single-row path below add
-                                                // to pin.
-                                                pin += statusSeverity;
+                                                // to failedStatuses.
+                                                failedStatuses += statusSeverity;
                                                 CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                             }
                                             else
@@ -596,9 +596,9 @@ namespace Rewards
                                                 string custListIDInvoice = string.Empty;
                                                 string ARAccountFullName = string.Empty;
 
-                                                txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
-                                                custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
-                                                ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
+                                                txnIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                                custListIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                                ARAccountFullName = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                                 if (TransID1 == string.Empty)
                                                 {
@@ -647,7 +647,7 @@ namespace Rewards
                                                 
                                                 SqlConnection.Close();
 
-                                                strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
+                                                strEdited = responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                                 m_InvoiceValue = m_InvoiceValue + 1;
                                             }
                                         }
@@ -671,7 +671,7 @@ namespace Rewards
 
                                         InvoiceLineAdd = Doc.CreateElement("InvoiceLineAdd");
                                         ItemRef = Doc.CreateElement("ItemRef");
-                                        InvoiceAddRq.AppendChild(InvoiceLineAdd);
+                                        InvoiceAdd.AppendChild(InvoiceLineAdd);
                                         InvoiceLineAdd.AppendChild(ItemRef);
 
                                         XmlElement ItemListIDS = Doc.CreateElement("ListID");
@@ -710,20 +710,20 @@ namespace Rewards
 
                                     //ClassRef
 
-                                    int convertproblem = 0;
+                                    int classRefEmpty = 0;
 
                                     if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
                                     {
                                         if (ds.Tables[0].Rows[counter]["QbClassRefListID"] != null)
                                             if (ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString() != string.Empty)
                                             {
-                                                convertproblem = 0;
-                                                XmlElement ClassFullNames = Doc.CreateElement("ListID");
-                                                ClassRef.AppendChild(ClassFullNames);
-                                                ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
+                                                classRefEmpty = 0;
+                                                XmlElement ClassListIDS = Doc.CreateElement("ListID");
+                                                ClassRef.AppendChild(ClassListIDS);
+                                                ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
                                             }
                                             else
-                                                convertproblem = 1;
+                                                classRefEmpty = 1;
                                     }
 
                                     if (ds.Tables[0].Columns.Contains("QbClassRefFullName"))
@@ -731,23 +731,23 @@ namespace Rewards
                                         if (ds.Tables[0].Rows[counter]["QbClassRefFullName"] != null)
                                             if (ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString() != string.Empty)
                                             {
-                                                convertproblem = 0;
-                                                XmlElement ClassListIDS = Doc.CreateElement("FullName");
-                                                ClassRef.AppendChild(ClassListIDS);
-                                                ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
+                                                classRefEmpty = 0;
+                                                XmlElement ClassFullNames = Doc.CreateElement("FullName");
+                                                ClassRef.AppendChild(ClassFullNames);
+                                                ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
                                             }
                                             else
-                                                convertproblem = 1;
+                                                classRefEmpty = 1;
 
                                     }
 
-                                    if (convertproblem == 1)
+                                    if (classRefEmpty == 1)
                                     {
                                         try
                                         {
-                                            XmlNode MyDialogBox;
-                                            MyDialogBox = InvoiceAddRq.SelectSingleNode("ClassRef");
-                                            InvoiceAddRq.RemoveChild(MyDialogBox);
+                                            XmlNode classRefNode;
+                                            classRefNode = InvoiceAdd.SelectSingleNode("ClassRef");
+                                            InvoiceAdd.RemoveChild(classRefNode);
                                         }
                                         catch
                                         {
@@ -766,9 +766,9 @@ namespace Rewards
                                         {
                                             try
                                             {
-                                                XmlNode MyDialogBox1;
-                                                MyDialogBox1 = InvoiceAddRq.SelectSingleNode("SalesRepRef");
-                                                InvoiceAddRq.RemoveChild(MyDialogBox1);
+                                                XmlNode salesRepRefNode;
+                                                salesRepRefNode = InvoiceAdd.SelectSingleNode("SalesRepRef");
+                                                InvoiceAdd.RemoveChild(salesRepRefNode);
                                             }
                                             catch
                                             {
@@ -804,16 +804,16 @@ namespace Rewards
                                         // Do the request and get the response message set object
                                         responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);
 
-                                        XmlDocument Doc1 = new XmlDocument();
-                                        Doc1.LoadXml(responseInvoice);
-                                        foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
+                                        XmlDocument responseDoc = new XmlDocument();
+                                        responseDoc.LoadXml(responseInvoice);
+                                        foreach (XmlNode nodeOutput in responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                                         {
 
                                             string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
 
                                             if (statusSeverity == "Error")
                                             {
-                                                pin += statusSeverity;
+                                                failedStatuses += statusSeverity;
                                                 CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                             }
                                             else
@@ -838,9 +838,9 @@ namespace Rewards
                                                 string custListIDInvoice = string.Empty;
                                                 string ARAccountFullName = string.Empty;
 
-                                                txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
-                                                custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
-                                                ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
+                                                txnIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                                custListIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                                ARAccountFullName = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                                 if (TransID1 == string.Empty)
                                                 {
@@ -887,7 +887,7 @@ namespace Rewards
                                                 
                                                 SqlConnection.Close();
 
-                                                strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
+                                                strEdited = responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                                 m_InvoiceValue = m_InvoiceValue + 1;
                                             }
                                         }
@@ -909,9 +909,9 @@ namespace Rewards
                     {
                         XmlDocument Doc = new XmlDocument();
                         //Create the XML declaration section.
-                        XmlNode XmlDe;
-                        XmlDe = Doc.CreateXmlDeclaration("1.0", null, null);
-                        Doc.AppendChild(XmlDe);
+                        XmlNode xmlDeclaration;
+                        xmlDeclaration = Doc.CreateXmlDeclaration("1.0", null, null);
+                        Doc.AppendChild(xmlDeclaration);
                         //Create the root element.
                         Doc.AppendChild(Doc.CreateProcessingInstruction("qbxml", "version=\"" + CommonUtilities.GetInstance().SuportedVersion + "\""));
                         XmlElement qbXmlNode = Doc.CreateElement("QBXML");
@@ -922,16 +922,16 @@ namespace Rewards
                         MsgsRqNode.SetAttribute("onError", "stopOnError");
 
 
-                        XmlElement InvoiceAdd = Doc.CreateElement("InvoiceAddRq");
-                        MsgsRqNode.AppendChild(InvoiceAdd);
-                        InvoiceAdd.SetAttribute("requestID", "72");
+                        XmlElement InvoiceAddRq = Doc.CreateElement("InvoiceAddRq");
+                        MsgsRqNode.AppendChild(InvoiceAddRq);
+                        InvoiceAddRq.SetAttribute("requestID", "72");
 
-                        XmlElement InvoiceAddRq = Doc.CreateElement("InvoiceAdd");
-                        InvoiceAdd.AppendChild(InvoiceAddRq);
+                        XmlElement InvoiceAdd = Doc.CreateElement("InvoiceAdd");
+                        InvoiceAddRq.AppendChild(InvoiceAdd);
 
                         //Create the element CustomerRef. 
                         XmlElement CustomerRef = Doc.CreateElement("CustomerRef");
-                        InvoiceAddRq.AppendChild(CustomerRef);
+                        InvoiceAdd.AppendChild(CustomerRef);
 
                         XmlElement InvoiceLineAdd = Doc.CreateElement("InvoiceLineAdd");
 
@@ -942,49 +942,49 @@ namespace Rewards
                         if (ds.Tables[0].Columns.Contains("QbClassRefListID") || ds.Tables[0].Columns.Contains("QbClassRefFullName"))
                         {
                             ClassRef = Doc.CreateElement("ClassRef");
-                            InvoiceAddRq.AppendChild(ClassRef);
+                            InvoiceAdd.AppendChild(ClassRef);
                         }
 
                         XmlElement TxnDate = Doc.CreateElement("TxnDate");
-                        InvoiceAddRq.AppendChild(TxnDate);
+                        InvoiceAdd.AppendChild(TxnDate);
 
                         XmlElement PONumber = Doc.CreateElement("PONumber");
-                        InvoiceAddRq.AppendChild(PONumber);
+                        InvoiceAdd.AppendChild(PONumber);
 
                         XmlElement SalesRepRef = null;
 
                         if (ds.Tables[0].Columns.Contains("SalesRepRef"))
                         {
                             SalesRepRef = Doc.CreateElement("SalesRepRef");
-                            InvoiceAddRq.AppendChild(SalesRepRef);
+                            InvoiceAdd.AppendChild(SalesRepRef);
                         }
 
                         if (CommonUtilities.GetInstance().CountryVersion != "CA")
                         {
                             XmlElement IsTaxIncluded = Doc.CreateElement("IsTaxIncluded");
                             IsTaxIncluded.InnerText = "true";
-                            InvoiceAddRq.AppendChild(IsTaxIncluded);
+                            InvoiceAdd.AppendChild(IsTaxIncluded);
                         }
 
                         InvoiceID = System.Convert.ToInt32(ds.Tables[0].Rows[counter]["SalesRecieptID"].ToString());
 
                         string TransID = string.Empty;
-                        long pin1 = 1;
+                        long guidProduct = 1;
 
                         byte[] bytes = Guid.NewGuid().ToByteArray();
                         for (int i = 0; i < bytes.Length; i++)
                         {
-                            pin1 *= bytes[i] + 1;
+                            guidProduct *= bytes[i] + 1;
                         }
 
-                        TransID = string.Format("{0:x}", pin1 - DateTime.Now.Ticks).Substring(0, 10);
+                        TransID = string.Format("{0:x}", guidProduct - DateTime.Now.Ticks).Substring(0, 10);
 
                         string TransactionID = "TxnID:" + TransID;
-                        InvoiceAddRq.SetAttribute("defMacro", TransactionID);
+                        InvoiceAdd.SetAttribute("defMacro", TransactionID);
 
                         // Here the placeholder elements themselves are appended, since only one
                         // line is ever added in this path.
-                        InvoiceAddRq.AppendChild(InvoiceLineAdd);
+                        InvoiceAdd.AppendChild(InvoiceLineAdd);
                         InvoiceLineAdd.AppendChild(ItemRef);
 
                         XmlElement ItemListIDS = Doc.CreateElement("ListID");
@@ -1019,20 +1019,20 @@ namespace Rewards
 
                         //ClassRef
 
-                        int convertproblem = 0;
+                        int classRefEmpty = 0;
 
                         if (ds.Tables[0].Columns.Contains("QbClassRefListID"))
                         {
                             if (ds.Tables[0].Rows[counter]["QbClassRefListID"] != null)
                                 if (ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString() != string.Empty)
                                 {
-                                    convertproblem = 0;
-                                    XmlElement ClassFullNames = Doc.CreateElement("ListID");
-                                    ClassRef.AppendChild(ClassFullNames);
-                                    ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
+                                    classRefEmpty = 0;
+                                    XmlElement ClassListIDS = Doc.CreateElement("ListID");
+                                    ClassRef.AppendChild(ClassListIDS);
+                                    ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefListID"].ToString();
                                 }
                                 else
-                                    convertproblem = 1;
+                                    classRefEmpty = 1;
                         }
 
                         if (ds.Tables[0].Columns.Contains("QbClassRefFullName"))
@@ -1040,22 +1040,22 @@ namespace Rewards
                             if (ds.Tables[0].Rows[counter]["QbClassRefFullName"] != null)
                                 if (ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString() != string.Empty)
                                 {
-                                    convertproblem = 0;
-                                    XmlElement ClassListIDS = Doc.CreateElement("FullName");
-                                    ClassRef.AppendChild(ClassListIDS);
-                                    ClassListIDS.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
+                                    classRefEmpty = 0;
+                                    XmlElement ClassFullNames = Doc.CreateElement("FullName");
+                                    ClassRef.AppendChild(ClassFullNames);
+                                    ClassFullNames.InnerText = ds.Tables[0].Rows[counter]["QbClassRefFullName"].ToString();
                                 }
                                 else
-                                    convertproblem = 1;
+                                    classRefEmpty = 1;
 
                         }
-                        if (convertproblem == 1)
+                        if (classRefEmpty == 1)
                         {
                             try
                             {
-                                XmlNode MyDialogBox;
-                                MyDialogBox = InvoiceAddRq.SelectSingleNode("ClassRef");
-                                InvoiceAddRq.RemoveChild(MyDialogBox);
+                                XmlNode classRefNode;
+                                classRefNode = InvoiceAdd.SelectSingleNode("ClassRef");
+                                InvoiceAdd.RemoveChild(classRefNode);
                             }
                             catch
                             {
@@ -1078,9 +1078,9 @@ namespace Rewards
                                 {
                                     try
                                     {
-                                        XmlNode MyDialogBox1;
-                                        MyDialogBox1 = InvoiceAddRq.SelectSingleNode("SalesRepRef");
-                                        InvoiceAddRq.RemoveChild(MyDialogBox1);
+                                        XmlNode salesRepRefNode;
+                                        salesRepRefNode = InvoiceAdd.SelectSingleNode("SalesRepRef");
+                                        InvoiceAdd.RemoveChild(salesRepRefNode);
                                     }
                                     catch
                                     {
@@ -1111,18 +1111,18 @@ namespace Rewards
                             // Do the request and get the response message set object
                             responseInvoice = rp.ProcessRequest(ticket, InvoiceRq);
 
-                            XmlDocument Doc1 = new XmlDocument();
-                            Doc1.LoadXml(responseInvoice);
-                            foreach (XmlNode nodeOutput in Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
+                            XmlDocument responseDoc = new XmlDocument();
+                            responseDoc.LoadXml(responseInvoice);
+                            foreach (XmlNode nodeOutput in responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs"))
                             {
 
                                 string statusSeverity = nodeOutput.Attributes["statusSeverity"].Value;
 
                                 if (statusSeverity == "Error")
                                 {
-                                    // A failure on the single-row path also adds to pin and so
+                                    // A failure on the single-row path also adds to failedStatuses and so
                                     // triggers the closing warning.
-                                    pin += statusSeverity;
+                                    failedStatuses += statusSeverity;
                                     CommonUtilities.GetInstance().InsertErrorLog(nodeOutput.Attributes["statusMessage"].Value);
                                 }
                                 else
@@ -1144,9 +1144,9 @@ namespace Rewards
                                     string custListIDInvoice = string.Empty;
                                     string ARAccountFullName = string.Empty;
 
-                                    txnIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
-                                    custListIDInvoice = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
-                                    ARAccountFullName = Doc1.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
+                                    txnIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/TxnID").InnerText;
+                                    custListIDInvoice = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/CustomerRef/ListID").InnerText;
+                                    ARAccountFullName = responseDoc.SelectSingleNode("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet/ARAccountRef/FullName").InnerText;
 
                                     if (TransID1 == string.Empty)
                                     {
@@ -1193,7 +1193,7 @@ namespace Rewards
                                     
                                     SqlConnection.Close();
 
-                                    strEdited = Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[Doc1.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
+                                    strEdited = responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet")[responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/InvoiceAddRs/InvoiceRet").Count - 1].FirstChild.InnerText;
                                     m_InvoiceValue = m_InvoiceValue + 1;
                                 }
                             }
@@ -1210,7 +1210,7 @@ namespace Rewards
 
                 // The warning is shown once for the whole run, however many invoices failed; the
                 // details are in the error log.
-                if (pin == string.Empty)
+                if (failedStatuses == string.Empty)
                 {
 
                 }
@@ -1222,7 +1222,7 @@ namespace Rewards
                 // removed.
                 try
                 {
-                    System.IO.File.Delete(strCustomersFilePath);
+                    System.IO.File.Delete(strInvoiceFilePath);
                 }
                 catch
                 {

@@ -204,8 +204,8 @@ namespace Rewards
                                         {
                                             try
                                             {
-                                                XmlNode xeMainTaxeXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
-                                                salesReceiptAdd.RemoveChild(xeMainTaxeXMLElement);
+                                                XmlNode xeMainSalesRepRefXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
+                                                salesReceiptAdd.RemoveChild(xeMainSalesRepRefXMLElement);
                                             }
                                             catch { }
                                         }
@@ -335,8 +335,8 @@ namespace Rewards
                                             {
                                                 try
                                                 {
-                                                    XmlNode xeMainTaxeXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
-                                                    salesReceiptAdd.RemoveChild(xeMainTaxeXMLElement);
+                                                    XmlNode xeMainSalesRepRefXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
+                                                    salesReceiptAdd.RemoveChild(xeMainSalesRepRefXMLElement);
                                                 }
                                                 catch { }
                                             }
@@ -459,8 +459,8 @@ namespace Rewards
                                             {
                                                 try
                                                 {
-                                                    XmlNode xeMainTaxeXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
-                                                    salesReceiptAdd.RemoveChild(xeMainTaxeXMLElement);
+                                                    XmlNode xeMainSalesRepRefXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
+                                                    salesReceiptAdd.RemoveChild(xeMainSalesRepRefXMLElement);
                                                 }
                                                 catch { }
                                             }
@@ -629,8 +629,8 @@ namespace Rewards
                                 {
                                     try
                                     {
-                                        XmlNode xeMainTaxeXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
-                                        salesReceiptAdd.RemoveChild(xeMainTaxeXMLElement);
+                                        XmlNode xeMainSalesRepRefXMLElement = salesReceiptAdd.SelectSingleNode("SalesRepRef");
+                                        salesReceiptAdd.RemoveChild(xeMainSalesRepRefXMLElement);
                                     }
                                     catch { }
                                 }

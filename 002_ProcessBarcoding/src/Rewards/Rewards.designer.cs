@@ -1746,7 +1746,7 @@ namespace Rewards
         private System.Windows.Forms.DataGridViewCheckBoxColumn colItemHandheld;
         private System.Windows.Forms.DataGridViewTextBoxColumn colBarcode;
         private System.ComponentModel.BackgroundWorker backgroundWorkerCustLoad;
-        private string EditAllSequences(string Custlistid)
+        private string RefreshCustomerEditSequence(string Custlistid)
         {
             string EditSequence=string.Empty;
             XmlDocument inputXMLDoc = new XmlDocument();
@@ -1765,9 +1765,9 @@ namespace Rewards
             CustomerQueryRq.SetAttribute("requestID", "1");
 
             //<ListID>
-            XmlElement MaxReturned = inputXMLDoc.CreateElement("ListID");
-            CustomerQueryRq.AppendChild(MaxReturned);
-            MaxReturned.InnerText = Custlistid;
+            XmlElement ListID = inputXMLDoc.CreateElement("ListID");
+            CustomerQueryRq.AppendChild(ListID);
+            ListID.InnerText = Custlistid;
             //</CustomerQueryRq>
 
             string inputXML = inputXMLDoc.OuterXml;
