@@ -126,21 +126,21 @@ namespace Rewards
                 {
                     // Each ItemQueryRs must carry statusSeverity. Without it this line throws, and
                     // the outer catch ends the whole run before any item is written.
-                    string ss1 = Node1.Attributes["statusSeverity"].Value;
+                    string statusSeverity = Node1.Attributes["statusSeverity"].Value;
                     // Only Error is logged. Info and Warn pass silently, including the Info status
                     // returned when no items match, and the item loops below still run afterwards.
-                    if (ss1 == "Error")
+                    if (statusSeverity == "Error")
                     {
                         // A failure writing the log row is shown to the user but does not stop the
                         // item sync that follows.
                         try
                         {
-                            string em = Node1.Attributes["statusMessage"].Value;
-                            string uName1 = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
+                            string statusMessage = Node1.Attributes["statusMessage"].Value;
+                            string clientID = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
                             string qryLog1 = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError,@CompanyID)";
                             System.Data.SqlClient.SqlCommand Cmd1 = new System.Data.SqlClient.SqlCommand(qryLog1, Cn);
-                            Cmd1.Parameters.AddWithValue("@ClientID", uName1);
-                            Cmd1.Parameters.AddWithValue("@ErrorMessage", em);
+                            Cmd1.Parameters.AddWithValue("@ClientID", clientID);
+                            Cmd1.Parameters.AddWithValue("@ErrorMessage", statusMessage);
                             // TimeOfError is sent as the day, with no time of day. Two errors on
                             // the same day cannot be told apart by time.
                             Cmd1.Parameters.AddWithValue("@TimeOfError", System.DateTime.Now.Date);

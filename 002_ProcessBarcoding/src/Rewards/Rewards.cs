@@ -478,12 +478,12 @@ namespace Rewards
                         try
                         {
                             string statusMessage = oNodeList0.Attributes["statusMessage"].Value;
-                            string temp = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
+                            string clientID = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
                             // The company ID is written into the SQL text directly. The other
                             // values go in as parameters, and the error date is stored as the day.
                             string spr = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError, " + CommonUtilities.GetInstance().MidiQBFileID + ")";
                             SqlCommand objSPInsertRecord = new SqlCommand(spr, objConnection);
-                            objSPInsertRecord.Parameters.AddWithValue("@ClientID", temp);
+                            objSPInsertRecord.Parameters.AddWithValue("@ClientID", clientID);
                             objSPInsertRecord.Parameters.AddWithValue("@ErrorMessage", statusMessage);
                             objSPInsertRecord.Parameters.AddWithValue("@TimeOfError", DateTime.Now.Date);
                             objSPInsertRecord.ExecuteNonQuery();
@@ -502,7 +502,7 @@ namespace Rewards
                     string listid = "";
                     string Name = "";
                     string Isactive = "";
-                    string temp = "";
+                    string existingListID = "";
                     if (oNodeList0.SelectSingleNode("ListID") != null)
                     {
                         if (oNodeList0.SelectSingleNode("ListID").InnerText != "")
@@ -515,7 +515,7 @@ namespace Rewards
                             SqlDataReader myreader = objCuscust.ExecuteReader();
                             while (myreader.Read())
                             {
-                                temp = myreader[0].ToString();
+                                existingListID = myreader[0].ToString();
                             }
                             objCuscust.Dispose();
                             myreader.Close();
@@ -536,10 +536,10 @@ namespace Rewards
                             Isactive = oNodeList0.SelectSingleNode("IsActive").InnerText;
                         }
                     }
-                    // An empty temp means no matching row was found for this company, so the row
-                    // is inserted. A PaymentMethodRet without a ListID also lands here and is
-                    // stored with an empty QBListID.
-                    if (temp == "")
+                    // An empty existingListID means no matching row was found for this company, so
+                    // the row is inserted. A PaymentMethodRet without a ListID also lands here and
+                    // is stored with an empty QBListID.
+                    if (existingListID == "")
                     {
                         SqlCommand objCuscust = new SqlCommand("Insert into PaymentMethodList(QBListID,Name,IsActive,CompanyID) values(@QBListID,@Name,@IsActive," + CommonUtilities.GetInstance().MidiQBFileID +")", objConnection);
                         // Quotes, CR and LF are removed before storing, so stored names can differ
@@ -557,7 +557,7 @@ namespace Rewards
                         objCuscustu.Parameters.AddWithValue("@QBListID", listid);
                         objCuscustu.ExecuteNonQuery();
                         objCuscustu.Dispose();
-                        temp = "";
+                        existingListID = "";
                     }
                 }
                 objConnection.Close();
