@@ -196,15 +196,15 @@ namespace Rewards
                 flag = false;
                 if (Dset.Tables[0].Rows.Count != 0)
                 {
-                    SqlDataAdapter objwriter1 = null;
+                    SqlDataAdapter balanceAdapter = null;
                     gvCustomerName.AutoGenerateColumns = false;
                     Dset.Tables[0].Columns.Add("ModifiedBalance", typeof(string));
                     for (int l = 0; l < Dset.Tables[0].Rows.Count; l++)
                     {
                         str = "Select Sum(PointsValue) from PointsRegister where CustomerRefListID='" + Dset.Tables[0].Rows[l]["QBListID"].ToString().Replace("'", "''") + "'  and " + CommonUtilities.GetInstance().GetCompanyIDCriteria();
-                        objwriter1 = new SqlDataAdapter(str, cnn1);
+                        balanceAdapter = new SqlDataAdapter(str, cnn1);
                         DataTable dt = new DataTable();
-                        objwriter1.Fill(dt);
+                        balanceAdapter.Fill(dt);
                         Dset.Tables[0].Rows[l]["ModifiedBalance"] = dt.Rows[0][0].ToString();
 
                     }
@@ -353,12 +353,10 @@ namespace Rewards
             if (!btnConnect.Enabled)
                 return;
 
-            int Buildno = Assembly.GetExecutingAssembly().GetName().Version.Major;
-            int DotAft = Assembly.GetExecutingAssembly().GetName().Version.Minor;
-            int Buildno2 = Assembly.GetExecutingAssembly().GetName().Version.Revision;
-            decimal Buildno3 = Convert.ToDecimal(Buildno2);
-            Buildno3 = Math.Round(Buildno3, 2);
-            string BuiltNumber = Buildno.ToString() + "." + DotAft.ToString() + "." + Buildno3.ToString();
+            int major = Assembly.GetExecutingAssembly().GetName().Version.Major;
+            int minor = Assembly.GetExecutingAssembly().GetName().Version.Minor;
+            int revision = Assembly.GetExecutingAssembly().GetName().Version.Revision;
+            string BuiltNumber = major.ToString() + "." + minor.ToString() + "." + revision.ToString();
             labelBuildNumbervalue.Text = BuiltNumber;
             labelProductNameValue.Text = "LordaVex 2.0";
             pnlmain.Visible = true;
