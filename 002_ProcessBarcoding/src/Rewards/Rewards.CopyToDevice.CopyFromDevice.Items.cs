@@ -581,12 +581,12 @@ namespace Rewards
             rapi.DeleteDeviceFile("\\RewardsPDA_ItemReceipt.xml");
 
             //Add Query to QuickBook
-            Boolean _errorOccured = false; StringBuilder errBuider = new StringBuilder();
+            Boolean _exported = false; StringBuilder errBuider = new StringBuilder();
             foreach (QBItemReceipt qb in objebItemRecieptCollection)
             {
                 try
                 {
-                    string s1 = string.Empty;
+                    string errorMessage = string.Empty;
                     // Each line sends either a link to an existing transaction line or an item
                     // reference, never both. Lines with no TxnLineID drop the link, and linked
                     // lines drop ItemRef.
@@ -605,11 +605,12 @@ namespace Rewards
                     }
 
                     // A true return counts as a successful export and bumps the summary count. A
-                    // false return appends the message that came back in s1 to the error log text.
-                    _errorOccured = qb.ExportToQuickBook(ref s1);
+                    // false return appends the message that came back in errorMessage to the error
+                    // log text.
+                    _exported = qb.ExportToQuickBook(ref errorMessage);
 
-                    if (!_errorOccured)
-                        errBuider.Append(s1);
+                    if (!_exported)
+                        errBuider.Append(errorMessage);
                     else  m_ItemReceiptValue++;
                 }
                 catch (Exception Ex)
@@ -647,12 +648,12 @@ namespace Rewards
             rapi.DeleteDeviceFile("\\RewardsPDA_ItemInvoice.xml");
 
             //Add Query to QuickBook
-            Boolean _errorOccured = false; StringBuilder errBuider = new StringBuilder();
+            Boolean _exported = false; StringBuilder errBuider = new StringBuilder();
             foreach (QBInvoice qb in objebItemInvoiceCollection)
             {
                 try
                 {
-                    string s1 = string.Empty;
+                    string errorMessage = string.Empty;
                     qb.LinkToTxnID = null;
                     for (int i = 0; i < qb.InvoiceLineAdd.Count; i++)
                     {
@@ -678,12 +679,12 @@ namespace Rewards
                         }
                     }
 
-                    // Same convention as item receipts: true counts the invoice, false collects s1
-                    // for the error log.
-                    _errorOccured = qb.ExportToQuickBook(ref s1);
+                    // Same convention as item receipts: true counts the invoice, false collects
+                    // errorMessage for the error log.
+                    _exported = qb.ExportToQuickBook(ref errorMessage);
 
-                    if (!_errorOccured)
-                        errBuider.Append(s1);
+                    if (!_exported)
+                        errBuider.Append(errorMessage);
                     else m_ItemInvoiceValue++;
                 }
                 catch (Exception Ex)
@@ -728,18 +729,18 @@ namespace Rewards
                 return;
 
             //Add Query to QuickBook
-            Boolean _errorOccured = false; StringBuilder errBuider = new StringBuilder();
+            Boolean _exported = false; StringBuilder errBuider = new StringBuilder();
             foreach (InventoryAdjusttReceive qb in objebItemAdjustmentCollection)
             {
-                string s2 = string.Empty;
+                string errorMessage = string.Empty;
                 try
                 {
-                    // True counts the adjustment; false adds s2 to the text that goes to the error
-                    // log.
-                    _errorOccured = qb.ExportToQuickBooks(ref s2);
+                    // True counts the adjustment; false adds errorMessage to the text that goes to
+                    // the error log.
+                    _exported = qb.ExportToQuickBooks(ref errorMessage);
 
-                    if (!_errorOccured)
-                        errBuider.Append(s2);
+                    if (!_exported)
+                        errBuider.Append(errorMessage);
                     else m_StockAdjustmentsValue++;
                 }
                 catch (Exception Ex)
