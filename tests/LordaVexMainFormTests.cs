@@ -344,7 +344,7 @@ namespace Tests
                 LordaVexUi.Drive(() => world.Control<ComboBox>("cbSerchleast").SelectedItem = "Last name");
                 world.Control<TextBox>("txtSearch").Text = "B";
                 Click(world, "btnSearch");
-                CheckBox all = world.Control<CheckBox>("checkBox1");
+                CheckBox all = world.Control<CheckBox>("chkAllFoundOnHandheld");
                 Assert.True(all.Visible);
                 all.Checked = true;
                 Assert.Equal(new[] { "C1;True", "C2;True", "C3;" }, Rows(world, "SELECT QBListID, IsHandheld FROM customer ORDER BY QBListID"));

@@ -32,7 +32,7 @@ namespace Rewards
         {
             // The "all customers" check box is shown only while a search has results; an empty
             // result, the catch after the query and an empty search box hide it again.
-            checkBox1.Visible = true;
+            chkAllFoundOnHandheld.Visible = true;
             try
             {
                 // This text ends in "and", so every mode branch below must append a condition. A
@@ -207,11 +207,11 @@ namespace Rewards
                     {
                         SqlCon.Open();
                         // GlobalQuery is saved before Fill, so a query that then fails is still
-                        // the one re-run by Search and checkBox1.
+                        // the one re-run by Search and chkAllFoundOnHandheld.
                         GlobalQuery = Query;
                         // These values are bound to @SearchText and @CustomerType whenever
                         // GlobalQuery is re-run. They must be stored together with GlobalQuery, or
-                        // Search and checkBox1 would run the saved text with other values.
+                        // Search and chkAllFoundOnHandheld would run the saved text with other values.
                         searchTextValue = searchText;
                         customerTypeValue = ctype;
 
@@ -253,7 +253,7 @@ namespace Rewards
                             // Returning here still runs the finally block, which closes the
                             // connection.
                             MessageBox.Show("There are no customers for this '" + cbSerchleast.SelectedItem.ToString() + "'  ", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                            checkBox1.Visible = false;
+                            chkAllFoundOnHandheld.Visible = false;
                             return;
                         }
 
@@ -278,7 +278,7 @@ namespace Rewards
                     }
                     catch (Exception ex)
                     {
-                        checkBox1.Visible = false;
+                        chkAllFoundOnHandheld.Visible = false;
                         MessageBox.Show(ex.Message, CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                     finally
@@ -292,7 +292,7 @@ namespace Rewards
                 }
                 else
                 {
-                    checkBox1.Visible = false;
+                    chkAllFoundOnHandheld.Visible = false;
                     MessageBox.Show("Enter the data into search Textbox....", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
                 }
@@ -459,9 +459,9 @@ namespace Rewards
         /// Checking or unchecking sets IsHandheld for every row the saved search returns now, not
         /// for the rows shown in the grid. The grid is then refreshed.
         /// </summary>
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void chkAllFoundOnHandheld_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox1.Checked==true)
+            if (chkAllFoundOnHandheld.Checked==true)
             {
                 // No saved search means no rows to update, so the box does nothing until a search
                 // has run.

@@ -281,7 +281,7 @@ namespace Rewards
         /// </summary>
         private void cbCustomerType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            checkBox1.Visible = false;
+            chkAllFoundOnHandheld.Visible = false;
             txtBalance.Text = "";
             txtCustomerType.Text = "";
             txtFax.Text = "";

@@ -81,7 +81,7 @@ namespace Rewards
             this.btnSearch = new System.Windows.Forms.Button();
             this.btnRefresh = new System.Windows.Forms.Button();
             this.btnClare = new System.Windows.Forms.Button();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.chkAllFoundOnHandheld = new System.Windows.Forms.CheckBox();
             this.gvCustomerName = new System.Windows.Forms.DataGridView();
             this.gvPoints = new System.Windows.Forms.DataGridView();
             this.colPointDate = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -371,7 +371,7 @@ namespace Rewards
             this.pnlCustomer.Controls.Add(this.labelName);
             this.pnlCustomer.Controls.Add(this.gvCustomerName);
             this.pnlCustomer.Controls.Add(this.gvPoints);
-            this.pnlCustomer.Controls.Add(this.checkBox1);
+            this.pnlCustomer.Controls.Add(this.chkAllFoundOnHandheld);
             this.pnlCustomer.Controls.Add(this.btnClare);
             this.pnlCustomer.Controls.Add(this.btnRefresh);
             this.pnlCustomer.Controls.Add(this.btnSearch);
@@ -814,16 +814,16 @@ namespace Rewards
             this.btnClare.UseVisualStyleBackColor = true;
             this.btnClare.Click += new System.EventHandler(this.btnClare_Click);
             // 
-            // checkBox1
+            // chkAllFoundOnHandheld
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(20, 72);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.TabIndex = 9;
-            this.checkBox1.Text = "Put all found customers on the handheld";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.Visible = false;
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.chkAllFoundOnHandheld.AutoSize = true;
+            this.chkAllFoundOnHandheld.Location = new System.Drawing.Point(20, 72);
+            this.chkAllFoundOnHandheld.Name = "chkAllFoundOnHandheld";
+            this.chkAllFoundOnHandheld.TabIndex = 9;
+            this.chkAllFoundOnHandheld.Text = "Put all found customers on the handheld";
+            this.chkAllFoundOnHandheld.UseVisualStyleBackColor = true;
+            this.chkAllFoundOnHandheld.Visible = false;
+            this.chkAllFoundOnHandheld.CheckedChanged += new System.EventHandler(this.chkAllFoundOnHandheld_CheckedChanged);
             // 
             // gvCustomerName
             // 
@@ -1660,7 +1660,7 @@ namespace Rewards
         private System.Windows.Forms.Button btnSearch;
         private System.Windows.Forms.Button btnRefresh;
         private System.Windows.Forms.Button btnClare;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox chkAllFoundOnHandheld;
         private System.Windows.Forms.DataGridView gvCustomerName;
         private System.Windows.Forms.DataGridView gvPoints;
         private System.Windows.Forms.DataGridViewTextBoxColumn colPointDate;
