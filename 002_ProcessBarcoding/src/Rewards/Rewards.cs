@@ -56,7 +56,7 @@ namespace Rewards
             // application inside this call.
             ValidateLicencingLP();
             CommonUtilities.GetInstance().OSName = GetOSFriendlyName();
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == String.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == String.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application.", CommonUtilities.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 if (LordaVex.DatabaseSettings.GetInstance().ShowDialog() != DialogResult.OK)
@@ -113,7 +113,7 @@ namespace Rewards
                     DateTime LoginTimeStart1 = DateTime.Now;
                     DateTime dt1 = DateTime.Now;
                     // Stored as short time, a comma, then the long date, all in the current
-                    // culture. Line 115 parses it back with the same culture, so the two formats
+                    // culture. It is parsed back below with the same culture, so the two formats
                     // must stay readable by Convert.ToDateTime.
                     sw.Write(dt1.ToShortTimeString() + "," + LoginTimeStart1.ToLongDateString());
                     sw.Close();
@@ -121,11 +121,11 @@ namespace Rewards
                     readLenth = sr.ReadBlock(strChars, 0, 60);
                     strLastupdateTime = new string(strChars);
                     sr.Close();
-                    restartTime = Convert.ToDateTime(strLastupdateTime.ToString());
+                    restartTime = Convert.ToDateTime(strLastupdateTime);
                 }
                 else
                 {
-                    restartTime = Convert.ToDateTime(strLastupdateTime.ToString());
+                    restartTime = Convert.ToDateTime(strLastupdateTime);
                 }
 
                 // Only the calendar day is compared, because both sides are formatted as
@@ -137,7 +137,7 @@ namespace Rewards
                 }
                 flag = false;
                 // Shows the raw file text, including any '\0' padding left in the buffer.
-                lbllastsync.Text = "Last Updated : " + strLastupdateTime.ToString();
+                lbllastsync.Text = "Last Updated : " + strLastupdateTime;
             }
             catch (Exception ex)
             {
@@ -271,7 +271,7 @@ namespace Rewards
             // Cleared first so that an old connection string is not used when the settings are
             // missing.
             DataBasePath = string.Empty;
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application." 
                     + "\n Go To Admin => Database", CommonUtilities.ApplicationName, 
@@ -391,7 +391,7 @@ namespace Rewards
         private void qbToolStripMenuItem_Click(object sender, EventArgs e)
         {
             DataBasePath = string.Empty;
-            if (CommonUtilities.GetAppSettingValue("DatabaseServer").ToString() == string.Empty)
+            if (CommonUtilities.GetAppSettingValue("DatabaseServer") == string.Empty)
             {
                 MessageBox.Show("Please set Database settings before using this application." 
                     + "\n Go To Admin => Database", CommonUtilities.ApplicationName,
@@ -472,18 +472,18 @@ namespace Rewards
                 {
                     // A response element without statusSeverity throws here. The outer catch then
                     // stops the import of every payment method.
-                    string statusSeverity = oNodeList0.Attributes["statusSeverity"].Value.ToString();
+                    string statusSeverity = oNodeList0.Attributes["statusSeverity"].Value;
                     if (statusSeverity == "Error")
                     {
                         try
                         {
-                            string statusMessage = oNodeList0.Attributes["statusMessage"].Value.ToString();
-                            string temp = System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToString();
+                            string statusMessage = oNodeList0.Attributes["statusMessage"].Value;
+                            string clientID = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
                             // The company ID is written into the SQL text directly. The other
                             // values go in as parameters, and the error date is stored as the day.
                             string spr = "Insert into ConnectionErroLog(ClientID,ErrorMessage,TimeOfError,CompanyID) values (@ClientID,@ErrorMessage,@TimeOfError, " + CommonUtilities.GetInstance().MidiQBFileID + ")";
                             SqlCommand objSPInsertRecord = new SqlCommand(spr, objConnection);
-                            objSPInsertRecord.Parameters.AddWithValue("@ClientID", temp);
+                            objSPInsertRecord.Parameters.AddWithValue("@ClientID", clientID);
                             objSPInsertRecord.Parameters.AddWithValue("@ErrorMessage", statusMessage);
                             objSPInsertRecord.Parameters.AddWithValue("@TimeOfError", DateTime.Now.Date);
                             objSPInsertRecord.ExecuteNonQuery();
@@ -502,12 +502,12 @@ namespace Rewards
                     string listid = "";
                     string Name = "";
                     string Isactive = "";
-                    string temp = "";
+                    string existingListID = "";
                     if (oNodeList0.SelectSingleNode("ListID") != null)
                     {
-                        if (oNodeList0.SelectSingleNode("ListID").InnerText.ToString() != "")
+                        if (oNodeList0.SelectSingleNode("ListID").InnerText != "")
                         {
-                            listid = oNodeList0.SelectSingleNode("ListID").InnerText.ToString();
+                            listid = oNodeList0.SelectSingleNode("ListID").InnerText;
                             // The lookup is limited by GetCompanyIDCriteria, so the same ListID
                             // under another company counts as new.
                             SqlCommand objCuscust = new SqlCommand("Select distinct(QBListID) from PaymentMethodList where QBListID=@QBListID and " + CommonUtilities.GetInstance().GetCompanyIDCriteria(), objConnection);
@@ -515,7 +515,7 @@ namespace Rewards
                             SqlDataReader myreader = objCuscust.ExecuteReader();
                             while (myreader.Read())
                             {
-                                temp = myreader[0].ToString();
+                                existingListID = myreader[0].ToString();
                             }
                             objCuscust.Dispose();
                             myreader.Close();
@@ -524,22 +524,22 @@ namespace Rewards
                     }
                     if (oNodeList0.SelectSingleNode("Name") != null)
                     {
-                        if (oNodeList0.SelectSingleNode("Name").InnerText.ToString() != "")
+                        if (oNodeList0.SelectSingleNode("Name").InnerText != "")
                         {
-                            Name = oNodeList0.SelectSingleNode("Name").InnerText.ToString();
+                            Name = oNodeList0.SelectSingleNode("Name").InnerText;
                         }
                     }
                     if (oNodeList0.SelectSingleNode("IsActive") != null)
                     {
-                        if (oNodeList0.SelectSingleNode("IsActive").InnerText.ToString() != "")
+                        if (oNodeList0.SelectSingleNode("IsActive").InnerText != "")
                         {
-                            Isactive = oNodeList0.SelectSingleNode("IsActive").InnerText.ToString();
+                            Isactive = oNodeList0.SelectSingleNode("IsActive").InnerText;
                         }
                     }
-                    // An empty temp means no matching row was found for this company, so the row
-                    // is inserted. A PaymentMethodRet without a ListID also lands here and is
-                    // stored with an empty QBListID.
-                    if (temp == "")
+                    // An empty existingListID means no matching row was found for this company, so
+                    // the row is inserted. A PaymentMethodRet without a ListID also lands here and
+                    // is stored with an empty QBListID.
+                    if (existingListID == "")
                     {
                         SqlCommand objCuscust = new SqlCommand("Insert into PaymentMethodList(QBListID,Name,IsActive,CompanyID) values(@QBListID,@Name,@IsActive," + CommonUtilities.GetInstance().MidiQBFileID +")", objConnection);
                         // Quotes, CR and LF are removed before storing, so stored names can differ
@@ -557,7 +557,7 @@ namespace Rewards
                         objCuscustu.Parameters.AddWithValue("@QBListID", listid);
                         objCuscustu.ExecuteNonQuery();
                         objCuscustu.Dispose();
-                        temp = "";
+                        existingListID = "";
                     }
                 }
                 objConnection.Close();
