@@ -283,10 +283,9 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                // The barcode field is found among all the item's custom fields.
-                                // The name is lowercased and stripped of spaces before comparing,
-                                // so "Bar Code" and "BARCODE" both match.
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                // BarcodeDataExt has found the barcode field among all the item's
+                                // custom fields, so "Bar Code" and "BARCODE" both match.
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -421,7 +420,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
 
                             }
                         }
@@ -563,7 +562,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -694,7 +693,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -824,7 +823,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -952,7 +951,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -1080,7 +1079,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -1210,7 +1209,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
@@ -1338,7 +1337,7 @@ namespace Rewards
                         {
                             if (Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText != "")
                             {
-                                if ((Node1.SelectSingleNode(BarcodeDataExt + "/DataExtName").InnerText.ToLower()).Replace(" ", "") == "barcode") A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
+                                A_A_Value = Node1.SelectSingleNode(BarcodeDataExt + "/DataExtValue").InnerText;
                             }
                         }
                     }
